@@ -1,0 +1,35 @@
+using UnityEngine;
+using com.kleberswf.lib.core;
+
+namespace GARRETRA
+{
+    public class OneSignalManager : Singleton<OneSignalManager>
+    {
+        private const string ONESIGNAL_APP_ID = "YOUR_ONESIGNAL_APP_ID";
+        /// <summary>
+        /// Static so the same delegate instance is reused if Start runs again on a later instance.
+        /// </summary>
+        private static OneSignal.NotificationOpened dgs;
+
+        /// <summary>
+        /// Initialises OneSignal once per component start, registering the opened-notification
+        /// handler before EndInit.
+        /// </summary>
+        void Start()
+        {
+            OneSignal.UnityBuilder builder = OneSignal.StartInit(ONESIGNAL_APP_ID);
+
+            if (dgs == null)
+            {
+                dgs = new OneSignal.NotificationOpened(OneSignalManager.HandleNotificationOpened);
+            }
+
+            builder.HandleNotificationOpened(dgs);
+            builder.EndInit();
+        }
+
+        private static void HandleNotificationOpened(OSNotificationOpenedResult result)
+        {
+        }
+    }
+}

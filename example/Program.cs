@@ -1,0 +1,44 @@
+// Starts the program: does the engine's part for the boot scene, runs frames and prints the route taken.
+// Options: --version X.Y.Z (the build's version), --offline (the server does not answer).
+using System;
+using System.Linq;
+using GARRETRA;
+using GameServerStandIn;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Example
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            Engine.Reset("Boot");
+            int v = Array.IndexOf(args, "--version");
+            if (v >= 0 && v + 1 < args.Length) Application.version = args[v + 1];
+            GameServer.Online = !args.Contains("--offline");
+            SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("scene loaded: " + scene.name);
+
+            Console.WriteLine("build version: " + Application.version);
+            var boot = BootScene.Build();
+            string route = null;
+            Engine.RunUntil(() => (route = Route(boot)) != null, 30f);
+
+            Console.WriteLine("route: " + (route ?? "none within 30 s"));
+            Console.WriteLine("active scene: " + SceneManager.GetActiveScene().name);
+            Console.WriteLine("saved ResetData/GuestMode/ReviewStatus: {0}/{1}/{2}",
+                PlayerPrefs.GetInt("ResetData"), PlayerPrefs.GetInt("GuestMode"), PlayerPrefs.GetInt("ReviewStatus"));
+            return route == null ? 1 : 0;
+        }
+
+        private static string Route(BootScene boot)
+        {
+            if (SceneManager.GetActiveScene().name == "MainMenu") return "MainMenu loaded through the loading screen";
+            if (boot.OutDatedPanel.activeSelf) return "update panel (this build is older than the server's)";
+            if (boot.MaintenancePanel.activeSelf) return "maintenance message: " + boot.MaintenanceMessage.text;
+            var connection = UnityEngine.Object.FindObjectOfType<ConnectionManager>();
+            if (connection != null && connection.IsOpen) return "connection dialog with retry";
+            return null;
+        }
+    }
+}

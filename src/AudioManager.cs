@@ -1,0 +1,103 @@
+using System.Collections.Generic;
+using com.kleberswf.lib.core;
+using UnityEngine;
+
+namespace GARRETRA
+{
+    /// <summary>
+    /// Plays the background music and sound effects. Named effects are loaded from Resources under
+    /// "Audio/SFX/"; music and effects can each be switched off, and the choice is saved.
+    /// </summary>
+    public class AudioManager : Singleton<AudioManager>
+    {
+        private const string SFXPath = "Audio/SFX/";
+        private const string SFXKey = "SFX";
+
+        private AudioSource _bgmSource;
+        private readonly List<AudioSource> _sfxSources = new List<AudioSource>();
+
+        public bool OnBGM { get; set; }
+        public bool OnSFX { get; set; }
+
+        protected override void Awake()
+        {
+            base.Awake();
+
+            _bgmSource = gameObject.AddComponent<AudioSource>();
+            _bgmSource.loop = true;
+
+            OnBGM = PlayerPrefs.GetInt(PlayerPrefsKey.BGM(), 1) == 1;
+            OnSFX = PlayerPrefs.GetInt(SFXKey, 1) == 1;
+            _bgmSource.mute = !OnBGM;
+        }
+
+        public void PlaySFX(string sfxName)
+        {
+            AudioClip clip = Resources.Load<AudioClip>(SFXPath + sfxName);
+            if (clip == null)
+            {
+                Debug.LogWarningFormat("SFX {0} is not found", sfxName);
+                return;
+            }
+
+            PlaySFX(new AudioDetail { Clip = clip });
+        }
+
+        public void PlaySFX(AudioDetail audio)
+        {
+            if (!OnSFX || audio == null || audio.Clip == null)
+                return;
+
+            AudioSource source = _sfxSources.Find(s => !s.isPlaying);
+            if (source == null)
+            {
+                source = gameObject.AddComponent<AudioSource>();
+                _sfxSources.Add(source);
+            }
+
+            source.clip = audio.Clip;
+            source.volume = audio.Volume;
+            source.loop = audio.Loop;
+            source.Play();
+        }
+
+        public void StopAll()
+        {
+            _bgmSource.Stop();
+            foreach (var source in _sfxSources)
+                source.Stop();
+        }
+
+        public void Pause()
+        {
+            _bgmSource.Pause();
+            foreach (var source in _sfxSources)
+                source.Pause();
+        }
+
+        public void UnPause()
+        {
+            _bgmSource.UnPause();
+            foreach (var source in _sfxSources)
+                source.UnPause();
+        }
+
+        public void SetOnBGM(bool isOn)
+        {
+            OnBGM = isOn;
+            _bgmSource.mute = !isOn;
+            PlayerPrefs.SetInt(PlayerPrefsKey.BGM(), isOn ? 1 : 0);
+        }
+
+        public void SetOnSFX(bool isOn)
+        {
+            OnSFX = isOn;
+            if (!isOn)
+            {
+                foreach (var source in _sfxSources)
+                    source.Stop();
+            }
+            PlayerPrefs.SetInt(SFXKey, isOn ? 1 : 0);
+        }
+    }
+}

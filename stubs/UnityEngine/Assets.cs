@@ -1,0 +1,336 @@
+// Stand-in for the Unity engine's assets, Resources, scenes, attributes and the Animator, AudioSource and Camera components: not the engine.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    /// <summary>Blank placeholder art: a size and nothing to draw.</summary>
+    public class Texture : Object
+    {
+        public virtual int width { get; set; } = 4;
+        public virtual int height { get; set; } = 4;
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
+        public void Apply() { }
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return new Sprite { texture = texture, rect = rect, name = texture != null ? texture.name : "" };
+        }
+    }
+
+    /// <summary>A text asset: the host part gives its text.</summary>
+    public class TextAsset : Object
+    {
+        private readonly string _text;
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { _text = text ?? ""; }
+        public string text { get { return _text; } }
+        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(_text); } }
+    }
+
+    /// <summary>A blank clip that lasts the length the host part gives it.</summary>
+    public class AudioClip : Object
+    {
+        public float length { get; set; } = 1f;
+        public static AudioClip Create(string name, float length) { return new AudioClip { name = name, length = length }; }
+    }
+
+    public class Material : Object { public Color color { get; set; } = Color.white; }
+    public class Font : Object { }
+
+    /// <summary>Resources.Load returns what the host part put under that path, else null.</summary>
+    public static class Resources
+    {
+        private static readonly Dictionary<string, Object> _assets = new Dictionary<string, Object>();
+
+        /// <summary>Host part: puts an asset (a prefab from Engine.Prefab, a TextAsset, a Sprite...) under a path.</summary>
+        public static void Add(string path, Object asset) { _assets[path] = asset; }
+
+        internal static void ResetForHost() { _assets.Clear(); }
+
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+
+        public static Object Load(string path, Type type)
+        {
+            if (!_assets.TryGetValue(path, out var asset) || Object.IsNull(asset)) return null;
+            return AsType(asset, type);
+        }
+
+        private static Object AsType(Object asset, Type type)
+        {
+            if (type.IsInstanceOfType(asset)) return asset;
+            if (asset is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
+            return null;
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            string prefix = path.TrimEnd('/') + "/";
+            return _assets.Where(p => p.Key == path || p.Key.StartsWith(prefix)).Select(p => AsType(p.Value, typeof(T))).OfType<T>().ToArray();
+        }
+
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object
+        {
+            var request = new ResourceRequest { asset = Load<T>(path) };
+            request.Complete();
+            return request;
+        }
+
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            var op = new AsyncOperation();
+            op.Complete();
+            return op;
+        }
+
+        public static void UnloadAsset(Object asset) { }
+    }
+
+    public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
+
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeReference : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    public class PropertyAttribute : Attribute { }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class MinAttribute : PropertyAttribute { public MinAttribute(float min) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class ContextMenuItemAttribute : PropertyAttribute { public ContextMenuItemAttribute(string name, string function) { } }
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } public RequireComponent(Type type, Type type2) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class ColorUsageAttribute : PropertyAttribute { public ColorUsageAttribute(bool showAlpha) { } }
+
+    /// <summary>Keeps its parameters and the state that Play or SetTrigger asked for; nothing is animated.</summary>
+    public class Animator : Behaviour
+    {
+        private readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
+
+        public float speed { get; set; } = 1f;
+        public string CurrentState { get; private set; } = "";
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+        public void SetBool(string name, bool value) { _parameters[name] = value; }
+        public bool GetBool(string name) { return _parameters.TryGetValue(name, out var v) && v is bool b && b; }
+        public void SetInteger(string name, int value) { _parameters[name] = value; }
+        public int GetInteger(string name) { return _parameters.TryGetValue(name, out var v) && v is int i ? i : 0; }
+        public void SetFloat(string name, float value) { _parameters[name] = value; }
+        public float GetFloat(string name) { return _parameters.TryGetValue(name, out var v) && v is float f ? f : 0f; }
+        public void SetTrigger(string name) { _parameters[name] = true; CurrentState = name; }
+        public void ResetTrigger(string name) { _parameters.Remove(name); }
+        public bool IsTriggerSet(string name) { return _parameters.TryGetValue(name, out var v) && v is bool b && b; }
+        public void Play(string stateName) { CurrentState = stateName; }
+        public void Play(string stateName, int layer, float normalizedTime = 0f) { CurrentState = stateName; }
+        public void Rebind() { _parameters.Clear(); }
+    }
+
+    public class RuntimeAnimatorController : Object { }
+
+    /// <summary>Keeps its clip and plays for the clip's length on the frame clock; nothing is heard.</summary>
+    public class AudioSource : Behaviour
+    {
+        private float _startedAt = -1f;
+        private bool _paused;
+        private float _pausedAt;
+
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public bool playOnAwake { get; set; }
+
+        public bool isPlaying
+        {
+            get
+            {
+                if (_startedAt < 0 || _paused || clip == null) return false;
+                return loop || Time.unscaledTime - _startedAt < clip.length;
+            }
+        }
+
+        public float time
+        {
+            get { return _startedAt < 0 ? 0 : (_paused ? _pausedAt : Time.unscaledTime) - _startedAt; }
+            set { _startedAt = Time.unscaledTime - value; }
+        }
+
+        public void Play() { _startedAt = Time.unscaledTime; _paused = false; }
+        public void PlayDelayed(float delay) { _startedAt = Time.unscaledTime + delay; _paused = false; }
+        public void PlayOneShot(AudioClip c, float volumeScale = 1f) { }
+        public void Stop() { _startedAt = -1f; _paused = false; }
+        public void Pause() { if (_startedAt >= 0 && !_paused) { _paused = true; _pausedAt = Time.unscaledTime; } }
+
+        public void UnPause()
+        {
+            if (!_paused) return;
+            _startedAt += Time.unscaledTime - _pausedAt;
+            _paused = false;
+        }
+    }
+
+    public class AudioListener : Behaviour
+    {
+        public static bool pause { get; set; }
+        public static float volume { get; set; } = 1f;
+    }
+
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+    public class Camera : Behaviour
+    {
+        public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")); } }
+        public float orthographicSize { get; set; } = 5f;
+        public bool orthographic { get; set; } = true;
+        public float aspect { get { return (float)Screen.width / Screen.height; } }
+        public Color backgroundColor { get; set; }
+        public CameraClearFlags clearFlags { get; set; }
+        public float depth { get; set; }
+        public int cullingMask { get; set; } = -1;
+
+        /// <summary>An orthographic camera: world units map to pixels through orthographicSize.</summary>
+        public Vector3 ScreenToWorldPoint(Vector3 p)
+        {
+            float unitsPerPixel = orthographicSize * 2f / Screen.height;
+            var c = transform.position;
+            return new Vector3(c.x + (p.x - Screen.width / 2f) * unitsPerPixel, c.y + (p.y - Screen.height / 2f) * unitsPerPixel, p.z);
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            float pixelsPerUnit = Screen.height / (orthographicSize * 2f);
+            var c = transform.position;
+            return new Vector3(Screen.width / 2f + (p.x - c.x) * pixelsPerUnit, Screen.height / 2f + (p.y - c.y) * pixelsPerUnit, p.z);
+        }
+
+        public Vector3 ViewportToWorldPoint(Vector3 p) { return ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z)); }
+        public Vector3 WorldToViewportPoint(Vector3 p) { var s = WorldToScreenPoint(p); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled { get; set; } = true;
+        public int sortingOrder { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+        public Material material { get; set; } = new Material();
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        [SerializeField] private Sprite _sprite;
+        [SerializeField] private Color _color = Color.white;
+        public Sprite sprite { get { return _sprite; } set { _sprite = value; } }
+        public Color color { get { return _color; } set { _color = value; } }
+        public bool flipX { get; set; }
+        public bool flipY { get; set; }
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single, Additive }
+
+    public struct Scene
+    {
+        internal Scene(int handle, string name) { this.handle = handle; this.name = name; }
+        public int handle { get; }
+        public string name { get; }
+        public int buildIndex { get { return -1; } }
+        public bool isLoaded { get { return handle != 0; } }
+        public bool IsValid() { return handle != 0; }
+        public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
+        public static bool operator !=(Scene a, Scene b) { return a.handle != b.handle; }
+        public override bool Equals(object o) { return o is Scene s && s == this; }
+        public override int GetHashCode() { return handle; }
+    }
+
+    /// <summary>
+    /// Loading a scene ends the current scene's objects (not DontDestroyOnLoad ones) at the end of
+    /// the frame, makes the new scene active and raises sceneLoaded, where the host part puts that
+    /// scene's objects.
+    /// </summary>
+    public static class SceneManager
+    {
+        private static readonly List<KeyValuePair<string, AsyncOperation>> _pending = new List<KeyValuePair<string, AsyncOperation>>();
+
+        public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        public static event UnityEngine.Events.UnityAction<Scene> sceneUnloaded;
+        public static event UnityEngine.Events.UnityAction<Scene, Scene> activeSceneChanged;
+
+        /// <summary>The scenes loaded since the engine's reset, in order.</summary>
+        public static readonly List<string> LoadedScenes = new List<string>();
+
+        public static int sceneCount { get { return 1; } }
+
+        public static Scene GetActiveScene() { return Engine.SceneOf(Engine.ActiveSceneHandle); }
+
+        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
+
+        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        {
+            _pending.Add(new KeyValuePair<string, AsyncOperation>(sceneName, null));
+        }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            var op = new AsyncOperation();
+            _pending.Add(new KeyValuePair<string, AsyncOperation>(sceneName, op));
+            return op;
+        }
+
+        internal static void RunPendingLoads()
+        {
+            foreach (var p in _pending.ToArray())
+            {
+                if (p.Value != null && !p.Value.allowSceneActivation) { p.Value._progress = 0.9f; continue; }
+                _pending.Remove(p);
+                Load(p.Key);
+                p.Value?.Complete();
+            }
+        }
+
+        private static void Load(string sceneName)
+        {
+            var old = GetActiveScene();
+            Engine.EndSceneObjects();
+            sceneUnloaded?.Invoke(old);
+            Engine.ActiveSceneHandle = Engine.NewScene(sceneName);
+            Time.LevelLoaded();
+            LoadedScenes.Add(sceneName);
+            activeSceneChanged?.Invoke(old, GetActiveScene());
+            sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
+        }
+
+        internal static void ResetForHost()
+        {
+            _pending.Clear();
+            LoadedScenes.Clear();
+            sceneLoaded = null;
+            sceneUnloaded = null;
+            activeSceneChanged = null;
+        }
+    }
+}

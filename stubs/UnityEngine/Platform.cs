@@ -1,0 +1,249 @@
+// Stand-in for the Unity engine's platform services (Application, Screen, SystemInfo, Input, Debug, PlayerPrefs): not the engine.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
+
+    public static class Application
+    {
+        /// <summary>The version the host part builds the player as.</summary>
+        public static string version { get; set; }
+        public static string identifier { get { return "com.example.storyapp"; } }
+        public static string productName { get { return "Program"; } }
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
+        public static bool isEditor { get { return false; } }
+        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
+        public static bool isPlaying { get { return true; } }
+        public static int targetFrameRate { get; set; } = -1;
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static bool runInBackground { get; set; }
+
+        /// <summary>GAME_DATA_DIR when set, else a folder under the system temp folder.</summary>
+        public static string persistentDataPath
+        {
+            get
+            {
+                var dir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+                if (string.IsNullOrEmpty(dir)) dir = Path.Combine(Path.GetTempPath(), "program-data");
+                Directory.CreateDirectory(dir);
+                return dir;
+            }
+        }
+
+        public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "cache"); } }
+        public static string dataPath { get { return persistentDataPath; } }
+        public static string streamingAssetsPath { get { return Path.Combine(persistentDataPath, "StreamingAssets"); } }
+
+        /// <summary>Set once Quit is called; the host part ends its run there.</summary>
+        public static bool QuitRequested { get; private set; }
+
+        /// <summary>The URLs OpenURL was asked to open, in order.</summary>
+        public static readonly List<string> OpenedUrls = new List<string>();
+
+        public static void Quit()
+        {
+            PlayerPrefs.Save();
+            QuitRequested = true;
+        }
+
+        public static void OpenURL(string url) { OpenedUrls.Add(url); }
+
+        internal static void ResetForHost()
+        {
+            version = "1.1.3";
+            QuitRequested = false;
+            OpenedUrls.Clear();
+            targetFrameRate = -1;
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1920;
+        public static int height { get; set; } = 1080;
+        public static bool fullScreen { get; set; } = true;
+        public static float dpi { get; set; } = 320f;
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        public static int sleepTimeout { get; set; }
+        public static bool autorotateToPortrait { get; set; }
+        public static bool autorotateToPortraitUpsideDown { get; set; }
+        public static bool autorotateToLandscapeLeft { get; set; } = true;
+        public static bool autorotateToLandscapeRight { get; set; } = true;
+
+        public static void SetResolution(int w, int h, bool full)
+        {
+            width = w;
+            height = h;
+            fullScreen = full;
+        }
+    }
+
+    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+
+    public static class SystemInfo
+    {
+        public static string operatingSystem { get; set; } = "Android OS 9 / API-28 (PPR1.180610.011/G960FXXU2CRLI)";
+        public static int systemMemorySize { get; set; } = 3072;
+        public static string deviceUniqueIdentifier { get; set; } = "0123456789abcdef";
+        public static string deviceModel { get; set; } = "Example Phone";
+        public static string deviceName { get; set; } = "Example Phone";
+    }
+
+    public static class Debug
+    {
+        public static bool isDebugBuild { get { return true; } }
+
+        private static void Write(string level, object message)
+        {
+            var line = level + ": " + message;
+            Engine.Log.Add(line);
+            if (Environment.GetEnvironmentVariable("GAME_LOG") == "1") Console.Error.WriteLine(line);
+        }
+
+        public static void Log(object message) { Write("Log", message); }
+        public static void Log(object message, Object context) { Write("Log", message); }
+        public static void LogFormat(string format, params object[] args) { Write("Log", string.Format(format, args)); }
+        public static void LogWarning(object message) { Write("Warning", message); }
+        public static void LogWarning(object message, Object context) { Write("Warning", message); }
+        public static void LogWarningFormat(string format, params object[] args) { Write("Warning", string.Format(format, args)); }
+        public static void LogError(object message) { Write("Error", message); }
+        public static void LogError(object message, Object context) { Write("Error", message); }
+        public static void LogErrorFormat(string format, params object[] args) { Write("Error", string.Format(format, args)); }
+        public static void LogException(Exception e) { Write("Exception", e); }
+        public static void Assert(bool condition, object message = null) { if (!condition) Write("Assert", message); }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
+        public static void Break() { }
+    }
+
+    public static class Gizmos
+    {
+        public static Color color { get; set; }
+        public static void DrawIcon(Vector3 center, string name) { }
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+        public static void DrawWireSphere(Vector3 center, float radius) { }
+        public static void DrawWireCube(Vector3 center, Vector3 size) { }
+    }
+
+    /// <summary>
+    /// Real PlayerPrefs: kept in memory, written to PlayerPrefs.json under
+    /// Application.persistentDataPath on Save (and on Quit), read back at the engine's reset.
+    /// </summary>
+    public static class PlayerPrefs
+    {
+        private static Dictionary<string, JsonElement> _values = new Dictionary<string, JsonElement>();
+
+        private static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
+
+        internal static void Reload()
+        {
+            _values = File.Exists(FilePath)
+                ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath))
+                : new Dictionary<string, JsonElement>();
+        }
+
+        private static void Set<T>(string key, T value) { _values[key] = JsonSerializer.SerializeToElement(value); }
+
+        public static void SetInt(string key, int value) { Set(key, value); }
+        public static void SetFloat(string key, float value) { Set(key, value); }
+        public static void SetString(string key, string value) { Set(key, value ?? ""); }
+
+        public static int GetInt(string key, int defaultValue = 0)
+        {
+            return _values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number && v.TryGetInt32(out var i) ? i : defaultValue;
+        }
+
+        public static float GetFloat(string key, float defaultValue = 0f)
+        {
+            return _values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
+        }
+
+        public static string GetString(string key, string defaultValue = "")
+        {
+            return _values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
+        }
+
+        public static bool HasKey(string key) { return _values.ContainsKey(key); }
+        public static void DeleteKey(string key) { _values.Remove(key); }
+        public static void DeleteAll() { _values.Clear(); }
+
+        public static void Save()
+        {
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(_values));
+        }
+    }
+
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+        Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
+    }
+
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    /// <summary>Holds the input state the host part sets; a press lasts one frame.</summary>
+    public static class Input
+    {
+        private static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> _down = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> _up = new HashSet<KeyCode>();
+        private static readonly List<Touch> _touches = new List<Touch>();
+
+        public static Vector3 mousePosition { get; set; }
+        public static bool multiTouchEnabled { get; set; }
+        public static int touchCount { get { return _touches.Count; } }
+        public static Touch GetTouch(int index) { return _touches[index]; }
+        public static Touch[] touches { get { return _touches.ToArray(); } }
+        public static bool anyKeyDown { get { return _down.Count > 0; } }
+        public static bool anyKey { get { return _held.Count > 0; } }
+
+        /// <summary>Host part: the key (or mouse button) goes down for the next frame.</summary>
+        public static void Press(KeyCode key) { _down.Add(key); _held.Add(key); }
+
+        /// <summary>Host part: the key (or mouse button) is let go on the next frame.</summary>
+        public static void Release(KeyCode key) { _held.Remove(key); _up.Add(key); }
+
+        /// <summary>Host part: the touches of the next frame.</summary>
+        public static void SetTouches(params Touch[] touches) { _touches.Clear(); _touches.AddRange(touches); }
+
+        public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
+        public static bool GetKey(KeyCode key) { return _held.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
+        public static bool GetMouseButtonDown(int button) { return _down.Contains(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButton(int button) { return _held.Contains(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonUp(int button) { return _up.Contains(KeyCode.Mouse0 + button); }
+        public static float GetAxis(string axis) { return 0f; }
+
+        internal static void EndFrame()
+        {
+            _down.Clear();
+            _up.Clear();
+            for (int i = _touches.Count - 1; i >= 0; i--)
+                if (_touches[i].phase == TouchPhase.Ended || _touches[i].phase == TouchPhase.Canceled) _touches.RemoveAt(i);
+        }
+
+        internal static void ResetForHost()
+        {
+            _held.Clear(); _down.Clear(); _up.Clear(); _touches.Clear();
+            mousePosition = Vector3.zero;
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>Each test gets a new engine world and its own saved-data and server folders.</summary>
+    public abstract class GameTest : IDisposable
+    {
+        protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "program-test-" + Guid.NewGuid().ToString("N"));
+
+        protected GameTest()
+        {
+            Directory.CreateDirectory(DataDir);
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+            Environment.SetEnvironmentVariable("GAME_SERVER_ROOT", null);
+            Engine.Reset("Boot");
+        }
+
+        /// <summary>Serves the given version_check.json from a server folder of this test's own.</summary>
+        protected void ServeVersionCheck(string json)
+        {
+            var root = Path.Combine(DataDir, "www");
+            Directory.CreateDirectory(Path.Combine(root, "akuanaksholeh"));
+            File.WriteAllText(Path.Combine(root, "akuanaksholeh", "version_check.json"), json);
+            Environment.SetEnvironmentVariable("GAME_SERVER_ROOT", root);
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset("Boot");
+            Environment.SetEnvironmentVariable("GAME_SERVER_ROOT", null);
+            Directory.Delete(DataDir, true);
+        }
+    }
+}

@@ -13,6 +13,26 @@ namespace GARRETRA
             LogEvent("current_page", pageName);
         }
 
+        public void StoryProgress(string episodeId, string sceneName)
+        {
+            LogEvent("story_progress", episodeId + "/" + sceneName);
+        }
+
+        public void PlayMiniGameGrinding(string miniGameId)
+        {
+            LogEvent("play_minigame_grinding", miniGameId);
+        }
+
+        public void AfterEpisode(string nextContent)
+        {
+            LogEvent("after_episode", nextContent);
+        }
+
+        public void MiniGameGrindingCompleted(string miniGameId)
+        {
+            LogEvent("minigame_grinding_completed", miniGameId);
+        }
+
         private void LogEvent(string eventName, string value)
         {
             Debug.LogFormat("Analytics {0}: {1}", eventName, value);

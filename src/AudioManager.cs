@@ -31,7 +31,17 @@ namespace GARRETRA
             _bgmSource.mute = !OnBGM;
         }
 
-        public void PlaySFX(string sfxName)
+        public void PlayBGM(AudioDetail audio)
+        {
+            if (audio == null || audio.Clip == null)
+                return;
+
+            _bgmSource.clip = audio.Clip;
+            _bgmSource.volume = audio.Volume;
+            _bgmSource.Play();
+        }
+
+        public void PlaySFX(string sfxName, bool restart = true)
         {
             AudioClip clip = Resources.Load<AudioClip>(SFXPath + sfxName);
             if (clip == null)
@@ -40,13 +50,23 @@ namespace GARRETRA
                 return;
             }
 
-            PlaySFX(new AudioDetail { Clip = clip });
+            PlaySFX(new AudioDetail { Clip = clip }, restart);
         }
 
-        public void PlaySFX(AudioDetail audio)
+        /// <summary>
+        /// With restart the clip stops where it still plays before it starts again; without, the
+        /// two play over each other.
+        /// </summary>
+        public void PlaySFX(AudioDetail audio, bool restart = true)
         {
             if (!OnSFX || audio == null || audio.Clip == null)
                 return;
+
+            if (restart)
+            {
+                foreach (var playing in _sfxSources.FindAll(s => s.isPlaying && s.clip == audio.Clip))
+                    playing.Stop();
+            }
 
             AudioSource source = _sfxSources.Find(s => !s.isPlaying);
             if (source == null)

@@ -8,7 +8,7 @@ namespace GARRETRA.Utility
         /// <summary>
         /// Makes the action the button's only click listener.
         /// </summary>
-        public static void SetButtonAction(Button button, UnityAction action)
+        public static void SetButtonAction(this Button button, UnityAction action)
         {
             button.onClick.RemoveAllListeners();
             button.onClick.AddListener(action);

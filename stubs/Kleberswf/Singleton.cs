@@ -78,3 +78,6 @@ namespace Com.Kleberswf.Lib.Core
     /// <summary>The same singleton under the other spelling some callers use.</summary>
     public abstract class Singleton<T> : com.kleberswf.lib.core.Singleton<T> where T : com.kleberswf.lib.core.Singleton<T> { }
 }
+
+// Named by a using in src; nothing in it is called.
+namespace com.kleberswf.lib.pattern.factory { internal static class NamespaceMarker { } }

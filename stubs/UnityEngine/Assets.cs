@@ -236,6 +236,8 @@ namespace UnityEngine
         public Material material { get; set; } = new Material();
     }
 
+    public class ParticleSystemRenderer : Renderer { }
+
     public class SpriteRenderer : Renderer
     {
         [SerializeField] private Sprite _sprite;

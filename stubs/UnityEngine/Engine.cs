@@ -28,6 +28,9 @@ namespace UnityEngine
         /// <summary>Ticked once a frame after Update, for the library stand-ins that run on the frame clock (tweens, animation).</summary>
         public static event Action<float, float> Ticked;
 
+        /// <summary>Counts the resets, so the library stand-ins know when their world has ended.</summary>
+        internal static int World;
+
         /// <summary>The messages Debug wrote since the last Reset, for the host to read.</summary>
         public static readonly List<string> Log = new List<string>();
 
@@ -40,6 +43,7 @@ namespace UnityEngine
             _objects.Clear(); _coroutines.Clear(); _invokes.Clear(); _pendingDestroy.Clear();
             _sceneNames.Clear();
             Ticked = null;
+            World++;
             Log.Clear();
             SceneManager.ResetForHost();
             _sceneNames[DontDestroyScene] = "DontDestroyOnLoad";

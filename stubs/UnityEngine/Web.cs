@@ -38,3 +38,6 @@ namespace UnityEngine
         public void Dispose() { }
     }
 }
+
+// Named by a using in src; nothing in it is called.
+namespace UnityEngine.Networking { internal static class NamespaceMarker { } }

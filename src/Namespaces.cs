@@ -1,0 +1,3 @@
+// Namespaces that usings in src name and that hold nothing yet.
+namespace GARRETRA.Data.UI { }
+namespace GARRETRA.MiniGame.ScoringSystem { }

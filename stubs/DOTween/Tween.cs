@@ -1,0 +1,107 @@
+// Stand-in for DOTween (DG.Tweening), written from its callers in src: not that library.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace DG.Tweening
+{
+    public delegate void TweenCallback();
+
+    /// <summary>
+    /// A tween runs on the frame clock (scaled time unless SetUpdate(true)), reaches its end value,
+    /// then fires OnComplete. Kill stops it where it is.
+    /// </summary>
+    public abstract class Tween
+    {
+        private static readonly List<Tween> _running = new List<Tween>();
+        private static int _world = -1;
+
+        private readonly float _duration;
+        private float _elapsed;
+        internal TweenCallback _onComplete;
+        internal bool _ignoreTimeScale;
+
+        public bool active { get; private set; } = true;
+
+        protected Tween(float duration)
+        {
+            _duration = duration;
+            if (_world != Engine.World)
+            {
+                _world = Engine.World;
+                _running.Clear();
+                Engine.Ticked += Step;
+            }
+            _running.Add(this);
+        }
+
+        protected abstract void Apply(float t);
+
+        private static void Step(float deltaTime, float unscaledDeltaTime)
+        {
+            foreach (var tween in _running.ToArray())
+            {
+                if (!tween.active) continue;
+                tween._elapsed += tween._ignoreTimeScale ? unscaledDeltaTime : deltaTime;
+                float t = tween._duration <= 0 ? 1f : Mathf.Clamp01(tween._elapsed / tween._duration);
+                tween.Apply(t);
+                if (t >= 1f)
+                {
+                    tween.Kill();
+                    tween._onComplete?.Invoke();
+                }
+            }
+        }
+
+        public void Kill(bool complete = false)
+        {
+            if (!active) return;
+            active = false;
+            _running.Remove(this);
+            if (complete)
+            {
+                Apply(1f);
+                _onComplete?.Invoke();
+            }
+        }
+    }
+
+    public abstract class Tweener : Tween
+    {
+        protected Tweener(float duration) : base(duration) { }
+    }
+
+    internal sealed class FloatTweener : Tweener
+    {
+        private readonly float _from;
+        private readonly float _to;
+        private readonly Action<float> _setter;
+
+        public FloatTweener(float from, float to, float duration, Action<float> setter) : base(duration)
+        {
+            _from = from;
+            _to = to;
+            _setter = setter;
+        }
+
+        protected override void Apply(float t) { _setter(Mathf.LerpUnclamped(_from, _to, t)); }
+    }
+
+    public static class TweenSettingsExtensions
+    {
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
+        {
+            t._onComplete = action;
+            return t;
+        }
+    }
+
+    public static class DOTweenModuleUI
+    {
+        public static Tweener DOValue(this Slider target, float endValue, float duration, bool snapping = false)
+        {
+            return new FloatTweener(target.value, endValue, duration, v => target.value = snapping ? Mathf.Round(v) : v);
+        }
+    }
+}

@@ -1,0 +1,73 @@
+// Stand-in for the Spine runtime (Spine, Spine.Unity), written from its callers in src: not that runtime.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Spine
+{
+    public class TrackEntry
+    {
+        public string Name { get; internal set; }
+        public bool Loop { get; internal set; }
+        internal float Delay;
+        internal float Elapsed;
+    }
+
+    /// <summary>
+    /// Plays each track's animations in order on the frame clock; an animation lasts what the host
+    /// part gave it in Durations (one second otherwise) and a looping one holds its track.
+    /// </summary>
+    public class AnimationState
+    {
+        private readonly Dictionary<int, TrackEntry> _current = new Dictionary<int, TrackEntry>();
+        private readonly Dictionary<int, Queue<TrackEntry>> _queued = new Dictionary<int, Queue<TrackEntry>>();
+
+        /// <summary>Host part: the length of each animation of the skeleton, by name.</summary>
+        public static readonly Dictionary<string, float> Durations = new Dictionary<string, float>();
+
+        internal AnimationState() { Engine.Ticked += (dt, unscaled) => Update(dt); }
+
+        /// <summary>The animation each track plays now.</summary>
+        public string Current(int trackIndex) { return _current.TryGetValue(trackIndex, out var e) ? e.Name : null; }
+
+        public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
+        {
+            var entry = new TrackEntry { Name = animationName, Loop = loop };
+            _current[trackIndex] = entry;
+            _queued.Remove(trackIndex);
+            return entry;
+        }
+
+        public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
+        {
+            var entry = new TrackEntry { Name = animationName, Loop = loop, Delay = delay };
+            if (!_current.ContainsKey(trackIndex)) { _current[trackIndex] = entry; return entry; }
+            if (!_queued.TryGetValue(trackIndex, out var queue)) _queued[trackIndex] = queue = new Queue<TrackEntry>();
+            queue.Enqueue(entry);
+            return entry;
+        }
+
+        private void Update(float deltaTime)
+        {
+            foreach (var track in new List<int>(_current.Keys))
+            {
+                var entry = _current[track];
+                entry.Elapsed += deltaTime;
+                if (!_queued.TryGetValue(track, out var queue) || queue.Count == 0) continue;
+                var next = queue.Peek();
+                float length = Durations.TryGetValue(entry.Name, out var d) ? d : 1f;
+                // A queued animation with a delay of 0 or less starts when the current one ends.
+                float startAt = next.Delay > 0 ? next.Delay : length;
+                if (entry.Elapsed >= startAt) _current[track] = queue.Dequeue();
+            }
+        }
+    }
+}
+
+namespace Spine.Unity
+{
+    public class SkeletonGraphic : MonoBehaviour
+    {
+        private Spine.AnimationState _state;
+        public Spine.AnimationState AnimationState { get { return _state ?? (_state = new Spine.AnimationState()); } }
+    }
+}

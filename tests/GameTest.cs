@@ -7,13 +7,22 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Each test gets a new engine world and its own saved-data and server folders.</summary>
+    /// <summary>
+    /// Each test gets a new engine world and an empty saved-data folder; the folder is one for the
+    /// whole run, as a device has one (the game keeps its path once read).
+    /// </summary>
     public abstract class GameTest : IDisposable
     {
-        protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "program-test-" + Guid.NewGuid().ToString("N"));
+        protected static readonly string DataDir = Path.Combine(Path.GetTempPath(), "program-test-" + Guid.NewGuid().ToString("N"));
+
+        static GameTest()
+        {
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (Directory.Exists(DataDir)) Directory.Delete(DataDir, true); };
+        }
 
         protected GameTest()
         {
+            if (Directory.Exists(DataDir)) Directory.Delete(DataDir, true);
             Directory.CreateDirectory(DataDir);
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
             Environment.SetEnvironmentVariable("GAME_SERVER_ROOT", null);
@@ -33,7 +42,6 @@ namespace Tests
         {
             Engine.Reset("Boot");
             Environment.SetEnvironmentVariable("GAME_SERVER_ROOT", null);
-            Directory.Delete(DataDir, true);
         }
     }
 }

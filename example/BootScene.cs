@@ -1,7 +1,6 @@
 // The host's part for the boot scene: the objects SplashScreenManager's fields need and the "UI General" prefab.
 using GARRETRA;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Example
@@ -29,9 +28,7 @@ namespace Example
             AddResources();
             var scene = new BootScene();
 
-            var eventSystem = Host.Root("EventSystem");
-            Host.Add<EventSystem>(eventSystem);
-            Host.Add<StandaloneInputModule>(eventSystem);
+            Host.EventSystem();
 
             var canvas = Host.Root("Canvas");
             Host.Add<Canvas>(canvas);
@@ -48,7 +45,6 @@ namespace Example
                 "_outDatedPanel", scene.OutDatedPanel, "_maintenancePanel", scene.MaintenancePanel,
                 "_updateBtn", updateBtn, "_forceExitBtn", exitBtn, "_maintenanceMessage", scene.MaintenanceMessage);
 
-            eventSystem.SetActive(true);
             canvas.SetActive(true);
             splash.SetActive(true);
             return scene;

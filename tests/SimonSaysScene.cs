@@ -4,7 +4,6 @@ using GARRETRA;
 using GARRETRA.MiniGame;
 using Spine.Unity;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using SimonSaysGame = GARRETRA.MiniGame.SimonSays.GameManager;
 
@@ -62,9 +61,7 @@ namespace Tests
             AddResources();
             var scene = new SimonSaysScene();
 
-            var eventSystem = Host.Root("EventSystem");
-            Host.Add<EventSystem>(eventSystem);
-            Host.Add<StandaloneInputModule>(eventSystem);
+            Host.EventSystem();
 
             var canvasGo = Host.Root("Canvas");
             var canvas = Host.Add<Canvas>(canvasGo);
@@ -88,7 +85,6 @@ namespace Tests
                 "_durationIn", 0.1f, "_durationStay", 0.1f, "_durationExit", 0.1f, "_duration", 10, "_timer", timer,
                 "_star1", 10, "_star2", 30, "_star3", 60);
 
-            eventSystem.SetActive(true);
             canvasGo.SetActive(true);
             game.SetActive(true);
             return scene;

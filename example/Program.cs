@@ -37,7 +37,7 @@ namespace Example
             if (boot.OutDatedPanel.activeSelf) return "update panel (this build is older than the server's)";
             if (boot.MaintenancePanel.activeSelf) return "maintenance message: " + boot.MaintenanceMessage.text;
             var connection = UnityEngine.Object.FindObjectOfType<ConnectionManager>();
-            if (connection != null && connection.IsOpen) return "connection dialog with retry";
+            if (connection != null && Host.Get<GameObject>(connection, "_panel").activeSelf) return "connection dialog with retry";
             return null;
         }
     }

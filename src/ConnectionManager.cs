@@ -16,8 +16,6 @@ namespace GARRETRA
 
         public UnityAction OnRetry;
 
-        public bool IsOpen { get { return _panel.activeSelf; } }
-
         private void Awake()
         {
             _panel.SetActive(false);

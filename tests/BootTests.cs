@@ -76,11 +76,12 @@ namespace Tests
             GameServer.Online = false;
             BootScene.Build();
             var connection = Singleton<UIGeneral>.Instance.Connection;
-            Assert.True(Engine.RunUntil(() => connection.IsOpen, 2f));
+            var dialog = Host.Get<GameObject>(connection, "_panel");
+            Assert.True(Engine.RunUntil(() => dialog.activeSelf, 2f));
 
             GameServer.Online = true;
             Host.Tap(Host.Get<Button>(connection, "_retryBtn"));
-            Assert.False(connection.IsOpen);
+            Assert.False(dialog.activeSelf);
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 5f));
         }
 

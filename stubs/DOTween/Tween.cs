@@ -85,7 +85,7 @@ namespace DG.Tweening
             _setter = setter;
         }
 
-        protected override void Apply(float t) { _setter(Mathf.LerpUnclamped(_from, _to, t)); }
+        protected override void Apply(float t) { _setter(_from + (_to - _from) * t); }
     }
 
     public static class TweenSettingsExtensions

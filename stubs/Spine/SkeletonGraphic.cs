@@ -26,9 +26,6 @@ namespace Spine
 
         internal AnimationState() { Engine.Ticked += (dt, unscaled) => Update(dt); }
 
-        /// <summary>The animation each track plays now.</summary>
-        public string Current(int trackIndex) { return _current.TryGetValue(trackIndex, out var e) ? e.Name : null; }
-
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
             var entry = new TrackEntry { Name = animationName, Loop = loop };

@@ -17,7 +17,6 @@ namespace UnityEngine
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
-        public void Apply() { }
     }
 
     public class Sprite : Object
@@ -97,30 +96,22 @@ namespace UnityEngine
             return op;
         }
 
-        public static void UnloadAsset(Object asset) { }
     }
 
     public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeReference : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     public class PropertyAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class MinAttribute : PropertyAttribute { public MinAttribute(float min) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class ContextMenuItemAttribute : PropertyAttribute { public ContextMenuItemAttribute(string name, string function) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } public RequireComponent(Type type, Type type2) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class ColorUsageAttribute : PropertyAttribute { public ColorUsageAttribute(bool showAlpha) { } }
 
     /// <summary>Keeps its parameters and the state that Play or SetTrigger asked for; nothing is animated.</summary>
     public class Animator : Behaviour
@@ -134,15 +125,11 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { _parameters[name] = value; }
         public bool GetBool(string name) { return _parameters.TryGetValue(name, out var v) && v is bool b && b; }
         public void SetInteger(string name, int value) { _parameters[name] = value; }
-        public int GetInteger(string name) { return _parameters.TryGetValue(name, out var v) && v is int i ? i : 0; }
         public void SetFloat(string name, float value) { _parameters[name] = value; }
         public float GetFloat(string name) { return _parameters.TryGetValue(name, out var v) && v is float f ? f : 0f; }
         public void SetTrigger(string name) { _parameters[name] = true; CurrentState = name; }
-        public void ResetTrigger(string name) { _parameters.Remove(name); }
-        public bool IsTriggerSet(string name) { return _parameters.TryGetValue(name, out var v) && v is bool b && b; }
         public void Play(string stateName) { CurrentState = stateName; }
         public void Play(string stateName, int layer, float normalizedTime = 0f) { CurrentState = stateName; }
-        public void Rebind() { _parameters.Clear(); }
     }
 
     public class RuntimeAnimatorController : Object { }
@@ -156,7 +143,6 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool playOnAwake { get; set; }
@@ -177,8 +163,6 @@ namespace UnityEngine
         }
 
         public void Play() { _startedAt = Time.unscaledTime; _paused = false; }
-        public void PlayDelayed(float delay) { _startedAt = Time.unscaledTime + delay; _paused = false; }
-        public void PlayOneShot(AudioClip c, float volumeScale = 1f) { }
         public void Stop() { _startedAt = -1f; _paused = false; }
         public void Pause() { if (_startedAt >= 0 && !_paused) { _paused = true; _pausedAt = Time.unscaledTime; } }
 
@@ -196,18 +180,13 @@ namespace UnityEngine
         public static float volume { get; set; } = 1f;
     }
 
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public class Camera : Behaviour
     {
         public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")); } }
         public float orthographicSize { get; set; } = 5f;
         public bool orthographic { get; set; } = true;
         public float aspect { get { return (float)Screen.width / Screen.height; } }
-        public Color backgroundColor { get; set; }
-        public CameraClearFlags clearFlags { get; set; }
         public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
 
         /// <summary>An orthographic camera: world units map to pixels through orthographicSize.</summary>
         public Vector3 ScreenToWorldPoint(Vector3 p)
@@ -225,7 +204,6 @@ namespace UnityEngine
         }
 
         public Vector3 ViewportToWorldPoint(Vector3 p) { return ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z)); }
-        public Vector3 WorldToViewportPoint(Vector3 p) { var s = WorldToScreenPoint(p); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
     }
 
     public class Renderer : Component
@@ -245,7 +223,6 @@ namespace UnityEngine
         public Sprite sprite { get { return _sprite; } set { _sprite = value; } }
         public Color color { get { return _color; } set { _color = value; } }
         public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 }
 
@@ -258,8 +235,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(int handle, string name) { this.handle = handle; this.name = name; }
         public int handle { get; }
         public string name { get; }
-        public int buildIndex { get { return -1; } }
-        public bool isLoaded { get { return handle != 0; } }
         public bool IsValid() { return handle != 0; }
         public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
         public static bool operator !=(Scene a, Scene b) { return a.handle != b.handle; }
@@ -277,13 +252,10 @@ namespace UnityEngine.SceneManagement
         private static readonly List<KeyValuePair<string, AsyncOperation>> _pending = new List<KeyValuePair<string, AsyncOperation>>();
 
         public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityEngine.Events.UnityAction<Scene> sceneUnloaded;
-        public static event UnityEngine.Events.UnityAction<Scene, Scene> activeSceneChanged;
 
         /// <summary>The scenes loaded since the engine's reset, in order.</summary>
         public static readonly List<string> LoadedScenes = new List<string>();
 
-        public static int sceneCount { get { return 1; } }
 
         public static Scene GetActiveScene() { return Engine.SceneOf(Engine.ActiveSceneHandle); }
 
@@ -307,7 +279,6 @@ namespace UnityEngine.SceneManagement
         {
             foreach (var p in _pending.ToArray())
             {
-                if (p.Value != null && !p.Value.allowSceneActivation) { p.Value._progress = 0.9f; continue; }
                 _pending.Remove(p);
                 Load(p.Key);
                 p.Value?.Complete();
@@ -318,11 +289,8 @@ namespace UnityEngine.SceneManagement
         {
             var old = GetActiveScene();
             Engine.EndSceneObjects();
-            sceneUnloaded?.Invoke(old);
             Engine.ActiveSceneHandle = Engine.NewScene(sceneName);
-            Time.LevelLoaded();
             LoadedScenes.Add(sceneName);
-            activeSceneChanged?.Invoke(old, GetActiveScene());
             sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
         }
 
@@ -331,8 +299,6 @@ namespace UnityEngine.SceneManagement
             _pending.Clear();
             LoadedScenes.Clear();
             sceneLoaded = null;
-            sceneUnloaded = null;
-            activeSceneChanged = null;
         }
     }
 }

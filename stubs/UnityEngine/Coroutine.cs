@@ -38,7 +38,7 @@ namespace UnityEngine
                 case null: return false;
                 case WaitForEndOfFrame _: return !endOfFrame;
                 case WaitForSeconds _: return Time.time + 1e-6f < _waitUntil;
-                case WaitForSecondsRealtime _: return Time.realtimeSinceStartup + 1e-6f < _waitUntil;
+                case WaitForSecondsRealtime _: return Time.unscaledTime + 1e-6f < _waitUntil;
                 case CustomYieldInstruction c: return c.keepWaiting;
                 case Coroutine co: return !co.IsDone;
                 case AsyncOperation ao: return !ao.isDone;
@@ -68,7 +68,7 @@ namespace UnityEngine
                 if (current is IEnumerator nested) { _stack.Push(nested); continue; }
                 _waitingOn = current ?? new NextFrame { Frame = Time.frameCount };
                 if (current is WaitForSeconds w) _waitUntil = Time.time + w.Seconds;
-                if (current is WaitForSecondsRealtime r) _waitUntil = Time.realtimeSinceStartup + r.waitTime;
+                if (current is WaitForSecondsRealtime r) _waitUntil = Time.unscaledTime + r.waitTime;
                 if (!Waiting(false)) { if (current is CustomYieldInstruction || current is Coroutine || current is AsyncOperation) continue; }
                 return;
             }
@@ -122,7 +122,6 @@ namespace UnityEngine
 
         public bool isDone { get { return _isDone; } }
         public float progress { get { return _isDone ? 1f : _progress; } }
-        public bool allowSceneActivation { get; set; } = true;
         public int priority { get; set; }
         public event Action<AsyncOperation> completed;
 
@@ -139,19 +138,14 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - _levelLoadTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get { return time; } }
         public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        private static float _levelLoadTime;
 
         internal static void ResetForHost()
         {
-            deltaTime = unscaledDeltaTime = time = unscaledTime = _levelLoadTime = 0;
+            deltaTime = unscaledDeltaTime = time = unscaledTime = 0;
             frameCount = 0;
             timeScale = 1f;
         }
@@ -165,6 +159,5 @@ namespace UnityEngine
             frameCount++;
         }
 
-        internal static void LevelLoaded() { _levelLoadTime = time; }
     }
 }

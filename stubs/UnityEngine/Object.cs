@@ -20,10 +20,6 @@ namespace UnityEngine
             set { _name = value; }
         }
 
-        public HideFlags hideFlags { get; set; }
-
-        public int GetInstanceID() { return _id; }
-
         public override string ToString() { return _name + " (" + GetType().Name + ")"; }
 
         internal static bool IsNull(Object o) { return ReferenceEquals(o, null) || o._destroyed; }
@@ -80,22 +76,7 @@ namespace UnityEngine
         }
     }
 
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52, HideAndDontSave = 61 }
-
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            var so = (ScriptableObject)Activator.CreateInstance(type, true);
-            so.name = "";
-            Engine.CallMessage(so, "Awake");
-            Engine.CallMessage(so, "OnEnable");
-            return so;
-        }
-    }
+    public class ScriptableObject : Object { }
 
     /// <summary>
     /// Instantiate: clones a GameObject tree (or an asset) and copies the fields that Unity
@@ -164,7 +145,7 @@ namespace UnityEngine
             if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute))) return false;
             // The stand-in's own components keep their state in plain fields: all of them are copied.
             bool engineType = f.DeclaringType.Assembly == typeof(Object).Assembly;
-            if (!f.IsPublic && !engineType && !f.IsDefined(typeof(SerializeField)) && !f.IsDefined(typeof(SerializeReference))) return false;
+            if (!f.IsPublic && !engineType && !f.IsDefined(typeof(SerializeField))) return false;
             return IsSerializableType(f.FieldType);
         }
 
@@ -199,7 +180,7 @@ namespace UnityEngine
             if (value == null) return null;
             if (value is Object o) return map.TryGetValue(o, out var mapped) ? mapped : o;
             if (value is string || value.GetType().IsValueType) return value;
-            if (value is UnityEngine.Events.UnityEventBase ev) return ev.CloneForInstantiate(x => map.TryGetValue(x, out var m) ? m : x);
+            if (value is UnityEngine.Events.UnityEventBase ev) return ev.CloneForInstantiate();
             if (value is Array arr)
             {
                 var et = arr.GetType().GetElementType();

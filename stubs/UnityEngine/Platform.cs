@@ -7,23 +7,14 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
     public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
 
     public static class Application
     {
         /// <summary>The version the host part builds the player as.</summary>
         public static string version { get; set; }
-        public static string identifier { get { return "com.example.storyapp"; } }
-        public static string productName { get { return "Program"; } }
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static bool isPlaying { get { return true; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static bool runInBackground { get; set; }
 
         /// <summary>GAME_DATA_DIR when set, else a folder under the system temp folder.</summary>
         public static string persistentDataPath
@@ -37,9 +28,6 @@ namespace UnityEngine
             }
         }
 
-        public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "cache"); } }
-        public static string dataPath { get { return persistentDataPath; } }
-        public static string streamingAssetsPath { get { return Path.Combine(persistentDataPath, "StreamingAssets"); } }
 
         /// <summary>Set once Quit is called; the host part ends its run there.</summary>
         public static bool QuitRequested { get; private set; }
@@ -68,38 +56,24 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
-        public static bool fullScreen { get; set; } = true;
-        public static float dpi { get; set; } = 320f;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static int sleepTimeout { get; set; }
-        public static bool autorotateToPortrait { get; set; }
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; } = true;
-        public static bool autorotateToLandscapeRight { get; set; } = true;
 
         public static void SetResolution(int w, int h, bool full)
         {
             width = w;
             height = h;
-            fullScreen = full;
         }
     }
-
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
     public static class SystemInfo
     {
         public static string operatingSystem { get; set; } = "Android OS 9 / API-28 (PPR1.180610.011/G960FXXU2CRLI)";
         public static int systemMemorySize { get; set; } = 3072;
-        public static string deviceUniqueIdentifier { get; set; } = "0123456789abcdef";
-        public static string deviceModel { get; set; } = "Example Phone";
-        public static string deviceName { get; set; } = "Example Phone";
     }
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
-
         private static void Write(string level, object message)
         {
             var line = level + ": " + message;
@@ -117,10 +91,6 @@ namespace UnityEngine
         public static void LogError(object message, Object context) { Write("Error", message); }
         public static void LogErrorFormat(string format, params object[] args) { Write("Error", string.Format(format, args)); }
         public static void LogException(Exception e) { Write("Exception", e); }
-        public static void Assert(bool condition, object message = null) { if (!condition) Write("Assert", message); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
-        public static void Break() { }
     }
 
     public static class Gizmos
@@ -128,8 +98,6 @@ namespace UnityEngine
         public static Color color { get; set; }
         public static void DrawIcon(Vector3 center, string name) { }
         public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 
     /// <summary>
@@ -194,9 +162,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -209,12 +175,9 @@ namespace UnityEngine
         private static readonly List<Touch> _touches = new List<Touch>();
 
         public static Vector3 mousePosition { get; set; }
-        public static bool multiTouchEnabled { get; set; }
         public static int touchCount { get { return _touches.Count; } }
         public static Touch GetTouch(int index) { return _touches[index]; }
         public static Touch[] touches { get { return _touches.ToArray(); } }
-        public static bool anyKeyDown { get { return _down.Count > 0; } }
-        public static bool anyKey { get { return _held.Count > 0; } }
 
         /// <summary>Host part: the key (or mouse button) goes down for the next frame.</summary>
         public static void Press(KeyCode key) { _down.Add(key); _held.Add(key); }
@@ -231,7 +194,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return _down.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButton(int button) { return _held.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return _up.Contains(KeyCode.Mouse0 + button); }
-        public static float GetAxis(string axis) { return 0f; }
 
         internal static void EndFrame()
         {

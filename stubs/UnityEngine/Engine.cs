@@ -26,13 +26,10 @@ namespace UnityEngine
         internal static int ActiveSceneHandle = 1;
 
         /// <summary>Ticked once a frame after Update, for the library stand-ins that run on the frame clock (tweens, animation).</summary>
-        public static event Action<float, float> Ticked;
+        internal static event Action<float, float> Ticked;
 
         /// <summary>Counts the resets, so the library stand-ins know when their world has ended.</summary>
         internal static int World;
-
-        /// <summary>The messages Debug wrote since the last Reset, for the host to read.</summary>
-        public static readonly List<string> Log = new List<string>();
 
         static Engine() { Reset(); }
 
@@ -44,7 +41,6 @@ namespace UnityEngine
             _sceneNames.Clear();
             Ticked = null;
             World++;
-            Log.Clear();
             SceneManager.ResetForHost();
             _sceneNames[DontDestroyScene] = "DontDestroyOnLoad";
             ActiveSceneHandle = NewScene(firstScene);

@@ -77,7 +77,6 @@ namespace UnityEngine
         private static void Write(string level, object message)
         {
             var line = level + ": " + message;
-            Engine.Log.Add(line);
             if (Environment.GetEnvironmentVariable("GAME_LOG") == "1") Console.Error.WriteLine(line);
         }
 

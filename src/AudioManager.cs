@@ -55,12 +55,13 @@ namespace GARRETRA
 
         /// <summary>
         /// With restart the clip stops where it still plays before it starts again; without, the
-        /// two play over each other.
+        /// two play over each other. Returns the source that plays it (muted while effects are
+        /// off), so its clip's length can be waited for.
         /// </summary>
-        public void PlaySFX(AudioDetail audio, bool restart = true)
+        public AudioSource PlaySFX(AudioDetail audio, bool restart = true)
         {
-            if (!OnSFX || audio == null || audio.Clip == null)
-                return;
+            if (audio == null || audio.Clip == null)
+                return null;
 
             if (restart)
             {
@@ -78,7 +79,18 @@ namespace GARRETRA
             source.clip = audio.Clip;
             source.volume = audio.Volume;
             source.loop = audio.Loop;
+            source.mute = !OnSFX;
             source.Play();
+            return source;
+        }
+
+        public void StopSFX(AudioDetail audio)
+        {
+            if (audio == null)
+                return;
+
+            foreach (var source in _sfxSources.FindAll(s => s.clip == audio.Clip))
+                source.Stop();
         }
 
         public void StopAll()

@@ -20,6 +20,8 @@ namespace DG.Tweening
         private readonly float _duration;
         private float _elapsed;
         internal TweenCallback _onComplete;
+        internal TweenCallback _onStart;
+        private bool _started;
         internal bool _ignoreTimeScale;
 
         public bool active { get; private set; } = true;
@@ -43,6 +45,7 @@ namespace DG.Tweening
             foreach (var tween in _running.ToArray())
             {
                 if (!tween.active) continue;
+                if (!tween._started) { tween._started = true; tween._onStart?.Invoke(); }
                 tween._elapsed += tween._ignoreTimeScale ? unscaledDeltaTime : deltaTime;
                 float t = tween._duration <= 0 ? 1f : Mathf.Clamp01(tween._elapsed / tween._duration);
                 tween.Apply(t);
@@ -94,6 +97,40 @@ namespace DG.Tweening
         {
             t._onComplete = action;
             return t;
+        }
+
+        /// <summary>Fires on the tween's first step.</summary>
+        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
+        {
+            t._onStart = action;
+            return t;
+        }
+
+        /// <summary>A tween here always ends itself once complete, which is what auto-kill asks.</summary>
+        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween { return t; }
+    }
+
+    public static class ShortcutExtensions
+    {
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
+        {
+            return new FloatTweener(target.localPosition.x, endValue, duration, v => { var p = target.localPosition; target.localPosition = new Vector3(v, p.y, p.z); });
+        }
+
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration)
+        {
+            return new FloatTweener(target.position.y, endValue, duration, v => { var p = target.position; target.position = new Vector3(p.x, v, p.z); });
+        }
+
+        /// <summary>Moves to the end value in the given number of jumps, each rising jumpPower above the straight line.</summary>
+        public static Tweener DOLocalJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration)
+        {
+            Vector3 from = target.localPosition;
+            return new FloatTweener(0f, 1f, duration, t =>
+            {
+                float hop = Mathf.Repeat(t * numJumps, 1f);
+                target.localPosition = Vector3.Lerp(from, endValue, t) + Vector3.up * (t >= 1f ? 0f : jumpPower * 4f * hop * (1f - hop));
+            });
         }
     }
 

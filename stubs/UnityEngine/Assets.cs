@@ -130,6 +130,15 @@ namespace UnityEngine
         public void SetTrigger(string name) { _parameters[name] = true; CurrentState = name; }
         public void Play(string stateName) { CurrentState = stateName; }
         public void Play(string stateName, int layer, float normalizedTime = 0f) { CurrentState = stateName; }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(CurrentState); }
+    }
+
+    /// <summary>The state the Animator was asked for, by name.</summary>
+    public struct AnimatorStateInfo
+    {
+        private readonly string _name;
+        internal AnimatorStateInfo(string name) { _name = name; }
+        public bool IsName(string name) { return _name == name; }
     }
 
     public class RuntimeAnimatorController : Object { }

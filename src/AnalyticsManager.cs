@@ -23,6 +23,11 @@ namespace GARRETRA
             LogEvent("play_minigame_grinding", miniGameId);
         }
 
+        public void PlayComic(string comicName)
+        {
+            LogEvent("play_comic", comicName);
+        }
+
         public void AfterEpisode(string nextContent)
         {
             LogEvent("after_episode", nextContent);

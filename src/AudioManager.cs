@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using com.kleberswf.lib.core;
 using UnityEngine;
@@ -91,6 +92,43 @@ namespace GARRETRA
 
             foreach (var source in _sfxSources.FindAll(s => s.clip == audio.Clip))
                 source.Stop();
+        }
+
+        /// <summary>
+        /// Plays the effect as if it had started startTime seconds ago.
+        /// </summary>
+        public AudioSource PlaySFXAtSpesificTime(AudioDetail audio, float startTime)
+        {
+            AudioSource source = PlaySFX(audio);
+            if (source != null)
+                source.time = startTime;
+            return source;
+        }
+
+        public void PlaySFXAtSpesificTime(AudioSource source, AudioDetail audio, float startTime)
+        {
+            source.clip = audio.Clip;
+            source.Play();
+            source.time = startTime;
+        }
+
+        /// <summary>
+        /// Moves the source's volume from one value to another over the duration.
+        /// </summary>
+        public void FadeSFX(AudioSource source, float from, float to, float duration)
+        {
+            StartCoroutine(Fade(source, from, to, duration));
+        }
+
+        private IEnumerator Fade(AudioSource source, float from, float to, float duration)
+        {
+            for (float time = 0; time < duration; time += Time.deltaTime)
+            {
+                source.volume = Mathf.Lerp(from, to, time / duration);
+                yield return null;
+            }
+
+            source.volume = to;
         }
 
         public void StopAll()

@@ -11,11 +11,13 @@ namespace GARRETRA
     {
         [SerializeField] private string _id;
         [SerializeField] private string _title;
+        [SerializeField] private string _arcId;
         [SerializeField] private bool _online;
         [SerializeField] private string[] _sceneNames = new string[0];
 
         public string Id { get { return _id; } set { _id = value; } }
         public string Title { get { return _title; } set { _title = value; } }
+        public string ArcId { get { return _arcId; } set { _arcId = value; } }
 
         /// <summary>
         /// Online episodes are downloaded before they are played.

@@ -27,7 +27,7 @@ namespace GARRETRA.AssetBundleSystem
             _loaded.Remove(miniGame.AssetBundleNameForLevelConfiguration.Name);
         }
 
-        public void LoadEpisode(EpisodeData episode, bool loadBg, bool loadBgm)
+        public void LoadEpisode(EpisodeData episode, bool loadBg = false, bool loadBgm = false)
         {
             _queue.Add("episodes/" + episode.Id.ToLower());
             if (loadBg)

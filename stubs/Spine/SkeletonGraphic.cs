@@ -9,7 +9,8 @@ namespace Spine
         public string Name { get; internal set; }
         public bool Loop { get; internal set; }
         internal float Delay;
-        internal float Elapsed;
+        public float TrackTime { get; set; }
+        public float AnimationEnd { get { return AnimationState.Durations.TryGetValue(Name, out var d) ? d : 1f; } }
     }
 
     /// <summary>
@@ -24,7 +25,21 @@ namespace Spine
         /// <summary>Host part: the length of each animation of the skeleton, by name.</summary>
         public static readonly Dictionary<string, float> Durations = new Dictionary<string, float>();
 
-        internal AnimationState() { Engine.Ticked += (dt, unscaled) => Update(dt); }
+        internal float TimeScale = 1f;
+
+        internal AnimationState() { Engine.Ticked += (dt, unscaled) => Update(dt * TimeScale); }
+
+        /// <summary>The entry playing on the track; a finished animation stays there until the track is cleared.</summary>
+        public TrackEntry GetCurrent(int trackIndex)
+        {
+            return _current.TryGetValue(trackIndex, out var entry) ? entry : null;
+        }
+
+        public void ClearTrack(int trackIndex)
+        {
+            _current.Remove(trackIndex);
+            _queued.Remove(trackIndex);
+        }
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
@@ -48,13 +63,13 @@ namespace Spine
             foreach (var track in new List<int>(_current.Keys))
             {
                 var entry = _current[track];
-                entry.Elapsed += deltaTime;
+                entry.TrackTime += deltaTime;
                 if (!_queued.TryGetValue(track, out var queue) || queue.Count == 0) continue;
                 var next = queue.Peek();
-                float length = Durations.TryGetValue(entry.Name, out var d) ? d : 1f;
+                float length = entry.AnimationEnd;
                 // A queued animation with a delay of 0 or less starts when the current one ends.
                 float startAt = next.Delay > 0 ? next.Delay : length;
-                if (entry.Elapsed >= startAt) _current[track] = queue.Dequeue();
+                if (entry.TrackTime >= startAt) _current[track] = queue.Dequeue();
             }
         }
     }
@@ -66,5 +81,6 @@ namespace Spine.Unity
     {
         private Spine.AnimationState _state;
         public Spine.AnimationState AnimationState { get { return _state ?? (_state = new Spine.AnimationState()); } }
+        public float timeScale { get { return AnimationState.TimeScale; } set { AnimationState.TimeScale = value; } }
     }
 }

@@ -113,10 +113,15 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } public RequireComponent(Type type, Type type2) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 
-    /// <summary>Keeps its parameters and the state that Play or SetTrigger asked for; nothing is animated.</summary>
+    /// <summary>
+    /// Keeps its parameters and the state that Play or SetTrigger asked for; nothing is animated.
+    /// The state's time runs on the scaled frame clock over the length of the controller's clip
+    /// of the state's name (or its only clip; a state without a clip lasts 1 s).
+    /// </summary>
     public class Animator : Behaviour
     {
         private readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
+        private float _stateStartedAt;
 
         public float speed { get; set; } = 1f;
         public string CurrentState { get; private set; } = "";
@@ -127,21 +132,52 @@ namespace UnityEngine
         public void SetInteger(string name, int value) { _parameters[name] = value; }
         public void SetFloat(string name, float value) { _parameters[name] = value; }
         public float GetFloat(string name) { return _parameters.TryGetValue(name, out var v) && v is float f ? f : 0f; }
-        public void SetTrigger(string name) { _parameters[name] = true; CurrentState = name; }
-        public void Play(string stateName) { CurrentState = stateName; }
-        public void Play(string stateName, int layer, float normalizedTime = 0f) { CurrentState = stateName; }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(CurrentState); }
+        public void SetTrigger(string name) { _parameters[name] = true; Play(name); }
+        public void Play(string stateName) { Play(stateName, 0); }
+
+        public void Play(string stateName, int layer, float normalizedTime = 0f)
+        {
+            CurrentState = stateName;
+            _stateStartedAt = Time.time - normalizedTime * StateLength() / speed;
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            return new AnimatorStateInfo(CurrentState, (Time.time - _stateStartedAt) * speed / StateLength());
+        }
+
+        private float StateLength()
+        {
+            var clips = runtimeAnimatorController?.animationClips ?? new AnimationClip[0];
+            var clip = clips.Length == 1 ? clips[0] : Array.Find(clips, c => c.name == CurrentState);
+            return clip != null && clip.length > 0 ? clip.length : 1f;
+        }
     }
 
-    /// <summary>The state the Animator was asked for, by name.</summary>
+    /// <summary>The state the Animator was asked for, by name, and how far it has played.</summary>
     public struct AnimatorStateInfo
     {
         private readonly string _name;
-        internal AnimatorStateInfo(string name) { _name = name; }
+        internal AnimatorStateInfo(string name, float normalizedTime) { _name = name; this.normalizedTime = normalizedTime; }
         public bool IsName(string name) { return _name == name; }
+        public float normalizedTime { get; }
     }
 
-    public class RuntimeAnimatorController : Object { }
+    public class RuntimeAnimatorController : Object { public AnimationClip[] animationClips { get; set; } = new AnimationClip[0]; }
+
+    public class AnimationClip : Object
+    {
+        public float length { get; set; } = 1f;
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+    }
+
+    /// <summary>A clip's event: at <c>time</c> seconds the engine calls <c>functionName</c> on the animator's object.</summary>
+    public class AnimationEvent
+    {
+        public string functionName { get; set; }
+        public int intParameter { get; set; }
+        public float time { get; set; }
+    }
 
     /// <summary>Keeps its clip and plays for the clip's length on the frame clock; nothing is heard.</summary>
     public class AudioSource : Behaviour

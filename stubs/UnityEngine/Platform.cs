@@ -66,6 +66,11 @@ namespace UnityEngine
         }
     }
 
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+    }
+
     public static class SystemInfo
     {
         public static string operatingSystem { get; set; } = "Android OS 9 / API-28 (PPR1.180610.011/G960FXXU2CRLI)";

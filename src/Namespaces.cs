@@ -1,3 +1,5 @@
 // Namespaces that usings in src name and that hold nothing yet.
 namespace GARRETRA.Data.UI { }
 namespace GARRETRA.MiniGame.ScoringSystem { }
+namespace GARRETRA.Core.DataStore { }
+namespace com.kleberswf.lib.ui { }

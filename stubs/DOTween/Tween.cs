@@ -91,6 +91,44 @@ namespace DG.Tweening
         protected override void Apply(float t) { _setter(_from + (_to - _from) * t); }
     }
 
+    /// <summary>
+    /// A punch: shakes away from the start value along the punch, vibrato times, fading to rest at
+    /// the start value.
+    /// </summary>
+    internal sealed class PunchTweener : Tweener
+    {
+        private readonly Vector3 _start;
+        private readonly Vector3 _punch;
+        private readonly int _vibrato;
+        private readonly Action<Vector3> _setter;
+
+        public PunchTweener(Vector3 start, Vector3 punch, float duration, int vibrato, Action<Vector3> setter) : base(duration)
+        {
+            _start = start;
+            _punch = punch;
+            _vibrato = Mathf.Max(1, vibrato);
+            _setter = setter;
+        }
+
+        protected override void Apply(float t)
+        {
+            _setter(t >= 1f ? _start : _start + _punch * (Mathf.Sin(t * Mathf.PI * _vibrato) * (1f - t)));
+        }
+    }
+
+    public static class ShortcutExtensions
+    {
+        public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
+        {
+            return new PunchTweener(target.localScale, punch, duration, vibrato, v => target.localScale = v);
+        }
+
+        public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f, bool snapping = false)
+        {
+            return new PunchTweener(target.localPosition, punch, duration, vibrato, v => target.localPosition = v);
+        }
+    }
+
     public static class TweenSettingsExtensions
     {
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween

@@ -195,9 +195,19 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
         public static bool GetKey(KeyCode key) { return _held.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
+        public static bool GetKeyDown(string name) { return GetKeyDown(KeyOf(name)); }
+        public static bool GetKeyUp(string name) { return GetKeyUp(KeyOf(name)); }
         public static bool GetMouseButtonDown(int button) { return _down.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButton(int button) { return _held.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return _up.Contains(KeyCode.Mouse0 + button); }
+
+        /// <summary>The engine's names of the keys src names: "left", "right".</summary>
+        private static KeyCode KeyOf(string name)
+        {
+            if (name == "left") return KeyCode.LeftArrow;
+            if (name == "right") return KeyCode.RightArrow;
+            throw new ArgumentException("Input Key named: " + name + " is unknown");
+        }
 
         internal static void EndFrame()
         {

@@ -131,15 +131,6 @@ namespace GARRETRA
             source.volume = to;
         }
 
-        public void StopSFX(AudioDetail audio)
-        {
-            if (audio == null)
-                return;
-
-            foreach (var source in _sfxSources.FindAll(s => s.clip == audio.Clip))
-                source.Stop();
-        }
-
         public void StopAll()
         {
             _bgmSource.Stop();

@@ -91,44 +91,6 @@ namespace DG.Tweening
         protected override void Apply(float t) { _setter(_from + (_to - _from) * t); }
     }
 
-    /// <summary>
-    /// A punch: shakes away from the start value along the punch, vibrato times, fading to rest at
-    /// the start value.
-    /// </summary>
-    internal sealed class PunchTweener : Tweener
-    {
-        private readonly Vector3 _start;
-        private readonly Vector3 _punch;
-        private readonly int _vibrato;
-        private readonly Action<Vector3> _setter;
-
-        public PunchTweener(Vector3 start, Vector3 punch, float duration, int vibrato, Action<Vector3> setter) : base(duration)
-        {
-            _start = start;
-            _punch = punch;
-            _vibrato = Mathf.Max(1, vibrato);
-            _setter = setter;
-        }
-
-        protected override void Apply(float t)
-        {
-            _setter(t >= 1f ? _start : _start + _punch * (Mathf.Sin(t * Mathf.PI * _vibrato) * (1f - t)));
-        }
-    }
-
-    public static class ShortcutExtensions
-    {
-        public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
-        {
-            return new PunchTweener(target.localScale, punch, duration, vibrato, v => target.localScale = v);
-        }
-
-        public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f, bool snapping = false)
-        {
-            return new PunchTweener(target.localPosition, punch, duration, vibrato, v => target.localPosition = v);
-        }
-    }
-
     public static class TweenSettingsExtensions
     {
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
@@ -150,6 +112,24 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
+        /// <summary>Shakes along the punch, vibrato times, fading back to rest where it started.</summary>
+        public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
+        {
+            Vector3 from = target.localScale;
+            return new FloatTweener(0f, 1f, duration, t => target.localScale = from + Punch(punch, vibrato, t));
+        }
+
+        public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f, bool snapping = false)
+        {
+            Vector3 from = target.localPosition;
+            return new FloatTweener(0f, 1f, duration, t => target.localPosition = from + Punch(punch, vibrato, t));
+        }
+
+        private static Vector3 Punch(Vector3 punch, int vibrato, float t)
+        {
+            return t >= 1f ? Vector3.zero : punch * (Mathf.Sin(t * Mathf.PI * Mathf.Max(1, vibrato)) * (1f - t));
+        }
+
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         {
             return new FloatTweener(target.localPosition.x, endValue, duration, v => { var p = target.localPosition; target.localPosition = new Vector3(v, p.y, p.z); });

@@ -3,3 +3,5 @@ namespace GARRETRA.Data.UI { }
 namespace GARRETRA.MiniGame.ScoringSystem { }
 namespace GARRETRA.Core.DataStore { }
 namespace com.kleberswf.lib.ui { }
+namespace GARRETRA.Repository { }
+namespace GARRETRA.Script.Core { }

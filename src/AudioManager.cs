@@ -131,16 +131,6 @@ namespace GARRETRA
             source.volume = to;
         }
 
-        /// <summary>
-        /// Stops the effects that play this clip.
-        /// </summary>
-        public void StopSFX(AudioDetail audio)
-        {
-            foreach (var source in _sfxSources)
-                if (source.clip == audio.Clip)
-                    source.Stop();
-        }
-
         public void StopAllSFX()
         {
             foreach (var source in _sfxSources)
@@ -148,22 +138,11 @@ namespace GARRETRA
         }
 
         /// <summary>
-        /// Brings the music's volume to the given one over the duration, in real time.
+        /// Brings the music's volume to the given one over the duration.
         /// </summary>
         public void FadeBGM(float volume, float duration)
         {
-            StartCoroutine(DoFadeBGM(volume, duration));
-        }
-
-        private IEnumerator DoFadeBGM(float volume, float duration)
-        {
-            float from = _bgmSource.volume;
-            for (float t = 0f; t < duration; t += Time.unscaledDeltaTime)
-            {
-                _bgmSource.volume = Mathf.Lerp(from, volume, t / duration);
-                yield return null;
-            }
-            _bgmSource.volume = volume;
+            StartCoroutine(Fade(_bgmSource, _bgmSource.volume, volume, duration));
         }
 
         public void StopAll()

@@ -335,7 +335,7 @@ namespace GARRETRA.Comic
                                 }
                                 else
                                 {
-                                    StopAudio(animationEvent.intParameter);
+                                    StopAudio(fadeData.AudioIndex);
                                 }
                             }
                         }

@@ -182,7 +182,7 @@ namespace UnityEngine
     /// <summary>Keeps its clip and plays for the clip's length on the frame clock; nothing is heard.</summary>
     public class AudioSource : Behaviour
     {
-        private float _startedAt = -1f;
+        private float _startedAt = float.NaN;
         private bool _paused;
         private float _pausedAt;
 
@@ -196,20 +196,20 @@ namespace UnityEngine
         {
             get
             {
-                if (_startedAt < 0 || _paused || clip == null) return false;
+                if (float.IsNaN(_startedAt) || _paused || clip == null) return false;
                 return loop || Time.unscaledTime - _startedAt < clip.length;
             }
         }
 
         public float time
         {
-            get { return _startedAt < 0 ? 0 : (_paused ? _pausedAt : Time.unscaledTime) - _startedAt; }
+            get { return float.IsNaN(_startedAt) ? 0 : (_paused ? _pausedAt : Time.unscaledTime) - _startedAt; }
             set { _startedAt = Time.unscaledTime - value; }
         }
 
         public void Play() { _startedAt = Time.unscaledTime; _paused = false; }
-        public void Stop() { _startedAt = -1f; _paused = false; }
-        public void Pause() { if (_startedAt >= 0 && !_paused) { _paused = true; _pausedAt = Time.unscaledTime; } }
+        public void Stop() { _startedAt = float.NaN; _paused = false; }
+        public void Pause() { if (!float.IsNaN(_startedAt) && !_paused) { _paused = true; _pausedAt = Time.unscaledTime; } }
 
         public void UnPause()
         {

@@ -179,6 +179,9 @@ namespace UnityEngine
         public float time { get; set; }
     }
 
+    /// <summary>The legacy animation component; src only holds a reference to it.</summary>
+    public class Animation : Behaviour { }
+
     /// <summary>Keeps its clip and plays for the clip's length on the frame clock; nothing is heard.</summary>
     public class AudioSource : Behaviour
     {

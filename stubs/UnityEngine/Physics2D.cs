@@ -24,6 +24,18 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>A circle of the given radius around the offset, scaled with its transform's x.</summary>
+    public class CircleCollider2D : Collider2D
+    {
+        public float radius { get; set; } = 0.5f;
+
+        internal override bool OverlapPoint(Vector2 point)
+        {
+            Vector2 center = transform.TransformPoint(offset);
+            return Vector2.Distance(point, center) <= Mathf.Abs(radius * transform.lossyScale.x);
+        }
+    }
+
     /// <summary>Keeps the velocity it is given; nothing moves it.</summary>
     public class Rigidbody2D : Component
     {

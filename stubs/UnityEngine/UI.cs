@@ -197,6 +197,14 @@ namespace UnityEngine.UI
 
     public class Mask : UIBehaviour { }
 
+    /// <summary>Keeps its mode and ratio; no layout is computed.</summary>
+    public class AspectRatioFitter : UIBehaviour
+    {
+        public enum AspectMode { None, WidthControlsHeight, HeightControlsWidth, FitInParent, EnvelopeParent }
+        public AspectMode aspectMode { get; set; }
+        public float aspectRatio { get; set; } = 1f;
+    }
+
     public class CanvasScaler : UIBehaviour
     {
         public float matchWidthOrHeight { get; set; }

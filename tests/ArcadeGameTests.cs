@@ -10,7 +10,7 @@ namespace Tests
         public void ButtonMashingTappingPastTheAIRivalScoresTheTimeLeft()
         {
             var scene = ButtonMashingScene.Build(RivalType.AI);
-            scene.StartPlaying();
+            scene.Ui.Play();
             scene.Mash(100);
             float left = scene.Timer.GetCurrentTimer();
             Assert.InRange(left, 17f, 19f);
@@ -21,14 +21,14 @@ namespace Tests
         public void ButtonMashingCatchingThePaperScoresAndLettingItGoGivesNoStar()
         {
             var scene = ButtonMashingScene.Build(RivalType.Paper);
-            scene.StartPlaying();
+            scene.Ui.Play();
             scene.Mash(56);
             Assert.True(Engine.RunUntil(() => ArcadeScene.Result().Name != null, 15f));
             Assert.Equal("Star Score Result 3 Star", ArcadeScene.Result().Name);
 
             Engine.Reset();
             scene = ButtonMashingScene.Build(RivalType.Paper);
-            scene.StartPlaying();
+            scene.Ui.Play();
             scene.Mash(20);
             Assert.True(Engine.RunUntil(() => ArcadeScene.Result().Name != null, 30f));
             Assert.Equal(("Star Score Result 0 Star", "0"), ArcadeScene.Result());

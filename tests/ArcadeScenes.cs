@@ -4,7 +4,12 @@ using GARRETRA;
 using GARRETRA.MiniGame;
 using UnityEngine;
 using UnityEngine.UI;
+using GARRETRA.MiniGame.Runner;
+using Spine.Unity;
 using Mashing = GARRETRA.MiniGame.ButtonMashing;
+using RunnerGame = GARRETRA.MiniGame.Runner.GameManager;
+using RunnerPlayer = GARRETRA.MiniGame.Runner.PlayerController;
+using RunnerConfiguration = GARRETRA.MiniGame.Runner.LevelConfiguration;
 
 namespace Tests
 {
@@ -95,6 +100,95 @@ namespace Tests
                 Host.Tap(i % 2 == 0 ? Left : Right);
                 Engine.Frame();
             }
+        }
+    }
+
+    public class RunnerScene
+    {
+        public MiniGameScene Ui;
+        public RunnerGame Game;
+        public RunnerPlayer Player;
+        public Button Up, Down;
+        public Transform[] Lanes;
+        public GameObject Crash;
+
+        private static SpriteRenderer Picture(Component parent, string name, float width, float x)
+        {
+            var go = Host.Child(parent, name);
+            go.transform.localPosition = new Vector3(x, 0, 0);
+            return Host.Add<SpriteRenderer>(go, "_sprite", Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, width * 100, 100), new Vector2(0.5f, 0.5f)));
+        }
+
+        private static GameObject Obstacle(string name, RunnerObstacle.ObstacleType type)
+        {
+            var go = Engine.Prefab(name);
+            go.tag = "Obstacle";
+            Host.Add<BoxCollider2D>(go);
+            Host.Add<RunnerObstacle>(go, "Type", type, "_audio", MiniGameScene.Sound(name));
+            if (type == RunnerObstacle.ObstacleType.Coin) Host.Add<Coin>(go);
+            return go;
+        }
+
+        /// <summary>
+        /// Three lanes, a track of three 10-unit pieces scrolling at 10 units a second, rows of
+        /// coins on every lane; 1000 points finish the run; stars at 30%, 60% and 90% of it.
+        /// </summary>
+        public static RunnerScene Build()
+        {
+            var scene = new RunnerScene { Ui = MiniGameScene.Build("runner") };
+            var canvas = scene.Ui.Canvas;
+            var camera = Host.Root("Main Camera");
+            camera.tag = "MainCamera";
+            Host.Add<Camera>(camera);
+            camera.SetActive(true);
+
+            var world = Host.Root("World");
+            var tracks = Host.Child(world.transform, "Tracks");
+            for (int i = 0; i < 3; i++) Picture(tracks.transform, "Track " + i, 10f, 10f * i);
+            scene.Lanes = new Transform[3];
+            for (int i = 0; i < 3; i++) { scene.Lanes[i] = Host.Child(world.transform, "Lane " + i).transform; scene.Lanes[i].position = new Vector3(0, 2 - 2 * i, 0); }
+            Host.Add<RunnerTrack>(world, "_tracksHolder", tracks.transform, "_lineHolders", scene.Lanes, "_goalObject", Picture(world.transform, "Goal", 2f, 0f), "_goalOffset", 0f);
+
+            var player = Host.Child(world.transform, "Player");
+            Host.Add<Rigidbody2D>(player);
+            scene.Up = Host.Button(canvas, "Up");
+            scene.Down = Host.Button(canvas, "Down");
+            scene.Player = Host.Add<RunnerPlayer>(player, "_renderer", Host.Child(player.transform, "Renderer"), "_dustParticle", Host.Add<ParticleSystemRenderer>(Host.Child(player.transform, "Dust")),
+                "_upBtn", scene.Up, "_downBtn", scene.Down, "_runSFX", MiniGameScene.Sound("run"), "_moveUpSFX", MiniGameScene.Sound("up"), "_moveDownSFX", MiniGameScene.Sound("down"), "_finishSFX", MiniGameScene.Sound("finish"));
+
+            var skin = Engine.Prefab("Malik Runner");
+            Host.Add<SkeletonAnimation>(skin);
+            var config = new RunnerConfiguration { RunnerRenderer = skin, RunAnimName = "run", IdleAnimName = "idle" };
+            var patterns = new SpawnPatternCollection();
+            patterns.Add(new SpawnPattern { TileValues = new[] { 0, 0, 0 }, SelectedChance = 1f });
+            scene.Crash = Obstacle("Rock", RunnerObstacle.ObstacleType.ObstacleCrash);
+
+            var game = Host.Root("Game Manager");
+            Host.Add<NormalScoringSystem>(game, "_scoreToStartConverter", MiniGameScene.Stars(0.3f, 0.6f, 0.9f));
+            scene.Game = Host.Add<RunnerGame>(game, ArcadeScene.With(scene.Ui.BaseFields, "_screenWidth", 9f, "_rowObstacle", 4, "_tileWidth", 5f, "_scrollSpeed", 10f,
+                "_canvasRect", (RectTransform)Host.Child(canvas, "Runner Area").transform, "_coinHitHolder", (RectTransform)Host.Child(canvas, "Coin Hits").transform,
+                "_obstaclePrefabs", new[] { Obstacle("Coin", RunnerObstacle.ObstacleType.Coin), scene.Crash }, "_spawnPatternCollection", patterns,
+                "_starTracker", scene.Ui.StarTracker(), "_distanceText", Host.Text(canvas, "Distance"), "_backgroundSprites", new[] { MiniGameScene.Picture("Sky") },
+                "_score", ArcadeScene.ScoreView<DefaultScoreView>(canvas, "Score"), "_defaultConfiguration", config));
+            world.SetActive(true);
+            game.SetActive(true);
+            return scene;
+        }
+
+        public int Score { get { return Host.Get<NormalScoringSystem>(Game, "_scoringSystem").Score; } }
+
+        /// <summary>The player touches the object, as the engine raises the trigger.</summary>
+        public void Touch(GameObject obstacle) { Host.AnimationEvent(Player, "OnTriggerEnter2D", obstacle.GetComponent<Collider2D>()); }
+
+        /// <summary>Runs frames, moving the player's body by its velocity as the physics step would, until the condition holds.</summary>
+        public bool RunUntil(System.Func<bool> condition, float seconds)
+        {
+            var body = Player.GetComponent<Rigidbody2D>();
+            return Engine.RunUntil(() =>
+            {
+                body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
+                return condition();
+            }, seconds);
         }
     }
 }

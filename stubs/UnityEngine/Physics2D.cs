@@ -1,14 +1,19 @@
-// Stand-in for the Unity engine's 2D physics (colliders, rigidbodies, Physics2D.Raycast): nothing is simulated. Not the engine.
+// Stand-in for the Unity engine's 2D physics (colliders, rigidbodies, Physics2D queries, collisions): nothing is simulated. Not the engine.
 using System;
 using System.Linq;
 
 namespace UnityEngine
 {
-    /// <summary>A collider's shape in world space; the host part raises its trigger callbacks (OnTriggerEnter2D).</summary>
+    public enum ForceMode2D { Force, Impulse }
+
+    /// <summary>A collider's shape in world space (scaled with its transform, not rotated); the host part raises its trigger and collision callbacks.</summary>
     public abstract class Collider2D : Behaviour
     {
         public Vector2 offset { get; set; }
+        internal Vector2 Center { get { return transform.TransformPoint(offset); } }
         internal abstract bool OverlapPoint(Vector2 point);
+        internal abstract bool OverlapCircle(Vector2 center, float radius);
+        internal abstract bool OverlapArea(Vector2 min, Vector2 max);
     }
 
     /// <summary>A box of the given size around the offset, scaled with its transform (not rotated).</summary>
@@ -16,11 +21,21 @@ namespace UnityEngine
     {
         public Vector2 size { get; set; } = Vector2.one;
 
-        internal override bool OverlapPoint(Vector2 point)
+        private Vector2 HalfSize { get { var s = transform.lossyScale; return new Vector2(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y)) / 2; } }
+
+        internal override bool OverlapPoint(Vector2 point) { return OverlapArea(point, point); }
+
+        internal override bool OverlapCircle(Vector2 center, float radius)
         {
-            var center = transform.TransformPoint(offset);
-            var scale = transform.lossyScale;
-            return Mathf.Abs(point.x - center.x) <= Mathf.Abs(size.x * scale.x) / 2 && Mathf.Abs(point.y - center.y) <= Mathf.Abs(size.y * scale.y) / 2;
+            Vector2 c = Center, h = HalfSize;
+            var closest = new Vector2(Mathf.Clamp(center.x, c.x - h.x, c.x + h.x), Mathf.Clamp(center.y, c.y - h.y, c.y + h.y));
+            return Vector2.Distance(closest, center) <= radius;
+        }
+
+        internal override bool OverlapArea(Vector2 min, Vector2 max)
+        {
+            Vector2 c = Center, h = HalfSize;
+            return c.x - h.x <= max.x && c.x + h.x >= min.x && c.y - h.y <= max.y && c.y + h.y >= min.y;
         }
     }
 
@@ -29,17 +44,38 @@ namespace UnityEngine
     {
         public float radius { get; set; } = 0.5f;
 
-        internal override bool OverlapPoint(Vector2 point)
+        private float WorldRadius { get { return Mathf.Abs(radius * transform.lossyScale.x); } }
+
+        internal override bool OverlapPoint(Vector2 point) { return OverlapCircle(point, 0f); }
+
+        internal override bool OverlapCircle(Vector2 center, float r) { return Vector2.Distance(Center, center) <= WorldRadius + r; }
+
+        internal override bool OverlapArea(Vector2 min, Vector2 max)
         {
-            Vector2 center = transform.TransformPoint(offset);
-            return Vector2.Distance(point, center) <= Mathf.Abs(radius * transform.lossyScale.x);
+            var c = Center;
+            var closest = new Vector2(Mathf.Clamp(c.x, min.x, max.x), Mathf.Clamp(c.y, min.y, max.y));
+            return Vector2.Distance(closest, c) <= WorldRadius;
         }
     }
 
-    /// <summary>Keeps the velocity it is given; nothing moves it.</summary>
+    /// <summary>Keeps the velocity it is given; nothing moves it (the host part moves bodies where a test needs it).</summary>
     public class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }
+        public float mass { get; set; } = 1f;
+
+        public void AddForce(Vector2 force, ForceMode2D mode)
+        {
+            velocity += (mode == ForceMode2D.Impulse ? force : force * Time.fixedDeltaTime) / mass;
+        }
+    }
+
+    /// <summary>What OnCollisionEnter2D receives: the other object of the contact.</summary>
+    public class Collision2D
+    {
+        public Collision2D(Collider2D other) { collider = other; }
+        public Collider2D collider { get; }
+        public GameObject gameObject { get { return collider.gameObject; } }
     }
 
     public struct RaycastHit2D
@@ -51,6 +87,12 @@ namespace UnityEngine
 
     public static class Physics2D
     {
+        private static Collider2D[] Live(int layerMask = ~0)
+        {
+            return Engine.LiveObjects().Where(g => g.activeInHierarchy && (layerMask & (1 << g.layer)) != 0)
+                .SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.enabled).ToArray();
+        }
+
         /// <summary>
         /// A ray with no direction hits the first live, enabled collider under its origin on the
         /// mask's layers (all but Ignore Raycast by default); a ray along a direction is not used by the game.
@@ -58,9 +100,17 @@ namespace UnityEngine
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = ~(1 << 2))
         {
             if (direction != Vector2.zero) throw new NotImplementedException("Physics2D.Raycast along a direction");
-            var hit = Engine.LiveObjects().Where(g => g.activeInHierarchy && (layerMask & (1 << g.layer)) != 0)
-                .SelectMany(g => g.GetComponents<Collider2D>()).FirstOrDefault(c => c.enabled && c.OverlapPoint(origin));
-            return new RaycastHit2D { collider = hit };
+            return new RaycastHit2D { collider = Live(layerMask).FirstOrDefault(c => c.OverlapPoint(origin)) };
+        }
+
+        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius) { return Live().Where(c => c.OverlapCircle(point, radius)).ToArray(); }
+
+        /// <summary>The colliders touching the box with the given opposite corners.</summary>
+        public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB)
+        {
+            var min = new Vector2(Mathf.Min(pointA.x, pointB.x), Mathf.Min(pointA.y, pointB.y));
+            var max = new Vector2(Mathf.Max(pointA.x, pointB.x), Mathf.Max(pointA.y, pointB.y));
+            return Live().Where(c => c.OverlapArea(min, max)).ToArray();
         }
     }
 }

@@ -5,3 +5,4 @@ namespace GARRETRA.Core.DataStore { }
 namespace com.kleberswf.lib.ui { }
 namespace GARRETRA.Repository { }
 namespace GARRETRA.Script.Core { }
+namespace LansaRen.Cangkulan.UI { }

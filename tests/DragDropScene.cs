@@ -2,6 +2,7 @@ using Example;
 using GARRETRA;
 using GARRETRA.MiniGame;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Tests
 {
@@ -41,6 +42,22 @@ namespace Tests
             Host.AnimationEvent(GameObject.Find("Count Down").GetComponent<Animator>(), "RaiseEvent", "CountDownCompleted");
             Engine.Frame();
         }
+
+        /// <summary>The star tracker bar: a slider with three stars along it.</summary>
+        public static UIStarTracker StarTracker(Canvas canvas)
+        {
+            var go = Host.Child(canvas, "Star Tracker");
+            UIStarOnStarTracker Star(string name)
+            {
+                var star = Host.Child(go.transform, name);
+                return Host.Add<UIStarOnStarTracker>(star, "_rect", star.transform, "_anim", Host.Add<Animator>(star));
+            }
+            return Host.Add<UIStarTracker>(go, "_oneStar", Star("One"), "_twoStar", Star("Two"), "_threeStar", Star("Three"),
+                "_slider", Host.Add<Slider>(Host.Child(go.transform, "Slider")), "_starOnExplode", Host.Child(go.transform, "Explode").transform,
+                "_fill", Host.Child(go.transform, "Fill").transform);
+        }
+
+        public static Sprite Art(string name) { var sprite = Sprite.Create(null, new Rect(0, 0, 4, 4), Vector2.zero); sprite.name = name; return sprite; }
 
         public static ScoreToStarConverter Stars() { return new ScoreToStarConverter { OneStarThresholder = 0.3f, TwoStarThresholder = 0.6f, ThreeStarThresholder = 0.9f }; }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using com.kleberswf.lib.core;
+using GARRETRA.MiniGame.PilihMakan;
 
 namespace GARRETRA.MiniGame.Masak {
   /// <summary>
@@ -34,7 +35,7 @@ namespace GARRETRA.MiniGame.Masak {
 
     [SerializeField]
     private GameObject _panci;
-    public virtual GameObject Panci { get { return _panci; } }
+    public virtual GameObject Plate { get { return _panci; } }
 
     [SerializeField]
     private HorizontalLayoutGroup[] _optionIngredientsPanel;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
+using PilihMakanGameManager = GARRETRA.MiniGame.Masak.MasakGameManager;
 
 namespace GARRETRA.MiniGame.PilihMakan
 {

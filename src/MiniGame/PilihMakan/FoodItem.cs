@@ -3,6 +3,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
+using PilihMakanGameManager = GARRETRA.MiniGame.Masak.MasakGameManager;
 using GARRETRA.MiniGame.PilihMakan;
 
 

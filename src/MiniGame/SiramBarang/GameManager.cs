@@ -250,6 +250,7 @@ namespace GARRETRA.MiniGame.SiramBarang {
 
 		// Public functions
 		public void AddScore() {
+			_currentScore += _scorePerCount;
 			_scoringSystem.AddScore(_scorePerCount);
 			_starTracker.UpdateSlider((float)_scoringSystem.Score / (float)_scoringSystem.MaxScore);
 		}

@@ -120,7 +120,7 @@ namespace GARRETRA
             StartCoroutine(Fade(source, from, to, duration));
         }
 
-        private IEnumerator Fade(AudioSource source, float from, float to, float duration)
+        private IEnumerator Fade(AudioSource source, float from, float to, float duration, UnityEngine.Events.UnityAction onCompleted = null)
         {
             for (float time = 0; time < duration; time += Time.deltaTime)
             {
@@ -129,6 +129,8 @@ namespace GARRETRA
             }
 
             source.volume = to;
+            if (onCompleted != null)
+                onCompleted();
         }
 
         public void StopAllSFX()
@@ -138,11 +140,11 @@ namespace GARRETRA
         }
 
         /// <summary>
-        /// Brings the music's volume to the given one over the duration.
+        /// Brings the music's volume to the given one over the duration, then calls onCompleted.
         /// </summary>
-        public void FadeBGM(float volume, float duration)
+        public void FadeBGM(float volume, float duration, UnityEngine.Events.UnityAction onCompleted = null)
         {
-            StartCoroutine(Fade(_bgmSource, _bgmSource.volume, volume, duration));
+            StartCoroutine(Fade(_bgmSource, _bgmSource.volume, volume, duration, onCompleted));
         }
 
         public void StopAll()

@@ -1,5 +1,10 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using com.kleberswf.lib.core;
+using Fungus;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace GARRETRA.PAC
 {
@@ -9,6 +14,79 @@ namespace GARRETRA.PAC
     /// </summary>
     public class GameManager : Singleton<GameManager>
     {
+        /// <summary>
+        /// A piece of music the flowchart plays by title.
+        /// </summary>
+        [Serializable]
+        public class BGM
+        {
+            public string Title;
+            public AudioDetail Audio;
+        }
+
+        [SerializeField] private Flowchart _flowchart;
+        [SerializeField] private RoomSetting _roomSetting;
+        [SerializeField, BlockName] private string _firstBlock = string.Empty;
+        [SerializeField] private Mission[] _mainMissions = new Mission[0];
+        [SerializeField] private MissionInfo[] _sideMissions = new MissionInfo[0];
+        [SerializeField] private Door[] _doors = new Door[0];
+        [SerializeField] private SavedObject[] _savedObjects = new SavedObject[0];
+        [SerializeField] private GameObject _normalWorld;
+        [SerializeField] private GameObject _dreamWorld;
+        [SerializeField] private BGM[] _bgms = new BGM[0];
+
+        private readonly Queue<Command> _commandQueue = new Queue<Command>();
+        private readonly List<string> _blocksOnStart = new List<string>();
+        private bool _started;
+        private Mission _currentMission;
+
+        public Flowchart Flowchart { get { return _flowchart; } }
+        public ZoomSetting ZoomSetting { get { return _roomSetting.Zoom; } }
+        public CameraSetting CameraSetting { get { return _roomSetting.Camera; } }
+        public SavedObject[] SavedObjects { get { return _savedObjects; } }
+
+        /// <summary>
+        /// Narrations that came while a text box was open, run in turn as it closes.
+        /// </summary>
+        public Queue<Command> CommandQueue { get { return _commandQueue; } }
+
+        /// <summary>
+        /// Set when the episode is left for a mini-game or a comic.
+        /// </summary>
+        public bool Exit { get; set; }
+
+        private static string SceneName { get { return SceneManager.GetActiveScene().name; } }
+
+        private void Start()
+        {
+            GameData.Instance.TempProgress.LastSceneLoaded = SceneName;
+
+            foreach (var interactionObject in AttachObjects())
+                interactionObject.OnObjectClicked += OnObjectClicked;
+
+            // A scene played for the first time (or since the episode was started again) keeps
+            // the state it is built with; after that it loads what was saved.
+            if (PlayerPrefs.GetInt(PlayerPrefsKey.HasResetState(SceneName), 0) == 0)
+            {
+                Save(false);
+                PlayerPrefs.SetInt(PlayerPrefsKey.HasResetState(SceneName), 1);
+                PlayerPrefs.Save();
+            }
+            foreach (var prefable in Prefables())
+                prefable.Load();
+
+            LoadWorldMode();
+            LoadCamera();
+            LoadBGM();
+
+            _started = true;
+            string block = PlayerPrefs.GetString(PlayerPrefsKey.CurrentBlock(SceneName), string.Empty);
+            ExecuteBlock(string.IsNullOrEmpty(block) ? _firstBlock : block);
+            foreach (var onStart in _blocksOnStart)
+                ExecuteBlock(onStart);
+            _blocksOnStart.Clear();
+        }
+
         /// <summary>
         /// Forgets the progress kept in the episode's scenes, so the next start begins at the
         /// first block with every object as the scene holds it.
@@ -23,6 +101,271 @@ namespace GARRETRA.PAC
                 PlayerPrefs.DeleteKey(PlayerPrefsKey.CameraTarget(sceneName));
             }
             PlayerPrefs.Save();
+        }
+
+        /// <summary>
+        /// Every object whose state is kept: the missions, doors and saved objects, and the
+        /// characters, skins and decorations of the scene.
+        /// </summary>
+        private IEnumerable<IPlayerPrefable> Prefables()
+        {
+            return _mainMissions.Cast<IPlayerPrefable>().Concat(_sideMissions).Concat(_doors).Concat(_savedObjects)
+                .Concat(FindObjectsOfType<MonoBehaviour>().OfType<IPlayerPrefable>().Where(p => !(p is TwoWayInteractionObject)));
+        }
+
+        /// <summary>
+        /// An object not yet attached to anything runs the first mission, side mission or door it
+        /// stands for.
+        /// </summary>
+        private HashSet<TwoWayInteractionObject> AttachObjects()
+        {
+            var objects = new HashSet<TwoWayInteractionObject>();
+            foreach (var mission in _mainMissions)
+                for (int i = 0; i < mission.MissionObjects.Length; i++)
+                    if (objects.Add(mission.MissionObjects[i].NotificationObject))
+                        SetMainMissionObjectOnClickedAction(mission.Id, i, true);
+            for (int i = 0; i < _sideMissions.Length; i++)
+                if (objects.Add(_sideMissions[i].NotificationObject))
+                    Attach(_sideMissions[i].NotificationObject, TwoWayInteractionObject.ActionType.SideMission, i, true);
+            for (int i = 0; i < _doors.Length; i++)
+                if (objects.Add(_doors[i].DoorObject))
+                    Attach(_doors[i].DoorObject, TwoWayInteractionObject.ActionType.Door, i, true);
+            return objects;
+        }
+
+        private static void Attach(TwoWayInteractionObject interactionObject, TwoWayInteractionObject.ActionType type, int index, bool onlyUnattached)
+        {
+            if (onlyUnattached && interactionObject.AttachedActionType != TwoWayInteractionObject.ActionType.None)
+                return;
+            interactionObject.AttachedActionType = type;
+            interactionObject.CurrentIndex = index;
+        }
+
+        private void OnObjectClicked(TwoWayInteractionObject interactionObject)
+        {
+            int index = interactionObject.CurrentIndex;
+            switch (interactionObject.AttachedActionType)
+            {
+                case TwoWayInteractionObject.ActionType.MainMission:
+                    Mission mission = FindMission(((MissionObject)interactionObject).CurrentMissionId);
+                    ExecuteBlock(mission.MissionObjects[index].OnCompletedBlock);
+                    break;
+                case TwoWayInteractionObject.ActionType.SideMission:
+                    ExecuteBlock(_sideMissions[index].OnCompletedBlock);
+                    break;
+                case TwoWayInteractionObject.ActionType.Door:
+                    ExecuteBlock(_doors[index].Lock ? _doors[index].HintBlockId : _doors[index].SuccessBlockId);
+                    break;
+            }
+        }
+
+        private Mission FindMission(string missionId)
+        {
+            return Array.Find(_mainMissions, m => m.Id == missionId);
+        }
+
+        /// <summary>
+        /// Runs the block unless it is none ("&lt;None&gt;" in the editor, or empty).
+        /// </summary>
+        private void ExecuteBlock(string block)
+        {
+            if (string.IsNullOrEmpty(block) || block == "<None>")
+                return;
+            _flowchart.ExecuteBlock(block);
+        }
+
+        /// <summary>
+        /// Runs the block once the scene's state is loaded, or now when it already is.
+        /// </summary>
+        public void ExecuteBlockOnStart(string block)
+        {
+            if (_started)
+                ExecuteBlock(block);
+            else
+                _blocksOnStart.Add(block);
+        }
+
+        public void SetCurrentBlock(string block)
+        {
+            SetCurrentBlock(block, false);
+        }
+
+        /// <summary>
+        /// The block the scene resumes at when it starts again; executeNow also runs it.
+        /// </summary>
+        public void SetCurrentBlock(string block, bool executeNow)
+        {
+            GameData.Instance.TempProgress.RecordCurrentBlockData(SceneName, block);
+            if (executeNow)
+                ExecuteBlock(block);
+        }
+
+        public void Save(bool directSave)
+        {
+            foreach (var prefable in Prefables())
+                prefable.Save(false);
+            if (directSave)
+                PlayerPrefs.Save();
+        }
+
+        public void StageSavedObject(int index)
+        {
+            _savedObjects[index].Save(true);
+        }
+
+        public void SetEpisodeComplete()
+        {
+            GameData.Instance.TempProgress.HasCompletedEpisode = true;
+        }
+
+        /// <summary>
+        /// Makes the mission the current one and runs its start block.
+        /// </summary>
+        public void SetCurrentMission(string missionId)
+        {
+            _currentMission = FindMission(missionId);
+            ExecuteBlock(_currentMission.OnStartBlock);
+        }
+
+        public void SetActiveMainMission(string missionId, int missionObjectIndex, bool active)
+        {
+            FindMission(missionId).MissionObjects[missionObjectIndex].NotificationObject.Active = active;
+        }
+
+        /// <summary>
+        /// Completes one object of the mission; the mission's success block runs once all its
+        /// real objects are complete.
+        /// </summary>
+        public void SetCompleteMainMission(string missionId, int missionObjectIndex)
+        {
+            Mission mission = FindMission(missionId);
+            Complete(mission.MissionObjects[missionObjectIndex]);
+            if (mission.IsComplete)
+                ExecuteBlock(mission.SuccessBlockId);
+        }
+
+        public void SetActiveSideMission(int index, bool active)
+        {
+            _sideMissions[index].NotificationObject.Active = active;
+        }
+
+        public void SetCompleteSideMission(int index)
+        {
+            Complete(_sideMissions[index]);
+        }
+
+        private static void Complete(MissionInfo missionInfo)
+        {
+            missionInfo.Complete = true;
+            missionInfo.NotificationObject.SetComplete();
+        }
+
+        public void SetActiveDoor(int index, bool active)
+        {
+            _doors[index].DoorObject.Active = active;
+        }
+
+        public void SetLockDoor(int index, bool lockState)
+        {
+            _doors[index].Lock = lockState;
+        }
+
+        public void SetMainMissionObjectOnClickedAction(string missionId, int missionObjectIndex)
+        {
+            SetMainMissionObjectOnClickedAction(missionId, missionObjectIndex, false);
+        }
+
+        private void SetMainMissionObjectOnClickedAction(string missionId, int missionObjectIndex, bool onlyUnattached)
+        {
+            MissionObject missionObject = FindMission(missionId).MissionObjects[missionObjectIndex].NotificationObject;
+            if (onlyUnattached && missionObject.AttachedActionType != TwoWayInteractionObject.ActionType.None)
+                return;
+            missionObject.CurrentMissionId = missionId;
+            Attach(missionObject, TwoWayInteractionObject.ActionType.MainMission, missionObjectIndex, false);
+        }
+
+        public void SetSideMissionObjectOnClickedAction(int index)
+        {
+            Attach(_sideMissions[index].NotificationObject, TwoWayInteractionObject.ActionType.SideMission, index, false);
+        }
+
+        public void SetDoorObjectOnClickedAction(int index)
+        {
+            Attach(_doors[index].DoorObject, TwoWayInteractionObject.ActionType.Door, index, false);
+        }
+
+        /// <summary>
+        /// Lets the player walk and tap objects, or stops both while the story runs.
+        /// </summary>
+        public void SetEnablePlayerAction(bool status)
+        {
+            if (PlayerController.Instance != null)
+                PlayerController.Instance.SetEnableMove(status);
+            PlayerInteractionHandler.Instance.enabled = status;
+        }
+
+        /// <summary>
+        /// Switches between the normal world and the dream world.
+        /// </summary>
+        public void ChangeWorldMode()
+        {
+            SetWorldMode(!_normalWorld.activeSelf);
+        }
+
+        private void SetWorldMode(bool normal)
+        {
+            _normalWorld.SetActive(normal);
+            _dreamWorld.SetActive(!normal);
+            PlayerPrefs.SetInt(PlayerPrefsKey.NormalMode(), normal ? 1 : 0);
+        }
+
+        private void LoadWorldMode()
+        {
+            if (_normalWorld != null && _dreamWorld != null)
+                SetWorldMode(PlayerPrefs.GetInt(PlayerPrefsKey.NormalMode(), _normalWorld.activeSelf ? 1 : 0) == 1);
+        }
+
+        public void PlayBGM(string title)
+        {
+            BGM bgm = Array.Find(_bgms, b => b.Title == title);
+            if (bgm == null)
+            {
+                Debug.LogWarningFormat("BGM {0} is not found", title);
+                return;
+            }
+            GameData.Instance.TempProgress.BGMData.Title = title;
+            GameData.Instance.TempProgress.BGMData.Volume = bgm.Audio.Volume;
+            AudioManager.Instance.PlayBGM(bgm.Audio);
+        }
+
+        /// <summary>
+        /// Coming back to the episode, its music plays again at the volume it was left at.
+        /// </summary>
+        private void LoadBGM()
+        {
+            BGMData data = GameData.Instance.TempProgress.BGMData;
+            if (string.IsNullOrEmpty(data.Title))
+                return;
+            float volume = data.Volume;
+            PlayBGM(data.Title);
+            AudioManager.Instance.FadeBGM(volume, 0f, null);
+            data.Volume = volume;
+        }
+
+        /// <summary>
+        /// The camera follows what it followed when the scene was left, at the size it had.
+        /// </summary>
+        private void LoadCamera()
+        {
+            if (!PlayerPrefs.HasKey(PlayerPrefsKey.CameraTarget(SceneName)))
+                return;
+            CameraController camera = CameraController.Instance;
+            camera.Camera.orthographicSize = PlayerPrefs.GetFloat(PlayerPrefsKey.CameraOrthographicSize(SceneName), camera.Camera.orthographicSize);
+            GameObject target = GameObject.Find(PlayerPrefs.GetString(PlayerPrefsKey.CameraTarget(SceneName)));
+            if (target == null)
+                return;
+            SpineCharacterController character = target.GetComponent<SpineCharacterController>();
+            camera.SetTarget(character != null ? character.CameraTarget : target.transform);
         }
     }
 }

@@ -4,13 +4,34 @@ using UnityEngine;
 
 namespace Spine
 {
+    public class Animation
+    {
+        public string Name { get; internal set; }
+    }
+
     public class TrackEntry
     {
         public string Name { get; internal set; }
         public bool Loop { get; internal set; }
+        public Animation Animation { get { return new Animation { Name = Name }; } }
         internal float Delay;
+        internal int Completed;
         public float TrackTime { get; set; }
         public float AnimationEnd { get { return AnimationState.Durations.TryGetValue(Name, out var d) ? d : 1f; } }
+    }
+
+    public class EventData
+    {
+        public string Name { get; internal set; }
+    }
+
+    /// <summary>A key of an animation's timeline (as the host part fires it).</summary>
+    public class Event
+    {
+        public EventData Data { get; }
+        public string stringValue;
+        public float floatValue;
+        public Event(string name) { Data = new EventData { Name = name }; }
     }
 
     /// <summary>
@@ -24,6 +45,13 @@ namespace Spine
 
         /// <summary>Host part: the length of each animation of the skeleton, by name.</summary>
         public static readonly Dictionary<string, float> Durations = new Dictionary<string, float>();
+
+        public delegate void TrackEntryDelegate(TrackEntry trackEntry);
+        public delegate void TrackEntryEventDelegate(TrackEntry trackEntry, Event e);
+
+        /// <summary>Complete at each end of an animation (each loop), End when it is replaced.</summary>
+        public event TrackEntryDelegate Complete, End;
+        public event TrackEntryEventDelegate Event;
 
         internal float TimeScale = 1f;
 
@@ -41,11 +69,23 @@ namespace Spine
             _queued.Remove(trackIndex);
         }
 
+        /// <summary>Host part: the animation playing on track 0 fires the event.</summary>
+        public void Fire(Event e)
+        {
+            if (Event != null && _current.TryGetValue(0, out var entry)) Event(entry, e);
+        }
+
+        private void Replace(int trackIndex, TrackEntry entry)
+        {
+            if (_current.TryGetValue(trackIndex, out var old) && End != null) End(old);
+            _current[trackIndex] = entry;
+        }
+
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
             var entry = new TrackEntry { Name = animationName, Loop = loop };
-            _current[trackIndex] = entry;
             _queued.Remove(trackIndex);
+            Replace(trackIndex, entry);
             return entry;
         }
 
@@ -64,12 +104,17 @@ namespace Spine
             {
                 var entry = _current[track];
                 entry.TrackTime += deltaTime;
+                float length = entry.AnimationEnd;
+                if (entry.TrackTime >= length * (entry.Completed + 1) && (entry.Loop || entry.Completed == 0))
+                {
+                    entry.Completed++;
+                    if (Complete != null) Complete(entry);
+                }
                 if (!_queued.TryGetValue(track, out var queue) || queue.Count == 0) continue;
                 var next = queue.Peek();
-                float length = entry.AnimationEnd;
                 // A queued animation with a delay of 0 or less starts when the current one ends.
                 float startAt = next.Delay > 0 ? next.Delay : length;
-                if (entry.TrackTime >= startAt) _current[track] = queue.Dequeue();
+                if (entry.TrackTime >= startAt) Replace(track, queue.Dequeue());
             }
         }
     }

@@ -261,6 +261,30 @@ namespace UnityEngine
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public Material material { get; set; } = new Material();
+
+        private MaterialPropertyBlock _properties = new MaterialPropertyBlock();
+        public void GetPropertyBlock(MaterialPropertyBlock properties) { properties.CopyFrom(_properties); }
+        public void SetPropertyBlock(MaterialPropertyBlock properties) { _properties = new MaterialPropertyBlock(); _properties.CopyFrom(properties); }
+
+        /// <summary>Whether its object stands within the main camera's view (the camera is orthographic).</summary>
+        public bool isVisible
+        {
+            get
+            {
+                var camera = Camera.main;
+                if (camera == null) return false;
+                var p = camera.WorldToScreenPoint(transform.position);
+                return p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height;
+            }
+        }
+    }
+
+    /// <summary>Per-renderer values of its material's properties.</summary>
+    public class MaterialPropertyBlock
+    {
+        private readonly Dictionary<string, Color> _colors = new Dictionary<string, Color>();
+        public void SetColor(string name, Color value) { _colors[name] = value; }
+        internal void CopyFrom(MaterialPropertyBlock other) { foreach (var kv in other._colors) _colors[kv.Key] = kv.Value; }
     }
 
     public class ParticleSystemRenderer : Renderer { }

@@ -10,6 +10,7 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         public Vector2 offset { get; set; }
+        public bool isTrigger { get; set; }
         internal Vector2 Center { get { return transform.TransformPoint(offset); } }
         internal abstract bool OverlapPoint(Vector2 point);
         internal abstract bool OverlapCircle(Vector2 center, float radius);
@@ -64,6 +65,11 @@ namespace UnityEngine
         public Vector2 velocity { get; set; }
         public float mass { get; set; } = 1f;
 
+        public Vector2 position { get { return transform.position; } }
+
+        /// <summary>Moves its transform there at once, keeping z.</summary>
+        public void MovePosition(Vector2 position) { transform.position = new Vector3(position.x, position.y, transform.position.z); }
+
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
             velocity += (mode == ForceMode2D.Impulse ? force : force * Time.fixedDeltaTime) / mass;
@@ -76,6 +82,14 @@ namespace UnityEngine
         public Collision2D(Collider2D other) { collider = other; }
         public Collider2D collider { get; }
         public GameObject gameObject { get { return collider.gameObject; } }
+    }
+
+    /// <summary>A set of layers, as the scene sets it: the bits of the layers it holds.</summary>
+    public struct LayerMask
+    {
+        public int value;
+        public static implicit operator int(LayerMask mask) { return mask.value; }
+        public static implicit operator LayerMask(int bits) { return new LayerMask { value = bits }; }
     }
 
     public struct RaycastHit2D

@@ -1,0 +1,134 @@
+using System.Collections.Generic;
+using Example;
+using Fungus;
+using GARRETRA.PAC;
+using GARRETRA.Utility;
+using Pathfinding;
+using Spine.Unity;
+using UnityEngine;
+
+namespace Tests
+{
+    /// <summary>The host's part for an episode scene: its flowchart, the player, a mission object with its balloon, a door, the camera and the click mark.</summary>
+    public class EpisodeScene
+    {
+        public const string Name = "Room A";
+        public const int GroundLayer = 8, InteractableLayer = 9;
+
+        public GameManager Game;
+        public GameObject FlowchartObject;
+        public PlayerController Player;
+        public GameObject Mark;
+        public CameraController Camera;
+        public MissionObject Lamp;
+        public TwoWayInteractionObject Gate;
+        public Mission Mission;
+        public Door Door;
+        public readonly List<string> Ran = new List<string>();
+
+        /// <summary>A command of the test's own that notes its block ran, then continues.</summary>
+        public class Note : Command
+        {
+            public List<string> Ran;
+            public override void OnEnter() { Ran.Add(ParentBlock.BlockName); Continue(); }
+        }
+
+        public static GameObject Obj(GameObject parent, string name, float x = 0, float y = 0)
+        {
+            var go = new GameObject(name);
+            if (parent != null) go.transform.SetParent(parent.transform, false);
+            go.transform.position = new Vector3(x, y, 0);
+            return go;
+        }
+
+        /// <summary>Builds the scene's objects (as the scene file holds them) with the scene loaded under its name; blocks are added before the first frame.</summary>
+        public static EpisodeScene Build()
+        {
+            Engine.Reset(Name);
+            var scene = new EpisodeScene();
+            Host.EventSystem();
+
+            var cameraGo = Host.Root("Main Camera");
+            cameraGo.tag = "MainCamera";
+            cameraGo.transform.position = new Vector3(0, 0, -10);
+            scene.Camera = Host.Add<CameraController>(cameraGo, "_camera", Host.Add<UnityEngine.Camera>(cameraGo));
+
+            var markGo = Host.Root("Click Mark");
+            scene.Mark = Obj(markGo, "Mark");
+            scene.Mark.SetActive(false);
+            Host.Add<ClickMark>(markGo, "_mark", scene.Mark);
+
+            var ground = Obj(null, "Ground");
+            ground.layer = GroundLayer;
+            Host.Add<BoxCollider2D>(ground).size = new Vector2(100, 100);
+
+            var playerGo = Host.Root("Player");
+            playerGo.tag = "Player";
+            Host.Add<Rigidbody2D>(playerGo);
+            Host.Add<BoxCollider2D>(playerGo);
+            Host.Add<Seeker>(playerGo);
+            var skeleton = Obj(playerGo, "Skeleton");
+            Host.Add<Renderer>(skeleton);
+            scene.Player = Host.Add<PlayerController>(playerGo, "_characterSkeletonAnimation", Host.Add<SkeletonAnimation>(skeleton),
+                "_groundMask", (LayerMask)(1 << GroundLayer), "_interactableObjectMask", (LayerMask)(1 << InteractableLayer),
+                "_movementBound", new Rect(0.5f, 0.5f, 1f, 1f), "_cameraTarget", Obj(playerGo, "Camera Target").transform,
+                "_idleAnimationName", "idle", "_walkAnimationName", "walk", "_talkAnimationName", "talk");
+            var interaction = Host.Add<PlayerInteractionHandler>(Host.Root("Interaction"), "_interactableObjectMask", (LayerMask)(1 << InteractableLayer));
+
+            scene.Lamp = InteractionObject<MissionObject>("Lamp", -6f);
+            scene.Gate = InteractionObject<TwoWayInteractionObject>("Gate", 6f);
+            var lamp = new FakeableMissionObject { NotificationObject = scene.Lamp, OnCompletedBlock = "Lamp Clicked" };
+            scene.Mission = new Mission { Id = "Light", ClickToDone = 1, MissionObjects = new[] { lamp }, SuccessBlockId = "Lit" };
+            scene.Door = new Door { DoorObject = scene.Gate, Lock = true, SuccessBlockId = "Go Out", HintBlockId = "Locked" };
+
+            scene.FlowchartObject = Host.Root("Flowchart");
+            var flowchart = Host.Add<Flowchart>(scene.FlowchartObject);
+            var room = new RoomSetting { Zoom = new ZoomSetting(), Camera = new CameraSetting { CameraMoveBound = new RangeValueFloat(-20, 20), CameraHeightBound = new RangeValueFloat(0, 10) } };
+            scene.Game = Host.Add<GameManager>(Host.Root("Game Manager"), "_flowchart", flowchart, "_roomSetting", room, "_firstBlock", "Start",
+                "_mainMissions", new[] { scene.Mission }, "_doors", new[] { scene.Door });
+
+            foreach (var root in new Component[] { scene.Camera, markGo.transform, scene.Player, interaction, scene.Lamp, scene.Gate, flowchart, scene.Game })
+                root.gameObject.SetActive(true);
+            return scene;
+        }
+
+        /// <summary>An object with a balloon the player taps, the place the player walks to, and the balloon's trigger that meets the player there.</summary>
+        private static T InteractionObject<T>(string name, float x) where T : TwoWayInteractionObject
+        {
+            var go = Host.Root(name);
+            go.transform.position = new Vector3(x, 0, 0);
+            var balloon = Obj(go, "Balloon", x, 1f);
+            balloon.tag = "Balloon Popup";
+            balloon.layer = InteractableLayer;
+            Host.Add<BoxCollider2D>(balloon);
+            Host.Add<PlayerCollideDetector>(Obj(balloon, "Detector", x, 0f));
+            return Host.Add<T>(go, "_targetWalk", Obj(go, "Walk Target", x + 1f, 0f).transform, "_cameraTrigger", Obj(go, "Camera Trigger").transform);
+        }
+
+        /// <summary>Adds a block of the given commands (components on the flowchart's object, as Fungus keeps them).</summary>
+        public void Block(string name, params Command[] commands)
+        {
+            Host.Add<Block>(FlowchartObject, "BlockName", name, "commandList", new List<Command>(commands));
+        }
+
+        public T Command<T>(params object[] fields) where T : Command { return Host.Add<T>(FlowchartObject, fields); }
+
+        public Note Noted() { return Command<Note>("Ran", Ran); }
+
+        /// <summary>A tap at a world point: pressed on one frame, let go on the next.</summary>
+        public void Tap(Vector3 world)
+        {
+            Input.mousePosition = UnityEngine.Camera.main.WorldToScreenPoint(world);
+            Input.Press(KeyCode.Mouse0);
+            Engine.Frame();
+            Input.Release(KeyCode.Mouse0);
+            Engine.Frame();
+        }
+
+        /// <summary>The physics part: the player's collider enters the balloon's trigger.</summary>
+        public void PlayerReaches(TwoWayInteractionObject target)
+        {
+            target.GetComponentInChildren<PlayerCollideDetector>().gameObject.SendMessage("OnTriggerEnter2D", Player.GetComponent<Collider2D>());
+        }
+    }
+}

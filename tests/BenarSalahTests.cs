@@ -30,8 +30,8 @@ namespace Tests
             return question;
         }
 
-        /// <summary>The scene with two picture holders; each right pick is worth 10.</summary>
-        private MiniGameScene Build(float duration, params Question[] questions)
+        /// <summary>The scene with two picture holders, played; each right pick is worth 10.</summary>
+        private void Build(float duration, params Question[] questions)
         {
             var scene = MiniGameScene.Build("benar-salah");
             var level = new LevelConfiguration();
@@ -52,8 +52,7 @@ namespace Tests
                 "_UITimerHolder", MiniGameScene.Animated<Image>(scene.Canvas, "Timer Holder"), "_UITimer", Host.Text(scene.Canvas, "Timer"),
                 "_rightFX", MiniGameScene.Effect("Right FX"), "_wrongFX", MiniGameScene.Effect("Wrong FX"),
                 "_rightSFX", MiniGameScene.Sound("right"), "_wrongSFX", MiniGameScene.Sound("wrong"), "_timeUpSFX", MiniGameScene.Sound("time up") }).ToArray());
-            go.SetActive(true);
-            return scene;
+            scene.Play(go);
         }
 
         /// <summary>Waits for the answers to take taps again, then taps the holder showing the picture.</summary>
@@ -66,7 +65,7 @@ namespace Tests
         [Fact]
         public void EachRightPickScoresAndTheLastQuestionShowsTheResult()
         {
-            Build(60f, Ask("Mana yang suci?", "air", "lumpur"), Ask("", "bersih", "kotor"), Ask(null, "wudhu", "tidur")).Play();
+            Build(60f, Ask("Mana yang suci?", "air", "lumpur"), Ask("", "bersih", "kotor"), Ask(null, "wudhu", "tidur"));
             Assert.Equal("Mana yang suci?", _questionText.text);
 
             Pick("air");
@@ -82,7 +81,7 @@ namespace Tests
         [Fact]
         public void TheResultShowsWhenTimeIsUp()
         {
-            Build(5f, Ask("Mana yang suci?", "air", "lumpur"), Ask("", "bersih", "kotor")).Play();
+            Build(5f, Ask("Mana yang suci?", "air", "lumpur"), Ask("", "bersih", "kotor"));
             Pick("air");
 
             Assert.True(Engine.RunUntil(() => MiniGameScene.Result != null, 10f));

@@ -79,9 +79,13 @@ namespace Tests
                 "_fill", Host.Child(go.transform, "Fill").transform);
         }
 
-        /// <summary>Runs the first frame and the countdown to its end, as the countdown clip raises its event.</summary>
-        public void Play()
+        /// <summary>
+        /// Wakes the given objects, built inactive, in order; then runs the first frame and the
+        /// countdown to its end, as the countdown clip raises its event.
+        /// </summary>
+        public void Play(params GameObject[] built)
         {
+            foreach (var go in built) go.SetActive(true);
             Engine.Frame();
             Host.AnimationEvent(GameObject.Find("Count Down").GetComponent<Animator>(), "RaiseEvent", "CountDownCompleted");
             Engine.Frame();

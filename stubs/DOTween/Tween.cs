@@ -17,8 +17,9 @@ namespace DG.Tweening
         private static readonly List<Tween> _running = new List<Tween>();
         private static int _world = -1;
 
-        private readonly float _duration;
+        internal float _duration;
         private float _elapsed;
+        internal int _loops = 1;
         internal TweenCallback _onComplete;
         internal TweenCallback _onStart;
         private bool _started;
@@ -40,6 +41,14 @@ namespace DG.Tweening
 
         protected abstract void Apply(float t);
 
+        /// <summary>Back to the start of a loop; tweens that move by an amount forget what they moved.</summary>
+        internal virtual void Rewind() { }
+
+        /// <summary>A sequence's part is run by its sequence, not on its own.</summary>
+        internal void Detach() { _running.Remove(this); }
+
+        internal void ApplyAt(float elapsed) { Apply(_duration <= 0 ? 1f : Mathf.Clamp01(elapsed / _duration)); }
+
         private static void Step(float deltaTime, float unscaledDeltaTime)
         {
             foreach (var tween in _running.ToArray())
@@ -49,7 +58,14 @@ namespace DG.Tweening
                 tween._elapsed += tween._ignoreTimeScale ? unscaledDeltaTime : deltaTime;
                 float t = tween._duration <= 0 ? 1f : Mathf.Clamp01(tween._elapsed / tween._duration);
                 tween.Apply(t);
-                if (t >= 1f)
+                if (t >= 1f && tween._loops != 1)
+                {
+                    // -1 loops for ever; n plays n times in all.
+                    if (tween._loops > 1) tween._loops--;
+                    tween._elapsed = 0f;
+                    tween.Rewind();
+                }
+                else if (t >= 1f)
                 {
                     tween.Kill();
                     tween._onComplete?.Invoke();
@@ -106,8 +122,70 @@ namespace DG.Tweening
             return t;
         }
 
+        public static T SetLoops<T>(this T t, int loops) where T : Tween
+        {
+            t._loops = loops;
+            return t;
+        }
+
         /// <summary>A tween here always ends itself once complete, which is what auto-kill asks.</summary>
         public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween { return t; }
+    }
+
+    /// <summary>Runs its parts one after the other.</summary>
+    public sealed class Sequence : Tween
+    {
+        private readonly List<Tween> _parts = new List<Tween>();
+
+        internal Sequence() : base(0f) { }
+
+        public Sequence Append(Tween part)
+        {
+            part.Detach();
+            _parts.Add(part);
+            _duration += part._duration;
+            return this;
+        }
+
+        protected override void Apply(float t)
+        {
+            float elapsed = t * _duration;
+            foreach (var part in _parts)
+            {
+                if (elapsed < 0f) break;
+                part.ApplyAt(elapsed);
+                elapsed -= part._duration;
+            }
+        }
+
+        internal override void Rewind() { foreach (var part in _parts) part.Rewind(); }
+    }
+
+    /// <summary>Moves by an amount, added to whatever else moves the target at the same time.</summary>
+    internal sealed class MoveByTweener : Tweener
+    {
+        private readonly Transform _target;
+        private readonly Vector3 _by;
+        private float _moved;
+
+        public MoveByTweener(Transform target, Vector3 by, float duration) : base(duration)
+        {
+            _target = target;
+            _by = by;
+        }
+
+        protected override void Apply(float t)
+        {
+            _target.position += _by * (t - _moved);
+            _moved = t;
+        }
+
+        internal override void Rewind() { _moved = 0f; }
+    }
+
+    public static class DOTween
+    {
+        public static Sequence Sequence() { return new Sequence(); }
     }
 
     public static class ShortcutExtensions
@@ -128,6 +206,16 @@ namespace DG.Tweening
         private static Vector3 Punch(Vector3 punch, int vibrato, float t)
         {
             return t >= 1f ? Vector3.zero : punch * (Mathf.Sin(t * Mathf.PI * Mathf.Max(1, vibrato)) * (1f - t));
+        }
+
+        public static Tweener DOScale(this Transform target, float endValue, float duration)
+        {
+            return new FloatTweener(target.localScale.x, endValue, duration, v => target.localScale = Vector3.one * v);
+        }
+
+        public static Tweener DOBlendableMoveBy(this Transform target, Vector3 byValue, float duration, bool snapping = false)
+        {
+            return new MoveByTweener(target, byValue, duration);
         }
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)

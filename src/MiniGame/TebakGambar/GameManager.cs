@@ -155,10 +155,9 @@ namespace GARRETRA.MiniGame.TebakGambar
             // Set game visual
             _questionHolder.SetQuestionText(_questioningBubble);
             _spriteHolder.sprite = _spriteIdle;
-            // The first picture is taken from the shuffled array, while later rounds read
-            // _questions[_currentQuestion]. Round 0 of GenerateAnswerList also uses _questions[0].
-            _silhouetteImage.sprite = _shuffledQuestions[0].Silhouette;
-            _clearImage.sprite = _shuffledQuestions[0].ObjectImage;
+            // The first picture is the first round's answer, as GenerateAnswerList reads it.
+            _silhouetteImage.sprite = _questions[0].Silhouette;
+            _clearImage.sprite = _questions[0].ObjectImage;
 
             // Set game logics
             _scoringSystem.SetMaxScore(configuration.QuestionCount, _answerListCount);

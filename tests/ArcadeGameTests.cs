@@ -1,5 +1,6 @@
 using Example;
 using GARRETRA.MiniGame.ButtonMashing;
+using GARRETRA.MiniGame.Maze.Class;
 using GARRETRA.MiniGame.Runner;
 using UnityEngine;
 using Xunit;
@@ -73,6 +74,42 @@ namespace Tests
             Engine.Run(1f);
             Assert.Equal(score, scene.Score);
             Assert.Equal(("Star Score Result 1 Star", score.ToString()), ArcadeScene.Result());
+        }
+    
+        [Fact]
+        public void MazePressingPushesThePlayerAndCollectingEveryGoalScoresTimeCatsAndGoals()
+        {
+            var scene = MazeScene.Build(60f);
+            scene.Ui.Play();
+            Assert.Equal(3, Object.FindObjectsOfType<GoalItem>().Length);
+            var push = scene.Press(new Vector2(Screen.width, Screen.height / 2f));
+            Assert.True(push.x > 5f && Mathf.Abs(push.y) < 0.01f);
+
+            var goals = Object.FindObjectsOfType<GoalItem>();
+            scene.Collect(goals[0]);
+            scene.Collect(goals[1]);
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<SpaceCat>() != null && Object.FindObjectOfType<PowerUp>() != null, 3f));
+            scene.Collect(Object.FindObjectOfType<SpaceCat>());
+            scene.Collect(Object.FindObjectOfType<PowerUp>());
+            Engine.Frame();
+            Assert.True(scene.Player.IsExpanded);
+            Assert.Null(ArcadeScene.Result().Name);
+
+            scene.Collect(goals[2]);
+            Engine.Frame();
+            int timeLeft = (int)scene.Timer.GetCurrentTimer();
+            Assert.InRange(timeLeft, 55, 59);
+            Assert.Equal(("Star Score Result 3 Star", (timeLeft * 10 + 150 + 3 * (8000 / 3)).ToString()), ArcadeScene.Result());
+        }
+
+        [Fact]
+        public void MazeTimeRunningOutScoresOnlyTheGoalsCaught()
+        {
+            var scene = MazeScene.Build(5f);
+            scene.Ui.Play();
+            scene.Collect(Object.FindObjectOfType<GoalItem>());
+            Assert.True(Engine.RunUntil(() => ArcadeScene.Result().Name != null, 6f));
+            Assert.Equal(("Star Score Result 1 Star", (8000 / 3).ToString()), ArcadeScene.Result());
         }
     }
 }

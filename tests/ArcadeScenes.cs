@@ -4,12 +4,17 @@ using GARRETRA;
 using GARRETRA.MiniGame;
 using UnityEngine;
 using UnityEngine.UI;
+using GARRETRA.MiniGame.AntarBarang;
+using GARRETRA.MiniGame.Maze;
+using GARRETRA.MiniGame.Maze.Class;
 using GARRETRA.MiniGame.Runner;
 using Spine.Unity;
 using Mashing = GARRETRA.MiniGame.ButtonMashing;
 using RunnerGame = GARRETRA.MiniGame.Runner.GameManager;
 using RunnerPlayer = GARRETRA.MiniGame.Runner.PlayerController;
 using RunnerConfiguration = GARRETRA.MiniGame.Runner.LevelConfiguration;
+using MazeConfiguration = GARRETRA.MiniGame.Maze.LevelConfiguration;
+using MazeProgressBar = GARRETRA.MiniGame.Maze.ProgressBar;
 
 namespace Tests
 {
@@ -190,5 +195,103 @@ namespace Tests
                 return condition();
             }, seconds);
         }
+    }
+
+    public class MazeScene
+    {
+        public MiniGameScene Ui;
+        public MazeGameManager Game;
+        public Timer Timer;
+        public Camera Camera;
+
+        private static GameObject Item<T>(string name, string tag, params object[] fields) where T : Component
+        {
+            var go = Engine.Prefab(name);
+            go.tag = tag;
+            Host.Add<SpriteRenderer>(go, "_sprite", MiniGameScene.Picture(name));
+            Host.Add<CircleCollider2D>(go);
+            var item = Host.Add<T>(go, fields);
+            if (item is Pickables) { Host.Set(item, "_onPickupEffect", Engine.Prefab(name + " Effect")); Host.Set(item, "_onPickupSFX", MiniGameScene.Sound(name)); }
+            return go;
+        }
+
+        /// <summary>
+        /// A bounded field with three goals; a space cat, an expand power-up and an asteroid come
+        /// every second, two and three seconds of play; stars at one, two and three goals.
+        /// </summary>
+        public static MazeScene Build(float duration)
+        {
+            var scene = new MazeScene { Ui = MiniGameScene.Build("maze") };
+            var canvas = scene.Ui.Canvas;
+            var cameraGo = Host.Root("Main Camera");
+            cameraGo.tag = "MainCamera";
+            cameraGo.transform.position = new Vector3(0, 0, -10);
+            scene.Camera = Host.Add<Camera>(cameraGo);
+            Host.Add<CameraController>(cameraGo);
+            cameraGo.SetActive(true);
+
+            var arrow = Engine.Prefab("Arrow");
+            Host.Add<SpriteRenderer>(arrow);
+            Host.Add<Animator>(arrow);
+            var player = Engine.Prefab("Malik");
+            player.tag = "Player";
+            Host.Add<Rigidbody2D>(player);
+            Host.Add<CircleCollider2D>(player);
+            Host.Add<Animator>(player);
+            Host.Add<Malik>(player, "_minigameCamera", scene.Camera, "_swipeFX", MiniGameScene.Effect("Swipe"), "_slideDistance", 4f, "_speed", 10f);
+            Host.Add<Tracker>(player, "_trackerObject", arrow, "_targetTag", "Goal");
+            var wall = Engine.Prefab("Wall");
+            wall.tag = "Obstacle";
+            Host.Add<BoxCollider2D>(wall);
+            var config = new MazeConfiguration
+            {
+                TargetItemCount = 3, Player = player, Background = Engine.Prefab("Space"), Tutorial = Engine.Prefab("Maze Tutorial"),
+                Walls = new[] { Host.Add<StageWall>(wall) }, Goal = Item<GoalItem>("Star", "Goal"),
+                Bonus = new SpawnedItem { Prefab = Item<SpaceCat>("Space Cat", "Untagged", "_duration", 10f), SpawnInterval = 1f },
+                Expand = new SpawnedItem { Prefab = Item<PowerUp>("Expand", "Untagged", "_buffDuration", 5f), SpawnInterval = 2f },
+                MovingObstacle = new SpawnedItem { Prefab = Item<Asteroid>("Asteroid", "Obstacle"), SpawnInterval = 3f },
+            };
+            Host.Set(config.Expand.Prefab.GetComponent<PowerUp>(), "_powerUpSprite", config.Expand.Prefab.GetComponent<SpriteRenderer>());
+
+            var field = Host.Root("Field");
+            var generator = Host.Add<LevelGenerator>(field, "_quadrantCenters", new Transform[0]);
+            var spawner = Host.Add<SpawnManager>(field, "_levelGenerator", generator);
+            field.SetActive(true);
+
+            var effectType = typeof(MazeGameManager).GetNestedType("GoalEffect", System.Reflection.BindingFlags.NonPublic);
+            var hud = Host.Child(canvas, "HUD");
+            var progress = Host.Child(hud.transform, "Progress");
+            Host.Add<Slider>(progress);
+            var game = Host.Root("Game Manager");
+            scene.Timer = Host.Add<Timer>(game, "_isCountDown", true);
+            Host.Add<MazeScoringSystem>(game, "_scoreToStartConverter", MiniGameScene.Stars(0.33f, 0.66f, 1f));
+            scene.Game = Host.Add<MazeGameManager>(game, ArcadeScene.With(scene.Ui.BaseFields, "_camera", cameraGo.transform, "_duration", duration, "_timer", scene.Timer,
+                "_UITimer", Host.Text(hud.transform, "Timer"), "_UIProgress", Host.Text(hud.transform, "Progress Text"), "_progressBar", Host.Add<MazeProgressBar>(progress),
+                "_defaultConfiguration", config, "_onGoalPickup", Host.Add<Image>(Host.Child(hud.transform, "Goal Pickup")),
+                "_onGoalParticleEffect", Host.Child(hud.transform, "Goal Effect").AddComponent<ParticleSystem>(),
+                "_onGoalPickupEffects", System.Array.CreateInstance(effectType, 3), "_tutorialHolder", Host.Child(canvas, "Tutorial Holder"),
+                "_levelGenerator", generator, "_spawnManager", spawner,
+                "_firstBuffSlotActive", Host.Add<Image>(Host.Child(hud.transform, "Size Buff")), "_firstBuffSlotInactive", Host.Add<Image>(Host.Child(hud.transform, "Size Buff Off")),
+                "_secondBuffSlotActive", Host.Add<Image>(Host.Child(hud.transform, "Speed Buff")), "_secondBuffSlotInactive", Host.Add<Image>(Host.Child(hud.transform, "Speed Buff Off"))));
+            game.SetActive(true);
+            return scene;
+        }
+
+        public Malik Player { get { return Object.FindObjectOfType<Malik>(); } }
+
+        /// <summary>The player presses and holds at the given screen point for a few frames, then lets go.</summary>
+        public Vector2 Press(Vector2 screenPoint)
+        {
+            Input.mousePosition = screenPoint;
+            Input.Press(KeyCode.Mouse0);
+            Engine.Run(0.1f);
+            var velocity = Player.GetComponent<Rigidbody2D>().velocity;
+            Input.Release(KeyCode.Mouse0);
+            Engine.Frame();
+            return velocity;
+        }
+
+        /// <summary>The player touches the item, as the engine raises the item's trigger.</summary>
+        public void Collect(Component item) { Host.AnimationEvent(item, "OnTriggerEnter2D", Player.GetComponent<Collider2D>()); }
     }
 }

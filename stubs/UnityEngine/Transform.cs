@@ -50,7 +50,19 @@ namespace UnityEngine
         }
 
         public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
+        /// <summary>Setting it turns the object the shortest way so that its up axis points along the value.</summary>
+        public Vector3 up
+        {
+            get { return rotation * Vector3.up; }
+            set
+            {
+                var to = value.normalized;
+                var axis = Vector3.Cross(Vector3.up, to);
+                float angle = Vector3.Angle(Vector3.up, to);
+                if (axis.sqrMagnitude < 1e-10f) axis = Vector3.forward;
+                rotation = to == Vector3.zero ? Quaternion.identity : Quaternion.AngleAxis(angle, axis);
+            }
+        }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }

@@ -1,3 +1,4 @@
+using GARRETRA.MiniGame.AntarBarang;
 using GARRETRA.MiniGame.Maze.Class;
 using UnityEngine;
 using UnityEngine.UI;

@@ -41,6 +41,7 @@ namespace Example
 
             var splash = Host.Root("Splash Screen Manager");
             Host.Add<VersionManager>(splash);
+            Host.Add<OneSignalManager>(splash);
             scene.Splash = Host.Add<SplashScreenManager>(splash,
                 "_outDatedPanel", scene.OutDatedPanel, "_maintenancePanel", scene.MaintenancePanel,
                 "_updateBtn", updateBtn, "_forceExitBtn", exitBtn, "_maintenanceMessage", scene.MaintenanceMessage);

@@ -132,5 +132,42 @@ namespace Tests
             Engine.Frame();
             Assert.Equal("Story", SceneManager.GetActiveScene().name);
         }
+
+        [Fact]
+        public void PlayReminderShowsAfterTheFirstDurationThenEverySecondDurationPausingAnEpisode()
+        {
+            BootScene.AddResources();
+            var reminder = Singleton<UIGeneral>.Instance.Reminder;
+            Host.Set(reminder, "_firstDuration", 3f);
+            Host.Set(reminder, "_secondReminder", 2f);
+            reminder.CanOpenReminder = true;
+            Singleton<GameData>.Instance.CurrentSceneType = SceneType.PointAndClick;
+            System.Func<UISelamat> popup = () => Object.FindObjectOfType<UISelamat>();
+
+            Engine.Run(2.9f);
+            Assert.Null(popup());
+            Engine.Run(0.2f);
+            Assert.Equal("Kamu sudah terlalu lama bermain, istirahat dulu yuk!", Host.Get<Text>(popup(), "_messageText").text);
+            Assert.Equal(0f, Time.timeScale);
+
+            Engine.Run(5f);
+            Host.Tap(Host.Get<Button>(popup(), "_closeBtn"));
+            Engine.Frame();
+            Assert.Null(popup());
+            Assert.Equal(1f, Time.timeScale);
+            Engine.Run(1.9f);
+            Assert.Null(popup());
+            Engine.Run(0.2f);
+            Assert.NotNull(popup());
+        }
+
+        [Fact]
+        public void TheBootSceneStartsPushNotificationsWithTheAppIdAndItsHandlerTakesAnOpenedOne()
+        {
+            BootScene.Build();
+            Engine.Frame();
+            Assert.Equal("YOUR_ONESIGNAL_APP_ID", OneSignal.AppId);
+            Assert.True(OneSignal.OpenNotification(new OSNotificationOpenedResult()));
+        }
     }
 }

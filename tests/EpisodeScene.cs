@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Example;
 using Fungus;
+using GARRETRA;
 using GARRETRA.PAC;
 using GARRETRA.Utility;
 using Pathfinding;
@@ -24,6 +25,12 @@ namespace Tests
         public TwoWayInteractionObject Gate;
         public Mission Mission;
         public Door Door;
+        public MissionInfo SideMission;
+        public MissionObject Cat;
+        public NPCMoveController Jana;
+        public Animator Window;
+        public GameObject NormalWorld, DreamWorld;
+        public FadeScreenCanvas TopFade;
         public readonly List<string> Ran = new List<string>();
 
         /// <summary>A command of the test's own that notes its block ran, then continues.</summary>
@@ -75,19 +82,47 @@ namespace Tests
                 "_idleAnimationName", "idle", "_walkAnimationName", "walk", "_talkAnimationName", "talk");
             var interaction = Host.Add<PlayerInteractionHandler>(Host.Root("Interaction"), "_interactableObjectMask", (LayerMask)(1 << InteractableLayer));
 
+            var janaGo = Host.Root("Jana");
+            janaGo.transform.position = new Vector3(2, -2, 0);
+            Host.Add<Rigidbody2D>(janaGo);
+            var janaSkeleton = Obj(janaGo, "Skeleton", 2, -2);
+            Host.Add<Renderer>(janaSkeleton);
+            scene.Jana = Host.Add<NPCMoveController>(janaGo, "_characterSkeletonAnimation", Host.Add<SkeletonAnimation>(janaSkeleton),
+                "_cameraTarget", Obj(janaGo, "Camera Target", 2, -1).transform, "_idleAnimationName", "idle", "_walkAnimationName", "walk");
+            Host.Add<SkinManager>(janaGo, "_spinController", scene.Jana, "_default", "default");
+
+            var windowGo = Obj(null, "Window", -3f, 3f);
+            windowGo.tag = "Decoration";
+            windowGo.layer = InteractableLayer;
+            Host.Add<BoxCollider2D>(windowGo);
+            scene.Window = Host.Add<Animator>(windowGo);
+            Host.Add<TwoStateAnimationDecorationObjectHandler>(windowGo, "_animator", scene.Window);
+
+            scene.NormalWorld = Obj(null, "Normal World");
+            scene.DreamWorld = Obj(null, "Dream World");
+            scene.DreamWorld.SetActive(false);
+
+            var fadeGo = Host.Root("Fade");
+            scene.TopFade = Host.Add<FadeScreenCanvas>(Obj(fadeGo, "Top"), "_fadeImage", Host.Add<UnityEngine.UI.Image>(Obj(fadeGo, "Top Image")));
+            Host.Add<FadeManager>(fadeGo, "_fadeScreenTop", scene.TopFade, "_fadeScreenBottom", scene.TopFade);
+
             scene.Lamp = InteractionObject<MissionObject>("Lamp", -6f);
+            scene.Cat = InteractionObject<MissionObject>("Cat", -4f);
             scene.Gate = InteractionObject<TwoWayInteractionObject>("Gate", 6f);
             var lamp = new FakeableMissionObject { NotificationObject = scene.Lamp, OnCompletedBlock = "Lamp Clicked" };
             scene.Mission = new Mission { Id = "Light", ClickToDone = 1, MissionObjects = new[] { lamp }, SuccessBlockId = "Lit" };
+            scene.SideMission = new MissionInfo { NotificationObject = scene.Cat, OnCompletedBlock = "Cat Clicked" };
             scene.Door = new Door { DoorObject = scene.Gate, Lock = true, SuccessBlockId = "Go Out", HintBlockId = "Locked" };
 
             scene.FlowchartObject = Host.Root("Flowchart");
             var flowchart = Host.Add<Flowchart>(scene.FlowchartObject);
             var room = new RoomSetting { Zoom = new ZoomSetting(), Camera = new CameraSetting { CameraMoveBound = new RangeValueFloat(-20, 20), CameraHeightBound = new RangeValueFloat(0, 10) } };
             scene.Game = Host.Add<GameManager>(Host.Root("Game Manager"), "_flowchart", flowchart, "_roomSetting", room, "_firstBlock", "Start",
-                "_mainMissions", new[] { scene.Mission }, "_doors", new[] { scene.Door });
+                "_mainMissions", new[] { scene.Mission }, "_sideMissions", new[] { scene.SideMission }, "_doors", new[] { scene.Door },
+                "_normalWorld", scene.NormalWorld, "_dreamWorld", scene.DreamWorld,
+                "_bgms", new[] { new GameManager.BGM { Title = "Pagi", Audio = new GARRETRA.AudioDetail { Clip = AudioClip.Create("pagi", 60f), Volume = 1f } } });
 
-            foreach (var root in new Component[] { scene.Camera, markGo.transform, scene.Player, interaction, scene.Lamp, scene.Gate, flowchart, scene.Game })
+            foreach (var root in new Component[] { scene.Camera, markGo.transform, scene.Player, scene.Jana, interaction, fadeGo.transform, scene.Lamp, scene.Cat, scene.Gate, flowchart, scene.Game })
                 root.gameObject.SetActive(true);
             return scene;
         }

@@ -1,3 +1,4 @@
+using Example;
 using GARRETRA;
 using GARRETRA.PAC;
 using UnityEngine;
@@ -23,6 +24,34 @@ namespace Tests
         }
 
         [Fact]
+        public void MoveCommandsWalkThePlayerAndAnNpcAndContinueOnArrival()
+        {
+            var scene = EpisodeScene.Build();
+            var spot = EpisodeScene.Obj(null, "Spot", 3, 1).transform;
+            var npcSpot = EpisodeScene.Obj(null, "Npc Spot", -2, -2).transform;
+            scene.Block("Start", scene.Command<PlayerMoveToCommand>("_targetList", new[] { spot }),
+                scene.Command<NPCMoveToCommand>("_npcMoveController", scene.Jana, "_targetList", new[] { npcSpot }), scene.Noted());
+
+            Engine.Run(0.3f);
+            Assert.Empty(scene.Ran);
+            Assert.True(Engine.RunUntil(() => scene.Ran.Count == 1, 5f));
+            Assert.Equal((Vector2)spot.position, (Vector2)scene.Player.transform.position);
+            Assert.Equal((Vector2)npcSpot.position, (Vector2)scene.Jana.transform.position);
+        }
+
+        [Fact]
+        public void TappingADecorationPlaysItAndKeepsItsState()
+        {
+            var scene = EpisodeScene.Build();
+            Engine.Frame();
+
+            scene.Tap(scene.Window.transform.position);
+
+            Assert.True(scene.Window.GetBool("Enable"));
+            Assert.Equal(1, PlayerPrefs.GetInt("TwoStateDecorationObject_Enable_" + EpisodeScene.Name + "_Window"));
+        }
+
+        [Fact]
         public void TappingAMissionBalloonWalksThePlayerThereAndCompletingTheMissionRunsItsSuccessBlock()
         {
             var scene = EpisodeScene.Build();
@@ -44,16 +73,144 @@ namespace Tests
         }
 
         [Fact]
-        public void StartingAnEpisodeAgainForgetsTheBlockSavedInEachOfItsScenes()
+        public void ASideMissionIsActivatedAndCompletedByItsCommands()
         {
-            var episode = new EpisodeData { Id = "Ep", SceneNames = new[] { "Room A", "Room B" } };
-            GameData.Instance.TempProgress.RecordCurrentBlockData("Room A", "Talk");
-            GameData.Instance.TempProgress.RecordCurrentBlockData("Room B", "Leave");
+            var scene = EpisodeScene.Build();
+            scene.Block("Start", scene.Command<SetActiveSideMissionCommand>("_index", 0, "_active", false));
+            scene.Block("Cat Clicked", scene.Command<SetCompleteSideMissionCommand>("_index", 0), scene.Noted());
+            scene.Block("Wake", scene.Command<SetActiveSideMissionCommand>("_index", 0, "_active", true));
+            Engine.Run(0.2f);
+            Assert.False(scene.Cat.Active);
 
-            GameManager.ResetTemporaryProgressInEpisode(episode);
+            scene.Game.Flowchart.ExecuteBlock("Wake");
+            Engine.Run(0.2f);
+            scene.Cat.Player = scene.Player.transform;
+            scene.Cat.Interact();
+            Engine.Run(0.2f);
 
-            Assert.False(PlayerPrefs.HasKey(PlayerPrefsKey.CurrentBlock("Room A")));
-            Assert.False(PlayerPrefs.HasKey(PlayerPrefsKey.CurrentBlock("Room B")));
+            Assert.Equal(new[] { "Cat Clicked" }, scene.Ran);
+            Assert.True(scene.SideMission.Complete);
+            Assert.False(scene.Cat.Active);
+        }
+
+        [Fact]
+        public void ALockedDoorRunsItsHintAnUnlockedOneItsSuccessBlockAndAClosedOneNothing()
+        {
+            var scene = EpisodeScene.Build();
+            scene.Block("Locked", scene.Noted());
+            scene.Block("Go Out", scene.Noted());
+            scene.Block("Unlock", scene.Command<SetLockDoorCommand>("_index", 0, "_lockState", false));
+            scene.Block("Close", scene.Command<SetActiveDoorCommand>("_index", 0, "_active", false));
+            Engine.Frame();
+            scene.Gate.Player = scene.Player.transform;
+
+            foreach (var block in new[] { null, "Unlock", "Close" })
+            {
+                if (block != null) scene.Game.Flowchart.ExecuteBlock(block);
+                Engine.Run(0.2f);
+                scene.Gate.Interact();
+                Engine.Run(0.2f);
+            }
+
+            Assert.Equal(new[] { "Locked", "Go Out" }, scene.Ran);
+        }
+
+        [Fact]
+        public void TheSavedBlockAndObjectsResumeTheEpisodeUntilItIsStartedAgain()
+        {
+            var scene = EpisodeScene.Build();
+            scene.Block("Start", scene.Command<SetCompleteMainMissionCommand>("_missionId", "Light", "_missionObjectIndex", 0),
+                scene.Command<SetCurrentBlockCommand>("_block", "Later"), scene.Command<SaveCommand>());
+            scene.Block("Lit");
+            Engine.Run(0.5f);
+
+            scene = Restart();
+            Assert.Equal(new[] { "Later" }, scene.Ran);
+            Assert.False(scene.Lamp.Active);
+
+            GameManager.ResetTemporaryProgressInEpisode(new EpisodeData { SceneNames = new[] { EpisodeScene.Name } });
+            scene = Restart();
+            Assert.Equal(new[] { "Start" }, scene.Ran);
+            Assert.True(scene.Lamp.Active);
+        }
+
+        private static EpisodeScene Restart()
+        {
+            var scene = EpisodeScene.Build();
+            scene.Block("Start", scene.Noted());
+            scene.Block("Later", scene.Noted());
+            Engine.Run(0.5f);
+            return scene;
+        }
+
+        [Fact]
+        public void CameraCommandsMoveAndZoomThenContinue()
+        {
+            var scene = EpisodeScene.Build();
+            scene.Block("Start", scene.Command<SetTargetCameraCommand>("_cameraTarget", scene.Gate.transform, "_animating", true, "_duration", 1f),
+                scene.Command<ZoomCameraCommand>("_multiple", 0.5f, "_duration", 1f), scene.Noted());
+
+            Engine.Run(0.9f);
+            Assert.Empty(scene.Ran);
+            Assert.True(Engine.RunUntil(() => scene.Ran.Count == 1, 3f));
+            Assert.Equal(6f, scene.Camera.transform.position.x, 3);
+            Assert.Equal(2.5f, scene.Camera.Camera.orthographicSize, 3);
+        }
+
+        [Fact]
+        public void CharacterCommandsAnimateTurnSortAndDressTheCharacter()
+        {
+            var scene = EpisodeScene.Build();
+            Spine.AnimationState.Durations["wave"] = 1f;
+            scene.Block("Start", scene.Command<PlaySpineAnimCommand>("_characterController", scene.Jana, "_animationName", "wave"),
+                scene.Command<SetCharacterLookAtCommand>("_characterSpineMoveController", scene.Jana, "_lookAtRight", true),
+                scene.Command<SetCharacterSortingOrderCommand>("_characterController", scene.Jana, "_sortingLayer", "Front", "_sortingOrder", 5),
+                scene.Command<SetSkinCommand>("Character", scene.Jana, "Skin", "batik"), scene.Noted());
+            var skeleton = scene.Jana.CharacterSkeletonAnimation;
+
+            Engine.Run(0.5f);
+            Assert.Equal("wave", skeleton.state.GetCurrent(0).Name);
+            Assert.True(Engine.RunUntil(() => scene.Ran.Count == 1, 2f));
+            Engine.Frame();
+
+            Assert.Equal("idle", skeleton.state.GetCurrent(0).Name);
+            Assert.True(scene.Jana.FaceDirectionIsRight);
+            Assert.Equal("Front", skeleton.GetComponent<Renderer>().sortingLayerName);
+            Assert.Equal(5, skeleton.GetComponent<Renderer>().sortingOrder);
+            Assert.Equal("batik", scene.Jana.Skin.Name);
+            Assert.Equal("batik", PlayerPrefs.GetString(PlayerPrefsKey.CharacterSkin("Jana")));
+        }
+
+        [Fact]
+        public void DuniaMimpiSwitchesToTheDreamWorldAndTheSceneComesBackInIt()
+        {
+            var scene = EpisodeScene.Build();
+            scene.Block("Start", scene.Command<DuniaMimpiCommand>(), scene.Command<SaveCommand>());
+            Engine.Run(0.2f);
+            Assert.True(scene.DreamWorld.activeSelf);
+            Assert.False(scene.NormalWorld.activeSelf);
+
+            scene = EpisodeScene.Build();
+            Engine.Run(0.2f);
+            Assert.True(scene.DreamWorld.activeSelf);
+        }
+
+        [Fact]
+        public void AudioAndFadeCommandsPlayTheMusicFadeItAndTheScreenThenContinue()
+        {
+            var scene = EpisodeScene.Build();
+            scene.Block("Start", scene.Command<PlayBGMCommand>("Title", "Pagi"),
+                scene.Command<SetBGMVolumeCommand>("EndValue", 0.2f, "Duration", 1f, "WaitUntilFinished", true),
+                scene.Command<FadeScreenCommand>("_targetAlpha", 1f, "_duration", 0.5f), scene.Noted());
+            var music = Host.Get<AudioSource>(AudioManager.Instance, "_bgmSource");
+
+            Engine.Run(0.5f);
+            Assert.Equal("pagi", music.clip.name);
+            Assert.True(music.isPlaying);
+            Assert.Empty(scene.Ran);
+            Assert.True(Engine.RunUntil(() => scene.Ran.Count == 1, 3f));
+            Assert.Equal(0.2f, music.volume, 3);
+            Assert.Equal(1f, Host.Get<UnityEngine.UI.Image>(scene.TopFade, "_fadeImage").color.a, 3);
         }
     }
 }

@@ -4,11 +4,10 @@ using UnityEngine.EventSystems;
 namespace GARRETRA
 {
     /// <summary>
-    /// Lets a UI item be dragged. While held it is lifted to the top of its canvas and lets
+    /// Lets a UI item (with a CanvasGroup) be dragged. While held it is lifted to the top of its canvas and lets
     /// raycasts pass, so the drop target under the pointer is found; when let go it returns to
     /// MyOldParent, which a drop zone may have changed to itself.
     /// </summary>
-    [RequireComponent(typeof(CanvasGroup))]
     public class DragHandler : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         /// <summary>

@@ -46,7 +46,7 @@ namespace Tests
             foreach (var piece in pieces) Host.Drag(piece, Cell(piece.Id));
             Assert.True(patches.Where(p => p.name.StartsWith("CorrectPatch")).All(p => Host.Get<Image>(p, "_fill").gameObject.activeSelf));
             Engine.Frame();
-            Assert.Empty(board.GetComponentsInChildren<PuzzleAnswerPatch>().Where(p => p.name.StartsWith("KepingPuzzle")));
+            Assert.DoesNotContain(board.GetComponentsInChildren<PuzzleAnswerPatch>(), p => p.name.StartsWith("KepingPuzzle"));
             var result = DragDropScene.Result();
             Assert.Equal("Star Score Result 3 Star", result.name);
             Assert.InRange(scoring.Score, 9550 + 590, 9550 + 600);

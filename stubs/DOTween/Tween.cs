@@ -203,7 +203,7 @@ namespace DG.Tweening
             return new FloatTweener(0f, 1f, duration, t => target.localPosition = from + Punch(punch, vibrato, t));
         }
 
-        private static Vector3 Punch(Vector3 punch, int vibrato, float t)
+        internal static Vector3 Punch(Vector3 punch, int vibrato, float t)
         {
             return t >= 1f ? Vector3.zero : punch * (Mathf.Sin(t * Mathf.PI * Mathf.Max(1, vibrato)) * (1f - t));
         }
@@ -245,6 +245,17 @@ namespace DG.Tweening
         public static Tweener DOValue(this Slider target, float endValue, float duration, bool snapping = false)
         {
             return new FloatTweener(target.value, endValue, duration, v => target.value = snapping ? Mathf.Round(v) : v);
+        }
+
+        public static Tweener DOFade(this Image target, float endValue, float duration)
+        {
+            return new FloatTweener(target.color.a, endValue, duration, a => { var c = target.color; c.a = a; target.color = c; });
+        }
+
+        public static Tweener DOPunchAnchorPos(this RectTransform target, Vector2 punch, float duration, int vibrato = 10, float elasticity = 1f, bool snapping = false)
+        {
+            Vector2 from = target.anchoredPosition;
+            return new FloatTweener(0f, 1f, duration, t => target.anchoredPosition = from + (Vector2)ShortcutExtensions.Punch(punch, vibrato, t));
         }
     }
 }

@@ -7,6 +7,7 @@ using GARRETRA.Script.Core;
 using GARRETRA.Utility;
 using UnityEngine;
 using UnityEngine.UI;
+using DragState = GARRETRA.MiniGame.DoaHarian.GameManager.DragState;
 
 namespace GARRETRA.MiniGame.PilihMakan2
 {

@@ -147,6 +147,18 @@ namespace GARRETRA
             StartCoroutine(Fade(_bgmSource, _bgmSource.volume, volume, duration, onCompleted));
         }
 
+        /// <summary>
+        /// Sets the volume of the sources that play the effect's clip.
+        /// </summary>
+        public void SetVolumeSFX(AudioDetail audio, float volume)
+        {
+            if (audio == null)
+                return;
+
+            foreach (var source in _sfxSources.FindAll(s => s.clip == audio.Clip))
+                source.volume = volume;
+        }
+
         public void StopAll()
         {
             _bgmSource.Stop();

@@ -1,6 +1,7 @@
 using Example;
 using GARRETRA;
 using GARRETRA.PAC;
+using GARRETRA.Utility;
 using UnityEngine;
 using Xunit;
 
@@ -211,6 +212,61 @@ namespace Tests
             Assert.True(Engine.RunUntil(() => scene.Ran.Count == 1, 3f));
             Assert.Equal(0.2f, music.volume, 3);
             Assert.Equal(1f, Host.Get<UnityEngine.UI.Image>(scene.TopFade, "_fadeImage").color.a, 3);
+        }
+    
+
+        [Fact]
+        public void GotasFreezeHoldsHerLiftsTheCameraAndSwitchesTheWorldForTheEffectsLength()
+        {
+            var scene = EpisodeScene.Build();
+            var effect = Engine.Prefab("Dream Effect");
+            Host.Add<Animator>(effect).runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { new AnimationClip { length = 1f } } };
+            var skeleton = scene.Player.CharacterSkeletonAnimation;
+            skeleton.Skeleton.Bones.Add(new Spine.Bone("hand", 0.5f, 1f));
+            Host.Add<GotaSkill>(scene.Player.gameObject, "_skeleton", skeleton,
+                "_skills", new[] { new Skill { AnimationName = "jump" }, new Skill { AnimationName = "dream", Prefab = effect } });
+            Engine.Frame();
+            float cameraY = scene.Camera.transform.position.y;
+
+            skeleton.state.SetAnimation(0, "dream", false);
+            skeleton.state.Fire(new Spine.Event("freeze") { stringValue = "hand" });
+            Engine.Frame();
+
+            Assert.Equal(0f, skeleton.timeScale);
+            Assert.True(scene.DreamWorld.activeSelf);
+            Assert.Equal(cameraY + 10f, scene.Camera.transform.position.y, 3);
+            Engine.Run(1.1f);
+            Assert.Equal(1f, skeleton.timeScale);
+            Assert.Equal(cameraY, scene.Camera.transform.position.y, 3);
+        }
+
+        [Fact]
+        public void AmbientBehavioursSwayTheGrassAndRaiseDustWhereAFootSteps()
+        {
+            var scene = EpisodeScene.Build();
+            var dust = Engine.Prefab("Dust");
+            Host.Add<ParticleSystem>(dust).duration = 0.5f;
+            var manager = Engine.Prefab("Walk Dust Manager");
+            Host.Add<WalkDustManager>(manager, "_dustPrefab", dust, "_emissionFunction", new LinearFunction(), "_startSpeedFuntion", new LinearFunction(),
+                "_startLifeTimeFunction", new LinearFunction(), "_sizeOverLifeTimeFunction", new LinearFunction());
+            Resources.Add("P&C/Walk Dust Manager", manager);
+            var grassGo = EpisodeScene.Obj(null, "Grass");
+            var grass = Host.Add<Spine.Unity.SkeletonAnimation>(grassGo);
+            Host.Add<GrassBehaviour>(grassGo, "_skeleton", grass, "_playingTime", new RangeValueFloat(1f, 1f), "_idleTime", new RangeValueFloat(2f, 2f));
+            var skeleton = scene.Player.CharacterSkeletonAnimation;
+            skeleton.Skeleton.Bones.Add(new Spine.Bone("foot", 0.5f, 0f));
+            Engine.Frame();
+
+            Assert.Equal(0f, grass.timeScale);
+            Engine.Run(2.1f);
+            Assert.Equal(1f, grass.timeScale);
+
+            skeleton.state.Fire(new Spine.Event("dust_walk") { stringValue = "foot" });
+            var spawned = Object.FindObjectOfType<ParticleSystem>();
+            Assert.True(spawned.isPlaying);
+            Assert.Equal(skeleton.transform.TransformPoint(new Vector3(0.5f, 0f, 0f)).x, spawned.transform.position.x, 3);
+            Engine.Run(0.6f);
+            Assert.False(spawned.gameObject.activeSelf);
         }
     }
 }

@@ -38,6 +38,26 @@ namespace GARRETRA
             LogEvent("minigame_grinding_completed", miniGameId);
         }
 
+        public void Click(string buttonName)
+        {
+            LogEvent("click", buttonName);
+        }
+
+        public void ClickBanner(string bannerName)
+        {
+            LogEvent("click_banner", bannerName);
+        }
+
+        public void ClickShopButton(string shopName)
+        {
+            LogEvent("click_shop", shopName);
+        }
+
+        public void OpenSemangatMessage()
+        {
+            LogEvent("open_semangat_message", string.Empty);
+        }
+
         private void LogEvent(string eventName, string value)
         {
             Debug.LogFormat("Analytics {0}: {1}", eventName, value);

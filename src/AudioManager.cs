@@ -12,6 +12,7 @@ namespace GARRETRA
     public class AudioManager : Singleton<AudioManager>
     {
         private const string SFXPath = "Audio/SFX/";
+        private const string BGMPath = "Audio/BGM/";
         private const string SFXKey = "SFX";
 
         private AudioSource _bgmSource;
@@ -40,6 +41,19 @@ namespace GARRETRA
             _bgmSource.clip = audio.Clip;
             _bgmSource.volume = audio.Volume;
             _bgmSource.Play();
+        }
+
+        /// <summary>
+        /// Music by name, loaded from Resources under "Audio/BGM/".
+        /// </summary>
+        public void PlayBGM(string bgmName)
+        {
+            PlayBGM(new AudioDetail { Clip = Resources.Load<AudioClip>(BGMPath + bgmName), Volume = _bgmSource.volume });
+        }
+
+        public void SetVolumeBGM(float volume)
+        {
+            _bgmSource.volume = volume;
         }
 
         public void PlaySFX(string sfxName, bool restart = true)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using com.kleberswf.lib.core;
 using GARRETRA.Data;
 using UnityEngine;
@@ -51,6 +52,45 @@ namespace GARRETRA
         public int MinigamePlayCount { get; set; }
         public bool ShowReviewOnLoad { get; set; }
         public int LastMiniGameStar { get; set; }
+
+        public ComicData CurrentComic { get; set; }
+
+        /// <summary>
+        /// 1 while no account is logged in (the guest plays offline), 0 once one is; kept under
+        /// "GuestMode".
+        /// </summary>
+        public int GuestMode { get; set; }
+
+        /// <summary>
+        /// 1 once the player was asked for a review; kept under "ReviewStatus".
+        /// </summary>
+        public int ReviewStatus { get; set; }
+
+        public bool TrialVersion { get; set; }
+
+        /// <summary>
+        /// True while the first episode is played as the tutorial.
+        /// </summary>
+        public bool Tutorial { get; set; }
+
+        public bool LogoutMode { get; set; }
+        public bool IsDoingGoogleLogin { get; set; }
+        public bool IsDoingPurchase { get; set; }
+
+        /// <summary>
+        /// Set when a guest is sent to log in first; the store or the voucher opens after login.
+        /// </summary>
+        public bool OpenIAPAfterLogin { get; set; }
+        public bool OpenVoucherAfterLogin { get; set; }
+
+        public int UnlockedPaidSeasonCount { get; set; }
+
+        /// <summary>
+        /// Addresses the announcements link to, as the server's announcement list gives them.
+        /// </summary>
+        public string HomePageURL { get; set; }
+        public List<string> WAAddressURL { get; set; } = new List<string>();
+        public List<string> OnlineShopAddressURL { get; set; } = new List<string>();
 
         public PlayerProgress.MiniGameGrindingProgress CurrentMiniGameGrindingProgress
         {

@@ -1368,7 +1368,7 @@ namespace GARRETRA
 			"Kamu ingin maju ke tema petualangan berikutnya?",
 			delegate 
 			{
-				CreateYesUnlockArcRequestButtonAction(arcId);
+				CreateYesUnlockArcRequestButtonAction(arcId)();
 				
 			}, null);
 		}

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using com.kleberswf.lib.core;
+using GARRETRA.Data;
 
 namespace GARRETRA
 {
@@ -17,12 +19,162 @@ namespace GARRETRA
         {
             public string MongoId;
             public int GrindingCounter;
+
+            /// <summary>
+            /// Stars gathered by replays, up to Constants.MaxMiniGameGrindingStar.
+            /// </summary>
+            public int GrindingStar;
+
+            /// <summary>
+            /// The star picture the menu shows: one for each star gathered.
+            /// </summary>
+            public int StarState { get { return Math.Min(GrindingStar, Constants.MaxMiniGameGrindingStar); } }
+        }
+
+        /// <summary>
+        /// A mini-game played inside an episode and the stars it got there.
+        /// </summary>
+        [Serializable]
+        public class MiniGameProgress
+        {
+            public string MongoId;
+            public int EpisodeStar;
+        }
+
+        /// <summary>
+        /// The parent's real-life quest for an episode and how far the child is.
+        /// </summary>
+        [Serializable]
+        public class RealLifeQuestProgress
+        {
+            public enum RealLifeQuestStatus
+            {
+                NotStarted,
+                Started,
+                Completed
+            }
+
+            public string Id;
+            public string ArcId;
+            public string EpisodeId;
+            public string Task;
+            public RealLifeQuestStatus Status;
+        }
+
+        [Serializable]
+        public class EpisodeProgress
+        {
+            public string EpisodeId;
+            public bool IsLock = true;
+            public bool BookTrophyCompleted;
+            public bool AdditionalTrophyCompleted;
+            public MiniGameProgress[] MiniGames = new MiniGameProgress[0];
+            public RealLifeQuestProgress RealLifeQuest;
+
+            /// <summary>
+            /// Trophies earned: the book, the extra trophy and a star for each mini-game star.
+            /// </summary>
+            public int TotalCollectedAchievement
+            {
+                get
+                {
+                    int total = (BookTrophyCompleted ? 1 : 0) + (AdditionalTrophyCompleted ? 1 : 0);
+                    foreach (MiniGameProgress miniGame in MiniGames)
+                        total += miniGame.EpisodeStar;
+                    return total;
+                }
+            }
+
+            public void Unlock()
+            {
+                IsLock = false;
+            }
+
+            /// <summary>
+            /// Status as the server sends it: 0 not started, 1 started, 2 completed.
+            /// </summary>
+            public void SetRealLifeProgress(string id, string arcId, string episodeId, string task, int status)
+            {
+                RealLifeQuest = new RealLifeQuestProgress { Id = id, ArcId = arcId, EpisodeId = episodeId, Task = task, Status = (RealLifeQuestProgress.RealLifeQuestStatus)status };
+            }
+        }
+
+        /// <summary>
+        /// A child's progress in one arc: its lock and its episodes by server id.
+        /// </summary>
+        [Serializable]
+        public class ArcProgress
+        {
+            public string MongoId;
+            public bool IsLock = true;
+            public bool IsPlayed;
+            public List<string> EpisodeIds = new List<string>();
+            public Dictionary<string, EpisodeProgress> EpisodesDict = new Dictionary<string, EpisodeProgress>();
+
+            public void SetLock(bool isLock)
+            {
+                IsLock = isLock;
+            }
+
+            public void Unlock()
+            {
+                IsLock = false;
+            }
+
+            public void MarkPlayed()
+            {
+                IsPlayed = true;
+            }
+
+            public EpisodeProgress GetEpisodeProgress(string episodeId)
+            {
+                EpisodeProgress progress;
+                return episodeId != null && EpisodesDict.TryGetValue(episodeId, out progress) ? progress : null;
+            }
+
+            public EpisodeProgress GetEpisodeProgress(int index)
+            {
+                return index >= 0 && index < EpisodeIds.Count ? EpisodesDict[EpisodeIds[index]] : null;
+            }
+
+            /// <summary>
+            /// Progress for the arc's episodes, the first one open.
+            /// </summary>
+            public static ArcProgress Create(ArcData arc)
+            {
+                var progress = new ArcProgress { MongoId = arc.MongoId };
+                foreach (EpisodeData episode in arc.Episodes)
+                {
+                    progress.EpisodeIds.Add(episode.EpisodeId);
+                    progress.EpisodesDict[episode.EpisodeId] = new EpisodeProgress { EpisodeId = episode.EpisodeId, IsLock = progress.EpisodeIds.Count > 1 };
+                }
+                return progress;
+            }
         }
 
         public string Id;
+        public string Name;
         public int EnergiKebaikan;
 
+        /// <summary>
+        /// Start and length of the real-life quests the parent has set and the child has not seen;
+        /// -1 when there are none.
+        /// </summary>
+        public int UnreadRealLifeQuestStartIndex = -1;
+        public int UnreadRealLifeQuestLength = -1;
+        public Queue<string> UnreadCompletedRealLifeQuestList = new Queue<string>();
+
+        /// <summary>
+        /// When the next new arc may be started; one arc a day unless the lock is turned off.
+        /// </summary>
+        public DateTime NextArcDate;
+        public bool EpisodeDateLockingSystem = true;
+
+        public List<ParentNewsData> ParentNews = new List<ParentNewsData>();
+        public int TotalNewMessages;
+
         private readonly List<MiniGameGrindingProgress> _miniGameGrindingProgresses = new List<MiniGameGrindingProgress>();
+        private readonly List<ArcProgress> _arcProgresses = new List<ArcProgress>();
 
         /// <summary>
         /// The progress of the mini-game, made on its first replay.
@@ -37,6 +189,64 @@ namespace GARRETRA
             }
             return progress;
         }
+
+        /// <summary>
+        /// The progress of an arc of the loaded content, made locked on first use; null for an arc
+        /// the content does not hold.
+        /// </summary>
+        public ArcProgress GetArcProgress(string mongoId)
+        {
+            ArcProgress progress = _arcProgresses.Find(p => p.MongoId == mongoId);
+            if (progress == null)
+            {
+                ArcData arc = Singleton<ContentDataManager>.Instance.Arcs.Find(a => a.MongoId == mongoId);
+                if (arc == null)
+                    return null;
+                progress = ArcProgress.Create(arc);
+                _arcProgresses.Add(progress);
+            }
+            return progress;
+        }
+
+        /// <summary>
+        /// The progress of the content's arc at that place in the list.
+        /// </summary>
+        public ArcProgress GetArcProgress(int index)
+        {
+            return GetArcDataOnIndex(index);
+        }
+
+        public ArcProgress GetArcDataOnIndex(int index)
+        {
+            List<ArcData> arcs = Singleton<ContentDataManager>.Instance.Arcs;
+            return index >= 0 && index < arcs.Count ? GetArcProgress(arcs[index].MongoId) : null;
+        }
+
+        public void UpdateNextArcDate(DateTime nextArcDate)
+        {
+            NextArcDate = nextArcDate;
+        }
+
+        public void TurnOffEpisodeDateLockingSystem()
+        {
+            EpisodeDateLockingSystem = false;
+        }
+
+        public void UpdateParentNews(int totalNewMessages)
+        {
+            TotalNewMessages = totalNewMessages;
+        }
+
+        public void UpdateParentNews(ParentNewsData[] parentNews, int totalNewMessages)
+        {
+            ParentNews = new List<ParentNewsData>(parentNews);
+            TotalNewMessages = totalNewMessages;
+        }
+
+        public void DeleteParentNews(ParentNewsData parentNews)
+        {
+            ParentNews.Remove(parentNews);
+        }
     }
 
     /// <summary>
@@ -45,6 +255,21 @@ namespace GARRETRA
     [Serializable]
     public class ParentData
     {
+        public string Id;
+        public string Email;
+        public bool IsVip;
         public PlayerProgress PlayingChild;
+        public List<PlayerProgress> Childs = new List<PlayerProgress>();
+
+        /// <summary>
+        /// Seasons unlocked (bought or redeemed) that the gift box has not shown yet.
+        /// </summary>
+        public Queue<string> UnlockedSeasons = new Queue<string>();
+
+        public void AddUnlockSeasons(string[] seasons)
+        {
+            foreach (string season in seasons)
+                UnlockedSeasons.Enqueue(season);
+        }
     }
 }

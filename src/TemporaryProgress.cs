@@ -1,3 +1,4 @@
+using GARRETRA.Data;
 using UnityEngine;
 using GARRETRA.PAC;
 
@@ -10,6 +11,16 @@ namespace GARRETRA
     public class TemporaryProgress
     {
         public EpisodeData EpisodeData { get; set; }
+        public EpisodeData LastPlayedEpisode { get; set; }
+
+        /// <summary>
+        /// The episode just finished, until the menu has shown what it earned.
+        /// </summary>
+        public EpisodeData LastCompletedEpisode { get; set; }
+        public ArcData ArcData { get; set; }
+        public SeasonData SeasonData { get; set; }
+        public PlayerProgress.ArcProgress ArcProgress { get; set; }
+        public PlayerProgress.EpisodeProgress EpisodeProgress { get; set; }
         public bool HasCompletedEpisode { get; set; }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using Example;
 using GARRETRA;
+using GARRETRA.Data;
 using GARRETRA.PAC;
 using GARRETRA.Utility;
 using UnityEngine;

@@ -8,13 +8,22 @@ using UnityEngine.Events;
 namespace GARRETRA.AssetBundleSystem
 {
     /// <summary>
-    /// Keeps track of the content that is loaded. What is asked for is queued and becomes loaded
-    /// when the download runs; a mini-game's bundles are let go when it ends.
+    /// Keeps track of the content that is loaded. What is asked for is queued and is downloaded
+    /// from the asset bundle server, one bundle after the other, when the download runs; a
+    /// mini-game's or comic's bundles are let go when it ends.
     /// </summary>
     public class AssetBundleManager : Singleton<AssetBundleManager>
     {
         private readonly List<string> _queue = new List<string>();
         private readonly HashSet<string> _loaded = new HashSet<string>();
+        private Coroutine _download;
+
+        /// <summary>
+        /// The bundle every season's world is drawn with.
+        /// </summary>
+        public string EpisodeWorldCommons { get { return "episodeworld/commons"; } }
+
+        public bool IsDownloading { get { return _download != null; } }
 
         public void UnloadMiniGame(MiniGameData miniGame)
         {
@@ -27,6 +36,11 @@ namespace GARRETRA.AssetBundleSystem
             _loaded.Remove(miniGame.AssetBundleNameForLevelConfiguration.Name);
         }
 
+        public void UnloadComic(ComicData comic)
+        {
+            _loaded.Remove("comics/" + comic.Id.ToLower());
+        }
+
         public void LoadEpisode(EpisodeData episode, bool loadBg = false, bool loadBgm = false)
         {
             _queue.Add("episodes/" + episode.Id.ToLower());
@@ -37,25 +51,98 @@ namespace GARRETRA.AssetBundleSystem
         }
 
         /// <summary>
-        /// Loads what is queued, one bundle a frame, then calls onSuccess.
+        /// The episode's bundles and one for each of its rooms.
+        /// </summary>
+        public void LoadEpisode(EpisodeData episode, RoomData[] rooms, bool loadBg, bool loadBgm)
+        {
+            LoadEpisode(episode, loadBg, loadBgm);
+            foreach (RoomData room in rooms)
+                _queue.Add("rooms/" + room.MainIdentifier);
+        }
+
+        public void LoadAR(Character[] characters)
+        {
+            foreach (Character character in characters)
+                _queue.Add("ar/" + character.Id.ToLower());
+        }
+
+        public void LoadSeason(SeasonData season)
+        {
+            _queue.Add("seasons/" + season.MongoId.ToLower());
+        }
+
+        public void UnloadSeason(SeasonData season)
+        {
+            _loaded.Remove("seasons/" + season.MongoId.ToLower());
+        }
+
+        public void LoadColoringAR()
+        {
+            _queue.Add("coloringar");
+        }
+
+        /// <summary>
+        /// Lets go of the episodes' background bundles, which the menu does not draw.
+        /// </summary>
+        public void StopEpisodesBackground()
+        {
+            _loaded.RemoveWhere(name => name.StartsWith("episodes/") && name.EndsWith("/bg"));
+        }
+
+        public bool IsLoaded(string bundleName)
+        {
+            return _loaded.Contains(bundleName);
+        }
+
+        /// <summary>
+        /// Loads what is queued, then calls onSuccess; the first bundle that fails stops the
+        /// download and calls onFailed.
         /// </summary>
         public void StartDownload(UnityAction onSuccess, UnityAction onFailed = null, UnityAction<float> onProgress = null, bool showProgress = false)
         {
-            StartCoroutine(Download(onSuccess, onProgress));
+            List<string> bundles = new List<string>(_queue);
+            _queue.Clear();
+            _download = StartCoroutine(Download(bundles, onSuccess, onFailed, onProgress));
         }
 
-        private IEnumerator Download(UnityAction onSuccess, UnityAction<float> onProgress)
+        public void StopDownload()
         {
-            int total = _queue.Count;
-            while (_queue.Count > 0)
+            if (_download != null)
+                StopCoroutine(_download);
+            _download = null;
+        }
+
+        /// <summary>
+        /// One bundle on its own, for the caller to run as a coroutine.
+        /// </summary>
+        public IEnumerator LoadAssetBundle(string bundleName, UnityAction onSuccess, UnityAction onFailed, UnityAction<float> onProgress, bool showProgress)
+        {
+            return Download(new List<string> { bundleName }, onSuccess, onFailed, onProgress);
+        }
+
+        private IEnumerator Download(List<string> bundles, UnityAction onSuccess, UnityAction onFailed, UnityAction<float> onProgress)
+        {
+            for (int i = 0; i < bundles.Count; i++)
             {
-                yield return null;
-                _loaded.Add(_queue[0]);
-                _queue.RemoveAt(0);
+                if (!_loaded.Contains(bundles[i]))
+                {
+                    WWW www = new WWW(ServerSettings.AssetBundleServerUrl + bundles[i]);
+                    yield return www;
+                    if (!string.IsNullOrEmpty(www.error))
+                    {
+                        Debug.LogErrorFormat("Failed download bundle {0} : {1}", bundles[i], www.error);
+                        _download = null;
+                        if (onFailed != null)
+                            onFailed();
+                        yield break;
+                    }
+                    _loaded.Add(bundles[i]);
+                }
                 if (onProgress != null)
-                    onProgress((float)(total - _queue.Count) / total);
+                    onProgress((float)(i + 1) / bundles.Count);
             }
 
+            _download = null;
             if (onSuccess != null)
                 onSuccess();
         }

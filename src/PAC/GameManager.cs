@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using com.kleberswf.lib.core;
 using Fungus;
+using GARRETRA.Data;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

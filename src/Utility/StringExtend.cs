@@ -28,5 +28,18 @@ namespace GARRETRA.Utility
             }
             return builder.ToString();
         }
+
+        /// <summary>
+        /// Cuts the text at the last word that ends within maxLength. Example: "Sabar itu indah" with
+        /// 12 gives "Sabar itu".
+        /// </summary>
+        public static string ShortenSentence(this string text, int maxLength)
+        {
+            if (text.Length <= maxLength)
+                return text;
+
+            int cut = text.LastIndexOf(' ', maxLength);
+            return (cut > 0 ? text.Substring(0, cut) : text.Substring(0, maxLength)).TrimEnd();
+        }
     }
 }

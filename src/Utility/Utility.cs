@@ -15,5 +15,14 @@ namespace GARRETRA.Utility
         {
             return Mathf.CeilToInt((float)star * EnergiKebaikanPerStar / (grindingCounter + 1));
         }
+
+        /// <summary>
+        /// Energi kebaikan for the star pictures a replay newly reached: 10 each. Example: going
+        /// from state 1 to 3 gives 20; staying gives 0.
+        /// </summary>
+        public static int CalculateEnergiKebaikanFromGrindingMiniGameStar(int prevStarState, int currentStarState)
+        {
+            return Mathf.Max(0, currentStarState - prevStarState) * EnergiKebaikanPerStar;
+        }
     }
 }

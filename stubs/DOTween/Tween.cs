@@ -107,8 +107,27 @@ namespace DG.Tweening
         protected override void Apply(float t) { _setter(_from + (_to - _from) * t); }
     }
 
+    internal sealed class Vector2Tweener : Tweener
+    {
+        private readonly Vector2 _from;
+        private readonly Vector2 _to;
+        private readonly Action<Vector2> _setter;
+
+        public Vector2Tweener(Vector2 from, Vector2 to, float duration, Action<Vector2> setter) : base(duration)
+        {
+            _from = from;
+            _to = to;
+            _setter = setter;
+        }
+
+        protected override void Apply(float t) { _setter(_from + (_to - _from) * t); }
+    }
+
     public static class TweenSettingsExtensions
     {
+        /// <summary>A tween runs from when it is made; Play only hands it back.</summary>
+        public static T Play<T>(this T t) where T : Tween { return t; }
+
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
             t._onComplete = action;
@@ -186,6 +205,11 @@ namespace DG.Tweening
     public static class DOTween
     {
         public static Sequence Sequence() { return new Sequence(); }
+
+        public static Tweener To(Func<Vector2> getter, Action<Vector2> setter, Vector2 endValue, float duration)
+        {
+            return new Vector2Tweener(getter(), endValue, duration, setter);
+        }
     }
 
     public static class ShortcutExtensions
@@ -242,6 +266,11 @@ namespace DG.Tweening
 
     public static class DOTweenModuleUI
     {
+        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
+        {
+            return new Vector2Tweener(target.anchoredPosition, endValue, duration, v => target.anchoredPosition = v);
+        }
+
         public static Tweener DOValue(this Slider target, float endValue, float duration, bool snapping = false)
         {
             return new FloatTweener(target.value, endValue, duration, v => target.value = snapping ? Mathf.Round(v) : v);

@@ -13,9 +13,12 @@ namespace UnityEngine
         public virtual int height { get; set; } = 4;
     }
 
+    public enum TextureFormat { RGBA32 }
+
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
         public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
     }
 

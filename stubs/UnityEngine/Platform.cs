@@ -73,6 +73,7 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
+        public static string deviceUniqueIdentifier { get; set; } = "device-1";
         public static string operatingSystem { get; set; } = "Android OS 9 / API-28 (PPR1.180610.011/G960FXXU2CRLI)";
         public static int systemMemorySize { get; set; } = 3072;
     }

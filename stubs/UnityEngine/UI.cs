@@ -230,6 +230,11 @@ namespace UnityEngine.UI
 
     public class ContentSizeFitter : UIBehaviour { }
 
+    public class InputField : Selectable
+    {
+        public string text { get; set; } = "";
+    }
+
     public class LayoutElement : UIBehaviour
     {
         public float preferredWidth { get; set; } = -1;

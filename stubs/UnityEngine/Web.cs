@@ -35,6 +35,15 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The downloaded image is put into the texture, which takes its name from the URL.</summary>
+        public void LoadImageIntoTexture(Texture2D texture)
+        {
+            texture.name = url;
+            texture.LoadImage(bytes);
+        }
+
+        public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? ""); }
+
         public void Dispose() { }
     }
 }

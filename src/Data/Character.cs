@@ -1,0 +1,18 @@
+using System;
+using UnityEngine;
+
+namespace GARRETRA.Data
+{
+    /// <summary>
+    /// A story character; the AR scene loads one bundle for each.
+    /// </summary>
+    [Serializable]
+    public class Character
+    {
+        [SerializeField] private string _id;
+        [SerializeField] private string _name;
+
+        public string Id { get { return _id; } set { _id = value; } }
+        public string Name { get { return _name; } set { _name = value; } }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using UnityEngine;
+
+namespace GARRETRA.Data
+{
+    [Serializable]
+    public class ComicData
+    {
+        [SerializeField] private string _id;
+        [SerializeField] private string _title;
+        [SerializeField] private string _sceneName;
+
+        public string Id { get { return _id; } set { _id = value; } }
+        public string Title { get { return _title; } set { _title = value; } }
+        public string SceneName { get { return _sceneName; } set { _sceneName = value; } }
+    }
+}

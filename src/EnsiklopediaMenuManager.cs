@@ -1,0 +1,10 @@
+namespace GARRETRA
+{
+    public class EnsiklopediaMenuManager : PopupMenuManager<EnsiklopediaMenuManager>
+    {
+        public void OpenUIEnsiklopedia()
+        {
+            OpenMenu();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace GARRETRA
+{
+    public class KoleksiMenuManager : PopupMenuManager<KoleksiMenuManager>
+    {
+        public void OpenUIKoleksi()
+        {
+            OpenMenu();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace GARRETRA
+{
+    /// <summary>
+    /// The parents' corner of the menu.
+    /// </summary>
+    public class UIParentApp : UIPopup
+    {
+    }
+}

@@ -1,0 +1,36 @@
+using GARRETRA.Utility;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace GARRETRA
+{
+    /// <summary>
+    /// The inbox of parent messages.
+    /// </summary>
+    public class UIParentMessage : UIPopup
+    {
+        [SerializeField] private ScrollRect _scrollRect;
+        [SerializeField] private Button _closeBtn;
+
+        public override void Init()
+        {
+            base.Init();
+            UIUtility.SetButtonAction(_closeBtn, Close);
+        }
+
+        public void Open(UIParentMessageItem[] items)
+        {
+            foreach (UIParentMessageItem item in items)
+                item.transform.SetParent(_scrollRect.content, false);
+            Open();
+        }
+
+        /// <summary>
+        /// Back to the top once the list has changed.
+        /// </summary>
+        public void SyncScroll()
+        {
+            _scrollRect.ResetScroll();
+        }
+    }
+}

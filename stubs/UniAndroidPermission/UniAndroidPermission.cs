@@ -1,0 +1,29 @@
+// Stand-in for the UniAndroidPermission plugin (Android runtime permissions), written from its callers in src: not that plugin. Nothing is granted unless the host part grants it.
+using System;
+using System.Collections.Generic;
+using com.kleberswf.lib.core;
+using UnityEngine.Events;
+
+public enum AndroidPermission
+{
+    CAMERA
+}
+
+public class UniAndroidPermission : Singleton<UniAndroidPermission>
+{
+    /// <summary>Host part: what the player answers when asked.</summary>
+    public static readonly HashSet<AndroidPermission> Granted = new HashSet<AndroidPermission>();
+    public static bool GrantWhenAsked;
+
+    public static bool IsPermitted(AndroidPermission permission)
+    {
+        return Granted.Contains(permission);
+    }
+
+    /// <summary>Asks the player; the answer comes as one of the two callbacks.</summary>
+    public static void RequestPremission(AndroidPermission permission, UnityAction onAllow, UnityAction onDeny)
+    {
+        if (GrantWhenAsked) Granted.Add(permission);
+        if (Granted.Contains(permission)) onAllow(); else onDeny();
+    }
+}

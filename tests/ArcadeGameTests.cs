@@ -1,5 +1,6 @@
 using Example;
 using GARRETRA.MiniGame.ButtonMashing;
+using GARRETRA.MiniGame.Crane;
 using GARRETRA.MiniGame.Maze.Class;
 using GARRETRA.MiniGame.Runner;
 using UnityEngine;
@@ -110,6 +111,44 @@ namespace Tests
             scene.Collect(Object.FindObjectOfType<GoalItem>());
             Assert.True(Engine.RunUntil(() => ArcadeScene.Result().Name != null, 6f));
             Assert.Equal(("Star Score Result 1 Star", (8000 / 3).ToString()), ArcadeScene.Result());
+        }
+    
+        [Fact]
+        public void CraneBringsBackWhatTheClawGrabsBouncesOffObstaclesAndShowsTheResultAtTimeUp()
+        {
+            var scene = CraneScene.Build();
+            scene.Ui.Play();
+            Assert.True(scene.FireAt(scene.Spawned("Apple")));
+            Assert.True(scene.Claw.IsOnReverse);
+            Assert.True(scene.BringBack());
+            Assert.Equal("90", ArcadeScene.ScoreText(scene.Game, "_score"));
+
+            float before = scene.Timer.GetCurrentTimer();
+            var rock = scene.Spawned("Rock");
+            Assert.True(scene.FireAt(rock));
+            Assert.True(scene.Claw.IsOnReverse);
+            Assert.InRange(before - scene.Timer.GetCurrentTimer(), 5f, 6.5f);
+            Assert.True(scene.BringBack());
+            Assert.Null(scene.Claw.GetComponentInChildren<PickupController>());
+            Assert.Equal("90", ArcadeScene.ScoreText(scene.Game, "_score"));
+
+            Assert.True(Engine.RunUntil(() => ArcadeScene.Result().Name != null, 30f));
+            Assert.Equal(("Star Score Result 1 Star", "90"), ArcadeScene.Result());
+        }
+
+        [Theory]
+        [InlineData("Claw Up", 15f, 1f)]
+        [InlineData("Pendulum Up", 10f, 3f)]
+        public void CranePowerUpBroughtBackSpeedsUpTheClawOrTheSwing(string powerUp, float clawSpeed, float swingSpeed)
+        {
+            var scene = CraneScene.Build();
+            scene.Ui.Play();
+            var item = scene.Spawned(powerUp);
+            Assert.True(scene.FireAt(item));
+            Assert.True(scene.BringBack());
+            Assert.Equal(clawSpeed, Host.Get<float>(scene.Claw, "_speed"));
+            Assert.Equal(swingSpeed, scene.Pendulum.RotationSpeed);
+            Assert.True(item == null);
         }
     }
 }

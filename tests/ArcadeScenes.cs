@@ -5,6 +5,8 @@ using GARRETRA.MiniGame;
 using UnityEngine;
 using UnityEngine.UI;
 using GARRETRA.MiniGame.AntarBarang;
+using GARRETRA.MiniGame.Crane;
+using GARRETRA.MiniGame.Crane.Classes;
 using GARRETRA.MiniGame.Maze;
 using GARRETRA.MiniGame.Maze.Class;
 using GARRETRA.MiniGame.Runner;
@@ -13,6 +15,8 @@ using Mashing = GARRETRA.MiniGame.ButtonMashing;
 using RunnerGame = GARRETRA.MiniGame.Runner.GameManager;
 using RunnerPlayer = GARRETRA.MiniGame.Runner.PlayerController;
 using RunnerConfiguration = GARRETRA.MiniGame.Runner.LevelConfiguration;
+using CraneConfiguration = GARRETRA.MiniGame.Crane.LevelConfiguration;
+using CraneRotator = GARRETRA.MiniGame.Crane.Utility.Rotator;
 using MazeConfiguration = GARRETRA.MiniGame.Maze.LevelConfiguration;
 using MazeProgressBar = GARRETRA.MiniGame.Maze.ProgressBar;
 
@@ -31,6 +35,18 @@ namespace Tests
 
         /// <summary>The base game manager's fields followed by the game's own, as name, value pairs.</summary>
         public static object[] With(object[] baseFields, params object[] fields) { return baseFields.Concat(fields).ToArray(); }
+
+        /// <summary>The engine raises a trigger message (OnTriggerEnter2D by default) on the target's scripts with the other's collider.</summary>
+        public static void Trigger(Component target, Component other, string message = "OnTriggerEnter2D")
+        {
+            target.gameObject.SendMessage(message, other.GetComponent<Collider2D>(), SendMessageOptions.DontRequireReceiver);
+        }
+
+        /// <summary>The text of the game's score view held in the given field.</summary>
+        public static string ScoreText(Component game, string field)
+        {
+            return Host.Get<Text>(Host.Get<Component>(game, field).GetComponent<ScoreView>(), "_scoreText").text;
+        }
 
         /// <summary>The result panel's name (with its stars) and the score it shows, once shown.</summary>
         public static (string Name, string Score) Result()
@@ -183,7 +199,7 @@ namespace Tests
         public int Score { get { return Host.Get<NormalScoringSystem>(Game, "_scoringSystem").Score; } }
 
         /// <summary>The player touches the object, as the engine raises the trigger.</summary>
-        public void Touch(GameObject obstacle) { Host.AnimationEvent(Player, "OnTriggerEnter2D", obstacle.GetComponent<Collider2D>()); }
+        public void Touch(GameObject obstacle) { ArcadeScene.Trigger(Player, obstacle.transform); }
 
         /// <summary>Runs frames, moving the player's body by its velocity as the physics step would, until the condition holds.</summary>
         public bool RunUntil(System.Func<bool> condition, float seconds)
@@ -292,6 +308,142 @@ namespace Tests
         }
 
         /// <summary>The player touches the item, as the engine raises the item's trigger.</summary>
-        public void Collect(Component item) { Host.AnimationEvent(item, "OnTriggerEnter2D", Player.GetComponent<Collider2D>()); }
+        public void Collect(Component item) { ArcadeScene.Trigger(item, Player); }
+    }
+
+    public class CraneScene
+    {
+        public MiniGameScene Ui;
+        public CraneGameManager Game;
+        public CraneGameTimer Timer;
+        public PendulumController Pendulum;
+        public ClawController Claw;
+        public GameObject Base;
+        public Vector3 ClawStart;
+
+        private static GameObject Pickup(string name, string tag, params object[] fields)
+        {
+            var go = Engine.Prefab(name);
+            go.tag = tag;
+            Host.Add<SpriteRenderer>(go);
+            Host.Add<CircleCollider2D>(go);
+            Host.Add<Animator>(go);
+            var timerEffect = Engine.Prefab("Timer Text");
+            Host.Add<TextMesh>(timerEffect);
+            Host.Add<ModifierText>(timerEffect);
+            Host.Add<PickupController>(go, ArcadeScene.With(new object[] { "_objectSprite", new[] { MiniGameScene.Picture(name) }, "_additionalSFX", new AudioDetail[0],
+                "_starParticle", Engine.Prefab("Stars"), "_onCaughtEffect", Engine.Prefab("Caught"), "_timerEffect", timerEffect, "_maxSecondsInField", 60f, "_fadeDuration", 1f }, fields));
+            return go;
+        }
+
+        /// <summary>
+        /// The swinging crane over a field of apples (10), pears (20), a claw and a pendulum
+        /// power-up and rocks (-5 s); every kind spawns each second; 30 seconds; stars at 90, 180
+        /// and 270 points.
+        /// </summary>
+        public static CraneScene Build()
+        {
+            var scene = new CraneScene { Ui = MiniGameScene.Build("crane") };
+            var canvas = scene.Ui.Canvas;
+            var config = new CraneConfiguration
+            {
+                Background = MiniGameScene.Picture("Sea"), SFX = new PickupSFX(), Duration = 30f, PendulumSpeed = 1f,
+                SpawnInterval = new[] { 1f, 1f, 1f, 1f, 1f, 1f },
+                PickableObjects = new[]
+                {
+                    Pickup("Apple", "Score Object", "_score", 10), Pickup("Pear", "Score Object", "_score", 20, "_isAged", true),
+                    Pickup("Claw Up", "Power Up", "_isAged", true, "_powerUpType", PowerupType.ClawUp),
+                    Pickup("Pendulum Up", "Power Up", "_isAged", true, "_powerUpType", PowerupType.PendulumUp),
+                    Pickup("Rock", "Obstacle", "_isAged", true, "_isAnimated", true, "_timeChanged", -5f),
+                    Pickup("Shell", "Obstacle", "_isAged", true, "_isAnimated", true, "_timeChanged", -5f),
+                },
+            };
+
+            var crane = Host.Root("Crane");
+            scene.Base = Host.Child(crane.transform, "Base");
+            scene.Base.tag = "Player";
+            Host.Add<BoxCollider2D>(scene.Base);
+            var pendulumGo = Host.Child(crane.transform, "Pendulum");
+            Host.Add<CircleCollider2D>(pendulumGo);
+            scene.Pendulum = Host.Add<PendulumController>(pendulumGo);
+            var claw = Host.Child(pendulumGo.transform, "Claw");
+            claw.tag = "Claw";
+            claw.transform.localPosition = new Vector3(0, -1, 0);
+            Host.Add<CircleCollider2D>(claw);
+            Host.Add<Animator>(claw);
+            var target = Host.Child(pendulumGo.transform, "Target");
+            target.transform.localPosition = new Vector3(0, -14, 0);
+            scene.Claw = Host.Add<ClawController>(claw, "_target", target.transform, "_ropeLine", Host.Add<LineRenderer>(Host.Child(crane.transform, "Rope")),
+                "_helperLine", Host.Add<LineRenderer>(Host.Child(crane.transform, "Helper")), "_clawTap", MiniGameScene.Sound("tap"));
+            crane.SetActive(true);
+
+            var area = Host.Root("SpawnArea");
+            var checker = Engine.Prefab("Path Checker");
+            Host.Add<BoxCollider2D>(checker);
+            Host.Add<ObjectSpawner>(area, "_spawnedItem", new PickupController[6], "_maxASpawnAmount", 5,
+                "_bottomLeftPoint", Host.Child(area.transform, "Bottom Left").transform, "_topRightPoint", Host.Child(area.transform, "Top Right").transform,
+                "_collisionChecker", Host.Add<PositionChecker>(checker));
+            area.transform.Find("Bottom Left").position = new Vector3(-12, -16, 0);
+            area.transform.Find("Top Right").position = new Vector3(12, -5, 0);
+            area.SetActive(true);
+
+            var game = Host.Root("Game Manager");
+            scene.Timer = Host.Add<CraneGameTimer>(Host.Child(canvas, "Timer"));
+            Host.Add<CraneRotator>(Host.Child(canvas, "Sun"));
+            Host.Add<NormalScoringSystem>(game, "_maxScore", 300, "_scoreToStartConverter", MiniGameScene.Stars(0.3f, 0.6f, 0.9f));
+            scene.Game = Host.Add<CraneGameManager>(game, ArcadeScene.With(scene.Ui.BaseFields, "_fieldBackground", Host.Add<Image>(Host.Child(canvas, "Field")),
+                "_timer", scene.Timer, "_score", ArcadeScene.ScoreView<DefaultScoreView>(canvas, "Score"), "_starTracker", scene.Ui.StarTracker(),
+                "_UITimer", Host.Text(canvas, "Time"), "_defaultConfiguration", config, "_clawHolder", crane,
+                "_objectA", Host.Add<Image>(Host.Child(canvas, "A")), "_objectB", Host.Add<Image>(Host.Child(canvas, "B")),
+                "_objectPenaltyA", Host.Add<Image>(Host.Child(canvas, "Penalty A")), "_objectPenaltyB", Host.Add<Image>(Host.Child(canvas, "Penalty B")),
+                "_injuryTime", MiniGameScene.Sound("tick")));
+            game.SetActive(true);
+            scene.ClawStart = claw.transform.position;
+            return scene;
+        }
+
+        /// <summary>Both objects get OnTriggerEnter2D with the other's collider, as the engine raises a contact.</summary>
+        public static void Contact(Component a, Component b)
+        {
+            ArcadeScene.Trigger(a, b);
+            ArcadeScene.Trigger(b, a);
+        }
+
+        /// <summary>
+        /// The player taps once the swing points the claw at the item (the item is put on the
+        /// claw's line); the claw leaves the pendulum and reaches the item; true when it touched it.
+        /// </summary>
+        public bool FireAt(PickupController item)
+        {
+            Engine.Run(0.5f);
+            Input.SetTouches(new Touch { phase = TouchPhase.Began });
+            Engine.Frame();
+            Input.SetTouches();
+            ArcadeScene.Trigger(Pendulum, Claw, "OnTriggerExit2D");
+            var from = Claw.transform.position;
+            item.transform.position = from + (Host.Get<Transform>(Claw, "_target").position - from).normalized * 4f;
+            if (!Engine.RunUntil(() => Vector3.Distance(Claw.transform.position, item.transform.position) < 0.7f, 1f)) return false;
+            Contact(Claw, item);
+            return true;
+        }
+
+        /// <summary>The claw comes back into the crane: it, and what it holds, touch the base and the pendulum.</summary>
+        public bool BringBack()
+        {
+            var start = Host.Get<Vector3>(Claw, "_initialPosition");
+            if (!Engine.RunUntil(() => Vector3.Distance(Claw.transform.position, start) < 0.4f, 3f)) return false;
+            var held = Claw.GetComponentInChildren<PickupController>();
+            if (held != null) { Contact(held, Base.transform); Contact(Pendulum, held); }
+            Contact(Claw, Base.transform);
+            Contact(Pendulum, Claw);
+            Engine.Frame();
+            return true;
+        }
+
+        public PickupController Spawned(string name)
+        {
+            Engine.RunUntil(() => GameObject.Find(name + "(Clone)") != null, 3f);
+            return GameObject.Find(name + "(Clone)").GetComponent<PickupController>();
+        }
     }
 }

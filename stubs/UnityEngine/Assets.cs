@@ -147,7 +147,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo(CurrentState, (Time.time - _stateStartedAt) * speed / StateLength());
+            return new AnimatorStateInfo(CurrentState, (Time.time - _stateStartedAt) * speed / StateLength(), StateLength());
         }
 
         private float StateLength()
@@ -158,13 +158,14 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>The state the Animator was asked for, by name, and how far it has played.</summary>
+    /// <summary>The state the Animator was asked for, by name, how far it has played and how long its clip lasts.</summary>
     public struct AnimatorStateInfo
     {
         private readonly string _name;
-        internal AnimatorStateInfo(string name, float normalizedTime) { _name = name; this.normalizedTime = normalizedTime; }
+        internal AnimatorStateInfo(string name, float normalizedTime, float length) { _name = name; this.normalizedTime = normalizedTime; this.length = length; }
         public bool IsName(string name) { return _name == name; }
         public float normalizedTime { get; }
+        public float length { get; }
     }
 
     public class RuntimeAnimatorController : Object { public AnimationClip[] animationClips { get; set; } = new AnimationClip[0]; }
@@ -299,6 +300,25 @@ namespace UnityEngine
         public Sprite sprite { get { return _sprite; } set { _sprite = value; } }
         public Color color { get { return _color; } set { _color = value; } }
         public bool flipX { get; set; }
+    }
+
+    /// <summary>A line through the points it is given; nothing is drawn.</summary>
+    public class LineRenderer : Renderer
+    {
+        private readonly List<Vector3> _positions = new List<Vector3>();
+
+        public void SetPosition(int index, Vector3 position)
+        {
+            while (_positions.Count <= index) _positions.Add(Vector3.zero);
+            _positions[index] = position;
+        }
+    }
+
+    /// <summary>Text in the world: keeps its text and color; nothing is drawn.</summary>
+    public class TextMesh : Component
+    {
+        public string text { get; set; } = "";
+        public Color color { get; set; } = Color.white;
     }
 }
 

@@ -70,7 +70,7 @@ namespace UnityEngine
         /// <summary>Moves its transform there at once, keeping z.</summary>
         public void MovePosition(Vector2 position) { transform.position = new Vector3(position.x, position.y, transform.position.z); }
 
-        public void AddForce(Vector2 force, ForceMode2D mode)
+        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
             velocity += (mode == ForceMode2D.Impulse ? force : force * Time.fixedDeltaTime) / mass;
         }
@@ -90,6 +90,15 @@ namespace UnityEngine
         public int value;
         public static implicit operator int(LayerMask mask) { return mask.value; }
         public static implicit operator LayerMask(int bits) { return new LayerMask { value = bits }; }
+
+        private static readonly System.Collections.Generic.List<string> _names = new System.Collections.Generic.List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
+
+        /// <summary>The project's layers: Unity's built-in ones, then each other name asked for takes the next user layer (8 on).</summary>
+        public static int NameToLayer(string layerName)
+        {
+            if (!_names.Contains(layerName)) _names.Add(layerName);
+            return _names.IndexOf(layerName);
+        }
     }
 
     public struct RaycastHit2D
@@ -108,13 +117,20 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// A ray with no direction hits the first live, enabled collider under its origin on the
-        /// mask's layers (all but Ignore Raycast by default); a ray along a direction is not used by the game.
+        /// The first live, enabled collider on the mask's layers (all but Ignore Raycast by default)
+        /// that the ray meets from its origin on, within the distance; a ray with no direction only
+        /// tests its origin. The ray is followed in steps of a hundredth of a unit.
         /// </summary>
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = ~(1 << 2))
         {
-            if (direction != Vector2.zero) throw new NotImplementedException("Physics2D.Raycast along a direction");
-            return new RaycastHit2D { collider = Live(layerMask).FirstOrDefault(c => c.OverlapPoint(origin)) };
+            var colliders = Live(layerMask);
+            float length = direction == Vector2.zero ? 0f : Mathf.Min(distance, 1000f);
+            for (float step = 0f; step <= length; step += 0.01f)
+            {
+                var hit = colliders.FirstOrDefault(c => c.OverlapPoint(origin + direction.normalized * step));
+                if (hit != null) return new RaycastHit2D { collider = hit };
+            }
+            return new RaycastHit2D();
         }
 
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius) { return Live().Where(c => c.OverlapCircle(point, radius)).ToArray(); }

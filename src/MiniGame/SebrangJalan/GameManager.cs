@@ -73,7 +73,7 @@ namespace GARRETRA.MiniGame.SebrangJalan
         protected override void OnCountDownCompleted()
         {
             base.OnCountDownCompleted();
-            _timer.StartCountDown();
+            _timer.StartCountDown(120);
             _scoreUI.SetActive(true);
             _UITimer.SetActive(true);
         }

@@ -79,9 +79,9 @@ namespace UnityEngine
     /// <summary>What OnCollisionEnter2D receives: the other object of the contact.</summary>
     public class Collision2D
     {
-        public Collision2D(Collider2D other) { collider = other; }
-        public Collider2D collider { get; }
-        public GameObject gameObject { get { return collider.gameObject; } }
+        private readonly Collider2D _other;
+        public Collision2D(Collider2D other) { _other = other; }
+        public GameObject gameObject { get { return _other.gameObject; } }
     }
 
     /// <summary>A set of layers, as the scene sets it: the bits of the layers it holds.</summary>

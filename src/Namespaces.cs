@@ -6,3 +6,4 @@ namespace com.kleberswf.lib.ui { }
 namespace GARRETRA.Repository { }
 namespace GARRETRA.Script.Core { }
 namespace LansaRen.Cangkulan.UI { }
+namespace GARRETRA.Utility.DebugView { }

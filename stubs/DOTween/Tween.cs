@@ -24,6 +24,7 @@ namespace DG.Tweening
         internal TweenCallback _onStart;
         private bool _started;
         internal bool _ignoreTimeScale;
+        internal Ease _ease = Ease.Linear;
 
         public bool active { get; private set; } = true;
 
@@ -47,7 +48,10 @@ namespace DG.Tweening
         /// <summary>A sequence's part is run by its sequence, not on its own.</summary>
         internal void Detach() { _running.Remove(this); }
 
-        internal void ApplyAt(float elapsed) { Apply(_duration <= 0 ? 1f : Mathf.Clamp01(elapsed / _duration)); }
+        internal void ApplyAt(float elapsed) { Apply(Eased(_duration <= 0 ? 1f : Mathf.Clamp01(elapsed / _duration))); }
+
+        /// <summary>The eased share of the way at the time share t.</summary>
+        private float Eased(float t) { return _ease == Ease.InExpo ? (t <= 0f ? 0f : Mathf.Pow(2f, 10f * (t - 1f))) : t; }
 
         private static void Step(float deltaTime, float unscaledDeltaTime)
         {
@@ -57,7 +61,7 @@ namespace DG.Tweening
                 if (!tween._started) { tween._started = true; tween._onStart?.Invoke(); }
                 tween._elapsed += tween._ignoreTimeScale ? unscaledDeltaTime : deltaTime;
                 float t = tween._duration <= 0 ? 1f : Mathf.Clamp01(tween._elapsed / tween._duration);
-                tween.Apply(t);
+                tween.Apply(tween.Eased(t));
                 if (t >= 1f && tween._loops != 1)
                 {
                     // -1 loops for ever; n plays n times in all.
@@ -123,6 +127,31 @@ namespace DG.Tweening
         protected override void Apply(float t) { _setter(_from + (_to - _from) * t); }
     }
 
+    /// <summary>Tweens from the value the target has when the tween takes its first step (in a sequence, when its turn comes).</summary>
+    internal sealed class ValueTweener<T> : Tweener
+    {
+        private readonly Func<T> _getter;
+        private readonly Action<T> _setter;
+        private readonly Func<T, T, float, T> _lerp;
+        private readonly T _to;
+        private T _from;
+        private bool _started;
+
+        public ValueTweener(Func<T> getter, Action<T> setter, T to, float duration, Func<T, T, float, T> lerp) : base(duration)
+        {
+            _getter = getter;
+            _setter = setter;
+            _to = to;
+            _lerp = lerp;
+        }
+
+        protected override void Apply(float t)
+        {
+            if (!_started) { _from = _getter(); _started = true; }
+            _setter(_lerp(_from, _to, t));
+        }
+    }
+
     public static class TweenSettingsExtensions
     {
         /// <summary>A tween runs from when it is made; Play only hands it back.</summary>
@@ -149,6 +178,20 @@ namespace DG.Tweening
 
         /// <summary>A tween here always ends itself once complete, which is what auto-kill asks.</summary>
         public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween { return t; }
+
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween
+        {
+            t._ease = ease;
+            return t;
+        }
+    }
+
+    public enum Ease { Linear, InExpo }
+
+    public static class TweenExtensions
+    {
+        /// <summary>Waits until the tween has completed or was killed.</summary>
+        public static CustomYieldInstruction WaitForCompletion(this Tween t) { return new WaitWhile(() => t.active); }
     }
 
     /// <summary>Runs its parts one after the other.</summary>
@@ -230,6 +273,16 @@ namespace DG.Tweening
         internal static Vector3 Punch(Vector3 punch, int vibrato, float t)
         {
             return t >= 1f ? Vector3.zero : punch * (Mathf.Sin(t * Mathf.PI * Mathf.Max(1, vibrato)) * (1f - t));
+        }
+
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
+        {
+            return new ValueTweener<Vector3>(() => target.position, v => target.position = v, endValue, duration, Vector3.Lerp);
+        }
+
+        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
+        {
+            return new ValueTweener<Vector3>(() => target.localScale, v => target.localScale = v, endValue, duration, Vector3.Lerp);
         }
 
         public static Tweener DOScale(this Transform target, float endValue, float duration)

@@ -79,5 +79,6 @@ namespace Com.Kleberswf.Lib.Core
     public abstract class Singleton<T> : com.kleberswf.lib.core.Singleton<T> where T : com.kleberswf.lib.core.Singleton<T> { }
 }
 
-// Named by a using in src; nothing in it is called.
+// Named by usings in src; nothing in them is called.
 namespace com.kleberswf.lib.pattern.factory { internal static class NamespaceMarker { } }
+namespace com.kleberswf.lib.ultility { internal static class NamespaceMarker { } }

@@ -23,6 +23,8 @@ namespace Spine
 
         public Skin Skin { get; private set; }
 
+        public bool FlipX { get; set; }
+
         public Bone FindBone(string boneName) { return Bones.Find(b => b.Name == boneName); }
 
         public void SetSkin(string skinName) { Skin = new Skin { Name = skinName }; }

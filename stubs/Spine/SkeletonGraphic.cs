@@ -49,8 +49,8 @@ namespace Spine
         public delegate void TrackEntryDelegate(TrackEntry trackEntry);
         public delegate void TrackEntryEventDelegate(TrackEntry trackEntry, Event e);
 
-        /// <summary>Complete at each end of an animation (each loop), End when it is replaced.</summary>
-        public event TrackEntryDelegate Complete, End;
+        /// <summary>Start as an animation begins on its track, Complete at each end of it (each loop), End when it is replaced.</summary>
+        public event TrackEntryDelegate Start, Complete, End;
         public event TrackEntryEventDelegate Event;
 
         internal float TimeScale = 1f;
@@ -79,6 +79,7 @@ namespace Spine
         {
             if (_current.TryGetValue(trackIndex, out var old) && End != null) End(old);
             _current[trackIndex] = entry;
+            Start?.Invoke(entry);
         }
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
@@ -92,7 +93,7 @@ namespace Spine
         public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
         {
             var entry = new TrackEntry { Name = animationName, Loop = loop, Delay = delay };
-            if (!_current.ContainsKey(trackIndex)) { _current[trackIndex] = entry; return entry; }
+            if (!_current.ContainsKey(trackIndex)) { Replace(trackIndex, entry); return entry; }
             if (!_queued.TryGetValue(trackIndex, out var queue)) _queued[trackIndex] = queue = new Queue<TrackEntry>();
             queue.Enqueue(entry);
             return entry;
@@ -122,10 +123,13 @@ namespace Spine
 
 namespace Spine.Unity
 {
-    public class SkeletonGraphic : MonoBehaviour
+    /// <summary>A skeleton drawn as UI: a Graphic with its colour, its skeleton and its animation state.</summary>
+    public class SkeletonGraphic : UnityEngine.UI.MaskableGraphic
     {
         private Spine.AnimationState _state;
+        private readonly Spine.Skeleton _skeleton = new Spine.Skeleton();
         public Spine.AnimationState AnimationState { get { return _state ?? (_state = new Spine.AnimationState()); } }
         public float timeScale { get { return AnimationState.TimeScale; } set { AnimationState.TimeScale = value; } }
+        public Spine.Skeleton Skeleton { get { return _skeleton; } }
     }
 }

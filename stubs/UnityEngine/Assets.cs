@@ -145,6 +145,9 @@ namespace UnityEngine
             _stateStartedAt = Time.time - normalizedTime * StateLength() / speed;
         }
 
+        /// <summary>Enabling starts again from the entry state, as Unity resets an animator when its object is re-enabled.</summary>
+        private void OnEnable() { Play(""); }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return new AnimatorStateInfo(CurrentState, (Time.time - _stateStartedAt) * speed / StateLength(), StateLength());
@@ -398,3 +401,7 @@ namespace UnityEngine.SceneManagement
         }
     }
 }
+
+// Named by usings in src; nothing in them is called.
+namespace UnityEngine.Serialization { internal static class NamespaceMarker { } }
+namespace UnityEngine.Playables { internal static class NamespaceMarker { } }

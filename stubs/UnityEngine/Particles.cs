@@ -1,14 +1,17 @@
-// Stand-in for the Unity engine's particle systems: they keep whether they play and their settings; nothing is emitted or drawn. Not the engine.
+// Stand-in for the Unity engine's particle systems: they keep their settings and play for their duration; nothing is emitted or drawn. Not the engine.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
+        private float _startedAt = -1f;
 
-        public void Play(bool withChildren = true) { isPlaying = true; }
-        public void Stop(bool withChildren = true) { isPlaying = false; }
+        /// <summary>A play lasts the system's duration on the frame clock, unless it loops.</summary>
+        public bool isPlaying { get { return _startedAt >= 0 && (loop || Time.time - _startedAt < duration); } }
+
+        public void Play(bool withChildren = true) { _startedAt = Time.time; }
+        public void Stop(bool withChildren = true) { _startedAt = -1f; }
 
         public bool loop { get; set; }
         public bool playOnAwake { get; set; }

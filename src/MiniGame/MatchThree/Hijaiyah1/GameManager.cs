@@ -644,7 +644,7 @@ namespace GARRETRA.MiniGame.MatchThree.Hijaiyah1
             {
                 if (_objectList[coordX, i] != null && IsMove(coordX, i))
                 {
-                    tempTween[i] = _objectList[coordX, i].transform.DOMove(GetObjectPositionByCoordY(coordX, i), 0.5f);
+                    tempTween[i] = _objectList[coordX, i].RectTransform.DOAnchorPos(GetObjectPositionByCoordY(coordX, i), 0.5f);
                 }
 
             }

@@ -528,7 +528,7 @@ namespace GARRETRA.MiniGame.MatchThree.Hijaiyah2
                 {
                     if (IsMove(coordX, y))
                     {
-                        tempTween[y] = _objectList[coordX, y].transform.DOMove(GetObjectPositionByCoordY(coordX, y), 0.5f);
+                        tempTween[y] = _objectList[coordX, y].RectTransform.DOAnchorPos(GetObjectPositionByCoordY(coordX, y), 0.5f);
                     }
                 }
             }

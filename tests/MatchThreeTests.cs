@@ -1,0 +1,61 @@
+using System.Linq;
+using GARRETRA.MiniGame;
+using GARRETRA.MiniGame.MatchThree;
+using UnityEngine;
+using Xunit;
+using H1 = GARRETRA.MiniGame.MatchThree.Hijaiyah1;
+using H2 = GARRETRA.MiniGame.MatchThree.Hijaiyah2;
+using H3 = GARRETRA.MiniGame.MatchThree.Hijaiyah3;
+
+namespace Tests
+{
+    public class MatchThreeTests : GameTest
+    {
+        private static LevelConfiguration Level() { return new LevelConfiguration { HijaiyahList = MatchThreeScene.MakeLetters("alif", "ba", "ta", "tsa") }; }
+
+        /// <summary>The engine sends a tap on a tile's collider to the tile, while the collider is on.</summary>
+        private static void Click(Component tile)
+        {
+            if (!tile.GetComponent<Collider2D>().enabled) return;
+            tile.SendMessage("OnMouseDown");
+            tile.SendMessage("OnMouseUp");
+        }
+
+        /// <summary>Every cell holds a shown tile, sitting in its cell of the 8 by 8 board of 100 cells around the middle.</summary>
+        private static void AssertBoardFull<T>(MatchThreeScene scene) where T : BaseMatchThreeHijaiyahObject
+        {
+            var board = scene.Board<T>();
+            for (int x = 0; x < 8; x++)
+                for (int y = 0; y < 8; y++)
+                {
+                    Assert.True(board[x, y] != null && board[x, y].gameObject.activeInHierarchy);
+                    Assert.Equal(new Vector3(-350 + 100 * x, -350 + 100 * y, 0), board[x, y].transform.position);
+                }
+        }
+
+        [Fact]
+        public void Hijaiyah1SwappingATileIntoARowClearsItRefillsTheBoardAndTheTargetEndsWithStars()
+        {
+            var scene = MatchThreeScene.Build<H1.GameManager, MatchThreeScoringSystem>(Level(), MatchThreeScene.Hijaiyah1Tile(),
+                new[] { 0.3f, 0.6f, 0.9f, 300f }, "_matchAmountToFinish", 2);
+            scene.StartPlaying();
+            var game = (H1.GameManager)scene.Game;
+            AssertBoardFull<H1.MatchObject>(scene);
+
+            int score = 0;
+            while (scene.Result == null)
+            {
+                var swap = MatchThreeScene.FindSwap(scene.Read<H1.MatchObject>());
+                var board = scene.Board<H1.MatchObject>();
+                Click(board[swap[0].x, swap[0].y]);
+                Click(board[swap[1].x, swap[1].y]);
+                Assert.False(game.IsCanSwap);
+                Assert.True(scene.RunUntil(() => game.IsCanSwap || scene.Result != null));
+                Assert.True(int.Parse(scene.Score.text) >= score + 150);
+                score = int.Parse(scene.Score.text);
+                AssertBoardFull<H1.MatchObject>(scene);
+            }
+            Assert.Equal("Star Score Result 3 Star", scene.Result.name);
+        }
+    }
+}

@@ -7,6 +7,7 @@ using GARRETRA.Utility;
 using Pathfinding;
 using Spine.Unity;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Tests
 {
@@ -31,6 +32,11 @@ namespace Tests
         public Animator Window;
         public GameObject NormalWorld, DreamWorld;
         public FadeScreenCanvas TopFade;
+        public Text NarrationText, DialogText, DialogName, GridText, HintText;
+        public Button NarrationSkip, DialogSkip, GridSkip, HintSkip;
+        public Image DialogIcon;
+        public UIGridDialog Grid;
+        public GameObject HintPanel;
         public readonly List<string> Ran = new List<string>();
 
         /// <summary>A command of the test's own that notes its block ran, then continues.</summary>
@@ -88,7 +94,7 @@ namespace Tests
             var janaSkeleton = Obj(janaGo, "Skeleton", 2, -2);
             Host.Add<Renderer>(janaSkeleton);
             scene.Jana = Host.Add<NPCMoveController>(janaGo, "_characterSkeletonAnimation", Host.Add<SkeletonAnimation>(janaSkeleton),
-                "_cameraTarget", Obj(janaGo, "Camera Target", 2, -1).transform, "_idleAnimationName", "idle", "_walkAnimationName", "walk");
+                "_cameraTarget", Obj(janaGo, "Camera Target", 2, -1).transform, "_idleAnimationName", "idle", "_walkAnimationName", "walk", "_talkAnimationName", "talk");
             Host.Add<SkinManager>(janaGo, "_spinController", scene.Jana, "_default", "default");
 
             var windowGo = Obj(null, "Window", -3f, 3f);
@@ -106,6 +112,25 @@ namespace Tests
             scene.TopFade = Host.Add<FadeScreenCanvas>(Obj(fadeGo, "Top"), "_fadeImage", Host.Add<UnityEngine.UI.Image>(Obj(fadeGo, "Top Image")));
             Host.Add<FadeManager>(fadeGo, "_fadeScreenTop", scene.TopFade, "_fadeScreenBottom", scene.TopFade);
 
+            var canvas = Host.Root("Canvas");
+            var narration = Host.Child(canvas.transform, "Narrative Text Displayer");
+            scene.NarrationText = Host.Text(narration.transform, "Text");
+            scene.NarrationSkip = Host.Button(narration.transform, "Skip");
+            Host.Add<NarrativeTextDisplayer>(narration, "_panel", Host.Add<Animator>(narration), "_textHolder", scene.NarrationText, "_skipButton", scene.NarrationSkip);
+            var dialog = DialogBox(canvas, "Dialog Text Displayer", out scene.DialogText, out scene.DialogName, out scene.DialogSkip);
+            scene.DialogIcon = Host.Get<Image>(dialog, "_iconHolder");
+            var grid = Host.Child(canvas.transform, "Grid Dialog");
+            var gridPanel = Host.Child(grid.transform, "Panel");
+            DialogBox(gridPanel, "Grid Text Displayer", out scene.GridText, out _, out scene.GridSkip);
+            scene.Grid = Host.Add<UIGridDialog>(grid, "_panel", gridPanel.GetComponent<RectTransform>(), "_dialogPanel", gridPanel.GetComponent<RectTransform>(),
+                "_dialogText", scene.GridText.GetComponent<RectTransform>(), "_nameText", Host.Child(gridPanel.transform, "Name").GetComponent<RectTransform>(),
+                "_curug", Host.Child(gridPanel.transform, "Curug").GetComponent<RectTransform>(), "_gridGizmos", Host.Child(grid.transform, "Gizmos"));
+            var hint = Host.Child(canvas.transform, "Hint Text Displayer");
+            scene.HintPanel = Host.Child(hint.transform, "Panel");
+            scene.HintText = Host.Text(scene.HintPanel.transform, "Text");
+            scene.HintSkip = Host.Button(scene.HintPanel.transform, "Skip");
+            Host.Add<HintTextDisplayer>(hint, "_panel", scene.HintPanel, "_textHolder", scene.HintText, "_skipButton", scene.HintSkip);
+
             scene.Lamp = InteractionObject<MissionObject>("Lamp", -6f);
             scene.Cat = InteractionObject<MissionObject>("Cat", -4f);
             scene.Gate = InteractionObject<TwoWayInteractionObject>("Gate", 6f);
@@ -122,9 +147,19 @@ namespace Tests
                 "_normalWorld", scene.NormalWorld, "_dreamWorld", scene.DreamWorld,
                 "_bgms", new[] { new GameManager.BGM { Title = "Pagi", Audio = new GARRETRA.AudioDetail { Clip = AudioClip.Create("pagi", 60f), Volume = 1f } } });
 
-            foreach (var root in new Component[] { scene.Camera, markGo.transform, scene.Player, scene.Jana, interaction, fadeGo.transform, scene.Lamp, scene.Cat, scene.Gate, flowchart, scene.Game })
+            foreach (var root in new Component[] { canvas.transform, scene.Camera, markGo.transform, scene.Player, scene.Jana, interaction, fadeGo.transform, scene.Lamp, scene.Cat, scene.Gate, flowchart, scene.Game })
                 root.gameObject.SetActive(true);
             return scene;
+        }
+
+        private static DialogTextDisplayer DialogBox(GameObject parent, string name, out Text text, out Text speaker, out Button skip)
+        {
+            var box = Host.Child(parent.transform, name);
+            text = Host.Text(box.transform, "Text");
+            speaker = Host.Text(box.transform, "Name");
+            skip = Host.Button(box.transform, "Skip");
+            return Host.Add<DialogTextDisplayer>(box, "_panel", Host.Add<PopupAnimator>(box, "_anim", Host.Add<Animator>(box)), "_textHolder", text,
+                "_nameHolder", speaker, "_iconHolder", Host.Add<Image>(Host.Child(box.transform, "Icon")), "_skipButton", skip, "_anonymousIcon", new Sprite { name = "anonymous" });
         }
 
         /// <summary>An object with a balloon the player taps, the place the player walks to, and the balloon's trigger that meets the player there.</summary>

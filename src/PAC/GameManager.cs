@@ -52,6 +52,14 @@ namespace GARRETRA.PAC
         public Queue<Command> CommandQueue { get { return _commandQueue; } }
 
         /// <summary>
+        /// Whether the narration box or a dialog box is showing.
+        /// </summary>
+        public bool IsTextDisplayerOpen
+        {
+            get { return NarrativeTextDisplayer.Instance.IsOpen || FindObjectsOfType<DialogTextDisplayer>().Any(d => d.IsOpen); }
+        }
+
+        /// <summary>
         /// Set when the episode is left for a mini-game or a comic.
         /// </summary>
         public bool Exit { get; set; }

@@ -210,21 +210,17 @@ namespace GARRETRA.PAC
                 {
                     _textDisplayer.Close();
 
-                    // A queued narrative takes over the open box instead of continuing this one.
-                    // This command's own Continue is then not called here, so a waiting command
-                    // relies on the queued path.
+                    // A queued narrative takes over the box; this one still continues its own
+                    // block when it waits.
                     if (GameManager.Instance.CommandQueue.Count > 0)
                     {
                         Command command = GameManager.Instance.CommandQueue.Dequeue();
                         command.OnEnter();
                     }
                     //If NextCommand in previous narrativecommand is already called, Skiptext function wont called Continue command
-                    else
+                    if (_waitUntilFinished)
                     {
-                        if (_waitUntilFinished)
-                        {
-                            Continue();
-                        }
+                        Continue();
                     }
                 }
             }

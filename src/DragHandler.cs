@@ -42,8 +42,6 @@ namespace GARRETRA
 
         protected virtual void OnDestroy()
         {
-            if (ItemDragged == gameObject)
-                ItemDragged = null;
             MyOldParent = null;
         }
     }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Example;
 using GARRETRA;
 using GARRETRA.MiniGame;
@@ -32,11 +33,11 @@ namespace Tests
         /// <summary>Three slots of a two-row prayer; two pieces start at spawn points, the third is a clue.</summary>
         private static LevelConfiguration Level()
         {
-            var level = new LevelConfiguration { Title = "Doa Sebelum Makan", TerjemahanText = "Ya Allah, berkahilah", TerjemahanAudio = DragDropScene.Sound("terjemahan", 3f) };
+            var level = new LevelConfiguration { Title = "Doa Sebelum Makan", TerjemahanText = "Ya Allah, berkahilah", TerjemahanAudio = MiniGameScene.Sound("terjemahan", 3f) };
             for (int row = 0; row < 2; row++)
                 level.RowAnswerList.Add(new RowAnswer { ColumnAnswerList = { new ColumnAnswer { PositionType = ColumnAnswer.Position.Head }, new ColumnAnswer() } });
             for (int i = 0; i < 3; i++)
-                level.PieceOfVerseList.Add(new PieceOfVerse { RectData = new Rect(i * 120, 0, 100, 60), VerseAudio = DragDropScene.Sound("verse " + i) });
+                level.PieceOfVerseList.Add(new PieceOfVerse { RectData = new Rect(i * 120, 0, 100, 60), VerseAudio = MiniGameScene.Sound("verse " + i) });
             level.SpawnPointList.Add(new Vector2(0, -200));
             level.SpawnPointList.Add(new Vector2(150, -200));
             return level;
@@ -45,27 +46,30 @@ namespace Tests
         [Fact]
         public void FilledSlotsAreJudgedWrongPiecesGoBackAndAllRightShowsTheTranslationAndStars()
         {
-            var canvas = DragDropScene.Canvas();
-            var score = Host.Add<DefaultScoreView>(Host.Child(canvas, "Score"));
-            Host.Add<ScoreView>(score.gameObject, "_scoreText", Host.Text(canvas, "Score Text"));
+            var scene = MiniGameScene.Build("doa-harian");
+            var field = Host.Root("Game Field");
+            field.transform.SetParent(scene.Canvas.transform, false);
+            var score = Host.Add<DefaultScoreView>(Host.Child(field.transform, "Score"));
+            Host.Add<ScoreView>(score.gameObject, "_scoreText", Host.Text(field.transform, "Score Text"));
             var bonus = Prefab("Bonus");
             Host.Text(bonus.transform, "Text");
-            var panel = Host.Child(canvas, "Drop Zone Panel").transform;
-            var spawns = Host.Child(canvas, "Spawn Points").transform;
-            var translation = Host.Text(canvas, "Terjemahan");
-            var root = DragDropScene.GameManager(canvas, out DoaHarianGame game,
-                "_dropZonePanel", panel, "_columnAnswer", Host.Child(canvas, "Column Answer").transform, "_spawnPointHolder", spawns,
-                "_playAllVerseButton", Host.Child(canvas, "Play All").transform, "_scoreHolder", score.transform,
-                "_playAllVerse", Host.Add<PlayVerseManager>(Host.Child(canvas, "Play All Verse")), "_titleText", Host.Text(canvas, "Title"),
+            var panel = Host.Child(field.transform, "Drop Zone Panel").transform;
+            var spawns = Host.Child(field.transform, "Spawn Points").transform;
+            var translation = Host.Text(field.transform, "Terjemahan");
+            var root = Host.Root("Game Manager");
+            var game = Host.Add<DoaHarianGame>(root, scene.BaseFields.Concat(new object[] {
+                "_dropZonePanel", panel, "_columnAnswer", Host.Child(field.transform, "Column Answer").transform, "_spawnPointHolder", spawns,
+                "_playAllVerseButton", Host.Child(field.transform, "Play All").transform, "_scoreHolder", score.transform,
+                "_playAllVerse", Host.Add<PlayVerseManager>(Host.Child(field.transform, "Play All Verse")), "_titleText", Host.Text(field.transform, "Title"),
                 "_terjemahanTextHolder", translation, "_defaultConfiguration", Level(), "_score", score,
-                "_aliAnim", Host.Add<Animator>(Host.Child(canvas, "Ali")), "_rowPrefab", Prefab("Row"),
+                "_aliAnim", Host.Add<Animator>(Host.Child(field.transform, "Ali")), "_rowPrefab", Prefab("Row"),
                 "_headHolderPrefab", Prefab("Head", typeof(LayoutElement)), "_bodyHolderPrefab", Prefab("Body", typeof(LayoutElement)),
                 "_tailHolderPrefab", Prefab("Tail", typeof(LayoutElement)), "_dropZonePrefab", Prefab("Slot"), "_dragItemPrefab", PiecePrefab(),
-                "_spawnPointPrefab", Prefab("Spawn Point"), "_bonusScoreFX", bonus, "_onCorrectFX", Prefab("Correct FX").AddComponent<ParticleSystem>(),
-                "_onWrongFX", Prefab("Wrong FX").AddComponent<ParticleSystem>(), "_wrongSFX", DragDropScene.Sound("wrong"));
-            var scoring = Host.Add<BeethovenGoogleScoringSystem>(root, "_scoreToStartConverter", DragDropScene.Stars());
+                "_spawnPointPrefab", Prefab("Spawn Point"), "_bonusScoreFX", bonus, "_onCorrectFX", MiniGameScene.Effect("Correct FX"),
+                "_onWrongFX", MiniGameScene.Effect("Wrong FX"), "_wrongSFX", MiniGameScene.Sound("wrong") }).ToArray());
+            var scoring = Host.Add<BeethovenGoogleScoringSystem>(root, "_scoreToStartConverter", MiniGameScene.Stars(0.3f, 0.6f, 0.9f));
             root.AddComponent<Timer>();
-            DragDropScene.Start(canvas, root);
+            scene.Play(field, root);
 
             var a = spawns.GetChild(0).GetChild(0);
             var b = spawns.GetChild(1).GetChild(0);
@@ -78,12 +82,12 @@ namespace Tests
 
             Host.Drag(b, Home(b));
             Host.Drag(a, Home(a));
-            Assert.True(Engine.RunUntil(() => DragDropScene.Result() != null, 20f));
+            Assert.True(Engine.RunUntil(() => MiniGameScene.Result != null, 20f));
             Assert.Equal("Ya Allah, berkahilah", translation.text);
             Assert.Equal(a.parent, Home(a));
-            var result = DragDropScene.Result();
+            var result = MiniGameScene.Result;
             Assert.Equal("Star Score Result 3 Star", result.name);
-            Assert.Equal(scoring.Score.ToString(), Host.Get<Text>(result.GetComponent<ScoreView>(), "_scoreText").text);
+            Assert.Equal(scoring.Score.ToString(), MiniGameScene.ResultScore);
             Assert.InRange(scoring.Score, 9001, 10000);
         }
     }

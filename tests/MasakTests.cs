@@ -21,7 +21,7 @@ namespace Tests
             Host.Add<CanvasGroup>(go);
             Host.Add<Animator>(go);
             Host.Text(go.transform, "Name");
-            Host.Add<FoodIngredient>(go, "TickImage", Host.Add<Image>(Host.Child(go.transform, "Tick", false)), "TransparentImage", DragDropScene.Art("transparent"));
+            Host.Add<FoodIngredient>(go, "TickImage", Host.Add<Image>(Host.Child(go.transform, "Tick", false)), "TransparentImage", MiniGameScene.Picture("transparent"));
             return go;
         }
 
@@ -39,28 +39,31 @@ namespace Tests
         [Fact]
         public void AskedIngredientsInTheirQuantitiesFillThePotRoundByRoundToTheResult()
         {
-            var canvas = DragDropScene.Canvas();
+            var scene = MiniGameScene.Build("masak");
+            var field = Host.Root("Game Field");
+            field.transform.SetParent(scene.Canvas.transform, false);
             var level = new LevelConfigurations();
-            Host.Set(level, "_foodItemImage", new[] { DragDropScene.Art("nasi"), DragDropScene.Art("telur"), DragDropScene.Art("wortel") });
+            Host.Set(level, "_foodItemImage", new[] { MiniGameScene.Picture("nasi"), MiniGameScene.Picture("telur"), MiniGameScene.Picture("wortel") });
             Host.Set(level, "_countSet", 2);
             Host.Set(level, "_countFoodGoal", 2);
             Host.Set(level, "_countFoodOption", 3);
             Host.Set(level, "_maximumGoalQuantity", 2);
-            var pot = Host.Child(canvas, "Panci");
-            var goals = Host.Add<HorizontalLayoutGroup>(Host.Child(canvas, "Goals"));
-            var options = Host.Add<HorizontalLayoutGroup>(Host.Child(canvas, "Options"));
-            var root = DragDropScene.GameManager(canvas, out MasakGameManager game, "_defaultConfiguration", level, "_duration", 60,
-                "_backgroundImage", Host.Add<Image>(Host.Child(canvas, "Background")), "_panci", pot,
-                "_optionIngredientsPanel", new[] { options }, "_goalIngredientsPanel", goals, "_timerText", Host.Text(canvas, "Timer"),
-                "_masakScoreStarTracker", DragDropScene.StarTracker(canvas), "_emptyFoodIngredientPrefab", Ingredient().GetComponent<FoodIngredient>(),
+            var pot = Host.Child(field.transform, "Panci");
+            var goals = Host.Add<HorizontalLayoutGroup>(Host.Child(field.transform, "Goals"));
+            var options = Host.Add<HorizontalLayoutGroup>(Host.Child(field.transform, "Options"));
+            var root = Host.Root("Game Manager");
+            var game = Host.Add<MasakGameManager>(root, scene.BaseFields.Concat(new object[] { "_defaultConfiguration", level, "_duration", 60,
+                "_backgroundImage", Host.Add<Image>(Host.Child(field.transform, "Background")), "_panci", pot,
+                "_optionIngredientsPanel", new[] { options }, "_goalIngredientsPanel", goals, "_timerText", Host.Text(field.transform, "Timer"),
+                "_masakScoreStarTracker", scene.StarTracker(), "_emptyFoodIngredientPrefab", Ingredient().GetComponent<FoodIngredient>(),
                 "_foodIngredientOptionPrefab", Holder<FoodIngredientOption>("Option"),
                 "_foodIngredientGoalPrefab", Holder<FoodIngredientGoal>("Goal"),
-                "_setCompletedParticleFX", Engine.Prefab("FX").AddComponent<ParticleSystem>(), "_onFoodIntoPotFX", Host.Child(canvas, "Into Pot FX").AddComponent<ParticleSystem>(),
-                "_tutupPanciAnimator", Host.Add<Animator>(Host.Child(canvas, "Tutup Panci")));
+                "_setCompletedParticleFX", MiniGameScene.Effect("FX"), "_onFoodIntoPotFX", Host.Child(field.transform, "Into Pot FX").AddComponent<ParticleSystem>(),
+                "_tutupPanciAnimator", Host.Add<Animator>(Host.Child(field.transform, "Tutup Panci")) }).ToArray());
             root.AddComponent<Animator>();
             root.AddComponent<Timer>();
-            var scoring = Host.Add<MasakScoringSystem>(root, "_scoreToStartConverter", DragDropScene.Stars());
-            DragDropScene.Start(canvas, root);
+            var scoring = Host.Add<MasakScoringSystem>(root, "_scoreToStartConverter", MiniGameScene.Stars(0.3f, 0.6f, 0.9f));
+            scene.Play(field, root);
 
             FoodIngredient Option(Sprite art) { return options.GetComponentsInChildren<FoodIngredient>().First(f => f.GetComponent<Image>().sprite == art); }
             var goalFoods = goals.GetComponentsInChildren<FoodIngredientGoal>().Select(g => g.Food.GetComponent<Image>().sprite).ToArray();
@@ -81,8 +84,8 @@ namespace Tests
                 }
                 Engine.Frame();
             }
-            Assert.True(Engine.RunUntil(() => DragDropScene.Result() != null, 1f));
-            Assert.Equal("Star Score Result 3 Star", DragDropScene.Result().name);
+            Assert.True(Engine.RunUntil(() => MiniGameScene.Result != null, 1f));
+            Assert.Equal("Star Score Result 3 Star", MiniGameScene.Result.name);
             Assert.InRange(scoring.Score, 10000 + 50 * 50, 10000 + 60 * 50);
         }
     }

@@ -13,7 +13,9 @@ namespace Tests
         [Fact]
         public void PiecesDroppedOnTheirCellsScoreAndTheLastOneEndsTheGameWithTheTimeBonus()
         {
-            var canvas = DragDropScene.Canvas();
+            var scene = MiniGameScene.Build("puzzle");
+            var field = Host.Root("Game Field");
+            field.transform.SetParent(scene.Canvas.transform, false);
             var level = new LevelConfiguration();
             Host.Set(level, "_puzzleSprite", Sprite.Create(new Texture2D(400, 400), new Rect(0, 0, 400, 400), Vector2.zero));
             Host.Set(level, "_countPatchAtSide", 2);
@@ -22,15 +24,16 @@ namespace Tests
             patch.AddComponent<RectTransform>();
             Host.Add<CanvasGroup>(patch);
             Host.Add<PuzzleAnswerPatch>(patch, "_mask", Host.Add<Image>(Host.Child(patch.transform, "Mask")));
-            var board = Host.Add<Image>(Host.Child(canvas, "UI Game"));
+            var board = Host.Add<Image>(Host.Child(field.transform, "UI Game"));
             var picture = Host.Add<Image>(Host.Child(board.transform, "Completed Answer"));
             picture.rectTransform.sizeDelta = new Vector2(400, 400);
-            var root = DragDropScene.GameManager(canvas, out PuzzleGameManager game, "_defaultPuzzleLevelConfig", level, "_duration", 60,
-                "_UIGame", board, "_backgroundImage", Host.Add<Image>(Host.Child(canvas, "Background")), "_completedAnswerImage", picture,
-                "_answerPatchPrefab", patch.GetComponent<PuzzleAnswerPatch>(), "_answerSpawnerPanel", Host.Add<GridLayoutGroup>(Host.Child(canvas, "Spawner")),
-                "_answerPatchSize", 1f, "_puzzleStarTracker", DragDropScene.StarTracker(canvas), "_puzzleTimerText", Host.Text(canvas, "Timer"));
-            var scoring = Host.Add<PuzzleScoringSystem>(root, "_puzzleTimer", root.AddComponent<Timer>(), "_scoreToStartConverter", DragDropScene.Stars());
-            DragDropScene.Start(canvas, root);
+            var root = Host.Root("Game Manager");
+            var game = Host.Add<PuzzleGameManager>(root, scene.BaseFields.Concat(new object[] { "_defaultPuzzleLevelConfig", level, "_duration", 60,
+                "_UIGame", board, "_backgroundImage", Host.Add<Image>(Host.Child(field.transform, "Background")), "_completedAnswerImage", picture,
+                "_answerPatchPrefab", patch.GetComponent<PuzzleAnswerPatch>(), "_answerSpawnerPanel", Host.Add<GridLayoutGroup>(Host.Child(field.transform, "Spawner")),
+                "_answerPatchSize", 1f, "_puzzleStarTracker", scene.StarTracker(), "_puzzleTimerText", Host.Text(field.transform, "Timer") }).ToArray());
+            var scoring = Host.Add<PuzzleScoringSystem>(root, "_puzzleTimer", root.AddComponent<Timer>(), "_scoreToStartConverter", MiniGameScene.Stars(0.3f, 0.6f, 0.9f));
+            scene.Play(field, root);
             Engine.Run(0.2f);
 
             var patches = board.GetComponentsInChildren<PuzzleAnswerPatch>();
@@ -47,7 +50,7 @@ namespace Tests
             Assert.True(patches.Where(p => p.name.StartsWith("CorrectPatch")).All(p => Host.Get<Image>(p, "_fill").gameObject.activeSelf));
             Engine.Frame();
             Assert.DoesNotContain(board.GetComponentsInChildren<PuzzleAnswerPatch>(), p => p.name.StartsWith("KepingPuzzle"));
-            var result = DragDropScene.Result();
+            var result = MiniGameScene.Result;
             Assert.Equal("Star Score Result 3 Star", result.name);
             Assert.InRange(scoring.Score, 9550 + 590, 9550 + 600);
         }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using Example;
 using GARRETRA;
@@ -39,8 +40,10 @@ namespace Tests
         [Fact]
         public void AChildDraggedOverTheCrossingScoresAnObstacleSendsItBackAndTheTwoMinutesEndTheGame()
         {
-            var camera = Host.Add<Camera>(new GameObject("Main Camera") { tag = "MainCamera" });
-            var canvas = DragDropScene.Canvas();
+            Host.Add<Camera>(new GameObject("Main Camera") { tag = "MainCamera" });
+            var scene = MiniGameScene.Build("sebrang-jalan");
+            var field = Host.Root("Game Field");
+            field.transform.SetParent(scene.Canvas.transform, false);
             var child = Engine.Prefab("Child");
             child.layer = LayerMask.NameToLayer("Ground");
             child.AddComponent<BoxCollider2D>();
@@ -48,17 +51,18 @@ namespace Tests
             var car = Engine.Prefab("Car");
             car.AddComponent<Rigidbody2D>();
             Host.Add<CarBehavior>(car, "_force", new Vector2(-5, 0), "_isLeft", true);
-            var zebra = Host.Child(canvas, "Zebra Cross", false);
+            var zebra = Host.Child(field.transform, "Zebra Cross", false);
             var spawner = Host.Root("Spawner");
             spawner.transform.position = new Vector2(3.8f, -3.5f);
             var cars = Host.Root("Cars");
             cars.transform.position = new Vector2(12, 0);
-            var scoreView = Host.Add<ScoreView>(Host.Child(canvas, "Score"), "_scoreText", Host.Text(canvas, "Score Text"));
-            var root = DragDropScene.GameManager(canvas, out SebrangJalanGame game, "_scoreView", scoreView, "_scoreUI", scoreView.gameObject,
-                "_UITimer", Host.Child(canvas, "Timer"), "_timerUI", Host.Text(canvas, "Timer Text"), "_redLightText", Host.Child(canvas, "Red Light", false),
+            var scoreView = Host.Add<ScoreView>(Host.Child(field.transform, "Score"), "_scoreText", Host.Text(field.transform, "Score Text"));
+            var root = Host.Root("Game Manager");
+            var game = Host.Add<SebrangJalanGame>(root, scene.BaseFields.Concat(new object[] { "_scoreView", scoreView, "_scoreUI", scoreView.gameObject,
+                "_UITimer", Host.Child(field.transform, "Timer"), "_timerUI", Host.Text(field.transform, "Timer Text"), "_redLightText", Host.Child(field.transform, "Red Light", false),
                 "_characterSpawner", Host.Add<CharacterSpawner>(spawner, "_characterPrefabs", child, "_zebraCrossText", zebra,
-                    "_greenLightText", Host.Child(canvas, "Green Light", false), "_carWarningText", Host.Child(canvas, "Car Warning", false)),
-                "ListOfCarManager", new List<CarManager> { Host.Add<CarManager>(cars, "_carPrefabs", car) });
+                    "_greenLightText", Host.Child(field.transform, "Green Light", false), "_carWarningText", Host.Child(field.transform, "Car Warning", false)),
+                "ListOfCarManager", new List<CarManager> { Host.Add<CarManager>(cars, "_carPrefabs", car) } }).ToArray());
             var timer = root.AddComponent<Timer>();
             Host.Set(spawner.GetComponent<CharacterSpawner>(), "_gameManager", game);
             Host.Set(cars.GetComponent<CarManager>(), "GameMgr", game);
@@ -66,7 +70,7 @@ namespace Tests
             cars.SetActive(true);
             var obstacle = Zone("Obstacle", new Vector2(3.8f, -1.5f));
             var farSide = Zone("Drop Zone", new Vector2(3.8f, 3.5f));
-            DragDropScene.Start(canvas, root);
+            scene.Play(field, root);
 
             var walker = spawner.transform.GetChild(0);
             Press(walker.position, obstacle.transform.position);
@@ -84,8 +88,8 @@ namespace Tests
             Assert.True(Engine.RunUntil(() => spawner.transform.childCount == 1, 6f));
 
             Assert.True(timer.IsActive);
-            Assert.True(Engine.RunUntil(() => DragDropScene.Result() != null, 125f, 0.25f));
-            Assert.Equal("Star Score Result 1 Star", DragDropScene.Result().name);
+            Assert.True(Engine.RunUntil(() => MiniGameScene.Result != null, 125f, 0.25f));
+            Assert.Equal("Star Score Result 1 Star", MiniGameScene.Result.name);
             Assert.InRange(Time.time, 120f, 125f);
         }
     }

@@ -155,6 +155,7 @@ namespace GARRETRA.MiniGame.PetakUmpet
             _timer = GetComponent<Timer>();
             _timer.SetDuration(_duration);
             _timer.IsCountDown = true;
+            _timer.OnCountDownComplete = ShowResult;
 
             _countDownCompleted = false;
             _resultShown = false;

@@ -64,11 +64,7 @@ namespace Tests
 
         private void Tap(MathItem bubble)
         {
-            Input.mousePosition = _camera.WorldToScreenPoint(bubble.transform.position);
-            Input.Press(KeyCode.Mouse0);
-            Engine.Frame();
-            Input.Release(KeyCode.Mouse0);
-            Engine.Frame();
+            MiniGameScene.Click(_camera, bubble.transform.position);
         }
 
         [Fact]

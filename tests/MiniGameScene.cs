@@ -91,6 +91,16 @@ namespace Tests
             Engine.Frame();
         }
 
+        /// <summary>A tap on the screen where the camera shows the world point: the pointer goes down for a frame, then up.</summary>
+        public static void Click(Camera camera, Vector3 world)
+        {
+            Input.mousePosition = camera.WorldToScreenPoint(world);
+            Input.Press(KeyCode.Mouse0);
+            Engine.Frame();
+            Input.Release(KeyCode.Mouse0);
+            Engine.Frame();
+        }
+
         public static StarPanelScoreView Result { get { return Object.FindObjectOfType<StarPanelScoreView>(); } }
 
         public static string ResultScore { get { return Host.Get<Text>(Result.GetComponent<ScoreView>(), "_scoreText").text; } }

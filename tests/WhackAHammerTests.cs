@@ -79,11 +79,7 @@ namespace Tests
 
         private void Tap(Pickables pickable)
         {
-            Input.mousePosition = _camera.WorldToScreenPoint(pickable.transform.position);
-            Input.Press(KeyCode.Mouse0);
-            Engine.Frame();
-            Input.Release(KeyCode.Mouse0);
-            Engine.Frame();
+            MiniGameScene.Click(_camera, pickable.transform.position);
         }
 
         /// <summary>It flies into the character: the engine raises the trigger on both.</summary>

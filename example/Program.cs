@@ -18,6 +18,9 @@ namespace Example
             if (v >= 0 && v + 1 < args.Length) Application.version = args[v + 1];
             GameServer.Online = !args.Contains("--offline");
             SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("scene loaded: " + scene.name);
+            MainMenuScene menu = null;
+            MainMenuScene.SeedServer();
+            MainMenuScene.BuildOnLoad(built => menu = built);
 
             Console.WriteLine("build version: " + Application.version);
             var boot = BootScene.Build();
@@ -28,7 +31,13 @@ namespace Example
             Console.WriteLine("active scene: " + SceneManager.GetActiveScene().name);
             Console.WriteLine("saved ResetData/GuestMode/ReviewStatus: {0}/{1}/{2}",
                 PlayerPrefs.GetInt("ResetData"), PlayerPrefs.GetInt("GuestMode"), PlayerPrefs.GetInt("ReviewStatus"));
-            return route == null ? 1 : 0;
+            if (menu == null) return route == null ? 1 : 0;
+
+            bool opened = Engine.RunUntil(() => menu.Transition.CurrentState != "", 30f);
+            Console.WriteLine("main menu opened: " + (opened ? menu.Transition.CurrentState : "nothing within 30 s"));
+            Console.WriteLine("content: {0} seasons, {1} arcs", ContentDataManager.Instance.Seasons.Count, ContentDataManager.Instance.Arcs.Count);
+            Console.WriteLine("player: " + (GameData.Instance.GuestMode == 1 ? "guest" : PlayerDataManager.Instance.Parent.PlayingChild.Name));
+            return opened ? 0 : 1;
         }
 
         private static string Route(BootScene boot)

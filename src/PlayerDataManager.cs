@@ -31,9 +31,10 @@ namespace GARRETRA
         public UnityAction<string> OnLoadChildFailed;
 
         /// <summary>
-        /// An account is logged in on this device.
+        /// The player went through the login this run (as the guest or with an account), so the
+        /// menu does not ask again when it loads again.
         /// </summary>
-        public bool IsLogOn { get { return !string.IsNullOrEmpty(Parent.Id); } }
+        public bool IsLogOn { get; private set; }
 
         public bool HasChildSelected { get { return PlayerPrefs.HasKey(PlayerPrefsKey.ChildIndex); } }
 
@@ -109,6 +110,7 @@ namespace GARRETRA
         /// </summary>
         public void DeleteParent()
         {
+            IsLogOn = false;
             Parent = new ParentData { PlayingChild = new PlayerProgress { Id = GuestId } };
             SerializationManager.Delete(FileName);
         }
@@ -138,15 +140,17 @@ namespace GARRETRA
         }
 
         /// <summary>
-        /// Right after login: a device the account is not bound to raises OnInvalidDeviceLogin
-        /// (with no account logged in there is nothing to bind); otherwise the device is bound.
+        /// Right after login: a device the account is not bound to raises OnInvalidDeviceLogin;
+        /// otherwise the device is bound. With no account (the guest) there is nothing to bind:
+        /// OnInvalidDeviceLogin lets the guest through, and the guest is logged on.
         /// </summary>
         public void ValidateDeviceLogin()
         {
-            if (!IsLogOn)
+            if (string.IsNullOrEmpty(Parent.Id))
             {
                 if (OnInvalidDeviceLogin != null)
                     OnInvalidDeviceLogin();
+                IsLogOn = true;
                 return;
             }
 
@@ -211,6 +215,7 @@ namespace GARRETRA
                 PlayerPrefs.SetInt(PlayerPrefsKey.ChildIndex, index);
                 PlayerPrefs.Save();
                 Save(false);
+                IsLogOn = true;
                 if (OnLoadChildSuccess != null)
                     OnLoadChildSuccess();
             }, OnLoadChildFailed);

@@ -42,10 +42,9 @@ namespace LansaRen.Core.Base
 
         protected static T Fail(int errorCode, string message = null) { return new T { ErrorCode = errorCode, ErrorMessage = message ?? errorCode.ToString() }; }
 
-        /// <summary>The child of the account logged in, or the error the server answers.</summary>
+        /// <summary>The child of the account logged in, or error 5 (no such child).</summary>
         protected static T WithChild(string childId, Func<Child, T> serve)
         {
-            if (GameServer.Session == null) return Fail(GameServer.NoSession);
             Child child = GameServer.FindChild(childId);
             return child == null ? Fail(GameServer.UnknownChild) : serve(child);
         }
@@ -108,7 +107,7 @@ namespace LansaRen.PHPServerConn.HttpRequest.GARRETRA
 
     public class MarkArcAsPlayedResult : BaseActionResult { public DateTime NextArcDate; }
 
-    /// <summary>A guest has no child on the server: the answer is error 2 (not logged in).</summary>
+    /// <summary>A guest has no child on the server: the answer is error 5.</summary>
     public class MarkArcAsPlayedRequest : BaseRequest<MarkArcAsPlayedResult>
     {
         public void sendRequest(string childId, string arcId)

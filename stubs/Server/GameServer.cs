@@ -121,8 +121,9 @@ namespace GameServerStandIn
         private static Answer Ok(string text) { return new Answer { Status = 200, Body = System.Text.Encoding.UTF8.GetBytes(text) }; }
 
         // The api's error codes: 0 done, 1 unknown account or wrong password, 2 not logged in,
-        // 3 unknown child, 4 the server cannot be reached (the client's own code).
-        public const int Done = 0, WrongLogin = 1, NoSession = 2, UnknownChild = 3, Unreachable = 4;
+        // 4 the server cannot be reached (the client's own code), 5 no such child of the account
+        // logged in (as for the guest, whom the game then lets play on).
+        public const int Done = 0, WrongLogin = 1, NoSession = 2, Unreachable = 4, UnknownChild = 5;
 
         public static int Login(string email, string password, out Account account)
         {

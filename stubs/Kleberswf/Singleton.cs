@@ -15,7 +15,7 @@ namespace com.kleberswf.lib.core
 
     /// <summary>
     /// Instance finds the live T or creates it: from its [Prefab] path through Resources, else on a
-    /// new GameObject. One it creates is kept across scenes; one placed in a scene ends with it.
+    /// new GameObject (not while a scene's objects end: then it is null). One it creates is kept across scenes; one placed in a scene ends with it.
     /// Touch() only makes it exist.
     /// </summary>
     public abstract class Singleton<T> : MonoBehaviour where T : Singleton<T>
@@ -27,6 +27,8 @@ namespace com.kleberswf.lib.core
             get
             {
                 if (_instance == null) _instance = FindObjectOfType<T>();
+                // One asked for from OnDestroy while its scene ends is not made: it would not be cleaned up.
+                if (_instance == null && Engine.EndingScene) return null;
                 if (_instance == null) Create();
                 return _instance;
             }

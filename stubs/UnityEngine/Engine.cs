@@ -236,10 +236,18 @@ namespace UnityEngine
         }
 
         /// <summary>Ends the objects of every scene but DontDestroyOnLoad's, for a scene load.</summary>
+        /// <summary>True while a scene's objects end, when Unity lets no new object outlive the scene.</summary>
+        internal static bool EndingScene { get; private set; }
+
         internal static void EndSceneObjects()
         {
-            foreach (var go in _objects.Where(g => g.transform.parent == null && g._scene != DontDestroyScene && !g._isAsset && !g._building).ToArray())
-                DestroyNow(go);
+            EndingScene = true;
+            try
+            {
+                foreach (var go in _objects.Where(g => g.transform.parent == null && g._scene != DontDestroyScene && !g._isAsset && !g._building).ToArray())
+                    DestroyNow(go);
+            }
+            finally { EndingScene = false; }
         }
 
         // ---------------------------------------------------------------- coroutines

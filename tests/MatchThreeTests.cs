@@ -1,4 +1,5 @@
 using System.Linq;
+using Example;
 using GARRETRA.MiniGame;
 using GARRETRA.MiniGame.MatchThree;
 using UnityEngine;
@@ -54,6 +55,49 @@ namespace Tests
                 Assert.True(int.Parse(scene.Score.text) >= score + 150);
                 score = int.Parse(scene.Score.text);
                 AssertBoardFull<H1.MatchObject>(scene);
+            }
+            Assert.Equal("Star Score Result 3 Star", scene.Result.name);
+        }
+    
+
+        [Fact]
+        public void Hijaiyah2DraggingThroughThreeOfALetterClearsThemAndTheTargetEndsTheGame()
+        {
+            var scene = MatchThreeScene.Build<H2.GameManager, MatchThreeScoringSystem>(Level(), MatchThreeScene.Hijaiyah2Tile(),
+                new[] { 0.3f, 0.6f, 0.9f, 300f }, "_matchAmountToFinish", 2, "_layer", (LayerMask)1);
+            scene.StartPlaying();
+            var game = (H2.GameManager)scene.Game;
+
+            void Drag(H2.MatchObject[,] board, params Vector2Int[] path)
+            {
+                Input.mousePosition = scene.OnScreen(board[path[0].x, path[0].y]);
+                Input.Press(KeyCode.Mouse0);
+                Engine.Frame();
+                foreach (var cell in path)
+                {
+                    Input.mousePosition = scene.OnScreen(board[cell.x, cell.y]);
+                    Engine.Frame();
+                }
+                Input.Release(KeyCode.Mouse0);
+                Engine.Frame();
+            }
+
+            var first = MatchThreeScene.FindPath(scene.Read<H2.MatchObject>());
+            var before = scene.Board<H2.MatchObject>();
+            Drag(before, first[0], first[1]);
+            Engine.Run(1f);
+            Assert.Equal("0", scene.Score.text);
+            Assert.Same(before[first[0].x, first[0].y], scene.Board<H2.MatchObject>()[first[0].x, first[0].y]);
+
+            int score = 0;
+            while (scene.Result == null)
+            {
+                var path = MatchThreeScene.FindPath(scene.Read<H2.MatchObject>());
+                Drag(scene.Board<H2.MatchObject>(), path);
+                Assert.True(scene.RunUntil(() => Host.Get<H2.GameManager.MouseState>(game, "_mouseState") == H2.GameManager.MouseState.Up || scene.Result != null));
+                Assert.True(int.Parse(scene.Score.text) >= score + 150);
+                score = int.Parse(scene.Score.text);
+                AssertBoardFull<H2.MatchObject>(scene);
             }
             Assert.Equal("Star Score Result 3 Star", scene.Result.name);
         }

@@ -55,6 +55,7 @@ namespace GARRETRA.MiniGame.MatchThree.Hijaiyah2
         }
         protected override void OnStart()
         {
+            base.OnStart();
             _mouseState = MouseState.Up;
             _uiStarTracker.InitView(_scoringSystem);
             _score.Score = _scoringSystem.Score;

@@ -68,6 +68,14 @@ namespace Example
             Resources.Add("UI/UI Purchasing", Popup<UIPurchasing>("UI Purchasing", (root, ui) => Fields(ui,
                 "_buyBtn", Host.Button(root.transform, "Buy"), "_closeBtn", Host.Button(root.transform, "Close"), "_productId", "season2")).gameObject);
             Resources.Add("UI/UI Change Name", InputNamePrefab("UI Change Name").gameObject);
+            Resources.Add("UI/UI Forgot Password", Popup<UIForgotPassword>("UI Forgot Password", (root, ui) => Fields(ui,
+                "_emailInput", Input(root, "Email"), "_confirmBtn", Host.Button(root.transform, "OK"))).gameObject);
+            Resources.Add("UI/UI Contact Us", Popup<UIContactUs>("UI Contact Us", (root, ui) => Fields(ui,
+                "_emailBtn", Host.Button(root.transform, "Email"), "_closeBtn", Host.Button(root.transform, "Close"))).gameObject);
+            Resources.Add("UI/UI Email Feedback", Popup<UIEmailFeedback>("UI Email Feedback", (root, ui) => Fields(ui, "_messageInput", Input(root, "Message"),
+                "_sendBtn", Host.Button(root.transform, "Send"), "_closeBtn", Host.Button(root.transform, "Close"), "_address", "halo@contoh.id")).gameObject);
+            Resources.Add("UI/UI Ask Review", Popup<UIAskReview>("UI Ask Review", (root, ui) => Fields(ui, "_yesBtn", Host.Button(root.transform, "Yes"),
+                "_noBtn", Host.Button(root.transform, "No"), "_storeUrl", "market://details?id=contoh")).gameObject);
         }
 
         /// <summary>Builds the scene's objects and lets them run.</summary>

@@ -1,0 +1,225 @@
+using System.Linq;
+using com.kleberswf.lib.core;
+using Example;
+using GameServerStandIn;
+using GARRETRA;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The parent's side of the main menu: login, device, child, gate, store, voucher, settings, contact.</summary>
+    public class MainMenuAccountTests : GameTest
+    {
+        private MainMenuScene _menu;
+        private readonly Account _account = new Account { Id = "user1", Email = "ibu@contoh.id", Password = "rahasia" };
+
+        public MainMenuAccountTests()
+        {
+            MainMenuScene.SeedServer();
+            MainMenuScene.BuildOnLoad(built => _menu = built);
+            _account.Children.Add(new Child { Id = "child1", Name = "Aisyah" });
+            GameServer.Accounts.Add(_account);
+        }
+
+        /// <summary>Loads the menu and runs it until the title shows, its input on.</summary>
+        private void OpenMenu()
+        {
+            _menu = null;
+            SceneManager.LoadScene(MainMenuScene.Name);
+            Assert.True(Engine.RunUntil(() => _menu != null && _menu.Transition.CurrentState == "Title", 10f));
+            _menu.TransitionEvents.RaiseEvent("EnableAction");
+        }
+
+        private static T Shown<T>() where T : Component
+        {
+            return Object.FindObjectsOfType<T>().LastOrDefault(c => c.gameObject.activeInHierarchy);
+        }
+
+        private static Button Button(Component popup, string name)
+        {
+            return popup.GetComponentsInChildren<Button>(true).First(b => b.name == name);
+        }
+
+        private static void Type(Component popup, string field, string text)
+        {
+            popup.GetComponentsInChildren<InputField>(true).First(i => i.name == field).text = text;
+        }
+
+        /// <summary>From the title's login button, the e-mail and password sent with OK.</summary>
+        private void Login(string email, string password)
+        {
+            Host.Tap(Object.FindObjectsOfType<Button>().First(b => b.name == "Login"));
+            var login = Shown<UILogin>();
+            Type(login, "Email", email);
+            Type(login, "Password", password);
+            Host.Tap(Button(login, "OK"));
+        }
+
+        private static string ErrorShown
+        {
+            get
+            {
+                var panel = Host.Get<GameObject>(Object.FindObjectOfType<UIErrorMessage>(), "_panel");
+                return panel.activeSelf ? panel.GetComponentInChildren<Text>().text : null;
+            }
+        }
+
+        /// <summary>The parent logged in from the title, the menu showing the first child.</summary>
+        private void LoggedIn()
+        {
+            OpenMenu();
+            Login(_account.Email, _account.Password);
+            Assert.True(Engine.RunUntil(() => ShownName == "Hai, Aisyah", 5f));
+        }
+
+        private BurgerMenuController Burger { get { return Host.Get<BurgerMenuController>(_menu.Manager, "_burgerMenuController"); } }
+
+        /// <summary>Answers the gate's sum, off by the given amount.</summary>
+        private static void Answer(UIParentalGate gate, int off)
+        {
+            var sum = gate.GetComponentInChildren<Text>().text.Split(' ');
+            Type(gate, "Answer", (int.Parse(sum[0]) * int.Parse(sum[2]) + off).ToString());
+            Host.Tap(Button(gate, "OK"));
+        }
+
+        private string ShownName { get { return _menu.IdHolder.activeSelf ? _menu.IdHolder.GetComponentInChildren<Text>().text : null; } }
+
+        [Fact]
+        public void AKnownAccountLogsInBindsTheDeviceAndTheMenuGreetsItsFirstChild()
+        {
+            OpenMenu();
+            Login("ibu@contoh.id", "rahasia");
+            Assert.True(Engine.RunUntil(() => ShownName == "Hai, Aisyah", 5f));
+            Assert.Equal(SystemInfo.deviceUniqueIdentifier, _account.Device);
+            Assert.Equal(0, PlayerPrefs.GetInt("GuestMode"));
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void AnAccountBoundToAnotherDeviceMovesHereOnlyWhenTheParentConfirms(bool move)
+        {
+            _account.Device = "hp-lain";
+            OpenMenu();
+            Login("ibu@contoh.id", "rahasia");
+            Assert.True(Engine.RunUntil(() => Shown<UIConfirm>() != null, 5f));
+            var first = _menu;
+            Host.Tap(Button(Shown<UIConfirm>(), move ? "Yes" : "No"));
+            Assert.True(Engine.RunUntil(() => move || _menu != first && _menu.Transition.CurrentState == "Title", 10f));
+            Assert.True(Engine.RunUntil(() => ShownName == (move ? "Hai, Aisyah" : null), 5f));
+            Assert.Equal(move ? SystemInfo.deviceUniqueIdentifier : "hp-lain", _account.Device);
+            Assert.Equal(move ? 0 : 1, PlayerPrefs.GetInt("GuestMode"));
+        }
+
+        [Fact]
+        public void LogoutAsksFirstThenTheMenuStartsAgainForTheGuest()
+        {
+            LoggedIn();
+            Host.Tap(Object.FindObjectsOfType<Button>().First(b => b.name == "Logout"));
+            var first = _menu;
+            Host.Tap(Button(Shown<UIConfirm>(), "Yes"));
+            Assert.True(Engine.RunUntil(() => _menu != first && _menu.Transition.CurrentState == "Title", 10f));
+            Assert.Null(ShownName);
+            Assert.Equal(1, PlayerPrefs.GetInt("GuestMode"));
+            Assert.False(Singleton<LoginManager>.Instance.HasLogin);
+        }
+
+        [Fact]
+        public void TheChildsNewNameIsKeptByTheServerAndTheChildReloads()
+        {
+            LoggedIn();
+            _menu.Manager.OpenChangeNamePanel();
+            var popup = Shown<UIInputName>();
+            Type(popup, "Input", "Aisyah Putri");
+            Host.Tap(Button(popup, "Lanjut"));
+            Assert.True(Engine.RunUntil(() => Shown<UIInfo>() != null && Singleton<PlayerDataManager>.Instance.Parent.PlayingChild.Name == "Aisyah Putri", 5f));
+            Assert.Equal("Aisyah Putri", _account.Children[0].Name);
+        }
+
+        [Theory]
+        [InlineData("ibu@contoh.id", "Permintaan untuk reset Password sudah dikirim ke email", null)]
+        [InlineData("ayah@contoh.id", null, "Email tidak terdaftar")]
+        public void ForgotPasswordIsSentForAKnownEmailOnly(string email, string sent, string error)
+        {
+            OpenMenu();
+            Host.Tap(Object.FindObjectsOfType<Button>().First(b => b.name == "Login"));
+            Host.Tap(Button(Shown<UILogin>(), "Lupa Kata Sandi"));
+            var forgot = Shown<UIForgotPassword>();
+            Type(forgot, "Email", email);
+            Host.Tap(Button(forgot, "OK"));
+            Assert.True(Engine.RunUntil(() => ErrorShown == error && Shown<UISelamat>()?.GetComponentInChildren<Text>().text == sent, 5f));
+        }
+
+        [Fact]
+        public void GoogleLoginEndsCancelledWithNoSignInServiceAndTheLoginPanelAnswersAgain()
+        {
+            OpenMenu();
+            Host.Tap(Object.FindObjectsOfType<Button>().First(b => b.name == "Login"));
+            var login = Shown<UILogin>();
+            Host.Tap(Button(login, "Google"));
+            Engine.Frame();
+            Assert.True(login.IsOpen && Button(login, "OK").interactable);
+            Assert.Null(ShownName);
+            Assert.Null(GameServer.Session);
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void TheParentalGateOpensContactUsOnlyForTheRightAnswer(bool right)
+        {
+            OpenMenu();
+            Host.Tap(Host.Get<Button>(_menu.Manager, "_settingButton"));
+            Host.Tap(Burger.ContactSelectButton);
+            var gate = Shown<UIParentalGate>();
+            Answer(gate, right ? 0 : 1);
+            Assert.Equal(!right, gate.IsOpen);
+            Assert.Equal(right, Shown<UIContactUs>() != null);
+        }
+
+        [Fact]
+        public void ContactUsOpensTheFeedbackMailAndBothClose()
+        {
+            OpenMenu();
+            Host.Tap(Host.Get<Button>(_menu.Manager, "_settingButton"));
+            Host.Tap(Burger.ContactSelectButton);
+            Answer(Shown<UIParentalGate>(), 0);
+            var contact = Shown<UIContactUs>();
+            Host.Tap(Button(contact, "Email"));
+            var mail = Shown<UIEmailFeedback>();
+            Type(mail, "Message", "Terima kasih");
+            Host.Tap(Button(mail, "Send"));
+            Assert.Equal("mailto:halo@contoh.id?body=Terima%20kasih", Application.OpenedUrls.Last());
+            Assert.False(mail.IsOpen);
+            Host.Tap(Button(contact, "Close"));
+            Assert.False(contact.IsOpen);
+        }
+
+        [Fact]
+        public void TheReviewAskedForAfterAGameIsKeptAnswered()
+        {
+            Singleton<GameData>.Instance.ShowReviewOnLoad = true;
+            OpenMenu();
+            var review = Shown<UIAskReview>();
+            Host.Tap(Button(review, "No"));
+            Assert.False(review.IsOpen);
+            Assert.Equal(1, PlayerPrefs.GetInt("ReviewStatus"));
+        }
+
+        [Theory]
+        [InlineData("ibu@contoh.id", "salah", "Email atau password salah")]
+        [InlineData("ayah@contoh.id", "rahasia", "Email atau password salah")]
+        [InlineData("ibu@contoh.id", "", "Username atau Password tidak boleh kosong")]
+        public void AFailedLoginShowsItsErrorAndTheGuestPlaysOn(string email, string password, string error)
+        {
+            OpenMenu();
+            Login(email, password);
+            Assert.True(Engine.RunUntil(() => ErrorShown == error, 5f));
+            Assert.Null(ShownName);
+            Assert.Null(_account.Device);
+        }
+    }
+}

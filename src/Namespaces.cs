@@ -7,3 +7,4 @@ namespace GARRETRA.Repository { }
 namespace GARRETRA.Script.Core { }
 namespace LansaRen.Cangkulan.UI { }
 namespace GARRETRA.Utility.DebugView { }
+namespace GARRETRA.Loading { }

@@ -8,3 +8,4 @@ namespace GARRETRA.Script.Core { }
 namespace LansaRen.Cangkulan.UI { }
 namespace GARRETRA.Utility.DebugView { }
 namespace GARRETRA.Loading { }
+namespace GARRETRA.Content { }

@@ -126,6 +126,16 @@ namespace GARRETRA
                 IsPlayed = true;
             }
 
+            /// <summary>
+            /// Whether each evaluation question of the arc was answered right, by its id.
+            /// </summary>
+            public Dictionary<string, bool> EvaluationAnswers = new Dictionary<string, bool>();
+
+            public void AddEvaluationAnswer(string evaluationId, bool answerRight)
+            {
+                EvaluationAnswers[evaluationId] = answerRight;
+            }
+
             public EpisodeProgress GetEpisodeProgress(string episodeId)
             {
                 EpisodeProgress progress;

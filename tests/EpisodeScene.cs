@@ -37,6 +37,11 @@ namespace Tests
         public Image DialogIcon;
         public UIGridDialog Grid;
         public GameObject HintPanel;
+        public Button AutoOn, AutoOff;
+        public Transform PopupHolder;
+        public TrophyDisplayer Trophies;
+        public UIEnsiklopedia Ensiklopedia;
+        public UITitleScreenEpisode TitleCard;
         public readonly List<string> Ran = new List<string>();
 
         /// <summary>A command of the test's own that notes its block ran, then continues.</summary>
@@ -131,6 +136,8 @@ namespace Tests
             scene.HintSkip = Host.Button(scene.HintPanel.transform, "Skip");
             Host.Add<HintTextDisplayer>(hint, "_panel", scene.HintPanel, "_textHolder", scene.HintText, "_skipButton", scene.HintSkip);
 
+            BuildEpisodeUI(scene, canvas);
+
             scene.Lamp = InteractionObject<MissionObject>("Lamp", -6f);
             scene.Cat = InteractionObject<MissionObject>("Cat", -4f);
             scene.Gate = InteractionObject<TwoWayInteractionObject>("Gate", 6f);
@@ -144,12 +151,79 @@ namespace Tests
             var room = new RoomSetting { Zoom = new ZoomSetting(), Camera = new CameraSetting { CameraMoveBound = new RangeValueFloat(-20, 20), CameraHeightBound = new RangeValueFloat(0, 10) } };
             scene.Game = Host.Add<GameManager>(Host.Root("Game Manager"), "_flowchart", flowchart, "_roomSetting", room, "_firstBlock", "Start",
                 "_mainMissions", new[] { scene.Mission }, "_sideMissions", new[] { scene.SideMission }, "_doors", new[] { scene.Door },
-                "_normalWorld", scene.NormalWorld, "_dreamWorld", scene.DreamWorld,
+                "_suspendPopupPrefab", ConfirmPrefab(), "_normalWorld", scene.NormalWorld, "_dreamWorld", scene.DreamWorld,
                 "_bgms", new[] { new GameManager.BGM { Title = "Pagi", Audio = new GARRETRA.AudioDetail { Clip = AudioClip.Create("pagi", 60f), Volume = 1f } } });
 
             foreach (var root in new Component[] { canvas.transform, scene.Camera, markGo.transform, scene.Player, scene.Jana, interaction, fadeGo.transform, scene.Lamp, scene.Cat, scene.Gate, flowchart, scene.Game })
                 root.gameObject.SetActive(true);
             return scene;
+        }
+
+        /// <summary>The episode's own UI: the auto dialog toggle, the quiz and confirm popups, trophies, the encyclopedia and the title card.</summary>
+        private static void BuildEpisodeUI(EpisodeScene scene, GameObject canvas)
+        {
+            BootScene.AddResources();
+            var ui = Host.Child(canvas.transform, "PAC UI");
+            scene.AutoOn = Host.Button(ui.transform, "Auto On");
+            scene.AutoOff = Host.Button(ui.transform, "Auto Off");
+            scene.PopupHolder = Host.Child(ui.transform, "Popups").transform;
+            Host.Add<UIPACManager>(ui, "_settingBtn", scene.AutoOn, "_settingBtnOff", scene.AutoOff, "_pauseButton", Host.Button(ui.transform, "Pause"),
+                "_quizHolder", scene.PopupHolder.GetComponent<RectTransform>(), "_quizPanelPrefab", QuizPrefab(), "_UIConfirmPrefab", ConfirmPrefab(),
+                "_toRightGroupPanel", Host.Add<CanvasGroup>(Host.Child(ui.transform, "Right Panel")));
+
+            var trophies = Host.Child(canvas.transform, "Trophy Displayer");
+            Host.Add<PopupAnimator>(trophies, "_anim", Host.Add<Animator>(trophies));
+            scene.Trophies = Host.Add<TrophyDisplayer>(trophies, "_closePanelButton", Host.Button(trophies.transform, "Close"),
+                "_burst1Particles", new ParticleSystem[0], "_burst2Particles", new ParticleSystem[0], "_confettiSFX", new AudioDetail(),
+                "_getBookTrophy", TrophyText(trophies, "Book"), "_getMiniGameTrophy", TrophyText(trophies, "Mini Game"),
+                "_getQuizTrophy", TrophyText(trophies, "Quiz"), "_getTriviaTrophy", TrophyText(trophies, "Trivia"), "_toyBoxTrophy", Host.Child(trophies.transform, "Toy Box"));
+
+            var ensiklopedia = Host.Child(canvas.transform, "Ensiklopedia");
+            Host.Add<PopupAnimator>(ensiklopedia, "_anim", Host.Add<Animator>(ensiklopedia));
+            var character = Host.Child(ensiklopedia.transform, "Character");
+            var kartu = Host.Child(ensiklopedia.transform, "Kartu Kebaikan");
+            var trivium = Host.Child(ensiklopedia.transform, "Trivium");
+            var islamic = Host.Child(ensiklopedia.transform, "Islamic");
+            scene.Ensiklopedia = Host.Add<UIEnsiklopedia>(ensiklopedia,
+                "_character", Host.Add<UINewCharacter>(character, "_name", Host.Text(character.transform, "Name"), "_explanation", Host.Text(character.transform, "Explanation"), "_iconHolder", Host.Child(character.transform, "Icon").GetComponent<RectTransform>()),
+                "_kartuKebaikan", Host.Add<UINewKartuKebaikan>(kartu, "_name", Host.Text(kartu.transform, "Name"), "_explanation", Host.Text(kartu.transform, "Explanation"), "_icon", Host.Add<Image>(Host.Child(kartu.transform, "Icon"))),
+                "_trivium", Host.Add<UINewTrivium>(trivium, "_name", Host.Text(trivium.transform, "Name"), "_explanation", Host.Text(trivium.transform, "Explanation"), "_icon", Host.Add<Image>(Host.Child(trivium.transform, "Icon"))),
+                "_islamicEncyclopedia", Host.Add<UIIslamicEncyclopedia>(islamic, "_name", Host.Text(islamic.transform, "Name"), "_explanation", Host.Text(islamic.transform, "Explanation"), "_scroll", Host.Add<ScrollRect>(islamic, "m_Content", Host.Child(islamic.transform, "Content").GetComponent<RectTransform>())),
+                "_closePanelButton", Host.Button(ensiklopedia.transform, "Close"), "_splashHijau", Host.Add<ParticleSystem>(Host.Child(ensiklopedia.transform, "Splash")), "_openSFX", new AudioDetail());
+
+            var title = Host.Child(canvas.transform, "Title Screen");
+            scene.TitleCard = Host.Add<UITitleScreenEpisode>(title, "_panel", Host.Child(title.transform, "Panel"),
+                "_fadeScreen", Host.Add<FadeScreenCanvas>(Host.Child(title.transform, "Fade"), "_fadeImage", Host.Add<Image>(Host.Child(title.transform, "Fade Image"))),
+                "_backgroundHolder", Host.Add<Image>(Host.Child(title.transform, "Background")), "_episodeTitleText", Host.Text(title.transform, "Title"));
+        }
+
+        private static UITextGetTrophy TrophyText(GameObject parent, string name)
+        {
+            var go = Host.Child(parent.transform, name);
+            return Host.Add<UITextGetTrophy>(go, "_title", Host.Text(go.transform, "Title"));
+        }
+
+        private static GameObject QuizPrefab()
+        {
+            var quiz = Engine.Prefab("Quiz Panel");
+            quiz.AddComponent<RectTransform>();
+            Host.Add<AnimationEventBroadcaster>(quiz);
+            var answers = new Button[4];
+            for (int i = 0; i < answers.Length; i++)
+            {
+                answers[i] = Host.Button(quiz.transform, "Answer " + i);
+                Host.Text(answers[i].transform, "Text");
+            }
+            Host.Add<UIQuiz>(quiz, "_panel", Host.Add<PopupAnimator>(quiz, "_anim", Host.Add<Animator>(quiz)), "_question", Host.Text(quiz.transform, "Question"),
+                "_answerBtns", answers, "_normalAnswerEffect", new Sprite { name = "normal" }, "_correctAnswerEffect", new Sprite { name = "correct" }, "_wrongAnswerEffect", new Sprite { name = "wrong" });
+            return quiz;
+        }
+
+        private static UIConfirm ConfirmPrefab()
+        {
+            var confirm = Engine.Prefab("Confirm");
+            confirm.AddComponent<RectTransform>();
+            return Host.Add<UIConfirm>(confirm, "_messageText", Host.Text(confirm.transform, "Message"), "_yesBtn", Host.Button(confirm.transform, "Yes"), "_noBtn", Host.Button(confirm.transform, "No"));
         }
 
         private static DialogTextDisplayer DialogBox(GameObject parent, string name, out Text text, out Text speaker, out Button skip)

@@ -263,7 +263,7 @@ namespace Tests
             Assert.Equal(1f, grass.timeScale);
 
             skeleton.state.Fire(new Spine.Event("dust_walk") { stringValue = "foot" });
-            var spawned = Object.FindObjectOfType<ParticleSystem>();
+            var spawned = System.Array.Find(Object.FindObjectsOfType<ParticleSystem>(), p => p.name.StartsWith("Dust"));
             Assert.True(spawned.isPlaying);
             Assert.Equal(skeleton.transform.TransformPoint(new Vector3(0.5f, 0f, 0f)).x, spawned.transform.position.x, 3);
             Engine.Run(0.6f);

@@ -1,12 +1,16 @@
 using Example;
 using GARRETRA;
 using GARRETRA.PAC;
+using GARRETRA.PAC.Commands;
+using GARRETRA.Data;
+using GARRETRA.MarketingTool;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
 {
-    /// <summary>Narration, dialog and hints in an episode.</summary>
+    /// <summary>Narration, dialog, hints, popups and the quiz in an episode.</summary>
     public class EpisodeTextTests : GameTest
     {
         private static NarrativeInfo Line(string text, float voice = 0f)
@@ -116,6 +120,87 @@ namespace Tests
 
             Assert.False(scene.HintPanel.activeSelf);
             Assert.Equal(new[] { "Start" }, scene.Ran);
+        }
+
+        [Theory]
+        [InlineData("Yes", "Skip")]
+        [InlineData("No", "Play")]
+        public void TheTutorialConfirmationLeadsYesAndNoToTheirBlocks(string answer, string block)
+        {
+            var scene = EpisodeScene.Build();
+            scene.Block("Start", scene.Command<ShowTutorialConfirmationPopupCommand>("YesBlock", "Skip", "NoBlock", "Play"));
+            scene.Block("Skip", scene.Noted());
+            scene.Block("Play", scene.Noted());
+            Engine.Run(0.2f);
+
+            Host.Tap(Object.FindObjectOfType<UIConfirm>().transform.Find(answer).GetComponent<Button>());
+            Engine.Run(0.2f);
+
+            Assert.Equal(new[] { block }, scene.Ran);
+            Assert.Null(Object.FindObjectOfType<UIConfirm>());
+        }
+
+        [Fact]
+        public void TheSuspendPopupPausesTheEpisodeUntilItIsClosedThenTheBlockGoesOn()
+        {
+            var scene = EpisodeScene.Build();
+            scene.Block("Start", scene.Command<ShowSuspendPopupCommand>(), scene.Noted());
+            Engine.Run(0.5f);
+            Assert.Equal(0f, Time.timeScale);
+            Assert.Empty(scene.Ran);
+
+            Host.Tap(Object.FindObjectOfType<UIConfirm>().transform.Find("Yes").GetComponent<Button>());
+            Engine.Run(0.2f);
+
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal(new[] { "Start" }, scene.Ran);
+        }
+
+        [Fact]
+        public void TheQuizAsksTheArcsEvaluationRecordsTheAnswerShowsItWrongAndRunsItsBlock()
+        {
+            var scene = EpisodeScene.Build();
+            var evaluation = new MarketingEvaluationData();
+            Host.Set(evaluation, "_id", "Q1");
+            Host.Set(evaluation, "_question", "Siapa nabi terakhir?");
+            Host.Set(evaluation, "_answers", new[] { "Nabi Isa", "Nabi Muhammad" });
+            Host.Set(evaluation, "_answer", 1);
+            var arc = new ArcData();
+            Host.Set(arc, "_evaluations", new[] { evaluation });
+            GameData.Instance.TempProgress.ArcData = arc;
+            GameData.Instance.TempProgress.ArcProgress = new PlayerProgress.ArcProgress();
+            var quiz = new QuizCommand.Quiz { Id = "Q1", AnswerList = new[] { new QuizCommand.QuizAnswer { Block = "Wrong" }, new QuizCommand.QuizAnswer { Block = "Right" } } };
+            scene.Block("Start", scene.Command<QuizCommand>("quiz", quiz), scene.Noted());
+            scene.Block("Wrong", scene.Noted());
+            scene.Block("Right", scene.Noted());
+            Engine.Run(0.2f);
+            var panel = Object.FindObjectOfType<UIQuiz>();
+            Assert.Equal("Siapa nabi terakhir?", panel.transform.Find("Question").GetComponent<Text>().text);
+            Assert.Equal("Nabi Muhammad", panel.transform.Find("Answer 1/Text").GetComponent<Text>().text);
+
+            var wrong = panel.transform.Find("Answer 0").GetComponent<Button>();
+            Host.Tap(wrong);
+            Engine.Run(0.5f);
+            Assert.Equal("wrong", wrong.image.sprite.name);
+            Assert.Empty(scene.Ran);
+            Engine.Run(1f);
+
+            Assert.Equal(new[] { "Wrong", "Start" }, scene.Ran);
+            Assert.False(GameData.Instance.TempProgress.ArcProgress.EvaluationAnswers["Q1"]);
+        }
+
+        [Fact]
+        public void TheAutoDialogToggleIsSavedAndShowsTheOtherButton()
+        {
+            var scene = EpisodeScene.Build();
+            Engine.Frame();
+
+            Host.Tap(scene.AutoOn);
+
+            Assert.True(GameData.Instance.AutoDialog);
+            Assert.Equal(1, PlayerPrefs.GetInt(PlayerPrefsKey.AutoDialog));
+            Assert.False(scene.AutoOn.gameObject.activeSelf);
+            Assert.True(scene.AutoOff.gameObject.activeSelf);
         }
     }
 }

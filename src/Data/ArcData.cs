@@ -1,3 +1,4 @@
+using GARRETRA.MarketingTool;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -16,6 +17,7 @@ namespace GARRETRA.Data
         [SerializeField] private string _kode;
         [SerializeField] private bool _isSubscribed;
         [SerializeField] private List<EpisodeData> _episodes = new List<EpisodeData>();
+        [SerializeField] private MarketingEvaluationData[] _evaluations = new MarketingEvaluationData[0];
 
         public string Id { get { return _id; } set { _id = value; } }
 
@@ -31,5 +33,13 @@ namespace GARRETRA.Data
         public string Kode { get { return _kode; } set { _kode = value; } }
         public bool IsSubscribed { get { return _isSubscribed; } set { _isSubscribed = value; } }
         public List<EpisodeData> Episodes { get { return _episodes; } set { _episodes = value; } }
+
+        /// <summary>
+        /// The arc's evaluation question of that id, or null when it has none.
+        /// </summary>
+        public MarketingEvaluationData GetEvaluation(string id)
+        {
+            return Array.Find(_evaluations, e => e.Id == id);
+        }
     }
 }

@@ -35,6 +35,7 @@ namespace GARRETRA.PAC
         [SerializeField] private GameObject _normalWorld;
         [SerializeField] private GameObject _dreamWorld;
         [SerializeField] private BGM[] _bgms = new BGM[0];
+        [SerializeField] private UIConfirm _suspendPopupPrefab;
 
         private readonly Queue<Command> _commandQueue = new Queue<Command>();
         private readonly List<string> _blocksOnStart = new List<string>();
@@ -194,9 +195,12 @@ namespace GARRETRA.PAC
                 _blocksOnStart.Add(block);
         }
 
+        /// <summary>
+        /// Goes on at the block now, and resumes there when the scene starts again.
+        /// </summary>
         public void SetCurrentBlock(string block)
         {
-            SetCurrentBlock(block, false);
+            SetCurrentBlock(block, true);
         }
 
         /// <summary>
@@ -215,6 +219,24 @@ namespace GARRETRA.PAC
                 prefable.Save(false);
             if (directSave)
                 PlayerPrefs.Save();
+        }
+
+        /// <summary>
+        /// Pauses the episode under a popup; closing it resumes the episode and calls onConfirm.
+        /// </summary>
+        public void ShowSuspendPopup(UnityEngine.Events.UnityAction onConfirm)
+        {
+            UIConfirm popup = Instantiate(_suspendPopupPrefab);
+            popup.Init();
+            popup.SetYesButtonAction(popup.Close);
+            popup.OnClosed = () =>
+            {
+                Time.timeScale = 1f;
+                if (onConfirm != null)
+                    onConfirm();
+            };
+            Time.timeScale = 0f;
+            popup.Open("Permainan dijeda");
         }
 
         public void StageSavedObject(int index)

@@ -73,9 +73,7 @@ namespace Tests
             Assert.Equal("Pilih gambar yang benar", _questionText.text);
             Pick("tidur");
 
-            Assert.True(Engine.RunUntil(() => MiniGameScene.Result != null, 5f));
-            Assert.Equal("Star Score Result 2 Star", MiniGameScene.Result.name);
-            Assert.Equal("20", MiniGameScene.ResultScore);
+            MiniGameScene.AssertResult(2, "20", 5f);
         }
 
         [Fact]
@@ -84,9 +82,7 @@ namespace Tests
             Build(5f, Ask("Mana yang suci?", "air", "lumpur"), Ask("", "bersih", "kotor"));
             Pick("air");
 
-            Assert.True(Engine.RunUntil(() => MiniGameScene.Result != null, 10f));
-            Assert.Equal("Star Score Result 1 Star", MiniGameScene.Result.name);
-            Assert.Equal("10", MiniGameScene.ResultScore);
+            MiniGameScene.AssertResult(1, "10", 10f);
         }
     }
 }

@@ -85,9 +85,7 @@ namespace Tests
             Assert.Equal("2 / 2", _waveText.text);
             foreach (var bubble in wave) Tap(bubble);
 
-            Assert.True(Engine.RunUntil(() => MiniGameScene.Result != null, 5f));
-            Assert.Equal("Star Score Result 3 Star", MiniGameScene.Result.name);
-            Assert.Equal("9334", MiniGameScene.ResultScore);
+            MiniGameScene.AssertResult(3, "9334", 5f);
         }
 
         [Fact]
@@ -96,9 +94,7 @@ namespace Tests
             Build(3f);
             Tap(Wave()[0]);
 
-            Assert.True(Engine.RunUntil(() => MiniGameScene.Result != null, 5f));
-            Assert.Equal("Star Score Result 0 Star", MiniGameScene.Result.name);
-            Assert.Equal("2000", MiniGameScene.ResultScore);
+            MiniGameScene.AssertResult(0, "2000", 5f);
         }
     }
 }

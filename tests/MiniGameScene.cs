@@ -5,6 +5,7 @@ using GARRETRA.Data;
 using GARRETRA.MiniGame;
 using UnityEngine;
 using UnityEngine.UI;
+using Xunit;
 
 namespace Tests
 {
@@ -104,5 +105,13 @@ namespace Tests
         public static StarPanelScoreView Result { get { return Object.FindObjectOfType<StarPanelScoreView>(); } }
 
         public static string ResultScore { get { return Host.Get<Text>(Result.GetComponent<ScoreView>(), "_scoreText").text; } }
+
+        /// <summary>Waits up to the given seconds for the result panel, then checks its stars and score.</summary>
+        public static void AssertResult(int stars, string score, float seconds)
+        {
+            Assert.True(Engine.RunUntil(() => Result != null, seconds));
+            Assert.Equal("Star Score Result " + stars + " Star", Result.name);
+            Assert.Equal(score, ResultScore);
+        }
     }
 }

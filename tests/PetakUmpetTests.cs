@@ -72,9 +72,7 @@ namespace Tests
             Build(60f);
             for (int i = 0; i < 4; i++) FindOne();
 
-            Assert.True(Engine.RunUntil(() => MiniGameScene.Result != null, 2f));
-            Assert.Equal("Star Score Result 3 Star", MiniGameScene.Result.name);
-            Assert.Equal("4000", MiniGameScene.ResultScore);
+            MiniGameScene.AssertResult(3, "4000", 2f);
         }
 
         [Fact]
@@ -83,9 +81,7 @@ namespace Tests
             Build(10f);
             FindOne();
 
-            Assert.True(Engine.RunUntil(() => MiniGameScene.Result != null, 11f));
-            Assert.Equal("Star Score Result 1 Star", MiniGameScene.Result.name);
-            Assert.Equal("1000", MiniGameScene.ResultScore);
+            MiniGameScene.AssertResult(1, "1000", 11f);
         }
     }
 }

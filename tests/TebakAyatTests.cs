@@ -92,9 +92,7 @@ namespace Tests
             Continue(true);
             Continue(true);
 
-            Assert.True(Engine.RunUntil(() => MiniGameScene.Result != null, 10f));
-            Assert.Equal("Star Score Result 2 Star", MiniGameScene.Result.name);
-            Assert.Equal("8888", MiniGameScene.ResultScore);
+            MiniGameScene.AssertResult(2, "8888", 10f);
         }
 
         [Fact]
@@ -103,9 +101,7 @@ namespace Tests
             Build(5f);
             Continue(true);
 
-            Assert.True(Engine.RunUntil(() => MiniGameScene.Result != null, 15f));
-            Assert.Equal("Star Score Result 0 Star", MiniGameScene.Result.name);
-            Assert.Equal("3333", MiniGameScene.ResultScore);
+            MiniGameScene.AssertResult(0, "3333", 15f);
         }
     }
 }

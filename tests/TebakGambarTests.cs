@@ -76,9 +76,7 @@ namespace Tests
             Name(true);
             Name(true);
 
-            Assert.True(Engine.RunUntil(() => MiniGameScene.Result != null, 5f));
-            Assert.Equal("Star Score Result 2 Star", MiniGameScene.Result.name);
-            Assert.Equal("8888", MiniGameScene.ResultScore);
+            MiniGameScene.AssertResult(2, "8888", 5f);
         }
 
         [Fact]
@@ -87,9 +85,7 @@ namespace Tests
             Build(5f);
             Name(true);
 
-            Assert.True(Engine.RunUntil(() => MiniGameScene.Result != null, 10f));
-            Assert.Equal("Star Score Result 0 Star", MiniGameScene.Result.name);
-            Assert.Equal("3333", MiniGameScene.ResultScore);
+            MiniGameScene.AssertResult(0, "3333", 10f);
         }
     }
 }

@@ -90,9 +90,7 @@ namespace Tests
             Write(letter, true);
             Assert.Equal(_right, Mark(2));
 
-            Assert.True(Engine.RunUntil(() => MiniGameScene.Result != null, 5f));
-            Assert.Equal("Star Score Result 2 Star", MiniGameScene.Result.name);
-            Assert.Equal("40", MiniGameScene.ResultScore);
+            MiniGameScene.AssertResult(2, "40", 5f);
         }
 
         [Fact]
@@ -101,9 +99,7 @@ namespace Tests
             Build(5);
             Write(null, true);
 
-            Assert.True(Engine.RunUntil(() => MiniGameScene.Result != null, 10f));
-            Assert.Equal("Star Score Result 1 Star", MiniGameScene.Result.name);
-            Assert.Equal("20", MiniGameScene.ResultScore);
+            MiniGameScene.AssertResult(1, "20", 10f);
         }
     }
 }

@@ -137,6 +137,50 @@ namespace Tests
             return scene;
         }
 
+        private static GameObject EffectPrefab(string name)
+        {
+            var prefab = Engine.Prefab(name);
+            prefab.AddComponent<RectTransform>();
+            Host.Text(prefab.transform, "Text");
+            return prefab;
+        }
+
+        /// <summary>
+        /// The Hijaiyah 3 scene: the level's background and objectives (letter index, count), the
+        /// game timer of the given seconds, the score board, fireworks and the score effects.
+        /// </summary>
+        public static MatchThreeScene BuildHijaiyah3(float seconds, params (int letter, int count)[] goals)
+        {
+            var level = new H3.LevelConfiguration { HijaiyahList = MakeLetters("alif", "ba", "ta"), Background = Art("desert"),
+                Objectives = goals.Select(g => new H3.LevelConfiguration.Objective { Id = g.letter, Number = g.count }).ToList() };
+            var ui = Host.Root("Objectives");
+            var objectives = goals.Select((g, i) =>
+            {
+                var badge = Host.Child(ui.transform, "Objective " + i);
+                var done = Host.Add<ParticleSystem>(Host.Child(badge.transform, "Done Effect"));
+                var objective = new H3.Objective();
+                Host.Set(objective, "_UI", Host.Add<H3.UIObjective>(badge, "_background", Host.Add<Image>(badge), "_hijaiyah", Host.Add<Image>(Host.Child(badge.transform, "Letter")),
+                    "_number", Host.Text(badge.transform, "Number"), "_doneSymbol", Host.Add<Image>(Host.Child(badge.transform, "Done")), "_doneEffect", done));
+                return objective;
+            }).ToArray();
+            var timer = Host.Root("Game Timer");
+            Host.Add<Timer>(timer, "_isCountDown", true);
+            Host.Add<Text>(timer);
+            Host.Add<H3.GameTimerManager>(timer);
+            var fireworks = Host.Root("Fireworks");
+            var spots = Enumerable.Range(0, 3).Select(i => (RectTransform)Host.Child(fireworks.transform, "Spot " + i).transform).ToArray();
+            Host.Add<H3.FireworkManager>(fireworks, "_fireworkSpawnLocation", spots, "_fireworkSpawnNum", 2,
+                "_fireworkPrefabs", new[] { Engine.Prefab("Firework") }, "_spawnDelay", new RangeValueFloat(0.1f, 0.2f));
+            var scoreBoard = Host.Root("Score Board");
+            foreach (var go in new[] { ui, timer, fireworks, scoreBoard }) go.SetActive(true);
+
+            return Build<H3.GameManager, H3.ScoringSystem>(level, Hijaiyah3Tile(), new[] { 0.3f, 0.6f, 1f, goals.Length },
+                "_objectives", objectives, "_gameDuration", seconds, "_bgHolder", Host.Add<Image>(Host.Child(ui.transform, "Background")),
+                "_starExplotion", Engine.Prefab("Star Explosion"), "_pathParticlePrefab", Engine.Prefab("Path Particle"), "_scoreBoard", scoreBoard.transform,
+                "_firework", fireworks.GetComponent<H3.FireworkManager>(), "_matchScoreEffectPrefab", EffectPrefab("Match Score"),
+                "_completeTaskEffectPrefab", EffectPrefab("Task Score"));
+        }
+
         /// <summary>Runs the first frame and the countdown; the board is laid out when it ends.</summary>
         public void StartPlaying()
         {

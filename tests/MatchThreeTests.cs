@@ -3,6 +3,8 @@ using Example;
 using GARRETRA.MiniGame;
 using GARRETRA.MiniGame.MatchThree;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 using H1 = GARRETRA.MiniGame.MatchThree.Hijaiyah1;
 using H2 = GARRETRA.MiniGame.MatchThree.Hijaiyah2;
@@ -100,6 +102,64 @@ namespace Tests
                 AssertBoardFull<H2.MatchObject>(scene);
             }
             Assert.Equal("Star Score Result 3 Star", scene.Result.name);
+        }
+    
+
+        /// <summary>A finger on the tile: down shows its group, then up and the click; returns how many tiles were shown.</summary>
+        private static int Tap(MatchThreeScene scene, Vector2Int cell)
+        {
+            var board = scene.Board<H3.MatchObject>();
+            var trigger = board[cell.x, cell.y].GetComponent<EventTrigger>();
+            trigger.OnPointerDown(new PointerEventData(null));
+            int shown = board.Cast<H3.MatchObject>().Count(t => t.GetComponent<Animator>().GetBool("Touch"));
+            trigger.OnPointerUp(new PointerEventData(null));
+            trigger.OnPointerClick(new PointerEventData(null));
+            return shown;
+        }
+
+        [Fact]
+        public void Hijaiyah3TappingAGroupClearsItAndFinishingTheObjectivesEndsTheGame()
+        {
+            var scene = MatchThreeScene.BuildHijaiyah3(300, (0, 1));
+            scene.StartPlaying();
+            var game = (H3.GameManager)scene.Game;
+            var badge = GameObject.Find("Objective 0").transform;
+            Assert.Equal("0/1", badge.Find("Number").GetComponent<Text>().text);
+
+            int score = 0;
+            Vector2Int[] group;
+            while ((group = MatchThreeScene.FindPath(scene.Read<H3.MatchObject>(), 0)) == null || score == 0)
+            {
+                var other = MatchThreeScene.FindPath(scene.Read<H3.MatchObject>(), 1) ?? MatchThreeScene.FindPath(scene.Read<H3.MatchObject>(), 2);
+                int size = Tap(scene, other[0]);
+                Assert.True(size >= 3);
+                Assert.Equal(score + 100 + size * size, int.Parse(scene.Score.text));
+                score = int.Parse(scene.Score.text);
+                Assert.True(scene.RunUntil(() => !Host.Get<bool>(game, "_isBusy")));
+                Engine.Run(0.5f);
+                AssertBoardFull<H3.MatchObject>(scene);
+                Assert.Null(scene.Result);
+            }
+
+            int last = Tap(scene, group[0]);
+            Assert.Equal(score + 100 + last * last + 500, int.Parse(scene.Score.text));
+            Assert.Equal("Star Score Result 3 Star", scene.Result.name);
+            Engine.Run(6f);
+            Assert.True(badge.Find("Done").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void Hijaiyah3EndsWithoutStarsWhenTheTimeRunsOut()
+        {
+            var scene = MatchThreeScene.BuildHijaiyah3(5, (0, 3));
+            scene.StartPlaying();
+            var clock = GameObject.Find("Game Timer").GetComponent<Text>();
+            Assert.Equal("5s", clock.text);
+            Engine.Run(4f);
+            Assert.Null(scene.Result);
+            Assert.True(Engine.RunUntil(() => scene.Result != null, 2f));
+            Assert.Equal("0s", clock.text);
+            Assert.Equal("Star Score Result 0 Star", scene.Result.name);
         }
     }
 }

@@ -62,6 +62,40 @@ namespace Tests
             return Host.Get<ScrollRect>(seasons, "_itemListScrollRect").content.GetComponentsInChildren<UISeasonItem>();
         }
 
+        /// <summary>An account with one child whose first two arcs are open, and a quest done in the second.</summary>
+        private static Account SeedAccount()
+        {
+            var child = new Child { Id = "child1", Name = "Aisyah" };
+            child.ArcLocks.Add("arc1", false);
+            child.ArcLocks.Add("arc2", false);
+            child.ArcLocks.Add("arc3", true);
+            child.Quests.Add(new Quest { Id = "q1", ArcId = "arc2", EpisodeId = "ep3", Task = "Berbagi kue", Status = 2 });
+            var account = new Account { Id = "user1", Email = "ayah@example.com", Password = "rahasia" };
+            account.Children.Add(child);
+            GameServer.Accounts.Add(account);
+            return account;
+        }
+
+        /// <summary>From the title: the login panel, e-mail and password, OK; back on the title with the child.</summary>
+        private void LogIn(Account account)
+        {
+            Host.Tap(Find("Login"));
+            var login = Shown<UILogin>();
+            Host.Get<InputField>(login, "_emailInput").text = account.Email;
+            Host.Get<InputField>(login, "_passwordInput").text = account.Password;
+            Host.Tap(Host.Get<Button>(login, "_okBtn"));
+            Assert.True(Engine.RunUntil(() => _menu.IdHolder.activeSelf, 5f));
+            _menu.TransitionEvents.RaiseEvent("EnableAction");
+        }
+
+        private static void AnswerParentalGate()
+        {
+            var gate = Shown<UIParentalGate>();
+            var factors = Host.Get<Text>(gate, "_questionText").text.Split(' ');
+            Host.Get<InputField>(gate, "_answerInput").text = (int.Parse(factors[0]) * int.Parse(factors[2])).ToString();
+            Host.Tap(Host.Get<Button>(gate, "_okBtn"));
+        }
+
         private static bool Locked(Component item) { return Host.Get<GameObject>(item, "_lockIcon").activeSelf; }
 
         private UIEpisodeItem Episode(string id) { return Host.Get<RectTransform>(_menu.EpisodeWorld, "_worldHolder").GetComponentsInChildren<UIEpisodeItem>().First(e => e.name == id); }
@@ -99,6 +133,101 @@ namespace Tests
             Singleton<GameData>.Instance.TempProgress.SeasonData = Singleton<ContentDataManager>.Instance.Seasons[0];
             OpenMenu(screen);
             Assert.Equal(SceneType.Menu, Singleton<GameData>.Instance.LastSceneType);
+        }
+    
+        [Fact]
+        public void ALoggedInChildsArcLocksAndQuestsComeFromTheServerAndTheSeasonListMarksTheLockedSeason()
+        {
+            var account = SeedAccount();
+            OpenMenu();
+            LogIn(account);
+            Assert.Equal("Hai, Aisyah", _menu.IdHolder.GetComponentInChildren<Text>().text);
+
+            var seasons = SeasonItems(OpenSeasons());
+            Assert.Equal(new[] { false, true }, seasons.Select(Locked));
+            var arc = Singleton<PlayerDataManager>.Instance.Parent.PlayingChild.GetArcProgress("arc2");
+            Assert.False(arc.IsLock);
+            Assert.Equal(PlayerProgress.RealLifeQuestProgress.RealLifeQuestStatus.Completed, arc.GetEpisodeProgress("ep3").RealLifeQuest.Status);
+            Assert.True(account.Children[0].Quests[0].Read);
+
+            Host.Tap(seasons[0].GetComponent<Button>());
+            Assert.False(Locked(Episode("Berbagi_Kue")));
+        }
+
+        [Fact]
+        public void ChoosingAnEpisodeOpensItsSceneAndComingBackShowsItsStarsAndTheNextEpisode()
+        {
+            OpenMenu();
+            Host.Tap(SeasonItems(OpenSeasons())[0].GetComponent<Button>());
+            _menu.TransitionEvents.RaiseEvent("EnableAction");
+            Host.Tap(Episode("Perkenalan_Malik dan Gota").GetComponent<Button>());
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Perkenalan 1", 10f));
+            var progress = Singleton<GameData>.Instance.TempProgress;
+            Assert.Equal(new[] { "ep1", "arc1", "season1" }, new[] { progress.EpisodeData.EpisodeId, progress.ArcData.MongoId, progress.SeasonData.MongoId });
+
+            // What the episode keeps when it ends: two trophies earned and the next episode open.
+            progress.EpisodeProgress.BookTrophyCompleted = progress.EpisodeProgress.AdditionalTrophyCompleted = true;
+            progress.ArcProgress.GetEpisodeProgress("ep2").Unlock();
+            PlayerPrefs.SetString(PlayerPrefsKey.EpisodeBeingPlayedId(), "ep1");
+            PlayerPrefs.SetInt(PlayerPrefsKey.EpisodeBeingPlayedTrophy(), 2);
+            PlayerPrefs.SetString(PlayerPrefsKey.EpisodeBeingPlayedNewEpisode(), "ep2");
+            Singleton<GameData>.Instance.LastSceneType = SceneType.PointAndClick;
+
+            OpenMenu("To Select Episode Directly");
+            _menu.TransitionEvents.RaiseEvent("CheckEpisodeProgress");
+            Engine.Run(3f);
+            Assert.Equal("2", Host.Get<Text>(Episode("Perkenalan_Malik dan Gota"), "_starText").text);
+            Assert.False(Locked(Episode("Perkenalan_Rumah Malik")));
+            Assert.True(Host.Get<GameObject>(Episode("Perkenalan_Rumah Malik"), "_newMark").activeSelf);
+            Assert.False(PlayerPrefs.HasKey(PlayerPrefsKey.EpisodeBeingPlayedId()));
+        }
+
+        [Fact]
+        public void ASavedEpisodeInProgressResumesFromThePlayButton()
+        {
+            PlayerPrefs.SetInt("InProgress", 1);
+            PlayerPrefs.SetString("LastSceneLoaded", "Rumah Malik 1");
+            OpenMenu();
+            Host.Tap(_menu.PlayButton);
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Rumah Malik 1", 10f));
+            Assert.Equal("ep2", Singleton<GameData>.Instance.TempProgress.EpisodeData.EpisodeId);
+        }
+
+        [Fact]
+        public void AGuestUnlockingALockedSeasonPassesTheParentalGateThenIsAskedToLogIn()
+        {
+            OpenMenu();
+            Host.Tap(SeasonItems(OpenSeasons())[1].GetComponent<Button>());
+            AnswerParentalGate();
+            Host.Tap(Host.Get<Button>(Shown<UIInfo>(), "_closeBtn"));
+            Assert.NotNull(Shown<UILogin>());
+            Assert.True(Singleton<GameData>.Instance.OpenIAPAfterLogin);
+        }
+
+        [Fact]
+        public void ALoggedInParentUnlockingALockedSeasonGetsTheStoreWhichAnswersUnpaid()
+        {
+            var account = SeedAccount();
+            OpenMenu();
+            LogIn(account);
+            Host.Tap(SeasonItems(OpenSeasons())[1].GetComponent<Button>());
+            AnswerParentalGate();
+            Host.Tap(Host.Get<Button>(Shown<UIPurchasing>(), "_buyBtn"));
+            Assert.Equal("Pembelian belum berhasil.", Host.Get<Text>(Shown<UIInfo>(), "_messageText").text);
+            Assert.True(Singleton<PlayerDataManager>.Instance.Parent.PlayingChild.GetArcProgress("arc3").IsLock);
+        }
+    
+        [Fact]
+        public void AskingToMoveOnToTheNextArcSendsTheUnlockRequestToTheParent()
+        {
+            var account = SeedAccount();
+            OpenMenu();
+            LogIn(account);
+            _menu.Manager.ShowRequestAccessPopup("arc3");
+            Host.Tap(Host.Get<Button>(Shown<UIConfirm>(), "_yesBtn"));
+            Engine.Frame();
+            Assert.Equal(new[] { "arc3" }, account.Children[0].UnlockRequests);
+            Assert.Null(Shown<UIConfirm>());
         }
     }
 }

@@ -301,7 +301,7 @@ namespace Example
             var miniGames = Popup<UIMiniGameMenu>("UI Mini Game Menu", (root, ui) => Fields(ui, "_scrollRect", Scroll(root, "List"), "_backBtn", Host.Button(root.transform, "Back")));
             var stars = new Sprite[Constants.MaxMiniGameGrindingStar + 1];
             for (int i = 0; i < stars.Length; i++) stars[i] = new Sprite { name = i + " star" };
-            Host.Add<MiniGameMenuManager>(Host.Child(canvas.transform, "Mini Game Menu"), "_UIMiniGameMenuPrefab", miniGames,
+            Host.Add<MiniGameMenuManager>(Host.Child(canvas.transform, "Mini Game Menu"), "_menuPrefab", miniGames,
                 "_holder", holder, "_UIMiniGameItemPrefab", item.GetComponent<UIMiniGameItem>(), "_starSprites", stars);
 
             Host.Add<ComicMenuManager>(Host.Child(canvas.transform, "Comic Menu"), "_menuPrefab", Popup<UIPopup>("UI Comic", (r, u) => { }), "_holder", holder);

@@ -3,7 +3,6 @@ using com.kleberswf.lib.core;
 using GARRETRA.AssetBundleSystem;
 using GARRETRA.Data;
 using UnityEngine;
-using UnityEngine.Events;
 
 namespace GARRETRA
 {
@@ -11,39 +10,24 @@ namespace GARRETRA
     /// The mini-game menu: one item for each mini-game of the loaded episodes, with the stars
     /// its replays gathered. Choosing one starts it as a replay (not inside an episode).
     /// </summary>
-    public class MiniGameMenuManager : Singleton<MiniGameMenuManager>
+    public class MiniGameMenuManager : PopupMenuManager<MiniGameMenuManager>
     {
-        [SerializeField] private UIMiniGameMenu _UIMiniGameMenuPrefab;
-        [SerializeField] private RectTransform _holder;
         [SerializeField] private UIMiniGameItem _UIMiniGameItemPrefab;
         [SerializeField] private Sprite[] _starSprites;
 
-        private UIMiniGameMenu _UIMiniGameMenu;
         private readonly Dictionary<string, UIMiniGameItem> _UIMiniGameDict = new Dictionary<string, UIMiniGameItem>();
         private UIMiniGameItem _firstMiniGame;
 
-        public UnityAction OnOpened;
-        public UnityAction OnClosed;
-
-        public UIMiniGameMenu UIMiniGameMenu { get { return _UIMiniGameMenu; } }
+        public UIMiniGameMenu UIMiniGameMenu { get { return (UIMiniGameMenu)Menu; } }
         public Dictionary<string, UIMiniGameItem> UIMiniGameDict { get { return _UIMiniGameDict; } }
         public UIMiniGameItem FirstMiniGame { get { return _firstMiniGame; } }
 
         public void OpenUIMiniGame()
         {
-            if (_UIMiniGameMenu == null)
-            {
-                _UIMiniGameMenu = Instantiate(_UIMiniGameMenuPrefab);
-                _UIMiniGameMenu.transform.SetParent(_holder, false);
-                _UIMiniGameMenu.Init();
-                _UIMiniGameMenu.OnOpened = delegate { if (OnOpened != null) OnOpened(); };
-                _UIMiniGameMenu.OnClosed = delegate { if (OnClosed != null) OnClosed(); };
-                SpawnItems();
-            }
-            _UIMiniGameMenu.Open();
+            OpenMenu();
         }
 
-        private void SpawnItems()
+        protected override void OnMenuMade()
         {
             foreach (ArcData arc in Singleton<ContentDataManager>.Instance.Arcs)
             {
@@ -57,7 +41,7 @@ namespace GARRETRA
                         PlayerProgress.MiniGameGrindingProgress progress = Singleton<PlayerDataManager>.Instance.Parent.PlayingChild.GetMiniGameGrindingProgress(miniGame.MongoId);
                         bool isLock = miniGame.IsPremium && !Singleton<PlayerDataManager>.Instance.Parent.IsVip;
                         UIMiniGameItem item = Instantiate(_UIMiniGameItemPrefab);
-                        item.transform.SetParent(_UIMiniGameMenu.ItemHolder, false);
+                        item.transform.SetParent(UIMiniGameMenu.ItemHolder, false);
                         item.Init(miniGame.Title, isLock, delegate { if (!isLock) PlayMiniGame(miniGame); });
                         item.SetStar(progress.GrindingStar, false);
                         item.SetStarSprite(_starSprites[progress.StarState]);

@@ -111,22 +111,6 @@ namespace DG.Tweening
         protected override void Apply(float t) { _setter(_from + (_to - _from) * t); }
     }
 
-    internal sealed class Vector2Tweener : Tweener
-    {
-        private readonly Vector2 _from;
-        private readonly Vector2 _to;
-        private readonly Action<Vector2> _setter;
-
-        public Vector2Tweener(Vector2 from, Vector2 to, float duration, Action<Vector2> setter) : base(duration)
-        {
-            _from = from;
-            _to = to;
-            _setter = setter;
-        }
-
-        protected override void Apply(float t) { _setter(_from + (_to - _from) * t); }
-    }
-
     /// <summary>Tweens from the value the target has when the tween takes its first step (in a sequence, when its turn comes).</summary>
     internal sealed class ValueTweener<T> : Tweener
     {
@@ -251,7 +235,8 @@ namespace DG.Tweening
 
         public static Tweener To(Func<Vector2> getter, Action<Vector2> setter, Vector2 endValue, float duration)
         {
-            return new Vector2Tweener(getter(), endValue, duration, setter);
+            Vector2 from = getter();
+            return new FloatTweener(0f, 1f, duration, t => setter(from + (endValue - from) * t));
         }
     }
 
@@ -321,7 +306,8 @@ namespace DG.Tweening
     {
         public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
         {
-            return new Vector2Tweener(target.anchoredPosition, endValue, duration, v => target.anchoredPosition = v);
+            Vector2 from = target.anchoredPosition;
+            return new FloatTweener(0f, 1f, duration, t => target.anchoredPosition = from + (endValue - from) * t);
         }
 
         public static Tweener DOValue(this Slider target, float endValue, float duration, bool snapping = false)

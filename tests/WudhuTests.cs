@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Example;
 using GARRETRA;
@@ -29,21 +28,6 @@ namespace Tests
                 SuccessSymbol = new Sprite { name = id }, Description = "Membasuh " + id, Audio = new AudioDetail { Clip = AudioClip.Create(id, 1f) } };
         }
 
-        /// <summary>One slot of the answer row: the step's symbol and its check mark (a private struct of the game).</summary>
-        private static Array Slots(Component canvas, int count)
-        {
-            var type = typeof(WudhuGame).GetNestedType("AnswerHolder", System.Reflection.BindingFlags.NonPublic);
-            var slots = Array.CreateInstance(type, count);
-            for (int i = 0; i < count; i++)
-            {
-                object slot = Activator.CreateInstance(type);
-                type.GetField("Answer").SetValue(slot, Host.Add<Image>(Host.Child(canvas, "Answer " + i)));
-                type.GetField("Check").SetValue(slot, Host.Add<Image>(Host.Child(canvas, "Check " + i)));
-                slots.SetValue(slot, i);
-            }
-            return slots;
-        }
-
         private static ChoiceResultView ResultView(Component canvas, string name)
         {
             var go = Host.Child(canvas, name);
@@ -64,7 +48,8 @@ namespace Tests
             var game = Host.Root("Game Manager");
             Host.Add<WudhuScoringSytem>(game, "_maxScore", 1200, "_scoreToStartConverter", MiniGameParts.Stars(0.25f, 0.5f, 0.75f));
             _game = Host.Add<WudhuGame>(game, MiniGameParts.Base(canvas).Concat(new object[] {
-                "_wudhuMovements", _steps, "_wudhuSequences", Slots(canvas, 3), "_mainPanel", Host.Child(canvas, "Main"),
+                "_wudhuMovements", _steps, "_wudhuSequences", MiniGameParts.Structs(typeof(WudhuGame), "AnswerHolder", 3,
+                    i => new object[] { "Answer", Host.Add<Image>(Host.Child(canvas, "Answer " + i)), "Check", Host.Add<Image>(Host.Child(canvas, "Check " + i)) }), "_mainPanel", Host.Child(canvas, "Main"),
                 "_niatMovement", Step(canvas, "niat"), "_continueButton", _continue, "_continueTextObject", Host.Child(canvas, "Continue Text"),
                 "_rightResultView", ResultView(canvas, "Right"), "_wrongResultView", ResultView(canvas, "Wrong"),
                 "_starTracker", MiniGameParts.StarTracker(canvas), "_progressBar", Host.Add<ProgressBar>(progress),
@@ -106,7 +91,7 @@ namespace Tests
             Assert.Equal("Membasuh wajah", Description);
             Assert.True(_steps[0].AnimationPanel.activeSelf);
             Assert.False(_steps[0].ButtonAction.gameObject.activeSelf);
-            var slot = ((Array)Host.Get<object>(_game, "_wudhuSequences")).GetValue(0);
+            var slot = ((System.Array)Host.Get<object>(_game, "_wudhuSequences")).GetValue(0);
             Assert.Equal("wajah", ((Image)slot.GetType().GetField("Answer").GetValue(slot)).sprite.name);
             Assert.Null(MiniGameParts.Result());
 

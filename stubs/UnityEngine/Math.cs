@@ -232,6 +232,14 @@ namespace UnityEngine
     }
 
     [Serializable]
+    /// <summary>An axis-aligned box: its centre and half its size.</summary>
+    public struct Bounds
+    {
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
+        public Vector3 center { get; }
+        public Vector3 extents { get; }
+    }
+
     public struct Rect
     {
         public float x, y, width, height;

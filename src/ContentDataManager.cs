@@ -27,6 +27,7 @@ namespace GARRETRA
         }
 
         [SerializeField] private MiniGameData _quiz;
+        [SerializeField] private List<MiniGameData> _miniGames = new List<MiniGameData>();
 
         private List<SeasonData> _seasons = new List<SeasonData>();
         private List<ArcData> _arcs = new List<ArcData>();
@@ -229,6 +230,24 @@ namespace GARRETRA
                     return episode;
             }
             return null;
+        }
+
+        public MiniGameData GetMiniGameById(string id)
+        {
+            return _miniGames.Find(m => m.Id == id);
+        }
+
+        public MiniGameData GetMiniGame(int index)
+        {
+            return _miniGames[index];
+        }
+
+        /// <summary>
+        /// The level configuration of a mini-game that is not downloaded, from Resources.
+        /// </summary>
+        public ScriptableObject GetMiniGameLevelConfiguration(MiniGameData miniGame)
+        {
+            return Resources.Load<ScriptableObject>(ResourcePaths.MiniGameLevelConfigurationPath(miniGame.MainIdentifier, miniGame.ConfigurationIdentifier));
         }
     }
 }

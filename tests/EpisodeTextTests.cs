@@ -4,7 +4,9 @@ using GARRETRA.PAC;
 using GARRETRA.PAC.Commands;
 using GARRETRA.Data;
 using GARRETRA.MarketingTool;
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -201,6 +203,26 @@ namespace Tests
             Assert.Equal(1, PlayerPrefs.GetInt(PlayerPrefsKey.AutoDialog));
             Assert.False(scene.AutoOn.gameObject.activeSelf);
             Assert.True(scene.AutoOff.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void PlayingAMiniGameFromTheEpisodeSetsItUpAndLoadsItsSceneToComeBackToTheDoneBlock()
+        {
+            var scene = EpisodeScene.Build();
+            var configuration = new ScriptableObject();
+            Resources.Add(ResourcePaths.MiniGameLevelConfigurationPath("SimonSays", "Level1"), configuration);
+            var game = new MiniGameData { Id = "simon", MainIdentifier = "SimonSays", ConfigurationIdentifier = "Level1", SceneName = "SimonSays" };
+            Host.Set(ContentDataManager.Instance, "_miniGames", new List<MiniGameData> { game });
+            GameData.Instance.TempProgress.EpisodeData = new EpisodeData { Title = "Bersuci" };
+            scene.Block("Start", scene.Command<PlayMiniGameCommand>("_title", "simon", "_onDoneBlock", "After Game"));
+
+            Engine.Run(0.2f);
+
+            Assert.Same(game, GameData.Instance.CurrentMiniGame);
+            Assert.Same(configuration, GameData.Instance.LevelConfiguration);
+            Assert.Equal("After Game", GameData.Instance.OnMiniGameDoneBlock);
+            Assert.Equal(EpisodeScene.Name, GameData.Instance.TempProgress.LastSceneLoaded);
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SimonSays", 10f));
         }
     }
 }

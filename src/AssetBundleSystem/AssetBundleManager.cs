@@ -16,6 +16,7 @@ namespace GARRETRA.AssetBundleSystem
     {
         private readonly List<string> _queue = new List<string>();
         private readonly HashSet<string> _loaded = new HashSet<string>();
+        private readonly Dictionary<string, AssetBundle> _bundles = new Dictionary<string, AssetBundle>();
         private Coroutine _download;
 
         /// <summary>
@@ -34,6 +35,29 @@ namespace GARRETRA.AssetBundleSystem
             _loaded.Remove(miniGame.AssetBundleNamesForMiniGame.Name);
             _loaded.Remove(miniGame.AssetBundleNameForScenes.Name);
             _loaded.Remove(miniGame.AssetBundleNameForLevelConfiguration.Name);
+        }
+
+        /// <summary>
+        /// Queues the mini-game's bundles: its game, its scenes, its UI (when asked) and its level
+        /// configuration (when it has one).
+        /// </summary>
+        public void LoadMiniGame(MiniGameData miniGame, bool loadUI, bool showProgress)
+        {
+            _queue.Add(miniGame.AssetBundleNamesForMiniGame.Name);
+            _queue.Add(miniGame.AssetBundleNameForScenes.Name);
+            if (loadUI)
+                _queue.Add(miniGame.AssetBundleNameForUI.Name);
+            if (!string.IsNullOrEmpty(miniGame.ConfigurationIdentifier))
+                _queue.Add(miniGame.AssetBundleNameForLevelConfiguration.Name);
+        }
+
+        /// <summary>
+        /// A bundle that has been downloaded, or null.
+        /// </summary>
+        public AssetBundle GetAssetBundle(string bundleName)
+        {
+            AssetBundle bundle;
+            return _bundles.TryGetValue(bundleName, out bundle) ? bundle : null;
         }
 
         public void UnloadComic(ComicData comic)
@@ -137,6 +161,7 @@ namespace GARRETRA.AssetBundleSystem
                         yield break;
                     }
                     _loaded.Add(bundles[i]);
+                    _bundles[bundles[i]] = www.assetBundle;
                 }
                 if (onProgress != null)
                     onProgress((float)(i + 1) / bundles.Count);

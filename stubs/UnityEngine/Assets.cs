@@ -56,6 +56,24 @@ namespace UnityEngine
     public class Font : Object { }
 
     /// <summary>Resources.Load returns what the host part put under that path, else null.</summary>
+    /// <summary>A downloaded bundle: the assets the host part put in it, by name.</summary>
+    public class AssetBundle : Object
+    {
+        private static readonly Dictionary<string, AssetBundle> _served = new Dictionary<string, AssetBundle>();
+        private readonly Dictionary<string, Object> _assets = new Dictionary<string, Object>();
+
+        /// <summary>Host part: puts an asset in the bundle the server serves at that URL.</summary>
+        public static void Add(string url, string assetName, Object asset)
+        {
+            if (!_served.TryGetValue(url, out var bundle)) _served[url] = bundle = new AssetBundle { name = url };
+            bundle._assets[assetName] = asset;
+        }
+
+        internal static AssetBundle Served(string url) { return _served.TryGetValue(url, out var bundle) ? bundle : new AssetBundle { name = url }; }
+
+        public T LoadAsset<T>(string assetName) where T : Object { return _assets.TryGetValue(assetName, out var asset) ? asset as T : null; }
+    }
+
     public static class Resources
     {
         private static readonly Dictionary<string, Object> _assets = new Dictionary<string, Object>();

@@ -42,6 +42,8 @@ namespace UnityEngine
             texture.LoadImage(bytes);
         }
 
+        public AssetBundle assetBundle { get { return isDone && _answer.Error == null ? AssetBundle.Served(url) : null; } }
+
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? ""); }
 
         public void Dispose() { }

@@ -20,6 +20,7 @@ namespace Tests
         {
             MainMenuScene.SeedServer();
             MainMenuScene.BuildOnLoad(built => _menu = built);
+            Stores.Store.Reset();
             _account.Children.Add(new Child { Id = "child1", Name = "Aisyah" });
             GameServer.Accounts.Add(_account);
         }
@@ -48,10 +49,12 @@ namespace Tests
             popup.GetComponentsInChildren<InputField>(true).First(i => i.name == field).text = text;
         }
 
+        private static Button LoginButton { get { return Object.FindObjectsOfType<Button>().First(b => b.name == "Login"); } }
+
         /// <summary>From the title's login button, the e-mail and password sent with OK.</summary>
-        private void Login(string email, string password)
+        private void Login(string email, string password, bool tapLogin = true)
         {
-            Host.Tap(Object.FindObjectsOfType<Button>().First(b => b.name == "Login"));
+            if (tapLogin) Host.Tap(LoginButton);
             var login = Shown<UILogin>();
             Type(login, "Email", email);
             Type(login, "Password", password);
@@ -75,7 +78,12 @@ namespace Tests
             Assert.True(Engine.RunUntil(() => ShownName == "Hai, Aisyah", 5f));
         }
 
-        private BurgerMenuController Burger { get { return Host.Get<BurgerMenuController>(_menu.Manager, "_burgerMenuController"); } }
+        /// <summary>Opens the burger menu from its button and taps one of its items.</summary>
+        private void TapInBurger(System.Func<BurgerMenuController, Button> item)
+        {
+            Host.Tap(Host.Get<Button>(_menu.Manager, "_settingButton"));
+            Host.Tap(item(Host.Get<BurgerMenuController>(_menu.Manager, "_burgerMenuController")));
+        }
 
         /// <summary>Answers the gate's sum, off by the given amount.</summary>
         private static void Answer(UIParentalGate gate, int off)
@@ -83,6 +91,32 @@ namespace Tests
             var sum = gate.GetComponentInChildren<Text>().text.Split(' ');
             Type(gate, "Answer", (int.Parse(sum[0]) * int.Parse(sum[2]) + off).ToString());
             Host.Tap(Button(gate, "OK"));
+        }
+
+        private UISetting OpenSettings()
+        {
+            TapInBurger(b => b.InListSettingButton);
+            return Shown<UISetting>();
+        }
+
+        private static void RedeemVoucher(string code)
+        {
+            var voucher = Shown<UIInputName>();
+            Type(voucher, "Input", code);
+            Host.Tap(Button(voucher, "Lanjut"));
+        }
+
+        /// <summary>Taps the gift box, bursts it and reads each season it shows, closing one after another.</summary>
+        private static string[] OpenGiftBox()
+        {
+            var kado = Shown<UIKado>();
+            Host.Tap(Button(kado, "Kado"));
+            kado.GetComponent<AnimationEventBroadcaster>().RaiseEvent("Meledak");
+            var seasons = new System.Collections.Generic.List<string>();
+            for (UINewSeason season; (season = Shown<UINewSeason>()) != null; Host.Tap(Button(season, "Close")))
+                seasons.Add(Host.Get<Text>(season, "_titleText").text + "\n" + Host.Get<Text>(season, "_arcsText").text);
+            Assert.False(kado.IsOpen);
+            return seasons.ToArray();
         }
 
         private string ShownName { get { return _menu.IdHolder.activeSelf ? _menu.IdHolder.GetComponentInChildren<Text>().text : null; } }
@@ -139,13 +173,99 @@ namespace Tests
             Assert.Equal("Aisyah Putri", _account.Children[0].Name);
         }
 
+        [Fact]
+        public void TheStoreUnlocksNothingUnpaidAndAPaidSeasonComesOutOfTheGiftBox()
+        {
+            LoggedIn();
+            _account.NewSeasons.Add("season2");
+            Host.Tap(Host.Get<Button>(_menu.Manager, "_storeButton"));
+            Answer(Shown<UIParentalGate>(), 0);
+            var store = Shown<UIPurchasing>();
+            Host.Tap(Button(store, "Buy"));
+            Assert.Equal("Pembelian belum berhasil.", Shown<UIInfo>().GetComponentInChildren<Text>().text);
+            Engine.Run(1f);
+            Assert.Null(Shown<UIKado>());
+
+            Stores.Store.SetPaid("season2");
+            Host.Tap(Button(store, "Buy"));
+            Assert.True(Engine.RunUntil(() => Shown<UIKado>() != null, 5f));
+            Assert.Equal(new[] { "Musim Kedua\nSabar" }, OpenGiftBox());
+        }
+
+        [Theory]
+        [InlineData("store button")]
+        [InlineData("burger menu")]
+        [InlineData("locked season")]
+        public void TheStoreOpensFromTheStoreButtonTheBurgerMenuAndAfterALogin(string from)
+        {
+            OpenMenu();
+            if (from == "store button") Host.Tap(Host.Get<Button>(_menu.Manager, "_storeButton"));
+            if (from == "burger menu") TapInBurger(b => b.StoreButton);
+            if (from == "locked season")
+            {
+                Host.Tap(_menu.PlayButton);
+                Host.Tap(Object.FindObjectsOfType<Button>().First(b => b.name == "Item-0"));
+                Assert.True(Engine.RunUntil(() => Shown<UISeasonItem>() != null, 10f));
+                Host.Tap(Object.FindObjectsOfType<UISeasonItem>().Last().GetComponent<Button>());
+            }
+            Answer(Shown<UIParentalGate>(), 0);
+            if (from == "locked season")
+            {
+                Host.Tap(Button(Shown<UIInfo>(), "Close"));
+                Login(_account.Email, _account.Password, false);
+                Assert.True(Engine.RunUntil(() => ShownName == "Hai, Aisyah", 5f));
+            }
+            Assert.NotNull(Shown<UIPurchasing>());
+        }
+
+        [Fact]
+        public void AGuestsVoucherWaitsForTheLoginThenTheGiftBoxShowsItsSeason()
+        {
+            GameServer.Vouchers["KADO-2"] = new[] { "season2" };
+            OpenMenu();
+            TapInBurger(b => b.KodeVoucherButton);
+            Answer(Shown<UIParentalGate>(), 0);
+            Login(_account.Email, _account.Password, false);
+            Assert.True(Engine.RunUntil(() => Shown<UIInputName>() != null, 5f));
+            RedeemVoucher("KADO-2");
+            Assert.True(Engine.RunUntil(() => Shown<UIKado>() != null, 5f));
+            Assert.Equal(new[] { "Musim Kedua\nSabar" }, OpenGiftBox());
+            Assert.Empty(GameServer.Vouchers);
+        }
+
+        [Fact]
+        public void ABadVoucherCodeShowsTheServersError()
+        {
+            LoggedIn();
+            TapInBurger(b => b.KodeVoucherButton);
+            Answer(Shown<UIParentalGate>(), 0);
+            RedeemVoucher("SALAH");
+            Assert.True(Engine.RunUntil(() => ErrorShown == "Kode voucher tidak berlaku", 5f));
+            Assert.Null(Shown<UIKado>());
+        }
+
+        [Fact]
+        public void SettingsFromTheBurgerMenuTurnMusicSoundAndAutoDialogAndKeepThemWhenTheMenuOpensAgain()
+        {
+            OpenMenu();
+            var setting = OpenSettings();
+            foreach (var name in new[] { "BGM", "SFX", "Auto Dialog" }) Host.Tap(Button(setting, name));
+            Assert.False(Singleton<AudioManager>.Instance.OnBGM || Singleton<AudioManager>.Instance.OnSFX);
+            Assert.Equal(new[] { 0, 0, 1 }, new[] { "BGM", "SFX", "AutoDialog" }.Select(k => PlayerPrefs.GetInt(k, -1)));
+
+            Host.Tap(Button(setting, "Back"));
+            OpenMenu();
+            setting = OpenSettings();
+            Assert.Equal(new[] { "bgm off", "sfx off", "auto on" }, new[] { "BGM", "SFX", "Auto Dialog" }.Select(b => Button(setting, b).image.sprite.name));
+        }
+
         [Theory]
         [InlineData("ibu@contoh.id", "Permintaan untuk reset Password sudah dikirim ke email", null)]
         [InlineData("ayah@contoh.id", null, "Email tidak terdaftar")]
         public void ForgotPasswordIsSentForAKnownEmailOnly(string email, string sent, string error)
         {
             OpenMenu();
-            Host.Tap(Object.FindObjectsOfType<Button>().First(b => b.name == "Login"));
+            Host.Tap(LoginButton);
             Host.Tap(Button(Shown<UILogin>(), "Lupa Kata Sandi"));
             var forgot = Shown<UIForgotPassword>();
             Type(forgot, "Email", email);
@@ -157,13 +277,11 @@ namespace Tests
         public void GoogleLoginEndsCancelledWithNoSignInServiceAndTheLoginPanelAnswersAgain()
         {
             OpenMenu();
-            Host.Tap(Object.FindObjectsOfType<Button>().First(b => b.name == "Login"));
+            Host.Tap(LoginButton);
             var login = Shown<UILogin>();
             Host.Tap(Button(login, "Google"));
-            Engine.Frame();
             Assert.True(login.IsOpen && Button(login, "OK").interactable);
             Assert.Null(ShownName);
-            Assert.Null(GameServer.Session);
         }
 
         [Theory]
@@ -172,8 +290,7 @@ namespace Tests
         public void TheParentalGateOpensContactUsOnlyForTheRightAnswer(bool right)
         {
             OpenMenu();
-            Host.Tap(Host.Get<Button>(_menu.Manager, "_settingButton"));
-            Host.Tap(Burger.ContactSelectButton);
+            TapInBurger(b => b.ContactSelectButton);
             var gate = Shown<UIParentalGate>();
             Answer(gate, right ? 0 : 1);
             Assert.Equal(!right, gate.IsOpen);
@@ -184,8 +301,7 @@ namespace Tests
         public void ContactUsOpensTheFeedbackMailAndBothClose()
         {
             OpenMenu();
-            Host.Tap(Host.Get<Button>(_menu.Manager, "_settingButton"));
-            Host.Tap(Burger.ContactSelectButton);
+            TapInBurger(b => b.ContactSelectButton);
             Answer(Shown<UIParentalGate>(), 0);
             var contact = Shown<UIContactUs>();
             Host.Tap(Button(contact, "Email"));

@@ -69,10 +69,12 @@ namespace Tests
         [Fact]
         public void EachObjectFoundScoresAndFindingAllShowsTheResult()
         {
-            Build(60f);
+            Build(30f);
             for (int i = 0; i < 4; i++) FindOne();
 
             MiniGameScene.AssertResult(3, "4000", 2f);
+            Engine.Run(30f);
+            Assert.Single(Object.FindObjectsOfType<StarPanelScoreView>());
         }
 
         [Fact]

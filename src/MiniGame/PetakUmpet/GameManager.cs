@@ -219,6 +219,8 @@ namespace GARRETRA.MiniGame.PetakUmpet
             if (GameCompleted && !_resultShown)
             {
                 _resultShown = true;
+                // The clock stops, so its running out does not show the result a second time.
+                _timer.StopTimer();
                 Invoke("ShowResult", 1f);
             }
         }

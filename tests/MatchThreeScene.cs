@@ -75,44 +75,27 @@ namespace Tests
         public static MatchThreeScene Build<TGame, TScoring>(LevelConfiguration level, GameObject tile, float[] stars, params object[] fields)
             where TGame : BaseGameManager where TScoring : BaseScoringSystem
         {
-            SimonSaysScene.AddResources();
+            var canvas = MiniGameParts.Scene("match-three");
             var scene = new MatchThreeScene { Letters = level.HijaiyahList };
-            Host.EventSystem();
             var cameraGo = Host.Root("Main Camera");
             cameraGo.tag = "MainCamera";
             cameraGo.transform.position = new Vector3(0, 0, -10);
             Host.Add<Camera>(cameraGo).orthographicSize = Screen.height / 2f;
             cameraGo.SetActive(true);
-
-            var canvasGo = Host.Root("Canvas");
-            var canvas = Host.Add<Canvas>(canvasGo);
-            var pause = Host.Button(canvasGo.transform, "Pause");
-            var tutorialGo = Host.Child(canvasGo.transform, "Tutorial");
-            var tutorialPanel = Host.Child(tutorialGo.transform, "Panel");
-            Host.Add<UITutorial>(tutorialGo, "_panel", tutorialPanel, "_confirmBtn", Host.Button(tutorialPanel.transform, "OK"));
-            var scoreGo = Host.Child(canvasGo.transform, "Score");
-            scene.Score = Host.Text(scoreGo.transform, "Score Text");
-            Host.Add<ScoreView>(scoreGo, "_scoreText", scene.Score, "_fillEmptyDigitWithZero", false);
-            var tracker = Host.Child(canvasGo.transform, "Star Tracker");
-            UIStarOnStarTracker Star(string name)
-            {
-                var star = Host.Child(tracker.transform, name);
-                return Host.Add<UIStarOnStarTracker>(star, "_rect", star.transform, "_anim", Host.Add<Animator>(star));
-            }
-            Host.Add<UIStarTracker>(tracker, "_oneStar", Star("Star 1"), "_twoStar", Star("Star 2"), "_threeStar", Star("Star 3"),
-                "_slider", Host.Add<Slider>(Host.Child(tracker.transform, "Slider")), "_starOnExplode", Host.Child(tracker.transform, "Star On").transform,
-                "_fill", Host.Child(tracker.transform, "Fill").transform);
-            var holder = (RectTransform)Host.Child(canvasGo.transform, "Board").transform;
+            var score = MiniGameParts.ScoreView(canvas);
+            scene.Score = score.transform.Find("Score Text").GetComponent<Text>();
+            var tracker = MiniGameParts.StarTracker(canvas);
+            var holder = (RectTransform)Host.Child(canvas, "Board").transform;
             holder.sizeDelta = new Vector2(800, 800);
-            Host.Child(canvasGo.transform, "Border");
+            Host.Child(canvas, "Border");
 
-            var child = Host.Child(canvasGo.transform, "Child Animation");
+            var child = Host.Child(canvas, "Child Animation", false);
             var glare = Host.Child(child.transform, "Glare");
             Host.Add<Animator>(glare);
             var childSpine = Host.Child(child.transform, "Child");
             Host.Add<SkeletonGraphic>(childSpine);
             Host.Add<ChildAnimationManager>(child, "_glare", glare, "_background", Host.Child(child.transform, "Backdrop"), "_childSpine", childSpine);
-            var letterAnimation = Host.Child(canvasGo.transform, "Hijaiyah Animation");
+            var letterAnimation = Host.Child(canvas, "Hijaiyah Animation", false);
             var letterGo = Host.Child(letterAnimation.transform, "Hijaiyah");
             Host.Add<Image>(letterGo);
             scene.Letter = Host.Add<Animator>(letterGo);
@@ -121,18 +104,17 @@ namespace Tests
 
             var game = Host.Root("Game Manager");
             var thinkTimer = Host.Add<Timer>(Host.Child(game.transform, "Think Timer"));
-            var converter = new ScoreToStarConverter { OneStarThresholder = stars[0], TwoStarThresholder = stars[1], ThreeStarThresholder = stars[2] };
-            var scoring = Host.Add<TScoring>(game, "_scoreToStartConverter", converter);
+            var scoring = Host.Add<TScoring>(game, "_scoreToStartConverter", MiniGameParts.Stars(stars[0], stars[1], stars[2]));
             if (scoring is NormalScoringSystem normal) normal.MaxScore = (int)stars[3];
             else Host.Set(scoring, "_maxTask", (int)stars[3]);
-            scene.Game = Host.Add<TGame>(game, "_UICanvas", canvas, "_pauseButton", pause, "_bgm", Sound("bgm"), "_matchSFX", Sound("match"),
-                "_chessBoardPrefab", Engine.Prefab("Board Cell"), "_matchObjectPrefab", tile, "_matchObjectHolder", holder,
-                "_uiStarTracker", tracker.GetComponent<UIStarTracker>(), "_childAnimationManager", child.GetComponent<ChildAnimationManager>(),
+            scene.Game = Host.Add<TGame>(game, MiniGameParts.Base(canvas).Concat(new object[] { "_bgm", Sound("bgm"), "_matchSFX", Sound("match"),
+                "_chessBoardPrefab", Engine.Prefab("Board Cell"), "_matchObjectPrefab", tile, "_matchObjectHolder", holder, "_uiStarTracker", tracker,
+                "_childAnimationManager", child.GetComponent<ChildAnimationManager>(),
                 "_hijaiyahAnimationManager", letterAnimation.GetComponent<HijaiyahAnimationManager>(), "_defaultConfiguration", level,
-                "_padding", new RectOffset(), "_spacing", Vector2.zero, "_thinkTimer", thinkTimer, "_score", Host.Add<DefaultScoreView>(scoreGo));
-            for (int i = 0; i < fields.Length; i += 2) Host.Set(scene.Game, (string)fields[i], fields[i + 1]);
+                "_padding", new RectOffset(), "_spacing", Vector2.zero, "_thinkTimer", thinkTimer, "_score", score }).Concat(fields).ToArray());
 
-            canvasGo.SetActive(true);
+            child.SetActive(true);
+            letterAnimation.SetActive(true);
             game.SetActive(true);
             return scene;
         }
@@ -179,14 +161,6 @@ namespace Tests
                 "_starExplotion", Engine.Prefab("Star Explosion"), "_pathParticlePrefab", Engine.Prefab("Path Particle"), "_scoreBoard", scoreBoard.transform,
                 "_firework", fireworks.GetComponent<H3.FireworkManager>(), "_matchScoreEffectPrefab", EffectPrefab("Match Score"),
                 "_completeTaskEffectPrefab", EffectPrefab("Task Score"));
-        }
-
-        /// <summary>Runs the first frame and the countdown; the board is laid out when it ends.</summary>
-        public void StartPlaying()
-        {
-            Engine.Frame();
-            Host.AnimationEvent(GameObject.Find("Count Down").GetComponent<Animator>(), "RaiseEvent", "CountDownCompleted");
-            Engine.Frame();
         }
 
         /// <summary>
@@ -261,6 +235,6 @@ namespace Tests
         /// <summary>Where the camera sees the tile on screen, for the pointer.</summary>
         public Vector3 OnScreen(Component tile) { return Camera.main.WorldToScreenPoint(tile.transform.position); }
 
-        public StarPanelScoreView Result { get { return Object.FindObjectOfType<StarPanelScoreView>(); } }
+        public StarPanelScoreView Result { get { return MiniGameParts.Result(); } }
     }
 }

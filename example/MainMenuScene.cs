@@ -114,6 +114,12 @@ namespace Example
                 "_closeButton", Host.Button(burger.transform, "Close"));
 
             MenuParts(canvas, scene.LoginHolder);
+            foreach (var input in new[] { global::FiniteStateMachine.InputKey.Sun, global::FiniteStateMachine.InputKey.Cloud, global::FiniteStateMachine.InputKey.Tree, global::FiniteStateMachine.InputKey.Hill })
+            {
+                var interactable = Host.Button(canvas.transform, input.ToString());
+                Host.Add<Animator>(interactable.gameObject);
+                Host.Add<UIInteractable>(interactable.gameObject, "_input", input);
+            }
 
             var sprites = new Sprite[Constants.MaxMiniGameGrindingStar + 1];
             for (int i = 0; i < sprites.Length; i++) sprites[i] = new Sprite { name = i + " star" };

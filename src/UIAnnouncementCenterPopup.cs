@@ -153,7 +153,7 @@ namespace GARRETRA
                 _parentalGate = MainMenuManager.ShowParentalGate(MainMenuManager.Instance.LoginHolder);
                 _parentalGate.OnCorrectAnswer = delegate { Application.OpenURL(_homePageUrls[index]); };
             }
-            else if (!string.IsNullOrEmpty(GameData.Instance.HomePageURL) || !string.Equals(GameData.Instance.HomePageURL, string.Empty, StringComparison.Ordinal))
+            else if (!string.IsNullOrEmpty(GameData.Instance.HomePageURL) && !string.Equals(GameData.Instance.HomePageURL, string.Empty, StringComparison.Ordinal))
             {
                 _parentalGate = MainMenuManager.ShowParentalGate(MainMenuManager.Instance.LoginHolder);
                 _parentalGate.OnCorrectAnswer = delegate { Application.OpenURL(GameData.Instance.HomePageURL); };
@@ -161,7 +161,7 @@ namespace GARRETRA
             switch (index)
             {
                 case 0:
-                    if (!string.IsNullOrEmpty(GameData.Instance.HomePageURL) || !string.Equals(GameData.Instance.HomePageURL, string.Empty, StringComparison.Ordinal))
+                    if (!string.IsNullOrEmpty(GameData.Instance.HomePageURL) && !string.Equals(GameData.Instance.HomePageURL, string.Empty, StringComparison.Ordinal))
                     {
                         AnalyticsManager.Instance.ClickBanner("Announcement");
                     }

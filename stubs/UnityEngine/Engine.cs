@@ -50,6 +50,9 @@ namespace UnityEngine
             Application.ResetForHost();
             PlayerPrefs.Reload();
             GameServerStandIn.GameServer.Reset();
+            Stores.Store.Reset();
+            UniAndroidPermission.Granted.Clear();
+            UniAndroidPermission.GrantWhenAsked = false;
         }
 
         internal static int NewScene(string name) { int h = _nextScene++; _sceneNames[h] = name; return h; }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using com.kleberswf.lib.core;
 using Example;
@@ -7,6 +8,7 @@ using GARRETRA.MiniGame;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Spine.Unity;
 using Xunit;
 
 namespace Tests
@@ -163,6 +165,52 @@ namespace Tests
             Host.Tap(Host.Get<Button>(result, "_retryButton"));
             Assert.True(Engine.RunUntil(() => SceneManager.LoadedScenes.Contains(SimonSaysScene.Name), 5f));
             Assert.Null(Object.FindObjectOfType<StarPanelScoreView>());
+        }
+
+        /// <summary>Runs frames while the sequence is shown; returns the characters that jumped, in order.</summary>
+        private static List<int> WatchSequence(SimonSaysScene scene)
+        {
+            var jumped = new List<int>();
+            var skeletons = new SkeletonGraphic[4];
+            var last = new Spine.TrackEntry[4];
+            for (int c = 0; c < 4; c++)
+            {
+                skeletons[c] = scene.GameField.GetChild(c).GetComponentInChildren<SkeletonGraphic>();
+                last[c] = skeletons[c].AnimationState.GetCurrent(0);
+            }
+            Assert.True(Engine.RunUntil(() =>
+            {
+                for (int c = 0; c < 4; c++)
+                {
+                    var entry = skeletons[c].AnimationState.GetCurrent(0);
+                    if (entry != null && entry != last[c] && entry.Name.Contains("jump")) jumped.Add(c);
+                    last[c] = entry;
+                }
+                return Host.Get<bool>(scene.Game, "_inputEnabled");
+            }, 10f));
+            return jumped;
+        }
+
+        [Fact]
+        public void TheJumpsGrowByOneEachRoundAWrongPressCostsALifeAndTheTimeRunningOutEndsWithStars()
+        {
+            ReplayFromMenu();
+            var scene = StartPlaying();
+            var first = WatchSequence(scene);
+            Assert.Single(first);
+            scene.Press(first.ToArray());
+            var second = WatchSequence(scene);
+            Assert.Equal(2, second.Count);
+            Assert.Equal(first[0], second[0]);
+            scene.Press(second.ToArray());
+            Assert.Equal(3, WatchSequence(scene).Count);
+
+            scene.PressWrong();
+            Assert.Equal("2", Host.Get<Text>(scene.Game, "_UILifes").text);
+            Assert.Equal("000030", Host.Get<Text>(Host.Get<ScoreView>(scene.Game, "_scoreView"), "_scoreText").text);
+            Assert.Null(Object.FindObjectOfType<StarPanelScoreView>());
+            Engine.Run(10.5f);
+            Assert.Equal("Star Score Result 2 Star", Object.FindObjectOfType<StarPanelScoreView>().name);
         }
     }
 }

@@ -28,6 +28,7 @@ namespace GARRETRA
 
         [SerializeField] private MiniGameData _quiz;
         [SerializeField] private List<MiniGameData> _miniGames = new List<MiniGameData>();
+        [SerializeField] private List<ComicData> _comics = new List<ComicData>();
 
         private List<SeasonData> _seasons = new List<SeasonData>();
         private List<ArcData> _arcs = new List<ArcData>();
@@ -235,6 +236,11 @@ namespace GARRETRA
         public MiniGameData GetMiniGameById(string id)
         {
             return _miniGames.Find(m => m.Id == id);
+        }
+
+        public ComicData GetComicById(string id)
+        {
+            return _comics.Find(c => c.Id == id);
         }
 
         public MiniGameData GetMiniGame(int index)

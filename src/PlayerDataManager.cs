@@ -72,6 +72,14 @@ namespace GARRETRA
         }
 
         /// <summary>
+        /// The episode's comic has been unlocked in the playing child's progress; it is written.
+        /// </summary>
+        public void SaveComicUnlocked(string arcMongoId, string episodeId)
+        {
+            Save(false);
+        }
+
+        /// <summary>
         /// Writes the player's data to this device; sending it to the server is the account's part.
         /// </summary>
         public void Save(bool sendToServer)

@@ -34,6 +34,16 @@ namespace GARRETRA
         /// <summary>
         /// A mini-game played inside an episode and the stars it got there.
         /// </summary>
+        /// <summary>
+        /// Whether the episode's comic is open to read, and whether it has been found.
+        /// </summary>
+        [Serializable]
+        public class ComicProgress
+        {
+            public bool IsLock = true;
+            public bool IsFound;
+        }
+
         [Serializable]
         public class MiniGameProgress
         {
@@ -65,6 +75,9 @@ namespace GARRETRA
         public class EpisodeProgress
         {
             public string EpisodeId;
+            public ComicProgress Comic = new ComicProgress();
+
+            public string Id { get { return EpisodeId; } }
             public bool IsLock = true;
             public bool BookTrophyCompleted;
             public bool AdditionalTrophyCompleted;

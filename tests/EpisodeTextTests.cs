@@ -5,6 +5,8 @@ using GARRETRA.PAC.Commands;
 using GARRETRA.Data;
 using GARRETRA.MarketingTool;
 using System.Collections.Generic;
+using System.IO;
+using GARRETRA.AssetBundleSystem;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -223,6 +225,28 @@ namespace Tests
             Assert.Equal("After Game", GameData.Instance.OnMiniGameDoneBlock);
             Assert.Equal(EpisodeScene.Name, GameData.Instance.TempProgress.LastSceneLoaded);
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SimonSays", 10f));
+        }
+
+        [Fact]
+        public void ReadingAComicFromTheEpisodeDownloadsItUnlocksItAndLoadsItsScene()
+        {
+            var scene = EpisodeScene.Build();
+            var comic = new ComicData { Id = "Wudhu", SceneName = "Comic Wudhu", Online = true };
+            Host.Set(ContentDataManager.Instance, "_comics", new List<ComicData> { comic });
+            var progress = new PlayerProgress.EpisodeProgress { EpisodeId = "ep1" };
+            GameData.Instance.TempProgress.EpisodeProgress = progress;
+            GameData.Instance.TempProgress.ArcProgress = new PlayerProgress.ArcProgress { MongoId = "arc1" };
+            var bundle = Path.Combine(DataDir, "www", new System.Uri(ServerSettings.AssetBundleServerUrl).AbsolutePath.TrimStart('/'), "comics", "wudhu");
+            Directory.CreateDirectory(Path.GetDirectoryName(bundle));
+            File.WriteAllText(bundle, "bundle");
+            System.Environment.SetEnvironmentVariable("GAME_SERVER_ROOT", Path.Combine(DataDir, "www"));
+            scene.Block("Start", scene.Command<PlayComicCommand>("_title", "Wudhu", "_onDoneBlock", "After Comic"));
+
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Comic Wudhu", 10f));
+            Assert.True(AssetBundleManager.Instance.IsLoaded("comics/wudhu"));
+            Assert.Same(comic, GameData.Instance.CurrentComic);
+            Assert.Equal("After Comic", GameData.Instance.OnMiniGameDoneBlock);
+            Assert.False(progress.Comic.IsLock);
         }
     }
 }

@@ -60,6 +60,14 @@ namespace GARRETRA.AssetBundleSystem
             return _bundles.TryGetValue(bundleName, out bundle) ? bundle : null;
         }
 
+        /// <summary>
+        /// Queues the comic's bundle, the one UnloadComic lets go.
+        /// </summary>
+        public void LoadComic(ComicData comic, bool loadUI, bool showProgress)
+        {
+            _queue.Add("comics/" + comic.Id.ToLower());
+        }
+
         public void UnloadComic(ComicData comic)
         {
             _loaded.Remove("comics/" + comic.Id.ToLower());

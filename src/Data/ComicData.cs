@@ -9,9 +9,15 @@ namespace GARRETRA.Data
         [SerializeField] private string _id;
         [SerializeField] private string _title;
         [SerializeField] private string _sceneName;
+        [SerializeField] private bool _online;
 
         public string Id { get { return _id; } set { _id = value; } }
         public string Title { get { return _title; } set { _title = value; } }
         public string SceneName { get { return _sceneName; } set { _sceneName = value; } }
+
+        /// <summary>
+        /// Online comics are downloaded before they are read.
+        /// </summary>
+        public bool Online { get { return _online; } set { _online = value; } }
     }
 }

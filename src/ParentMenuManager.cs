@@ -34,6 +34,14 @@ namespace GARRETRA
         }
 
         /// <summary>
+        /// The menu loads again with the account it had: its buttons follow it.
+        /// </summary>
+        private void Start()
+        {
+            ToggleLoginButtons(Singleton<GameData>.Instance.GuestMode == 1);
+        }
+
+        /// <summary>
         /// The login button shows for a guest, the logout button for an account.
         /// </summary>
         public void ToggleLoginButtons(bool showLogin)

@@ -49,7 +49,7 @@ namespace Tests
             popup.GetComponentsInChildren<InputField>(true).First(i => i.name == field).text = text;
         }
 
-        private static Button LoginButton { get { return Object.FindObjectsOfType<Button>().First(b => b.name == "Login"); } }
+        private Button LoginButton { get { return Host.Get<Button>(_menu.Manager.ParentMenu, "_loginButton"); } }
 
         /// <summary>From the title's login button, the e-mail and password sent with OK.</summary>
         private void Login(string email, string password, bool tapLogin = true)
@@ -122,13 +122,17 @@ namespace Tests
         private string ShownName { get { return _menu.IdHolder.activeSelf ? _menu.IdHolder.GetComponentInChildren<Text>().text : null; } }
 
         [Fact]
-        public void AKnownAccountLogsInBindsTheDeviceAndTheMenuGreetsItsFirstChild()
+        public void AKnownAccountLogsInBindsTheDeviceAndTheMenuGreetsItsFirstChildAlsoWhenItLoadsAgain()
         {
             OpenMenu();
             Login("ibu@contoh.id", "rahasia");
             Assert.True(Engine.RunUntil(() => ShownName == "Hai, Aisyah", 5f));
             Assert.Equal(SystemInfo.deviceUniqueIdentifier, _account.Device);
             Assert.Equal(0, PlayerPrefs.GetInt("GuestMode"));
+
+            OpenMenu();
+            Assert.True(Engine.RunUntil(() => ShownName == "Hai, Aisyah", 5f));
+            Assert.False(LoginButton.gameObject.activeSelf);
         }
 
         [Theory]

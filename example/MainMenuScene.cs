@@ -40,6 +40,7 @@ namespace Example
         public RectTransform LoginHolder;
         public EpisodeWorldManager EpisodeWorld;
         public GameObject IdHolder;
+        public ParentMessageManager ParentMessages;
 
         /// <summary>Builds the menu each time the MainMenu scene loads, as the engine loads its objects.</summary>
         public static void BuildOnLoad(System.Action<MainMenuScene> built = null)
@@ -120,6 +121,7 @@ namespace Example
                 Host.Add<Animator>(interactable.gameObject);
                 Host.Add<UIInteractable>(interactable.gameObject, "_input", input);
             }
+            scene.ParentMessages = ParentMessageParts(canvas, scene.LoginHolder);
 
             var sprites = new Sprite[Constants.MaxMiniGameGrindingStar + 1];
             for (int i = 0; i < sprites.Length; i++) sprites[i] = new Sprite { name = i + " star" };
@@ -330,6 +332,39 @@ namespace Example
                 "_waButton", Host.Button(root.transform, "WA"), "_homePageButton", Host.Button(root.transform, "Home Page"),
                 "_shopOneButton", Host.Button(root.transform, "Shop 1"), "_shopTwoButton", Host.Button(root.transform, "Shop 2"),
                 "_shopThreeButton", Host.Button(root.transform, "Shop 3"), "_homePageUrls", new string[4], "_shopUrls", new string[0]);
+        }
+
+        /// <summary>
+        /// The parent messages' button with its unread badge, the inbox with its two kinds of row
+        /// (SEMANGAT first) and the opened message, and the panel of messages to parents, which
+        /// shows or hides the same button.
+        /// </summary>
+        private static ParentMessageManager ParentMessageParts(GameObject canvas, RectTransform holder)
+        {
+            var button = Host.Button(canvas.transform, "Parent Message");
+            var badge = Host.Child(button.transform, "New Messages", false);
+            Host.Text(badge.transform, "Count");
+            var rows = new UIParentMessageItem[2];
+            for (int i = 0; i < rows.Length; i++)
+                rows[i] = Popup<UIParentMessageItem>(i == 0 ? "Semangat Item" : "Misi Khusus Item", (root, ui) => Fields(ui,
+                    "_dateText", Host.Text(root.transform, "Date"), "_messageText", Host.Text(root.transform, "Message"),
+                    "_button", Host.Add<Button>(root, "m_TargetGraphic", Host.Add<Image>(root))));
+            var go = Host.Child(canvas.transform, "Parent Message Manager");
+            Host.Add<Timer>(go);
+            var manager = Host.Add<ParentMessageManager>(go, "_UIPrefab", Popup<UIParentMessage>("UI Parent Message", (root, ui) => Fields(ui,
+                    "_scrollRect", Scroll(root, "List"), "_closeBtn", Host.Button(root.transform, "Close"))),
+                "_UIHolder", holder, "_totalNewParentMessageHolder", badge.GetComponent<RectTransform>(), "_parentMessageButton", button,
+                "_itemPrefabs", rows, "_itemSemangat", Popup<UIParentMessageDetail>("UI Parent Message Detail", (root, ui) => Fields(ui,
+                    "_icon", Host.Add<RawImage>(Host.Child(root.transform, "Icon")), "_messageText", Host.Text(root.transform, "Message"),
+                    "_deleteBtn", Host.Button(root.transform, "Delete"), "_closeBtn", Host.Button(root.transform, "Close"))));
+
+            var panel = Host.Child(canvas.transform, "Parent Message Panel");
+            var counter = Host.Child(panel.transform, "Counter");
+            Host.Add<ParentMessageDisplayer>(panel, "_titleHolder", Host.Text(panel.transform, "Title"), "_messageHolder", Host.Text(panel.transform, "Message"),
+                "_counterText", Host.Text(counter.transform, "Count"), "_parentMessageButton", button, "_closeMessageButton", Host.Button(panel.transform, "Close"),
+                "_counterMessagePanel", counter);
+            Host.Add<Animator>(panel);
+            return manager;
         }
     }
 }

@@ -779,6 +779,8 @@ namespace GARRETRA
 				_idHolder.GetComponentInChildren<Text>().text = string.Format("Hai, {0}", Singleton<PlayerDataManager>.Instance.Parent.PlayingChild.Name);
 				_energiKebaikan.Score = Singleton<PlayerDataManager>.Instance.Parent.PlayingChild.EnergiKebaikan;
 				_energiKebaikan.UpdateView();
+				Singleton<ParentMessageDisplayer>.Instance.SetEnable(true);
+				Singleton<ParentMessageManager>.Instance.StartSync();
 			}
 			else
 			{

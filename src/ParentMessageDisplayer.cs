@@ -41,7 +41,8 @@ namespace GARRETRA
 
         public void SetEnable(bool status)
         {
-
+            _enabled = status;
+            _parentMessageButton.gameObject.SetActive(status);
         }
 
         protected override void Awake()

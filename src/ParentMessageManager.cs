@@ -352,7 +352,7 @@ namespace GARRETRA
 
                     if (com.kleberswf.lib.core.Singleton<PlayerDataManager>.Instance.Parent.PlayingChild.TotalNewMessages > 0)
                     {
-                        _totalNewParentMessageHolder.GetComponentInChildren<Text>().text = com.kleberswf.lib.core.Singleton<PlayerDataManager>.Instance.Parent.PlayingChild.TotalNewMessages.ToString();
+                        _totalNewParentMessageHolder.GetComponentInChildren<Text>(true).text = com.kleberswf.lib.core.Singleton<PlayerDataManager>.Instance.Parent.PlayingChild.TotalNewMessages.ToString();
                         _totalNewParentMessageHolder.gameObject.SetActive(true);
                     }
                     else

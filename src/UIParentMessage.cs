@@ -15,7 +15,9 @@ namespace GARRETRA
         public override void Init()
         {
             base.Init();
-            UIUtility.SetButtonAction(_closeBtn, Close);
+            // ParentMessageManager makes a new inbox each time it opens, and only while none is
+            // left, so a closed one goes.
+            UIUtility.SetButtonAction(_closeBtn, delegate { Close(); Destroy(gameObject); });
         }
 
         public void Open(UIParentMessageItem[] items)

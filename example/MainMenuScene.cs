@@ -23,7 +23,9 @@ namespace Example
     { ""MongoId"": ""season2"", ""Title"": ""Musim Kedua"", ""Arcs"": [ ""arc3"" ] } ],
   ""Arcs"": [
     { ""Id"": ""Perkenalan"", ""MongoId"": ""arc1"", ""Title"": ""Perkenalan"", ""Kode"": ""01"", ""Episodes"": [
-      { ""Id"": ""Perkenalan_Malik dan Gota"", ""EpisodeId"": ""ep1"", ""Title"": ""Malik dan Gota"", ""EpisodeNumber"": 1, ""SceneNames"": [ ""Perkenalan 1"", ""Perkenalan 2"" ] },
+      { ""Id"": ""Perkenalan_Malik dan Gota"", ""EpisodeId"": ""ep1"", ""Title"": ""Malik dan Gota"", ""EpisodeNumber"": 1, ""SceneNames"": [ ""Perkenalan 1"", ""Perkenalan 2"" ],
+        ""MiniGames"": [ { ""MongoId"": ""m-simon"", ""Id"": ""simon-says"", ""Title"": ""Simon Says"", ""SceneName"": ""SimonSays"", ""MainIdentifier"": ""SimonSays"", ""ConfigurationIdentifier"": ""Level 1"" },
+          { ""MongoId"": ""m-crane"", ""Id"": ""crane"", ""Title"": ""Crane"", ""SceneName"": ""Crane"", ""IsPremium"": true } ] },
       { ""Id"": ""Perkenalan_Rumah Malik"", ""EpisodeId"": ""ep2"", ""Title"": ""Rumah Malik"", ""EpisodeNumber"": 2, ""SceneNames"": [ ""Rumah Malik 1"" ] } ] },
     { ""Id"": ""Berbagi"", ""MongoId"": ""arc2"", ""Title"": ""Berbagi"", ""Kode"": ""02"", ""Episodes"": [
       { ""Id"": ""Berbagi_Kue"", ""EpisodeId"": ""ep3"", ""Title"": ""Kue untuk Tetangga"", ""EpisodeNumber"": 1, ""SceneNames"": [ ""Berbagi 1"" ] } ] },

@@ -60,6 +60,7 @@ namespace GARRETRA
         private void PlayMiniGame(MiniGameData miniGame)
         {
             Singleton<GameData>.Instance.CurrentMiniGame = miniGame;
+            Singleton<GameData>.Instance.LevelConfiguration = Singleton<ContentDataManager>.Instance.GetMiniGameLevelConfiguration(miniGame);
             Singleton<GameData>.Instance.TempProgress.EpisodeData = null;
             Singleton<GameData>.Instance.NextSceneLoaded = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
             Singleton<MainMenuManager>.Instance.ChangeScreen(MainMenuManager.Menu.MiniGame, MainMenuManager.Menu.None);

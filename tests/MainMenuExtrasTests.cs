@@ -1,7 +1,9 @@
 using System.Linq;
 using com.kleberswf.lib.core;
 using Example;
+using GameServerStandIn;
 using GARRETRA;
+using GARRETRA.MiniGame;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -27,6 +29,19 @@ namespace Tests
             Assert.True(Engine.RunUntil(() => _menu != null && _menu.Transition.CurrentState == "Title", 10f));
             _menu.TransitionEvents.RaiseEvent("EnableAction");
             Host.Tap(_menu.PlayButton);
+        }
+
+        /// <summary>A parent logs in from the title (the guest sees no rewards shown).</summary>
+        private void LogIn()
+        {
+            GameServer.Accounts.Add(new Account { Id = "user1", Email = "ibu@contoh.id", Password = "rahasia", Children = { new Child { Id = "child1", Name = "Aisyah" } } });
+            OpenMainMenu();
+            Host.Tap(Find("Login"));
+            var login = Object.FindObjectOfType<UILogin>();
+            Host.Get<InputField>(login, "_emailInput").text = "ibu@contoh.id";
+            Host.Get<InputField>(login, "_passwordInput").text = "rahasia";
+            Host.Tap(Host.Get<Button>(login, "_okBtn"));
+            Assert.True(Engine.RunUntil(() => _menu.IdHolder.activeSelf, 5f));
         }
 
         /// <summary>Slides the menu's slider until the slot is in the middle (only it can be tapped), and taps it.</summary>
@@ -92,6 +107,47 @@ namespace Tests
             Assert.NotNull(Object.FindObjectOfType<UIKado>());
             Host.Tap(Find("Announcement"));
             Assert.Null(Object.FindObjectOfType<UIAnnouncementCenterPopup>());
+        }
+
+        [Theory]
+        [InlineData(0, "+2", "2 star", 20)]
+        [InlineData(3, "Max", "3 star", 0)]
+        public void AReplayFromTheMiniGameMenuComesBackWithItsStarsAndEnergiKebaikan(int starsBefore, string shown, string sprite, int energiKebaikan)
+        {
+            var configuration = new ScriptableObject();
+            Resources.Add("MiniGames/SimonSays/Level 1/LevelConfiguration", configuration);
+            SimonSaysScene game = null;
+            SceneManager.sceneLoaded += (s, mode) => { if (s.name == SimonSaysScene.Name) game = SimonSaysScene.Build(); };
+            LogIn();
+            Child.GetMiniGameGrindingProgress("m-simon").GrindingStar = starsBefore;
+            TapSlot(1);
+            var items = Object.FindObjectOfType<UIMiniGameMenu>().ItemHolder.GetComponentsInChildren<UIMiniGameItem>();
+            Assert.Equal(new[] { false, true }, items.Select(i => Host.Get<GameObject>(i, "_lockIcon").activeSelf));
+            Host.Tap(Host.Get<Button>(items[1], "_button"));
+            Assert.Null(Singleton<GameData>.Instance.CurrentMiniGame);
+            Host.Tap(Host.Get<Button>(items[0], "_button"));
+            Assert.True(Engine.RunUntil(() => game != null, 10f));
+            Assert.Same(configuration, Singleton<GameData>.Instance.LevelConfiguration);
+
+            PlayerPrefs.SetInt("MiniGames_HasPlayed_" + Child.Id + "_simon-says", 3);
+            Engine.Frame();
+            game.FinishCountDown();
+            game.RepeatSequence();
+            game.RepeatSequence();
+            for (int i = 0; i < 3; i++) game.PressWrong();
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<UIEnergiKebaikan>() != null, 3f));
+            Host.Tap(Host.Get<Button>(Object.FindObjectOfType<UIEnergiKebaikan>(), "_closeBtn"));
+            int before = Child.EnergiKebaikan;
+            Host.Tap(Host.Get<Button>(Object.FindObjectOfType<StarPanelScoreView>(), "_nextButton"));
+
+            Assert.True(Engine.RunUntil(() => _menu != null && Object.FindObjectOfType<UIMiniGameMenu>() != null, 10f));
+            Engine.Run(3f);
+            var item = Object.FindObjectOfType<UIMiniGameMenu>().ItemHolder.GetComponentsInChildren<UIMiniGameItem>()[0];
+            Assert.Equal(sprite, Host.Get<Image>(item, "_star").sprite.name);
+            Assert.Contains(shown, _menu.LoginHolder.GetComponentsInChildren<Text>().Select(t => t.text));
+            Assert.Equal(before + energiKebaikan, Child.EnergiKebaikan);
+            Assert.Equal(energiKebaikan > 0, Object.FindObjectOfType<UIEnergiKebaikan>() != null);
+            Assert.False(PlayerPrefs.HasKey("MiniGamesGrinded"));
         }
 
         [Fact]

@@ -21,6 +21,7 @@ namespace Tests
     /// </summary>
     public class MatchThreeScene
     {
+        public MiniGameScene Ui;
         public BaseGameManager Game;
         public Text Score;
         public Animator Letter;
@@ -75,16 +76,17 @@ namespace Tests
         public static MatchThreeScene Build<TGame, TScoring>(LevelConfiguration level, GameObject tile, float[] stars, params object[] fields)
             where TGame : BaseGameManager where TScoring : BaseScoringSystem
         {
-            var canvas = MiniGameParts.Scene("match-three");
-            var scene = new MatchThreeScene { Letters = level.HijaiyahList };
+            var ui = MiniGameScene.Build("match-three");
+            var canvas = ui.Canvas;
+            var scene = new MatchThreeScene { Ui = ui, Letters = level.HijaiyahList };
             var cameraGo = Host.Root("Main Camera");
             cameraGo.tag = "MainCamera";
             cameraGo.transform.position = new Vector3(0, 0, -10);
             Host.Add<Camera>(cameraGo).orthographicSize = Screen.height / 2f;
             cameraGo.SetActive(true);
-            var score = MiniGameParts.ScoreView(canvas);
-            scene.Score = score.transform.Find("Score Text").GetComponent<Text>();
-            var tracker = MiniGameParts.StarTracker(canvas);
+            var score = ArcadeScene.ScoreView<DefaultScoreView>(canvas, "Score");
+            scene.Score = score.transform.Find("Text").GetComponent<Text>();
+            var tracker = ui.StarTracker();
             var holder = (RectTransform)Host.Child(canvas, "Board").transform;
             holder.sizeDelta = new Vector2(800, 800);
             Host.Child(canvas, "Border");
@@ -104,10 +106,10 @@ namespace Tests
 
             var game = Host.Root("Game Manager");
             var thinkTimer = Host.Add<Timer>(Host.Child(game.transform, "Think Timer"));
-            var scoring = Host.Add<TScoring>(game, "_scoreToStartConverter", MiniGameParts.Stars(stars[0], stars[1], stars[2]));
+            var scoring = Host.Add<TScoring>(game, "_scoreToStartConverter", MiniGameScene.Stars(stars[0], stars[1], stars[2]));
             if (scoring is NormalScoringSystem normal) normal.MaxScore = (int)stars[3];
             else Host.Set(scoring, "_maxTask", (int)stars[3]);
-            scene.Game = Host.Add<TGame>(game, MiniGameParts.Base(canvas).Concat(new object[] { "_bgm", Sound("bgm"), "_matchSFX", Sound("match"),
+            scene.Game = Host.Add<TGame>(game, ui.BaseFields.Concat(new object[] { "_bgm", Sound("bgm"), "_matchSFX", Sound("match"),
                 "_chessBoardPrefab", Engine.Prefab("Board Cell"), "_matchObjectPrefab", tile, "_matchObjectHolder", holder, "_uiStarTracker", tracker,
                 "_childAnimationManager", child.GetComponent<ChildAnimationManager>(),
                 "_hijaiyahAnimationManager", letterAnimation.GetComponent<HijaiyahAnimationManager>(), "_defaultConfiguration", level,
@@ -235,6 +237,6 @@ namespace Tests
         /// <summary>Where the camera sees the tile on screen, for the pointer.</summary>
         public Vector3 OnScreen(Component tile) { return Camera.main.WorldToScreenPoint(tile.transform.position); }
 
-        public StarPanelScoreView Result { get { return MiniGameParts.Result(); } }
+        public StarPanelScoreView Result { get { return MiniGameScene.Result; } }
     }
 }

@@ -41,7 +41,7 @@ namespace Tests
         {
             var scene = MatchThreeScene.Build<H1.GameManager, MatchThreeScoringSystem>(Level(), MatchThreeScene.Hijaiyah1Tile(),
                 new[] { 0.3f, 0.6f, 0.9f, 300f }, "_matchAmountToFinish", 2);
-            MiniGameParts.FinishCountDown();
+            scene.Ui.Play();
             var game = (H1.GameManager)scene.Game;
             AssertBoardFull<H1.MatchObject>(scene);
 
@@ -67,7 +67,7 @@ namespace Tests
         {
             var scene = MatchThreeScene.Build<H2.GameManager, MatchThreeScoringSystem>(Level(), MatchThreeScene.Hijaiyah2Tile(),
                 new[] { 0.3f, 0.6f, 0.9f, 300f }, "_matchAmountToFinish", 2, "_layer", (LayerMask)1);
-            MiniGameParts.FinishCountDown();
+            scene.Ui.Play();
             var game = (H2.GameManager)scene.Game;
 
             void Drag(H2.MatchObject[,] board, params Vector2Int[] path)
@@ -121,7 +121,7 @@ namespace Tests
         public void Hijaiyah3TappingAGroupClearsItAndFinishingTheObjectivesEndsTheGame()
         {
             var scene = MatchThreeScene.BuildHijaiyah3(300, (0, 1));
-            MiniGameParts.FinishCountDown();
+            scene.Ui.Play();
             var game = (H3.GameManager)scene.Game;
             var badge = GameObject.Find("Objective 0").transform;
             Assert.Equal("0/1", badge.Find("Number").GetComponent<Text>().text);
@@ -152,7 +152,7 @@ namespace Tests
         public void Hijaiyah3EndsWithoutStarsWhenTheTimeRunsOut()
         {
             var scene = MatchThreeScene.BuildHijaiyah3(5, (0, 3));
-            MiniGameParts.FinishCountDown();
+            scene.Ui.Play();
             var clock = GameObject.Find("Game Timer").GetComponent<Text>();
             Assert.Equal("5s", clock.text);
             Engine.Run(4f);

@@ -62,6 +62,21 @@ namespace Tests
 
         public static ParticleSystem Effect(string name) { return Engine.Prefab(name).AddComponent<ParticleSystem>(); }
 
+        /// <summary>An array of a game's private serialized struct, each item's fields given as name, value pairs.</summary>
+        public static System.Array Structs(System.Type game, string name, int count, System.Func<int, object[]> fields)
+        {
+            var type = game.GetNestedType(name, System.Reflection.BindingFlags.NonPublic);
+            var items = System.Array.CreateInstance(type, count);
+            for (int i = 0; i < count; i++)
+            {
+                object item = System.Activator.CreateInstance(type);
+                var values = fields(i);
+                for (int f = 0; f < values.Length; f += 2) type.GetField((string)values[f]).SetValue(item, values[f + 1]);
+                items.SetValue(item, i);
+            }
+            return items;
+        }
+
         public static ScoreToStarConverter Stars(float one, float two, float three)
         {
             return new ScoreToStarConverter { OneStarThresholder = one, TwoStarThresholder = two, ThreeStarThresholder = three };

@@ -12,6 +12,8 @@ namespace Tests
     public class SnakeTests : GameTest
     {
         private SnakeMovement _snake;
+        private MiniGameScene _ui;
+        private GameObject _game, _field;
 
         public SnakeTests()
         {
@@ -44,16 +46,17 @@ namespace Tests
         /// </summary>
         private void Build()
         {
-            var canvas = MiniGameParts.Scene("snake");
+            _ui = MiniGameScene.Build("snake");
+            var canvas = _ui.Canvas;
             var game = Host.Root("Game Manager");
-            Host.Add<NormalScoringSystem>(game, "_maxScore", 100, "_scoreToStartConverter", MiniGameParts.Stars(0.25f, 0.5f, 0.75f));
+            Host.Add<NormalScoringSystem>(game, "_maxScore", 100, "_scoreToStartConverter", MiniGameScene.Stars(0.25f, 0.5f, 0.75f));
             var borders = Enumerable.Range(0, 4).Select(i => Host.Add<SpriteRenderer>(Host.Child(game.transform, "Border " + i))).ToArray();
             var baseground = Host.Child(game.transform, "Baseground");
             Host.Add<SpriteRenderer>(baseground);
-            var gameManager = Host.Add<SnakeGame>(game, MiniGameParts.Base(canvas).Concat(new object[] {
-                "_score", MiniGameParts.ScoreView(canvas), "_starTracker", MiniGameParts.StarTracker(canvas),
+            var gameManager = Host.Add<SnakeGame>(game, ArcadeScene.With(_ui.BaseFields,
+                "_score", ArcadeScene.ScoreView<DefaultScoreView>(canvas, "Score"), "_starTracker", _ui.StarTracker(),
                 "_baseground", baseground, "_background", Host.Add<Image>(Host.Child(canvas, "Background")),
-                "_defaultConfiguration", new LevelConfiguration(), "_borders", borders }).ToArray());
+                "_defaultConfiguration", new LevelConfiguration(), "_borders", borders));
 
             var skill = Host.Child(canvas, "Skill");
             var skillEffect = Host.Add<SkillEffect>(skill, "HotImage", Host.Add<Image>(Host.Child(skill.transform, "Hot")),
@@ -76,8 +79,8 @@ namespace Tests
                 "SpeedBooster", Item("Chili", "speedbooster"), "SB_StartTime", 1f, "SB_MinTimeInterval", 0.2f, "SB_MaxTimeInterval", 0.2f, "SB_MaxSpawned", 4,
                 "Stone", Item("Stone", "obs", false), "S_Transform", Host.Child(field.transform, "Stones").transform, "S_MaxSpawned", 3);
 
-            game.SetActive(true);
-            field.SetActive(true);
+            _game = game;
+            _field = field;
         }
 
         private static GameObject[] Items(string objectName)
@@ -87,7 +90,7 @@ namespace Tests
         }
 
         /// <summary>The engine raises the head's trigger when it touches the item.</summary>
-        private void Touch(GameObject item) { _snake.SendMessage("OnTriggerEnter2D", item.GetComponent<CircleCollider2D>()); }
+        private void Touch(GameObject item) { ArcadeScene.Trigger(_snake, item.transform); }
 
         /// <summary>Holds a finger on the given side of the screen for the given seconds; returns how far the head turned, counterclockwise positive.</summary>
         private float Steer(bool right, float seconds)
@@ -106,9 +109,9 @@ namespace Tests
         public void TheSnakeSteersEatsGrowsGetsHotAndConfusedAndDiesOnAStoneWithStarsFromTheScore()
         {
             Build();
+            _ui.Play(_game, _field);
             Assert.Equal(3, _snake.BodyList.Count);
             Assert.Equal(3, Items("obs").Length);
-            MiniGameParts.FinishCountDown();
 
             Assert.True(Steer(right: true, seconds: 1f) < -0.9f);
             Assert.True(_snake.transform.position.x > 1f);
@@ -142,9 +145,7 @@ namespace Tests
             Vector3 diedAt = _snake.transform.position;
             Engine.Run(1f);
             Assert.Equal(diedAt, _snake.transform.position);
-            var result = MiniGameParts.Result();
-            Assert.Equal("Star Score Result 2 Star", result.name);
-            Assert.Equal("70", Host.Get<Text>(result.GetComponent<ScoreView>(), "_scoreText").text);
+            MiniGameScene.AssertResult(2, "70", 0f);
         }
     }
 }

@@ -56,7 +56,8 @@ namespace Tests
         /// </summary>
         private void Build()
         {
-            var canvas = MiniGameParts.Scene("surat-pendek");
+            var ui = MiniGameScene.Build("surat-pendek");
+            var canvas = ui.Canvas;
             var config = new LevelConfiguration { Speed = 2f, Offset = 1f, SuratAudio = new AudioDetail { Clip = _surat },
                 NoteDataList = new List<NoteData> { new NoteData(1, false), new NoteData(2, false), new NoteData(3, false),
                     new NoteData(4, false), new NoteData(5, true), new NoteData(6, false) } };
@@ -71,12 +72,12 @@ namespace Tests
             Host.Add<TouchView>(zone, "_changeColorSpeed", 1f);
 
             var game = Host.Root("Game Manager");
-            Host.Add<NormalScoringSystem>(game, "_scoreToStartConverter", MiniGameParts.Stars(0.25f, 0.5f, 0.75f));
-            var generator = Host.Add<ChallengeGenerator>(game, MiniGameParts.Base(canvas).Concat(new object[] {
+            Host.Add<NormalScoringSystem>(game, "_scoreToStartConverter", MiniGameScene.Stars(0.25f, 0.5f, 0.75f));
+            var generator = Host.Add<ChallengeGenerator>(game, ArcadeScene.With(ui.BaseFields,
                 "_noteHolder", _notes, "_touchManagerTransform", zone.transform, "_firstPointer", Host.Add<Mover>(pointer),
                 "_notePrefab", Note("Note", Vector2.zero, new Vector2(0.5f, 0.5f)), "_noteHoldPrefab", Note("Hold End", Vector2.zero, new Vector2(0.5f, 0.5f)),
                 "_holdPrefab", Note("Hold", new Vector2(0.005f, 0), new Vector2(0.01f, 0.5f)), "_isPositifDirection", true,
-                "_defaultConfiguration", config, "_starTracker", MiniGameParts.StarTracker(canvas), "_score", MiniGameParts.ScoreView(canvas) }).ToArray());
+                "_defaultConfiguration", config, "_starTracker", ui.StarTracker(), "_score", ArcadeScene.ScoreView<DefaultScoreView>(canvas, "Score")));
 
             var tapStatus = Host.Add<TapStatus>(Host.Child(canvas, "Tap Status"), "_tapStatusImage", Host.Add<Image>(Host.Child(canvas, "Grade")),
                 "_perfect", _perfect, "_great", _great, "_bad", _bad, "_miss", _miss, "_fadeSpeed", 1f);
@@ -85,8 +86,7 @@ namespace Tests
                 "_drumAC", Host.Add<DrumKitAnimatorController>(zone, "_drumAnimator", Host.Add<Animator>(Host.Child(zone.transform, "Drum"))),
                 "_onHoldSprite", new Sprite(), "_perfectAndGreatParticle", Host.Child(zone.transform, "Particle"));
 
-            field.SetActive(true);
-            game.SetActive(true);
+            ui.Play(field, game);
         }
 
         /// <summary>
@@ -122,7 +122,6 @@ namespace Tests
         public void TapsAndHoldsAreGradedMissesCountAndTheResultShowsStarsOutOfTenThousand()
         {
             Build();
-            MiniGameParts.FinishCountDown();
             Assert.Equal(7, _notes.childCount);
 
             Until("0", 0.5f);
@@ -148,10 +147,7 @@ namespace Tests
 
             while (_notes.childCount > 0) Frame();
             Assert.Same(_miss, Grade);
-            Engine.Run(2.5f);
-            var result = MiniGameParts.Result();
-            Assert.Equal("Star Score Result 2 Star", result.name);
-            Assert.Equal("5200", Host.Get<Text>(result.GetComponent<ScoreView>(), "_scoreText").text);
+            MiniGameScene.AssertResult(2, "5200", 2.5f);
         }
     
         private void Hold(KeyCode key, float seconds)

@@ -37,7 +37,8 @@ namespace Tests
 
         private void Build()
         {
-            var canvas = MiniGameParts.Scene("tata-cara-shalat");
+            var ui = MiniGameScene.Build("tata-cara-shalat");
+            var canvas = ui.Canvas;
             _movements = new[] { Movement("Takbir", 300), Movement("Ruku", 200), Movement("Sujud", 400), Movement("Salam", 100) };
             _answers = Enumerable.Range(0, 3).Select(i => Host.Button(canvas, "Answer " + i)).ToArray();
             _wrongMarks = Enumerable.Range(0, 3).Select(i => Host.Add<Image>(Host.Child(canvas, "Wrong " + i))).ToArray();
@@ -51,22 +52,22 @@ namespace Tests
             Host.Add<Slider>(progress);
 
             var game = Host.Root("Game Manager");
-            Host.Add<WudhuScoringSytem>(game, "_scoreToStartConverter", MiniGameParts.Stars(0.25f, 0.5f, 0.75f));
-            _game = Host.Add<ShalatGame>(game, MiniGameParts.Base(canvas).Concat(new object[] {
-                "_answerButtonList", MiniGameParts.Structs(typeof(ShalatGame), "OptionButton", 3, i => new object[] { "ButtonHolder", Host.Button(_answers[i], "Holder"),
+            Host.Add<WudhuScoringSytem>(game, "_scoreToStartConverter", MiniGameScene.Stars(0.25f, 0.5f, 0.75f));
+            _game = Host.Add<ShalatGame>(game, ArcadeScene.With(ui.BaseFields,
+                "_answerButtonList", MiniGameScene.Structs(typeof(ShalatGame), "OptionButton", 3, i => new object[] { "ButtonHolder", Host.Button(_answers[i], "Holder"),
                     "AnswerButton", _answers[i], "AnswerImage", _answers[i].image, "ButtonAnimator", Host.Add<Animator>(_answers[i].gameObject) }),
-                "_wrongIndicator", MiniGameParts.Structs(typeof(ShalatGame), "OptionIndicator", 3, i => new object[] { "WrongIndicator", _wrongMarks[i], "IndicatorAnimator", Host.Add<Animator>(_wrongMarks[i].gameObject) }),
-                "_answerMagnifier", MiniGameParts.Structs(typeof(ShalatGame), "AnswerMagnifier", 3, i => new object[] { "AnswerImage", Host.Add<Image>(_magnifiedNames[i].gameObject), "NamaGerakan", _magnifiedNames[i] }),
+                "_wrongIndicator", MiniGameScene.Structs(typeof(ShalatGame), "OptionIndicator", 3, i => new object[] { "WrongIndicator", _wrongMarks[i], "IndicatorAnimator", Host.Add<Animator>(_wrongMarks[i].gameObject) }),
+                "_answerMagnifier", MiniGameScene.Structs(typeof(ShalatGame), "AnswerMagnifier", 3, i => new object[] { "AnswerImage", Host.Add<Image>(_magnifiedNames[i].gameObject), "NamaGerakan", _magnifiedNames[i] }),
                 "_questionImageHolder", Host.Add<Image>(Host.Child(canvas, "Question")), "_helperImageHolder", Host.Add<Image>(Host.Child(canvas, "Helper")),
                 "_latinHolder", Host.Child(canvas, "Latin").GetComponent<RectTransform>(), "_arabicHolder", Host.Child(canvas, "Arabic").GetComponent<RectTransform>(),
                 "_textFitter", Host.Add<ImageTextFitter>(arabic.gameObject, "_ratioFitter", Host.Add<AspectRatioFitter>(arabic.gameObject)),
                 "_switchButton", Host.Button(canvas, "Switch"), "_soundButton", soundButton,
                 "_latinTitleTextHolder", Host.Text(canvas, "Latin Title"), "_descriptionTextHolder", Host.Text(canvas, "Description"),
                 "_arabicTitleTextHolder", Host.Text(canvas, "Arabic Title"), "_descriptionImageHolder", arabic,
-                "_starTracker", MiniGameParts.StarTracker(canvas), "_progressBar", Host.Add<ProgressBar>(progress),
-                "_defaultConfiguration", new LevelConfiguration { GerakanShalats = _movements }, "_score", MiniGameParts.ScoreView(canvas),
-                "_fadeScreenCanvas", Host.Add<FadeScreenCanvas>(fade, "_fadeImage", Host.Add<Image>(fade)) }).ToArray());
-            game.SetActive(true);
+                "_starTracker", ui.StarTracker(), "_progressBar", Host.Add<ProgressBar>(progress),
+                "_defaultConfiguration", new LevelConfiguration { GerakanShalats = _movements }, "_score", ArcadeScene.ScoreView<DefaultScoreView>(canvas, "Score"),
+                "_fadeScreenCanvas", Host.Add<FadeScreenCanvas>(fade, "_fadeImage", Host.Add<Image>(fade))));
+            ui.Play(game);
         }
 
         private T Field<T>(string name) { return Host.Get<T>(_game, name); }
@@ -87,7 +88,6 @@ namespace Tests
         public void TheNextMovementIsPickedWithLanguageSoundAndMagnifierAndTheLastRecitationEndsInTheResult()
         {
             Build();
-            MiniGameParts.FinishCountDown();
             Assert.Equal("Takbir", Field<Text>("_latinTitleTextHolder").text);
             Assert.Equal("Bacaan Takbir", Field<Text>("_descriptionTextHolder").text);
             Assert.Equal(3f, Host.Get<AspectRatioFitter>(Field<ImageTextFitter>("_textFitter"), "_ratioFitter").aspectRatio, 2);
@@ -124,10 +124,8 @@ namespace Tests
             Pick(_movements[2]);
             Pick(_movements[3]);
             Assert.True(Engine.RunUntil(() => Playing(_movements[3].BunyiBacaan.Clip), 3f));
-            Assert.Null(MiniGameParts.Result());
-            Assert.True(Engine.RunUntil(() => MiniGameParts.Result() != null, 5f));
-            Assert.Equal("Star Score Result 3 Star", MiniGameParts.Result().name);
-            Assert.Equal("9966", Host.Get<Text>(MiniGameParts.Result().GetComponent<ScoreView>(), "_scoreText").text);
+            Assert.Null(MiniGameScene.Result);
+            MiniGameScene.AssertResult(3, "9966", 5f);
         }
     }
 }

@@ -15,6 +15,7 @@ namespace Tests
         private WudhuGame _game;
         private WudhuMovement[] _steps;
         private Button _continue;
+        private MiniGameScene _ui;
 
         public WudhuTests()
         {
@@ -37,7 +38,8 @@ namespace Tests
 
         private void Build()
         {
-            var canvas = MiniGameParts.Scene("wudhu");
+            _ui = MiniGameScene.Build("wudhu");
+            var canvas = _ui.Canvas;
             _steps = new[] { Step(canvas, "wajah"), Step(canvas, "tangan"), Step(canvas, "kaki") };
             var holder = Host.Child(canvas, "Description");
             var fade = Host.Child(canvas, "Fade");
@@ -46,16 +48,16 @@ namespace Tests
             _continue = Host.Button(canvas, "Continue");
 
             var game = Host.Root("Game Manager");
-            Host.Add<WudhuScoringSytem>(game, "_maxScore", 1200, "_scoreToStartConverter", MiniGameParts.Stars(0.25f, 0.5f, 0.75f));
-            _game = Host.Add<WudhuGame>(game, MiniGameParts.Base(canvas).Concat(new object[] {
-                "_wudhuMovements", _steps, "_wudhuSequences", MiniGameParts.Structs(typeof(WudhuGame), "AnswerHolder", 3,
+            Host.Add<WudhuScoringSytem>(game, "_maxScore", 1200, "_scoreToStartConverter", MiniGameScene.Stars(0.25f, 0.5f, 0.75f));
+            _game = Host.Add<WudhuGame>(game, ArcadeScene.With(_ui.BaseFields,
+                "_wudhuMovements", _steps, "_wudhuSequences", MiniGameScene.Structs(typeof(WudhuGame), "AnswerHolder", 3,
                     i => new object[] { "Answer", Host.Add<Image>(Host.Child(canvas, "Answer " + i)), "Check", Host.Add<Image>(Host.Child(canvas, "Check " + i)) }), "_mainPanel", Host.Child(canvas, "Main"),
                 "_niatMovement", Step(canvas, "niat"), "_continueButton", _continue, "_continueTextObject", Host.Child(canvas, "Continue Text"),
                 "_rightResultView", ResultView(canvas, "Right"), "_wrongResultView", ResultView(canvas, "Wrong"),
-                "_starTracker", MiniGameParts.StarTracker(canvas), "_progressBar", Host.Add<ProgressBar>(progress),
-                "_fadeScreenCanvas", Host.Add<FadeScreenCanvas>(fade, "_fadeImage", Host.Add<Image>(fade)), "_score", MiniGameParts.ScoreView(canvas),
-                "_descriptionHolder", holder, "_description", Host.Text(holder.transform, "Text"), "_holderImage", Host.Add<Image>(Host.Child(holder.transform, "Image")) }).ToArray());
-            game.SetActive(true);
+                "_starTracker", _ui.StarTracker(), "_progressBar", Host.Add<ProgressBar>(progress),
+                "_fadeScreenCanvas", Host.Add<FadeScreenCanvas>(fade, "_fadeImage", Host.Add<Image>(fade)), "_score", ArcadeScene.ScoreView<DefaultScoreView>(canvas, "Score"),
+                "_descriptionHolder", holder, "_description", Host.Text(holder.transform, "Text"), "_holderImage", Host.Add<Image>(Host.Child(holder.transform, "Image"))));
+            _ui.Play(game);
         }
 
         /// <summary>Waits for the button to be shown and tappable, then taps it.</summary>
@@ -78,7 +80,6 @@ namespace Tests
         public void AfterTheIntentionTheStepsAreTappedInOrderEachExplainedAndTheLastShowsTheResult()
         {
             Build();
-            MiniGameParts.FinishCountDown();
             Assert.Equal("Membasuh niat", Description);
             Assert.All(_steps, s => Assert.False(s.ButtonAction.gameObject.activeSelf));
 
@@ -93,7 +94,7 @@ namespace Tests
             Assert.False(_steps[0].ButtonAction.gameObject.activeSelf);
             var slot = ((System.Array)Host.Get<object>(_game, "_wudhuSequences")).GetValue(0);
             Assert.Equal("wajah", ((Image)slot.GetType().GetField("Answer").GetValue(slot)).sprite.name);
-            Assert.Null(MiniGameParts.Result());
+            Assert.Null(MiniGameScene.Result);
 
             foreach (var step in _steps.Skip(1))
             {
@@ -101,9 +102,7 @@ namespace Tests
                 Press(step.ButtonAction);
             }
             Continue();
-            Assert.True(Engine.RunUntil(() => MiniGameParts.Result() != null, 10f));
-            Assert.Equal("Star Score Result 3 Star", MiniGameParts.Result().name);
-            Assert.Equal("1167", Host.Get<Text>(MiniGameParts.Result().GetComponent<ScoreView>(), "_scoreText").text);
+            MiniGameScene.AssertResult(3, "1167", 10f);
         }
     }
 }

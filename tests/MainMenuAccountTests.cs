@@ -20,7 +20,6 @@ namespace Tests
         {
             MainMenuScene.SeedServer();
             MainMenuScene.BuildOnLoad(built => _menu = built);
-            Stores.Store.Reset();
             _account.Children.Add(new Child { Id = "child1", Name = "Aisyah" });
             GameServer.Accounts.Add(_account);
         }

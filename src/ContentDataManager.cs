@@ -29,6 +29,7 @@ namespace GARRETRA
         [SerializeField] private MiniGameData _quiz;
         [SerializeField] private List<MiniGameData> _miniGames = new List<MiniGameData>();
         [SerializeField] private List<ComicData> _comics = new List<ComicData>();
+        [SerializeField] private List<KartuKebaikanData> _kartuKebaikans = new List<KartuKebaikanData>();
 
         private List<SeasonData> _seasons = new List<SeasonData>();
         private List<ArcData> _arcs = new List<ArcData>();
@@ -241,6 +242,16 @@ namespace GARRETRA
         public ComicData GetComicById(string id)
         {
             return _comics.Find(c => c.Id == id);
+        }
+
+        public KartuKebaikanData GetKartuKebaikanById(string id)
+        {
+            return _kartuKebaikans.Find(k => k.Id == id);
+        }
+
+        public Sprite GetKartuKebaikanIcon(KartuKebaikanData kartuKebaikan)
+        {
+            return Resources.Load<Sprite>(ResourcePaths.KartuKebaikanIconPath(kartuKebaikan.Id));
         }
 
         public MiniGameData GetMiniGame(int index)

@@ -248,5 +248,53 @@ namespace Tests
             Assert.Equal("After Comic", GameData.Instance.OnMiniGameDoneBlock);
             Assert.False(progress.Comic.IsLock);
         }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void TheKartuKebaikanEffectRisesWithTheCardOnlyWhileItIsLocked(bool locked)
+        {
+            var scene = EpisodeScene.Build();
+            var effect = Engine.Prefab("Kartu Kebaikan Effect");
+            var card = EpisodeScene.Obj(effect, "Card");
+            Host.Add<UIKartuKebaikanEffect>(effect, "_sprite", Host.Add<SpriteRenderer>(card), "_animator", Host.Add<Animator>(effect),
+                "_shine", Host.Add<ParticleSystem>(EpisodeScene.Obj(effect, "Shine")), "_trail", Host.Add<ParticleSystem>(EpisodeScene.Obj(effect, "Trail")));
+            Resources.Add("P&C/Kartu Kebaikan Effect", effect);
+            var icon = new Sprite { name = "jujur" };
+            Resources.Add(ResourcePaths.KartuKebaikanIconPath("Jujur"), icon);
+            Host.Set(ContentDataManager.Instance, "_kartuKebaikans", new List<KartuKebaikanData> { new KartuKebaikanData { Id = "Jujur" } });
+            if (!locked) PlayerPrefs.SetInt(PlayerPrefsKey.KartuKebaikanLock("Jujur"), 0);
+            var spawn = EpisodeScene.Obj(null, "Spawn", 1f, 1f).transform;
+            scene.Block("Start", scene.Command<ShowKartuKebaikanEffect>("KartuKebaikanName", "Jujur", "SpawnPoint", spawn, "Distance", 2f), scene.Noted());
+
+            Engine.Run(0.5f);
+            var shown = GameObject.Find("Kartu Kebaikan Effect(Clone)");
+            Assert.Equal(locked, shown != null);
+            if (!locked) { Assert.Equal(new[] { "Start" }, scene.Ran); return; }
+            Assert.Same(icon, shown.GetComponentInChildren<SpriteRenderer>().sprite);
+            Assert.Empty(scene.Ran);
+            Assert.True(Engine.RunUntil(() => scene.Ran.Count == 1, 3f));
+            Assert.Equal(3f, shown.transform.position.y, 3);
+            Assert.Equal(Vector3.one, shown.transform.localScale);
+            Assert.True(shown.transform.Find("Shine").GetComponent<ParticleSystem>().isPlaying);
+        }
+
+        [Fact]
+        public void TheEpisodeOpensWithItsTitleCardAndItsCompletionEarnsTheBookTrophyOnce()
+        {
+            var scene = EpisodeScene.Build();
+            GameData.Instance.TempProgress.EpisodeData = new EpisodeData { Title = "Bersuci", SceneNames = new[] { EpisodeScene.Name } };
+            var progress = new PlayerProgress.EpisodeProgress();
+            GameData.Instance.TempProgress.EpisodeProgress = progress;
+            scene.Block("Start", scene.Command<SetCompleteEpisodeCommand>());
+            Engine.Run(0.5f);
+
+            Assert.True(scene.TitleCard.IsOpen);
+            Assert.Equal("\"Bersuci\"", scene.TitleCard.transform.Find("Title").GetComponent<Text>().text);
+            Assert.True(progress.BookTrophyCompleted);
+            Assert.True(scene.Trophies.IsOpen);
+            Assert.Equal("Bersuci", scene.Trophies.transform.Find("Book/Title").GetComponent<Text>().text);
+            Assert.True(Engine.RunUntil(() => !scene.TitleCard.IsOpen, 6f));
+        }
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using com.kleberswf.lib.core;
 using Fungus;
 using GARRETRA.Data;
+using GARRETRA.Data;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -78,6 +79,7 @@ namespace GARRETRA.PAC
             // the state it is built with; after that it loads what was saved.
             if (PlayerPrefs.GetInt(PlayerPrefsKey.HasResetState(SceneName), 0) == 0)
             {
+                ShowTitle();
                 Save(false);
                 PlayerPrefs.SetInt(PlayerPrefsKey.HasResetState(SceneName), 1);
                 PlayerPrefs.Save();
@@ -95,6 +97,18 @@ namespace GARRETRA.PAC
             foreach (var onStart in _blocksOnStart)
                 ExecuteBlock(onStart);
             _blocksOnStart.Clear();
+        }
+
+        /// <summary>
+        /// The episode's title card, when its first scene starts afresh.
+        /// </summary>
+        private void ShowTitle()
+        {
+            EpisodeData episode = GameData.Instance.TempProgress.EpisodeData;
+            if (episode == null || episode.SceneNames.Length == 0 || episode.SceneNames[0] != SceneName)
+                return;
+            ArcData arc = GameData.Instance.TempProgress.ArcData;
+            UITitleScreenEpisode.Instance.Show(arc != null ? Resources.Load<Sprite>(ResourcePaths.ArcTitleScreenPath(arc.Id)) : null, episode);
         }
 
         /// <summary>
@@ -244,9 +258,17 @@ namespace GARRETRA.PAC
             _savedObjects[index].Save(true);
         }
 
+        /// <summary>
+        /// The episode is done; the first time, its book trophy is earned and shown.
+        /// </summary>
         public void SetEpisodeComplete()
         {
-            GameData.Instance.TempProgress.HasCompletedEpisode = true;
+            TemporaryProgress progress = GameData.Instance.TempProgress;
+            progress.HasCompletedEpisode = true;
+            if (progress.EpisodeProgress == null || progress.EpisodeProgress.BookTrophyCompleted)
+                return;
+            progress.EpisodeProgress.BookTrophyCompleted = true;
+            TrophyDisplayer.Instance.ShowTrophyBook(progress.EpisodeData.Title);
         }
 
         /// <summary>

@@ -178,30 +178,30 @@ namespace DG.Tweening
         public static CustomYieldInstruction WaitForCompletion(this Tween t) { return new WaitWhile(() => t.active); }
     }
 
-    /// <summary>Runs its parts one after the other.</summary>
+    /// <summary>Runs its parts one after the other; an inserted part runs from its own time, beside the others.</summary>
     public sealed class Sequence : Tween
     {
         private readonly List<Tween> _parts = new List<Tween>();
+        private readonly List<float> _starts = new List<float>();
 
         internal Sequence() : base(0f) { }
 
-        public Sequence Append(Tween part)
+        public Sequence Append(Tween part) { return Insert(_duration, part); }
+
+        public Sequence Insert(float atPosition, Tween part)
         {
             part.Detach();
             _parts.Add(part);
-            _duration += part._duration;
+            _starts.Add(atPosition);
+            _duration = Mathf.Max(_duration, atPosition + part._duration);
             return this;
         }
 
         protected override void Apply(float t)
         {
             float elapsed = t * _duration;
-            foreach (var part in _parts)
-            {
-                if (elapsed < 0f) break;
-                part.ApplyAt(elapsed);
-                elapsed -= part._duration;
-            }
+            for (int i = 0; i < _parts.Count; i++)
+                if (elapsed >= _starts[i]) _parts[i].ApplyAt(elapsed - _starts[i]);
         }
 
         internal override void Rewind() { foreach (var part in _parts) part.Rewind(); }
@@ -249,10 +249,15 @@ namespace DG.Tweening
             return new FloatTweener(0f, 1f, duration, t => target.localScale = from + Punch(punch, vibrato, t));
         }
 
+        /// <summary>Shakes from where the target is when the punch takes its first step (in a sequence, when its turn comes).</summary>
         public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f, bool snapping = false)
         {
-            Vector3 from = target.localPosition;
-            return new FloatTweener(0f, 1f, duration, t => target.localPosition = from + Punch(punch, vibrato, t));
+            Vector3? from = null;
+            return new FloatTweener(0f, 1f, duration, t =>
+            {
+                if (from == null) from = target.localPosition;
+                target.localPosition = from.Value + Punch(punch, vibrato, t);
+            });
         }
 
         internal static Vector3 Punch(Vector3 punch, int vibrato, float t)

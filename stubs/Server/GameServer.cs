@@ -133,8 +133,6 @@ namespace GameServerStandIn
             return Done;
         }
 
-        public static void Logout() { Session = null; }
-
         public static int Register(string email, string password, out Account account)
         {
             account = null;

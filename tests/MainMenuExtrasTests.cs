@@ -160,5 +160,19 @@ namespace Tests
             AnswerGate();
             Assert.Equal("market://launch?id=" + OutsideAppCaller.StandaloneARPackage, Application.OpenedUrls.Single());
         }
+
+        /// <summary>Nothing in the menu starts the in-app AR (its slot launches the AR app), so the test calls its entry.</summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TheInAppARAsksForTheCameraAndLoadsItsSceneOnlyWhenGranted(bool grant)
+        {
+            OpenMainMenu();
+            UniAndroidPermission.GrantWhenAsked = grant;
+            typeof(MainMenuManager).GetMethod("CheckCameraPermission", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(_menu.Manager, new object[] { MainMenuManager.Menu.AR });
+            Assert.Equal(grant, UniAndroidPermission.IsPermitted(AndroidPermission.CAMERA));
+            Assert.Equal(grant, Engine.RunUntil(() => SceneManager.GetActiveScene().name == "AR", 5f));
+        }
     }
 }

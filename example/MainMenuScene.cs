@@ -223,7 +223,7 @@ namespace Example
                 "_notAvailableText", Host.Child(root.transform, "Not Available"));
         }
 
-        private static ScrollRect Scroll(GameObject parent, string name)
+        public static ScrollRect Scroll(GameObject parent, string name)
         {
             var go = Host.Child(parent.transform, name);
             return Host.Add<ScrollRect>(go, "m_Content", Host.Child(go.transform, "Content").GetComponent<RectTransform>());

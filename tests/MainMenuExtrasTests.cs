@@ -174,5 +174,143 @@ namespace Tests
             Assert.Equal(grant, UniAndroidPermission.IsPermitted(AndroidPermission.CAMERA));
             Assert.Equal(grant, Engine.RunUntil(() => SceneManager.GetActiveScene().name == "AR", 5f));
         }
+
+        /// <summary>The comic popup holds no list of comics, so the test calls the menu's entry for a chosen comic.</summary>
+        [Fact]
+        public void TheComicSlotOpensTheComicMenuAndAChosenComicLoadsItsScene()
+        {
+            OpenMainMenu();
+            TapSlot(3);
+            var comics = Singleton<ComicMenuManager>.Instance.UIComic;
+            Assert.True(comics.IsOpen);
+            Assert.Equal("Hide Main Menu", _menu.Transition.CurrentState);
+            comics.Close();
+            Assert.Equal("Show Main Menu", _menu.Transition.CurrentState);
+
+            var comic = new GARRETRA.Data.ComicData { Id = "ramadhan", Title = "Ramadhan", SceneName = "Comic Ramadhan" };
+            _menu.Manager.StartCoroutine((System.Collections.IEnumerator)typeof(MainMenuManager)
+                .GetMethod("OnLoadComicSuccess", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(_menu.Manager, new object[] { comic }));
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Comic Ramadhan", 5f));
+            Assert.Same(comic, Singleton<GameData>.Instance.CurrentComic);
+            Assert.Equal(MainMenuScene.Name, Singleton<GameData>.Instance.NextSceneLoaded);
+        }
+
+        /// <summary>A panel as its prefab holds it: text fields given by their name, other parts made on it.</summary>
+        private static T Panel<T>(string name, params object[] fields) where T : Component
+        {
+            var root = Host.Root(name);
+            Host.Add<PopupAnimator>(root, "_anim", Host.Add<Animator>(root));
+            var ui = Host.Add<T>(root);
+            for (int i = 0; i < fields.Length; i += 2)
+                Host.Set(ui, (string)fields[i], fields[i + 1] is string child ? Host.Text(root.transform, child) : fields[i + 1] is System.Func<GameObject, object> make ? make(root) : fields[i + 1]);
+            root.SetActive(true);
+            return ui;
+        }
+
+        private static System.Func<GameObject, object> Make<T>(string name) where T : Component
+        {
+            return root => typeof(T) == typeof(Button) ? Host.Button(root.transform, name) : (object)Host.Add<T>(Host.Child(root.transform, name));
+        }
+
+        private static System.Func<GameObject, object> Scroll(string name) { return root => MainMenuScene.Scroll(root, name); }
+
+        /// <summary>No menu part fills the encyclopedia (nothing in the menu calls its cards), so the test fills it as its controller would.</summary>
+        [Fact]
+        public void EncyclopediaCardsShowTheirTextOnlyWhenUnlockedAndThePagingButtonsFollowThePage()
+        {
+            var menu = Panel<UIIslamicEncyclopediaMenu>("UI Islamic Encyclopedia", "_backBtn", Make<Button>("Back"),
+                "_itemListScrollRect", Scroll("Items"), "_pageNumberListScrollRect", Scroll("Pages"),
+                "_nextPageBtn", Make<Button>("Next"), "_prevPageBtn", Make<Button>("Prev"), "_firstPageBtn", Make<Button>("First"), "_lastPageBtn", Make<Button>("Last"), "_pageLocationHolder", "Page");
+            menu.Init();
+            UIIslamicEncyclopediaItem Card() => Panel<UIIslamicEncyclopediaItem>("Card", "_button", Make<Button>("Button"), "_background", Make<Image>("Bg"), "_iconType", Make<Image>("Icon"),
+                "_lock", Make<RectTransform>("Lock"), "_typeHolder", "Type", "_titleHolder", "Title", "_episodeNumberHolder", "Episode", "_explanation", "Explanation", "_strokeLine", Make<RectTransform>("Stroke"));
+            var open = Card();
+            var locked = Card();
+            int chosen = -1;
+            open.Init(2, GARRETRA.Data.IslamicEncyclopediaData.ExplanationType.Hadits, "Sabar", "Musim Pertama", 3, null, null, i => chosen = i);
+            open.SetExplanation("Sesungguhnya Allah beserta orang-orang yang sabar dalam segala keadaan");
+            locked.Init(null, null, () => chosen = -2);
+            menu.AddItem(open);
+            menu.AddItem(locked);
+            Host.Tap(Host.Get<Button>(open, "_button"));
+
+            Assert.Equal(2, chosen);
+            Assert.Equal(new[] { "Hadits", "Sabar", "Musim Pertama episode 3", "Sesungguhnya Allah beserta orang-orang..." },
+                new[] { "_typeHolder", "_titleHolder", "_episodeNumberHolder", "_explanation" }.Select(f => Host.Get<Text>(open, f).text));
+            Assert.Equal(new[] { false, true }, new[] { open, locked }.Select(c => Host.Get<RectTransform>(c, "_lock").gameObject.activeSelf));
+            Assert.False(Host.Get<Text>(locked, "_titleHolder").gameObject.activeSelf);
+            menu.SetPagingButtonsEnable(4, 5, 0, 2);
+            Assert.Equal(new[] { true, false, false, true }, new[] { "_prevPageBtn", "_nextPageBtn", "_firstPageBtn", "_lastPageBtn" }.Select(b => Host.Get<Button>(menu, b).interactable));
+        }
+
+        /// <summary>Nothing in the menu opens the achievements (AchievementMenuManager holds no panel), so the test fills a theme card and an episode's trophies as its controller would.</summary>
+        [Fact]
+        public void AnAchievementThemeCardShowsItsTierOrLockAndAnEpisodeShowsEachTrophy()
+        {
+            var arc = new GARRETRA.Data.ArcData { Title = "Perkenalan", Kode = "01", IsSubscribed = true };
+            var episode = new GARRETRA.Data.EpisodeData { Title = "Malik dan Gota", EpisodeNumber = 1, AdditionalTrophyType = TrophyType.Quiz,
+                MiniGames = { new GARRETRA.Data.MiniGameData { MongoId = "m-simon", Title = "Simon Says" } } };
+            arc.Episodes.Add(episode);
+            System.Func<GameObject, object> slots = root =>
+            {
+                var holder = Host.Child(root.transform, "Episodes");
+                for (int i = 0; i < 2; i++)
+                {
+                    var slot = Host.Child(holder.transform, "Episode " + i);
+                    Host.Add<PopupAnimator>(slot, "_anim", Host.Add<Animator>(slot));
+                    Host.Add<UIAchievementEpisode>(slot);
+                }
+                return holder.GetComponent<RectTransform>();
+            };
+            var icons = new[] { new Sprite { name = "none" }, new Sprite { name = "bronze" }, new Sprite { name = "silver" }, new Sprite { name = "gold" } };
+            UIAchievementItem Card() => Panel<UIAchievementItem>("Theme", "_layoutElement", Make<LayoutElement>("Layout"), "_descriptionRect", Make<RectTransform>("Description"),
+                "_titleRect", Make<RectTransform>("Title Bar"), "_title", "Title", "_arcNumber", "Number", "_uiAchievementEpisodeHolder", slots,
+                "_expandButton", Make<Button>("Expand"), "_sideTrophy", (System.Func<GameObject, object>)(r => Host.Child(r.transform, "Side")), "_themeIcon", Make<Image>("Theme Icon"),
+                "_sideTrophyIcon", Make<Image>("Side Icon"), "_lockIcon", new Sprite { name = "lock" }, "_trophyTitle", "Trophy", "_trophyIcons", icons, "_sideTrophyIcons", icons.Skip(1).ToArray());
+            var card = Card();
+            int expanded = -1;
+            card.InitView(0, arc, null, i => expanded = i);
+            Host.Tap(Host.Get<Button>(card, "_expandButton"));
+            Assert.Equal(new object[] { "TEMA 001", "Perkenalan", "EMAS", "gold", 0 }, new object[] { Host.Get<Text>(card, "_arcNumber").text, Host.Get<Text>(card, "_title").text,
+                Host.Get<Text>(card, "_trophyTitle").text, Host.Get<Image>(card, "_themeIcon").sprite.name, expanded });
+            Assert.Equal(new[] { true, false }, card.GetComponentsInChildren<UIAchievementEpisode>(true).Select(e => e.gameObject.activeSelf));
+            arc.IsSubscribed = false;
+            var lockedCard = Card();
+            lockedCard.InitView(arc);
+            Assert.Equal("lock", Host.Get<Image>(lockedCard, "_themeIcon").sprite.name);
+            Assert.False(Host.Get<Button>(lockedCard, "_expandButton").interactable);
+
+            UIAchievementMiniGameTrophy MiniGameTrophy(string name) => Panel<UIAchievementMiniGameTrophy>(name, "_name", "Name", "_stars", new[] { 1, 2, 3 }.Select(i => Host.Add<Image>(Host.Root("Star " + i))).ToArray());
+            UIAchievementTrophy Trophy(string name) => Panel<UIAchievementTrophy>(name, "_icon", Make<Image>("Icon"), "_completed", Make<Image>("Completed"), "_infoButton", Make<Button>("Info"));
+            var quest = Panel<UIAchievementRealLifeQuestTrophy>("Real Life", "_completed", Make<Image>("Completed"), "_icon", Make<Image>("Icon"), "_infoButton", Make<Button>("Info"));
+            Host.Add<Animator>(Host.Get<Button>(quest, "_infoButton").gameObject);
+            Host.Child(Host.Get<Button>(quest, "_infoButton"), "Renderer");
+            var trophies = new[] { MiniGameTrophy("Mini Game 1"), MiniGameTrophy("Mini Game 2"), MiniGameTrophy("Mini Game 3") };
+            var popup = Panel<UIAchievementEpisode>("UI Achievement Episode", "_title", "Title", "_arcTitle", "Arc", "_arcNumber", "Arc Number", "_realLifeQuest", quest,
+                "_bookTrophy", Trophy("Book"), "_miniGameTophies", trophies, "_additionalTrophy", Trophy("Additional"), "_quizTrophyIcon", new Sprite { name = "quiz" }, "_playButton", Make<Button>("Play"));
+            var progress = new PlayerProgress.EpisodeProgress { BookTrophyCompleted = true, MiniGames = new[] {
+                new PlayerProgress.MiniGameProgress { MongoId = "m-simon", EpisodeStar = 2 }, new PlayerProgress.MiniGameProgress { MongoId = "m-gone", EpisodeStar = 3 } } };
+            popup.Open(arc, episode, progress, false, null, null, null, null);
+
+            Assert.Equal("1. MALIK DAN GOTA", Host.Get<Text>(popup, "_title").text);
+            Assert.Equal(new[] { "Simon Says 2", "N/A 3" }, trophies.Take(2).Select(t => Host.Get<Text>(t, "_name").text + " " + Host.Get<Image[]>(t, "_stars").Count(i => i.gameObject.activeSelf)));
+            Assert.False(trophies[2].gameObject.activeSelf);
+            Assert.False(Host.Get<Button>(Host.Get<UIAchievementTrophy>(popup, "_bookTrophy"), "_infoButton").interactable);
+            Assert.Equal("quiz", Host.Get<Image>(Host.Get<UIAchievementTrophy>(popup, "_additionalTrophy"), "_icon").sprite.name);
+        }
+
+        /// <summary>Nothing in the menu calls its encyclopedia and collection entries, so the test calls them: a guest is told to log in, a child's popup opens over the hidden menu.</summary>
+        [Theory]
+        [InlineData("OpenEnsiklopedia", false)]
+        [InlineData("OpenKoleksi", true)]
+        public void TheEncyclopediaAndCollectionsOpenForALoggedInChildOnly(string entry, bool loggedIn)
+        {
+            if (loggedIn) LogIn(); else OpenMainMenu();
+            typeof(MainMenuManager).GetMethod(entry, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(_menu.Manager, null);
+            var info = Object.FindObjectsOfType<UIInfo>().FirstOrDefault(i => i.gameObject.activeInHierarchy);
+            Assert.Equal(loggedIn ? null : "Untuk mengakses menu ini, kamu harus login dulu.", info == null ? null : Host.Get<Text>(info, "_messageText").text);
+            Assert.Equal(loggedIn, Object.FindObjectsOfType<UIPopup>().Any(p => p.name.StartsWith(loggedIn ? "UI Koleksi" : "UI Ensiklopedia") && p.IsOpen));
+            Assert.Equal(loggedIn, _menu.Transition.CurrentState == "Hide Main Menu");
+        }
     }
 }

@@ -43,6 +43,8 @@ namespace GARRETRA
                 if (paid)
                 {
                     Close();
+                    // The child reloads for the purchase, not for a new start of the menu.
+                    Singleton<GameData>.Instance.IsDoingPurchase = true;
                     Singleton<MainMenuManager>.Instance.ForceReloadChild();
                 }
                 else

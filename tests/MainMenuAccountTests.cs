@@ -181,6 +181,7 @@ namespace Tests
         {
             LoggedIn();
             _account.NewSeasons.Add("season2");
+            Host.Tap(_menu.PlayButton);
             Host.Tap(Host.Get<Button>(_menu.Manager, "_storeButton"));
             Answer(Shown<UIParentalGate>(), 0);
             var store = Shown<UIPurchasing>();
@@ -191,8 +192,9 @@ namespace Tests
 
             Stores.Store.SetPaid("season2");
             Host.Tap(Button(store, "Buy"));
-            Assert.True(Engine.RunUntil(() => Shown<UIKado>() != null, 5f));
+            Engine.Run(1f);
             Assert.Equal(new[] { "Musim Kedua\nSabar" }, OpenGiftBox());
+            Assert.Equal("Title To Main Menu", _menu.Transition.CurrentState);
         }
 
         [Theory]

@@ -9,7 +9,7 @@ namespace DG.Tweening
     public delegate void TweenCallback();
 
     /// <summary>
-    /// A tween runs on the frame clock (scaled time unless SetUpdate(true)), reaches its end value,
+    /// A tween runs on the frame clock (scaled time), reaches its end value,
     /// then fires OnComplete. Kill stops it where it is.
     /// </summary>
     public abstract class Tween
@@ -23,7 +23,6 @@ namespace DG.Tweening
         internal TweenCallback _onComplete;
         internal TweenCallback _onStart;
         private bool _started;
-        internal bool _ignoreTimeScale;
         internal Ease _ease = Ease.Linear;
 
         public bool active { get; private set; } = true;
@@ -59,7 +58,7 @@ namespace DG.Tweening
             {
                 if (!tween.active) continue;
                 if (!tween._started) { tween._started = true; tween._onStart?.Invoke(); }
-                tween._elapsed += tween._ignoreTimeScale ? unscaledDeltaTime : deltaTime;
+                tween._elapsed += deltaTime;
                 float t = tween._duration <= 0 ? 1f : Mathf.Clamp01(tween._elapsed / tween._duration);
                 tween.Apply(tween.Eased(t));
                 if (t >= 1f && tween._loops != 1)

@@ -118,10 +118,8 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal bool _isDone;
-        internal float _progress;
 
         public bool isDone { get { return _isDone; } }
-        public float progress { get { return _isDone ? 1f : _progress; } }
         public int priority { get; set; }
         public event Action<AsyncOperation> completed;
 

@@ -86,9 +86,15 @@ namespace Tests
         [Theory]
         [InlineData(null)]
         [InlineData("https://example.org")]
-        public void TheAnnouncementBannerOpensItsLinkOrTheLoginBehindTheGateAndClosingGoesOnToTheGift(string homePage)
+        public void TheAnnouncementBannerOpensItsLinkOrTheStoreBehindTheGateAndClosingGoesOnToTheGift(string homePage)
         {
-            OpenMainMenu();
+            var banners = System.IO.Path.Combine(DataDir, "www", "akuanaksholeh", "1.1.3", "announcement-center");
+            System.IO.Directory.CreateDirectory(banners);
+            foreach (var banner in new[] { "pengumuman", "hot_promo", "pendamping_anak_sholeh", "update" })
+                System.IO.File.WriteAllBytes(System.IO.Path.Combine(banners, banner + ".png"), new byte[] { 1 });
+            System.Environment.SetEnvironmentVariable("GAME_SERVER_ROOT", System.IO.Path.Combine(DataDir, "www"));
+            LogIn();
+            Engine.Run(0.5f);
             GameData.Instance.HomePageURL = homePage;
             Singleton<PlayerDataManager>.Instance.Parent.AddUnlockSeasons(new[] { "season2" });
             Host.Tap(Find("Setting"));
@@ -96,11 +102,12 @@ namespace Tests
             var popup = Object.FindObjectOfType<UIAnnouncementCenterPopup>();
             Host.Tap(popup.TabButtons[1]);
             Assert.True(Find("WA").gameObject.activeSelf);
+            Assert.EndsWith("hot_promo.png", popup.PengumumanImageHolder.texture.name);
             Host.Tap(popup.TabButtons[0]);
             Host.Tap(Find("Home Page"));
             AnswerGate();
             Assert.Equal(string.IsNullOrEmpty(homePage) ? new string[0] : new[] { homePage }, Application.OpenedUrls);
-            Assert.Equal(string.IsNullOrEmpty(homePage), Object.FindObjectOfType<UILogin>() != null);
+            Assert.Equal(string.IsNullOrEmpty(homePage), Object.FindObjectOfType<UIPurchasing>() != null);
 
             popup.ShowPopupAgainToggle.isOn = true;
             if (popup != null) Host.Tap(Host.Get<Button>(popup, "_closeBtn"));

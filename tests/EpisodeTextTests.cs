@@ -252,7 +252,7 @@ namespace Tests
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
-        public void TheKartuKebaikanEffectRisesWithTheCardOnlyWhileItIsLocked(bool locked)
+        public void TheKartuKebaikanEffectRisesWithTheCardOnlyWhileItIsLockedThenTheCardIsCollected(bool locked)
         {
             var scene = EpisodeScene.Build();
             var effect = Engine.Prefab("Kartu Kebaikan Effect");
@@ -262,7 +262,8 @@ namespace Tests
             Resources.Add("P&C/Kartu Kebaikan Effect", effect);
             var icon = new Sprite { name = "jujur" };
             Resources.Add(ResourcePaths.KartuKebaikanIconPath("Jujur"), icon);
-            Host.Set(ContentDataManager.Instance, "_kartuKebaikans", new List<KartuKebaikanData> { new KartuKebaikanData { Id = "Jujur" } });
+            Resources.Add(ResourcePaths.KartuKebaikanExplanationPath("Jujur"), new TextAsset("Selalu berkata benar"));
+            Host.Set(ContentDataManager.Instance, "_kartuKebaikans", new List<KartuKebaikanData> { new KartuKebaikanData { Id = "Jujur", Name = "Jujur" } });
             if (!locked) PlayerPrefs.SetInt(PlayerPrefsKey.KartuKebaikanLock("Jujur"), 0);
             var spawn = EpisodeScene.Obj(null, "Spawn", 1f, 1f).transform;
             scene.Block("Start", scene.Command<ShowKartuKebaikanEffect>("KartuKebaikanName", "Jujur", "SpawnPoint", spawn, "Distance", 2f), scene.Noted());
@@ -277,6 +278,9 @@ namespace Tests
             Assert.Equal(3f, shown.transform.position.y, 3);
             Assert.Equal(Vector3.one, shown.transform.localScale);
             Assert.True(shown.transform.Find("Shine").GetComponent<ParticleSystem>().isPlaying);
+            Assert.True(scene.Ensiklopedia.IsOpen);
+            Assert.Equal("Selalu berkata benar", scene.Ensiklopedia.transform.Find("Kartu Kebaikan/Explanation").GetComponent<Text>().text);
+            Assert.Equal(0, PlayerPrefs.GetInt(PlayerPrefsKey.KartuKebaikanLock("Jujur")));
         }
 
         [Fact]

@@ -272,6 +272,17 @@ namespace GARRETRA.PAC
         }
 
         /// <summary>
+        /// A kartu kebaikan the child has just earned: it is unlocked and shown in the
+        /// encyclopedia with its explanation.
+        /// </summary>
+        public void CollectKartuKebaikan(KartuKebaikanData kartuKebaikan, Sprite icon)
+        {
+            PlayerPrefs.SetInt(PlayerPrefsKey.KartuKebaikanLock(kartuKebaikan.Id), 0);
+            TextAsset explanation = Resources.Load<TextAsset>(ResourcePaths.KartuKebaikanExplanationPath(kartuKebaikan.Id));
+            UIEnsiklopedia.Instance.ShowKartuKebaikanEnsiklopedia(kartuKebaikan.Name, explanation != null ? explanation.text : string.Empty, icon);
+        }
+
+        /// <summary>
         /// Makes the mission the current one and runs its start block.
         /// </summary>
         public void SetCurrentMission(string missionId)

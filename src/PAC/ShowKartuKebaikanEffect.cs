@@ -29,10 +29,10 @@ namespace GARRETRA.PAC
             }
 
             Sprite icon = Singleton<ContentDataManager>.Instance.GetKartuKebaikanIcon(data);
-            ShowKartu(icon);
+            ShowKartu(data, icon);
 		}
 
-        private void ShowKartu(Sprite icon)
+        private void ShowKartu(KartuKebaikanData data, Sprite icon)
         {
             GameObject kebaikanTrailer = Resources.Load<GameObject>("P&C/Kartu Kebaikan Effect");
 
@@ -58,6 +58,7 @@ namespace GARRETRA.PAC
                 effect.StopTrailer();
                 effect.ShowShine();
                 kartuKebaikanObj.GetComponent<Animator>().enabled = true;
+                Singleton<GameManager>.Instance.CollectKartuKebaikan(data, icon);
                 Continue();
             });
             mySequence.Play();

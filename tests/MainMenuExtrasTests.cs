@@ -73,8 +73,9 @@ namespace Tests
         public void TappingTheHiddenSequencesUnlocksEveryEpisodeAndLiftsTheDateLock()
         {
             OpenMainMenu();
-            foreach (var name in new[] { "Sun", "Sun", "Cloud", "Cloud", "Tree" }) Host.Tap(Find(name));
             var arcs = Singleton<ContentDataManager>.Instance.Arcs.Select(a => Child.GetArcProgress(a.MongoId)).ToArray();
+            Assert.Contains(arcs.SelectMany(a => a.EpisodesDict.Values), e => e.IsLock);
+            foreach (var name in new[] { "Sun", "Sun", "Cloud", "Cloud", "Tree" }) Host.Tap(Find(name));
             Assert.All(arcs, a => Assert.False(a.IsLock));
             Assert.All(arcs.SelectMany(a => a.EpisodesDict.Values), e => Assert.False(e.IsLock));
 

@@ -82,6 +82,27 @@ namespace Tests
         }
 
         [Fact]
+        public void ANarrationThatDoesNotWaitGoesOnAtOnceAndItsTurnLaterDoesNotMoveItsBlockAgain()
+        {
+            var scene = EpisodeScene.Build();
+            scene.Block("Start", scene.Command<NarrativeCommand>("_texts", new[] { Line("First") }), scene.Noted());
+            scene.Block("Other", scene.Command<NarrativeCommand>("_texts", new[] { Line("Second") }, "_waitUntilFinished", false),
+                scene.Command<WaitDialogAndNarrativeCompleted>(), scene.Noted());
+            Engine.Run(1f);
+            scene.Game.Flowchart.ExecuteBlock("Other");
+            Engine.Run(1f);
+
+            Host.Tap(scene.NarrationSkip);
+            Engine.Run(1f);
+            Assert.Equal("Second", scene.NarrationText.text);
+            Assert.Equal(new[] { "Start" }, scene.Ran);
+            Host.Tap(scene.NarrationSkip);
+            Engine.Run(0.5f);
+
+            Assert.Equal(new[] { "Start", "Other" }, scene.Ran);
+        }
+
+        [Fact]
         public void DialogShowsTheSpeakersNameAndFaceMakesThemTalkAndPlacesTheGridBubble()
         {
             var scene = EpisodeScene.Build();

@@ -131,7 +131,7 @@ namespace GARRETRA.PAC
             else
             {
                 // When not waiting, the flow moves on now, and the later replay still calls
-                // Continue; the _hasContinueCalled guard stops that second call from advancing the
+                // Continue; the guard in Continue stops that second call from advancing the
                 // block.
                 GameManager.Instance.CommandQueue.Enqueue(this);
                 if (!_waitUntilFinished)
@@ -149,11 +149,12 @@ namespace GARRETRA.PAC
 
         /// <summary>
         /// Guard so that base.Continue runs at most once per showing, even though skip, non-wait
-        /// mode and the queue can each try to continue.
+        /// mode and the queue can each try to continue, and only while its block still waits on
+        /// this command (a replay of one that went on already does not move the block again).
         /// </summary>
         public override void Continue()
         {
-            if (!_hasContinueCalled)
+            if (!_hasContinueCalled && IsExecuting)
             {
                 _hasContinueCalled = true;
                 base.Continue();

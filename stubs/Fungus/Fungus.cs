@@ -44,12 +44,14 @@ namespace Fungus
 
         public string GetFlowchartLocalizationId() { return GetFlowchart().name; }
 
-        /// <summary>Ends this command; its block goes on with the next one.</summary>
+        /// <summary>
+        /// Ends this command; its block goes on with the one after it. Called late, when the block
+        /// has gone on already, it still sends the running block back to the command after this one.
+        /// </summary>
         public virtual void Continue()
         {
-            if (!IsExecuting) return;
             IsExecuting = false;
-            if (ParentBlock != null) ParentBlock.Next = true;
+            if (ParentBlock != null && ParentBlock.IsExecuting()) ParentBlock.JumpTo = ParentBlock.commandList.IndexOf(this) + 1;
         }
     }
 
@@ -61,31 +63,36 @@ namespace Fungus
 
         private Coroutine _running;
         private Command _current;
-        internal bool Next;
+        internal int JumpTo = -1;
 
-        public bool IsExecuting() { return _running != null; }
+        private bool _executing;
+
+        public bool IsExecuting() { return _executing; }
 
         /// <summary>Runs the commands from the first; a block already running is not started twice.</summary>
         public bool StartExecution()
         {
-            if (_running != null) return false;
+            if (_executing) return false;
+            _executing = true;
             _running = StartCoroutine(Execute());
             return true;
         }
 
         private IEnumerator Execute()
         {
-            foreach (var command in commandList.ToArray())
+            for (int i = 0; i < commandList.Count; i = JumpTo)
             {
+                var command = commandList[i];
                 _current = command;
                 command.ParentBlock = this;
-                Next = false;
+                JumpTo = -1;
                 command.IsExecuting = true;
                 command.OnEnter();
-                while (!Next) yield return null;
+                while (JumpTo < 0) yield return null;
             }
             _current = null;
             _running = null;
+            _executing = false;
         }
 
         public void Stop()
@@ -94,6 +101,7 @@ namespace Fungus
             if (_current != null) _current.IsExecuting = false;
             _current = null;
             _running = null;
+            _executing = false;
         }
     }
 

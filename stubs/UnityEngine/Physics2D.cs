@@ -63,7 +63,6 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }
-        public float mass { get; set; } = 1f;
 
         public Vector2 position { get { return transform.position; } }
 
@@ -72,7 +71,7 @@ namespace UnityEngine
 
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
-            velocity += (mode == ForceMode2D.Impulse ? force : force * Time.fixedDeltaTime) / mass;
+            velocity += (mode == ForceMode2D.Impulse ? force : force * Time.fixedDeltaTime);
         }
     }
 

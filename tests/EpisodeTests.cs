@@ -118,10 +118,11 @@ namespace Tests
         }
 
         [Fact]
-        public void TheSavedBlockAndObjectsResumeTheEpisodeUntilItIsStartedAgain()
+        public void TheSavedBlockObjectsAndCameraResumeTheEpisodeUntilItIsStartedAgain()
         {
             var scene = EpisodeScene.Build();
             scene.Block("Start", scene.Command<SetCompleteMainMissionCommand>("_missionId", "Light", "_missionObjectIndex", 0),
+                scene.Command<SetTargetCameraCommand>("_cameraTarget", scene.Gate.transform, "_waitUntilFinished", false),
                 scene.Command<SetCurrentBlockCommand>("_block", "Later"), scene.Command<SaveCommand>());
             scene.Block("Lit");
             Engine.Run(0.5f);
@@ -129,6 +130,7 @@ namespace Tests
             scene = Restart();
             Assert.Equal(new[] { "Later" }, scene.Ran);
             Assert.False(scene.Lamp.Active);
+            Assert.Equal(6f, scene.Camera.transform.position.x, 3);
 
             GameManager.ResetTemporaryProgressInEpisode(new EpisodeData { SceneNames = new[] { EpisodeScene.Name } });
             scene = Restart();

@@ -41,7 +41,6 @@ namespace GARRETRA.PAC
         private readonly Queue<Command> _commandQueue = new Queue<Command>();
         private readonly List<string> _blocksOnStart = new List<string>();
         private bool _started;
-        private Mission _currentMission;
 
         public Flowchart Flowchart { get { return _flowchart; } }
         public ZoomSetting ZoomSetting { get { return _roomSetting.Zoom; } }
@@ -283,12 +282,11 @@ namespace GARRETRA.PAC
         }
 
         /// <summary>
-        /// Makes the mission the current one and runs its start block.
+        /// The mission becomes the one played now: its start block runs.
         /// </summary>
         public void SetCurrentMission(string missionId)
         {
-            _currentMission = FindMission(missionId);
-            ExecuteBlock(_currentMission.OnStartBlock);
+            ExecuteBlock(FindMission(missionId).OnStartBlock);
         }
 
         public void SetActiveMainMission(string missionId, int missionObjectIndex, bool active)

@@ -54,9 +54,12 @@ namespace Tests
         }
 
         [Fact]
-        public void TappingAMissionBalloonWalksThePlayerThereAndCompletingTheMissionRunsItsSuccessBlock()
+        public void TheCurrentMissionStartsAndTappingItsBalloonWalksThePlayerThereWhereCompletingItRunsItsSuccessBlock()
         {
             var scene = EpisodeScene.Build();
+            scene.Mission.OnStartBlock = "Find Lamp";
+            scene.Block("Start", scene.Command<SetCurrentMainMissionCommand>("_missionId", "Light"));
+            scene.Block("Find Lamp", scene.Noted());
             scene.Block("Lamp Clicked", scene.Command<SetCompleteMainMissionCommand>("_missionId", "Light", "_missionObjectIndex", 0));
             scene.Block("Lit", scene.Noted());
             Engine.Frame();
@@ -64,12 +67,12 @@ namespace Tests
             scene.Tap(scene.Lamp.transform.Find("Balloon").position);
             var walkTarget = scene.Lamp.transform.Find("Walk Target").position;
             Assert.True(Engine.RunUntil(() => (Vector2)scene.Player.transform.position == (Vector2)walkTarget, 5f));
-            Assert.Empty(scene.Ran);
+            Assert.Equal(new[] { "Find Lamp" }, scene.Ran);
 
             scene.PlayerReaches(scene.Lamp);
             Engine.Run(0.5f);
 
-            Assert.Equal(new[] { "Lit" }, scene.Ran);
+            Assert.Equal(new[] { "Find Lamp", "Lit" }, scene.Ran);
             Assert.False(scene.Lamp.Active);
             Assert.True(scene.Mission.MissionObjects[0].Complete);
         }

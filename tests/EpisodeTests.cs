@@ -26,6 +26,20 @@ namespace Tests
         }
 
         [Fact]
+        public void WhileThePlayersActionIsOffTappingTheGroundDoesNotWalk()
+        {
+            var scene = EpisodeScene.Build();
+            scene.Block("Start", scene.Command<SetEnablePlayerActionCommand>("_status", false));
+            Engine.Frame();
+
+            scene.Tap(new Vector3(4, 2, 0));
+            Engine.Run(1f);
+
+            Assert.False(scene.Mark.activeSelf);
+            Assert.Equal(Vector2.zero, (Vector2)scene.Player.transform.position);
+        }
+
+        [Fact]
         public void MoveCommandsWalkThePlayerAndAnNpcAndContinueOnArrival()
         {
             var scene = EpisodeScene.Build();
@@ -189,7 +203,7 @@ namespace Tests
         }
 
         [Fact]
-        public void DuniaMimpiSwitchesToTheDreamWorldAndTheSceneComesBackInIt()
+        public void DuniaMimpiSwitchesToTheDreamWorldWhichTheSceneComesBackInUntilTheEpisodeStartsAgain()
         {
             var scene = EpisodeScene.Build();
             scene.Block("Start", scene.Command<DuniaMimpiCommand>(), scene.Command<SaveCommand>());
@@ -200,6 +214,11 @@ namespace Tests
             scene = EpisodeScene.Build();
             Engine.Run(0.2f);
             Assert.True(scene.DreamWorld.activeSelf);
+
+            GameManager.ResetTemporaryProgressInEpisode(new EpisodeData { SceneNames = new[] { EpisodeScene.Name } });
+            scene = EpisodeScene.Build();
+            Engine.Run(0.2f);
+            Assert.True(scene.NormalWorld.activeSelf);
         }
 
         [Fact]

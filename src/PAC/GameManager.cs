@@ -123,6 +123,7 @@ namespace GARRETRA.PAC
                 PlayerPrefs.DeleteKey(PlayerPrefsKey.CameraOrthographicSize(sceneName));
                 PlayerPrefs.DeleteKey(PlayerPrefsKey.CameraTarget(sceneName));
             }
+            PlayerPrefs.DeleteKey(PlayerPrefsKey.NormalMode());
             PlayerPrefs.Save();
         }
 

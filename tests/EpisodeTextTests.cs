@@ -321,5 +321,25 @@ namespace Tests
             Assert.Equal("Bersuci", scene.Trophies.transform.Find("Book/Title").GetComponent<Text>().text);
             Assert.True(Engine.RunUntil(() => !scene.TitleCard.IsOpen, 6f));
         }
+
+        [Theory]
+        [InlineData(1, true)]
+        [InlineData(2, false)]
+        public void BackFromTheEpisodesMiniGameItsNewStarsAreItsTrophy(int keptStars, bool shown)
+        {
+            var scene = EpisodeScene.Build();
+            GameData.Instance.LastSceneType = SceneType.MiniGame;
+            GameData.Instance.CurrentMiniGame = new MiniGameData { MongoId = "mg1", Title = "Simon Says" };
+            GameData.Instance.LastMiniGameStar = 2;
+            var miniGame = new PlayerProgress.MiniGameProgress { MongoId = "mg1", EpisodeStar = keptStars };
+            GameData.Instance.TempProgress.EpisodeProgress = new PlayerProgress.EpisodeProgress { MiniGames = new[] { miniGame } };
+
+            Engine.Run(0.2f);
+
+            Assert.Equal(shown, scene.Trophies.IsOpen);
+            Assert.Equal(2, miniGame.EpisodeStar);
+            if (shown) Assert.Equal("Simon Says", scene.Trophies.transform.Find("Mini Game/Title").GetComponent<Text>().text);
+            Assert.Equal(SceneType.PointAndClick, GameData.Instance.LastSceneType);
+        }
     }
 }

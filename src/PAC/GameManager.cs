@@ -70,6 +70,10 @@ namespace GARRETRA.PAC
         private void Start()
         {
             GameData.Instance.TempProgress.LastSceneLoaded = SceneName;
+            if (GameData.Instance.LastSceneType == SceneType.MiniGame)
+                ShowMiniGameTrophy();
+            GameData.Instance.CurrentSceneType = SceneType.PointAndClick;
+            GameData.Instance.LastSceneType = SceneType.PointAndClick;
 
             foreach (var interactionObject in AttachObjects())
                 interactionObject.OnObjectClicked += OnObjectClicked;
@@ -96,6 +100,22 @@ namespace GARRETRA.PAC
             foreach (var onStart in _blocksOnStart)
                 ExecuteBlock(onStart);
             _blocksOnStart.Clear();
+        }
+
+        /// <summary>
+        /// Back from one of the episode's mini-games: stars beyond those it had are its trophy.
+        /// </summary>
+        private void ShowMiniGameTrophy()
+        {
+            MiniGameData miniGame = GameData.Instance.CurrentMiniGame;
+            PlayerProgress.EpisodeProgress progress = GameData.Instance.TempProgress.EpisodeProgress;
+            if (miniGame == null || progress == null)
+                return;
+            PlayerProgress.MiniGameProgress miniGameProgress = Array.Find(progress.MiniGames, m => m.MongoId == miniGame.MongoId);
+            if (miniGameProgress == null || miniGameProgress.EpisodeStar >= GameData.Instance.LastMiniGameStar)
+                return;
+            miniGameProgress.EpisodeStar = GameData.Instance.LastMiniGameStar;
+            TrophyDisplayer.Instance.ShowMiniGameTrophy(miniGame.Title);
         }
 
         /// <summary>

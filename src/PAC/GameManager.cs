@@ -4,7 +4,6 @@ using System.Linq;
 using com.kleberswf.lib.core;
 using Fungus;
 using GARRETRA.Data;
-using GARRETRA.Data;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

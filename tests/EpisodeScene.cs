@@ -30,7 +30,7 @@ namespace Tests
         public MissionObject Cat;
         public NPCMoveController Jana;
         public Animator Window;
-        public GameObject NormalWorld, DreamWorld;
+        public GameObject NormalWorld, DreamWorld, Box;
         public FadeScreenCanvas TopFade;
         public Text NarrationText, DialogText, DialogName, GridText, HintText;
         public Button NarrationSkip, DialogSkip, GridSkip, HintSkip;
@@ -109,6 +109,7 @@ namespace Tests
             scene.Window = Host.Add<Animator>(windowGo);
             Host.Add<TwoStateAnimationDecorationObjectHandler>(windowGo, "_animator", scene.Window);
 
+            scene.Box = Obj(null, "Box", -1f, -1f);
             scene.NormalWorld = Obj(null, "Normal World");
             scene.DreamWorld = Obj(null, "Dream World");
             scene.DreamWorld.SetActive(false);
@@ -151,7 +152,7 @@ namespace Tests
             var room = new RoomSetting { Zoom = new ZoomSetting(), Camera = new CameraSetting { CameraMoveBound = new RangeValueFloat(-20, 20), CameraHeightBound = new RangeValueFloat(0, 10) } };
             scene.Game = Host.Add<GameManager>(Host.Root("Game Manager"), "_flowchart", flowchart, "_roomSetting", room, "_firstBlock", "Start",
                 "_mainMissions", new[] { scene.Mission }, "_sideMissions", new[] { scene.SideMission }, "_doors", new[] { scene.Door },
-                "_suspendPopupPrefab", ConfirmPrefab(), "_normalWorld", scene.NormalWorld, "_dreamWorld", scene.DreamWorld,
+                "_suspendPopupPrefab", ConfirmPrefab(), "_savedObjects", new[] { new SavedObject { Object = scene.Box } }, "_normalWorld", scene.NormalWorld, "_dreamWorld", scene.DreamWorld,
                 "_bgms", new[] { new GameManager.BGM { Title = "Pagi", Audio = new GARRETRA.AudioDetail { Clip = AudioClip.Create("pagi", 60f), Volume = 1f } } });
 
             foreach (var root in new Component[] { canvas.transform, scene.Camera, markGo.transform, scene.Player, scene.Jana, interaction, fadeGo.transform, scene.Lamp, scene.Cat, scene.Gate, flowchart, scene.Game })

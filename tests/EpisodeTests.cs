@@ -155,6 +155,21 @@ namespace Tests
             Assert.True(scene.Lamp.Active);
         }
 
+        [Fact]
+        public void AStagedObjectKeepsWhereItWasPutWhenTheSceneStartsAgain()
+        {
+            var scene = EpisodeScene.Build();
+            var shelf = EpisodeScene.Obj(null, "Shelf", 3f, 2f).transform;
+            scene.Block("Start", scene.Command<SetTransformGameObjectCommand>("_gameObject", scene.Box, "_newTransform", shelf),
+                scene.Command<StageSavedObjectCommand>("Index", 0));
+            Engine.Run(0.2f);
+
+            scene = EpisodeScene.Build();
+            Engine.Run(0.2f);
+
+            Assert.Equal(new Vector2(3f, 2f), (Vector2)scene.Box.transform.position);
+        }
+
         private static EpisodeScene Restart()
         {
             var scene = EpisodeScene.Build();

@@ -152,7 +152,8 @@ namespace Tests
             var room = new RoomSetting { Zoom = new ZoomSetting(), Camera = new CameraSetting { CameraMoveBound = new RangeValueFloat(-20, 20), CameraHeightBound = new RangeValueFloat(0, 10) } };
             scene.Game = Host.Add<GameManager>(Host.Root("Game Manager"), "_flowchart", flowchart, "_roomSetting", room, "_firstBlock", "Start",
                 "_mainMissions", new[] { scene.Mission }, "_sideMissions", new[] { scene.SideMission }, "_doors", new[] { scene.Door },
-                "_suspendPopupPrefab", ConfirmPrefab(), "_savedObjects", new[] { new SavedObject { Object = scene.Box } }, "_normalWorld", scene.NormalWorld, "_dreamWorld", scene.DreamWorld,
+                "_suspendPopupPrefab", ConfirmPrefab(), "_savedObjects", new[] { new SavedObject { Object = scene.Box } },
+                "_playerSpawnLocations", new[] { new PlayerSpawnLocationData { PrevScene = "Room B", SpawnPosition = Obj(null, "From Room B", 5f, -1f).transform, LookAtRight = true } }, "_normalWorld", scene.NormalWorld, "_dreamWorld", scene.DreamWorld,
                 "_bgms", new[] { new GameManager.BGM { Title = "Pagi", Audio = new GARRETRA.AudioDetail { Clip = AudioClip.Create("pagi", 60f), Volume = 1f } } });
 
             foreach (var root in new Component[] { canvas.transform, scene.Camera, markGo.transform, scene.Player, scene.Jana, interaction, fadeGo.transform, scene.Lamp, scene.Cat, scene.Gate, flowchart, scene.Game })

@@ -26,6 +26,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ComingFromAnotherRoomThePlayerAppearsWhereThatRoomsWayLeads()
+        {
+            var scene = EpisodeScene.Build();
+            GameData.Instance.TempProgress.LastSceneLoaded = "Room B";
+            Engine.Frame();
+
+            Assert.Equal(new Vector2(5f, -1f), (Vector2)scene.Player.transform.position);
+            Assert.True(scene.Player.FaceDirectionIsRight);
+        }
+
+        [Fact]
         public void WhileThePlayersActionIsOffTappingTheGroundDoesNotWalk()
         {
             var scene = EpisodeScene.Build();

@@ -32,6 +32,7 @@ namespace GARRETRA.PAC
         [SerializeField] private MissionInfo[] _sideMissions = new MissionInfo[0];
         [SerializeField] private Door[] _doors = new Door[0];
         [SerializeField] private SavedObject[] _savedObjects = new SavedObject[0];
+        [SerializeField] private PlayerSpawnLocationData[] _playerSpawnLocations = new PlayerSpawnLocationData[0];
         [SerializeField] private GameObject _normalWorld;
         [SerializeField] private GameObject _dreamWorld;
         [SerializeField] private BGM[] _bgms = new BGM[0];
@@ -68,6 +69,7 @@ namespace GARRETRA.PAC
 
         private void Start()
         {
+            string previousScene = GameData.Instance.TempProgress.LastSceneLoaded;
             GameData.Instance.TempProgress.LastSceneLoaded = SceneName;
             if (GameData.Instance.LastSceneType == SceneType.MiniGame)
                 ShowMiniGameTrophy();
@@ -88,6 +90,7 @@ namespace GARRETRA.PAC
             }
             foreach (var prefable in Prefables())
                 prefable.Load();
+            SpawnPlayer(previousScene);
 
             LoadWorldMode();
             LoadCamera();
@@ -99,6 +102,19 @@ namespace GARRETRA.PAC
             foreach (var onStart in _blocksOnStart)
                 ExecuteBlock(onStart);
             _blocksOnStart.Clear();
+        }
+
+        /// <summary>
+        /// Coming in from another scene of the episode, the player appears where that scene's
+        /// door leads, facing the way set for it.
+        /// </summary>
+        private void SpawnPlayer(string previousScene)
+        {
+            PlayerSpawnLocationData spawn = Array.Find(_playerSpawnLocations, s => s.PrevScene == previousScene);
+            if (spawn == null || previousScene == SceneName || PlayerController.Instance == null)
+                return;
+            PlayerController.Instance.SetPosition(spawn.SpawnPosition.position);
+            PlayerController.Instance.LookAt(spawn.LookAtRight);
         }
 
         /// <summary>

@@ -305,14 +305,28 @@ namespace Tests
         }
 
         [Fact]
-        public void TheEpisodeOpensWithItsTitleCardAndItsCompletionEarnsTheBookTrophyOnce()
+        public void TheEpisodeOpensWithItsTitleCardAndItsCompletionEarnsTheBookTrophyOnceAndOpensTheNextEpisode()
         {
             var scene = EpisodeScene.Build();
-            GameData.Instance.TempProgress.EpisodeData = new EpisodeData { Title = "Bersuci", SceneNames = new[] { EpisodeScene.Name } };
+            var episode = new EpisodeData { EpisodeId = "ep1", Title = "Bersuci", SceneNames = new[] { EpisodeScene.Name } };
             var progress = new PlayerProgress.EpisodeProgress();
-            GameData.Instance.TempProgress.EpisodeProgress = progress;
+            var arcProgress = new PlayerProgress.ArcProgress();
+            arcProgress.EpisodesDict["ep2"] = new PlayerProgress.EpisodeProgress { EpisodeId = "ep2" };
+            var temp = GameData.Instance.TempProgress;
+            temp.EpisodeData = episode;
+            temp.EpisodeProgress = progress;
+            temp.ArcData = new ArcData { Episodes = new List<EpisodeData> { episode, new EpisodeData { EpisodeId = "ep2" } } };
+            temp.ArcProgress = arcProgress;
             scene.Block("Start", scene.Command<SetCompleteEpisodeCommand>());
+            Engine.Frame();
+            Assert.Equal("ep1", PlayerPrefs.GetString(PlayerPrefsKey.EpisodeBeingPlayedId()));
             Engine.Run(0.5f);
+
+            // What the main menu shows when the child comes back: one trophy, the next episode new.
+            Assert.Equal(1, PlayerPrefs.GetInt(PlayerPrefsKey.EpisodeBeingPlayedTrophy()));
+            Assert.Equal("ep2", PlayerPrefs.GetString(PlayerPrefsKey.EpisodeBeingPlayedNewEpisode()));
+            Assert.False(arcProgress.GetEpisodeProgress("ep2").IsLock);
+            Assert.False(PlayerPrefs.HasKey(PlayerPrefsKey.InProgress));
 
             Assert.True(scene.TitleCard.IsOpen);
             Assert.Equal("\"Bersuci\"", scene.TitleCard.transform.Find("Title").GetComponent<Text>().text);
@@ -338,8 +352,33 @@ namespace Tests
 
             Assert.Equal(shown, scene.Trophies.IsOpen);
             Assert.Equal(2, miniGame.EpisodeStar);
+            Assert.Equal(shown ? 1 : 0, PlayerPrefs.GetInt(PlayerPrefsKey.EpisodeBeingPlayedTrophy()));
             if (shown) Assert.Equal("Simon Says", scene.Trophies.transform.Find("Mini Game/Title").GetComponent<Text>().text);
             Assert.Equal(SceneType.PointAndClick, GameData.Instance.LastSceneType);
+        }
+
+        [Fact]
+        public void PauseAsksToGoBackToTheMenuAndLeavingKeepsTheSceneForThePlayButton()
+        {
+            EpisodeScene.Build();
+            GameData.Instance.TempProgress.EpisodeData = new EpisodeData { EpisodeId = "ep1", SceneNames = new[] { EpisodeScene.Name } };
+            GameData.Instance.NextSceneLoaded = "MainMenu";
+            Engine.Frame();
+            var pause = Host.Get<Button>(UIPACManager.Instance, "_pauseButton");
+            var exit = UIGeneral.Instance.Exit;
+
+            Host.Tap(pause);
+            Assert.True(exit.IsOpen);
+            Assert.Equal(0f, Time.timeScale);
+            Host.Tap(Host.Get<Button>(exit, "_cancelExitBtn"));
+            Assert.False(exit.IsOpen);
+            Assert.Equal(1f, Time.timeScale);
+
+            Host.Tap(pause);
+            Host.Tap(Host.Get<Button>(exit, "_confirmExitBtn"));
+            Assert.Equal(1, PlayerPrefs.GetInt(PlayerPrefsKey.InProgress));
+            Assert.Equal(EpisodeScene.Name, PlayerPrefs.GetString(PlayerPrefsKey.LastSceneLoaded));
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 5f));
         }
     }
 }

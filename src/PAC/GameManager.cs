@@ -71,6 +71,8 @@ namespace GARRETRA.PAC
         {
             string previousScene = GameData.Instance.TempProgress.LastSceneLoaded;
             GameData.Instance.TempProgress.LastSceneLoaded = SceneName;
+            RecordEpisodeBeingPlayed();
+            UIPACManager.Instance.SetPuaseButton(Pause);
             if (GameData.Instance.LastSceneType == SceneType.MiniGame)
                 ShowMiniGameTrophy();
             GameData.Instance.CurrentSceneType = SceneType.PointAndClick;
@@ -129,6 +131,7 @@ namespace GARRETRA.PAC
             PlayerProgress.MiniGameProgress miniGameProgress = Array.Find(progress.MiniGames, m => m.MongoId == miniGame.MongoId);
             if (miniGameProgress == null || miniGameProgress.EpisodeStar >= GameData.Instance.LastMiniGameStar)
                 return;
+            AddEpisodeTrophies(GameData.Instance.LastMiniGameStar - miniGameProgress.EpisodeStar);
             miniGameProgress.EpisodeStar = GameData.Instance.LastMiniGameStar;
             TrophyDisplayer.Instance.ShowMiniGameTrophy(miniGame.Title);
         }
@@ -300,10 +303,80 @@ namespace GARRETRA.PAC
         {
             TemporaryProgress progress = GameData.Instance.TempProgress;
             progress.HasCompletedEpisode = true;
+            // A done episode is not resumed from the menu's play button.
+            PlayerPrefs.DeleteKey(PlayerPrefsKey.InProgress);
+            PlayerPrefs.DeleteKey(PlayerPrefsKey.LastSceneLoaded);
+            UnlockNextEpisode(progress);
             if (progress.EpisodeProgress == null || progress.EpisodeProgress.BookTrophyCompleted)
                 return;
             progress.EpisodeProgress.BookTrophyCompleted = true;
+            AddEpisodeTrophies(1);
             TrophyDisplayer.Instance.ShowTrophyBook(progress.EpisodeData.Title);
+        }
+
+        /// <summary>
+        /// The keys the main menu reads when the child comes back: the episode being played, and
+        /// the scene the play button resumes it at.
+        /// </summary>
+        private static void RecordEpisodeBeingPlayed()
+        {
+            EpisodeData episode = GameData.Instance.TempProgress.EpisodeData;
+            if (episode == null)
+                return;
+            PlayerPrefs.SetString(PlayerPrefsKey.EpisodeBeingPlayedId(), episode.EpisodeId);
+            PlayerPrefs.SetInt(PlayerPrefsKey.InProgress, 1);
+            PlayerPrefs.SetString(PlayerPrefsKey.LastSceneLoaded, SceneName);
+        }
+
+        /// <summary>
+        /// Trophies earned since the menu last showed them; the menu animates the episode's stars
+        /// by this many.
+        /// </summary>
+        private static void AddEpisodeTrophies(int count)
+        {
+            PlayerPrefs.SetInt(PlayerPrefsKey.EpisodeBeingPlayedTrophy(), PlayerPrefs.GetInt(PlayerPrefsKey.EpisodeBeingPlayedTrophy()) + count);
+        }
+
+        /// <summary>
+        /// The arc's next episode opens when this one is done; the menu shows it as new.
+        /// </summary>
+        private static void UnlockNextEpisode(TemporaryProgress progress)
+        {
+            if (progress.ArcData == null || progress.ArcProgress == null)
+                return;
+            int index = progress.ArcData.Episodes.IndexOf(progress.EpisodeData);
+            if (index < 0 || index + 1 >= progress.ArcData.Episodes.Count)
+                return;
+            EpisodeData next = progress.ArcData.Episodes[index + 1];
+            PlayerProgress.EpisodeProgress nextProgress = progress.ArcProgress.GetEpisodeProgress(next.EpisodeId);
+            if (nextProgress == null || !nextProgress.IsLock)
+                return;
+            nextProgress.Unlock();
+            PlayerPrefs.SetString(PlayerPrefsKey.EpisodeBeingPlayedNewEpisode(), next.EpisodeId);
+        }
+
+        /// <summary>
+        /// The pause button asks whether to go back to the menu; leaving saves the scene's state,
+        /// and the play button resumes it.
+        /// </summary>
+        private void Pause()
+        {
+            UIExit exit = UIGeneral.Instance.Exit;
+            exit.InitView("Kembali ke menu?", string.Empty);
+            exit.SetCancelExitBtnAction(() =>
+            {
+                Time.timeScale = 1f;
+                exit.Close();
+            });
+            exit.SetConfirmExitBtnAction(() =>
+            {
+                Time.timeScale = 1f;
+                Save(true);
+                exit.Close();
+                SceneManagerExtensionMethods.GoToMainPanel();
+            });
+            Time.timeScale = 0f;
+            exit.Open();
         }
 
         /// <summary>

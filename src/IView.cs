@@ -1,12 +1,9 @@
 namespace GARRETRA
 {
     /// <summary>
-    /// A view of a score that is written first and shown on UpdateView.
+    /// A view of a mini-game's score: ScoreView and the decorators around it.
     /// </summary>
     public interface IView
     {
-        int Score { get; set; }
-
-        void UpdateView();
     }
 }

@@ -50,7 +50,7 @@ namespace GARRETRA
             PlayerPrefs.SetString(PlayerPrefsKey.SessionId, result.UserId);
             PlayerPrefs.SetString(PlayerPrefsKey.Email, result.Email);
             PlayerPrefs.Save();
-            Singleton<PlayerDataManager>.Instance.SetParent(result.UserId, result.Email);
+            Singleton<PlayerDataManager>.Instance.SetParent(result.UserId);
             onSuccess(result.HasPhoneNumber);
         }
 

@@ -106,10 +106,9 @@ namespace GARRETRA
         /// <summary>
         /// Marks the account logged in on this device; its user and children load later.
         /// </summary>
-        public void SetParent(string id, string email)
+        public void SetParent(string id)
         {
             Parent.Id = id;
-            Parent.Email = email;
             Save(false);
         }
 
@@ -249,7 +248,6 @@ namespace GARRETRA
                 }
 
                 Parent.Id = result.UserId;
-                Parent.Email = result.Email;
                 Parent.IsVip = result.IsVip;
                 var childs = new System.Collections.Generic.List<PlayerProgress>();
                 foreach (ChildInfo info in result.Childs)

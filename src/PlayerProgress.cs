@@ -32,9 +32,6 @@ namespace GARRETRA
         }
 
         /// <summary>
-        /// A mini-game played inside an episode and the stars it got there.
-        /// </summary>
-        /// <summary>
         /// Whether the episode's comic is open to read, and whether it has been found.
         /// </summary>
         [Serializable]
@@ -44,6 +41,9 @@ namespace GARRETRA
             public bool IsFound;
         }
 
+        /// <summary>
+        /// A mini-game played inside an episode and the stars it got there.
+        /// </summary>
         [Serializable]
         public class MiniGameProgress
         {
@@ -279,7 +279,6 @@ namespace GARRETRA
     public class ParentData
     {
         public string Id;
-        public string Email;
         public bool IsVip;
         public PlayerProgress PlayingChild;
         public List<PlayerProgress> Childs = new List<PlayerProgress>();

@@ -12,8 +12,6 @@ namespace GARRETRA
         public UnityAction OnOpened;
         public UnityAction OnClosed;
 
-        public bool IsOpen { get { return gameObject.activeSelf; } }
-
         public virtual void Init()
         {
             gameObject.SetActive(false);

@@ -264,7 +264,7 @@ namespace Tests
             scene.Block("Start", scene.Command<PlayComicCommand>("_title", "Wudhu", "_onDoneBlock", "After Comic"));
 
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Comic Wudhu", 10f));
-            Assert.True(AssetBundleManager.Instance.IsLoaded("comics/wudhu"));
+            Assert.NotNull(AssetBundleManager.Instance.GetAssetBundle("comics/wudhu"));
             Assert.Same(comic, GameData.Instance.CurrentComic);
             Assert.Equal("After Comic", GameData.Instance.OnMiniGameDoneBlock);
             Assert.False(progress.Comic.IsLock);

@@ -114,7 +114,7 @@ namespace Tests
             var seasons = new System.Collections.Generic.List<string>();
             for (UINewSeason season; (season = Shown<UINewSeason>()) != null; Host.Tap(Button(season, "Close")))
                 seasons.Add(Host.Get<Text>(season, "_titleText").text + "\n" + Host.Get<Text>(season, "_arcsText").text);
-            Assert.False(kado.IsOpen);
+            Assert.False(kado.gameObject.activeSelf);
             return seasons.ToArray();
         }
 
@@ -285,7 +285,7 @@ namespace Tests
             Host.Tap(LoginButton);
             var login = Shown<UILogin>();
             Host.Tap(Button(login, "Google"));
-            Assert.True(login.IsOpen && Button(login, "OK").interactable);
+            Assert.True(login.gameObject.activeSelf && Button(login, "OK").interactable);
             Assert.Null(ShownName);
         }
 
@@ -298,7 +298,7 @@ namespace Tests
             TapInBurger(b => b.ContactSelectButton);
             var gate = Shown<UIParentalGate>();
             Answer(gate, right ? 0 : 1);
-            Assert.Equal(!right, gate.IsOpen);
+            Assert.Equal(!right, gate.gameObject.activeSelf);
             Assert.Equal(right, Shown<UIContactUs>() != null);
         }
 
@@ -314,9 +314,9 @@ namespace Tests
             Type(mail, "Message", "Terima kasih");
             Host.Tap(Button(mail, "Send"));
             Assert.Equal("mailto:halo@contoh.id?body=Terima%20kasih", Application.OpenedUrls.Last());
-            Assert.False(mail.IsOpen);
+            Assert.False(mail.gameObject.activeSelf);
             Host.Tap(Button(contact, "Close"));
-            Assert.False(contact.IsOpen);
+            Assert.False(contact.gameObject.activeSelf);
         }
 
         [Fact]
@@ -326,7 +326,7 @@ namespace Tests
             OpenMenu();
             var review = Shown<UIAskReview>();
             Host.Tap(Button(review, "No"));
-            Assert.False(review.IsOpen);
+            Assert.False(review.gameObject.activeSelf);
             Assert.Equal(1, PlayerPrefs.GetInt("ReviewStatus"));
         }
 

@@ -63,7 +63,7 @@ namespace Tests
         /// <summary>Answers the shown parental gate's question as a parent would.</summary>
         private static void AnswerGate()
         {
-            var gate = Object.FindObjectsOfType<UIParentalGate>().Single(g => g.IsOpen);
+            var gate = Object.FindObjectsOfType<UIParentalGate>().Single(g => g.gameObject.activeSelf);
             var factors = Host.Get<Text>(gate, "_questionText").text.Split(' ');
             Host.Get<InputField>(gate, "_answerInput").text = (int.Parse(factors[0]) * int.Parse(factors[2])).ToString();
             Host.Tap(Host.Get<Button>(gate, "_okBtn"));
@@ -191,12 +191,12 @@ namespace Tests
             OpenMainMenu();
             TapSlot(3);
             var comics = Singleton<ComicMenuManager>.Instance.UIComic;
-            Assert.True(comics.IsOpen);
+            Assert.True(comics.gameObject.activeSelf);
             Assert.Equal("Hide Main Menu", _menu.Transition.CurrentState);
             comics.Close();
             Assert.Equal("Show Main Menu", _menu.Transition.CurrentState);
 
-            var comic = new GARRETRA.Data.ComicData { Id = "ramadhan", Title = "Ramadhan", SceneName = "Comic Ramadhan" };
+            var comic = new GARRETRA.Data.ComicData { Id = "ramadhan", SceneName = "Comic Ramadhan" };
             _menu.Manager.StartCoroutine((System.Collections.IEnumerator)typeof(MainMenuManager)
                 .GetMethod("OnLoadComicSuccess", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(_menu.Manager, new object[] { comic }));
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Comic Ramadhan", 5f));
@@ -318,7 +318,7 @@ namespace Tests
             typeof(MainMenuManager).GetMethod(entry, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(_menu.Manager, null);
             var info = Object.FindObjectsOfType<UIInfo>().FirstOrDefault(i => i.gameObject.activeInHierarchy);
             Assert.Equal(loggedIn ? null : "Untuk mengakses menu ini, kamu harus login dulu.", info == null ? null : Host.Get<Text>(info, "_messageText").text);
-            Assert.Equal(loggedIn, Object.FindObjectsOfType<UIPopup>().Any(p => p.name.StartsWith(loggedIn ? "UI Koleksi" : "UI Ensiklopedia") && p.IsOpen));
+            Assert.Equal(loggedIn, Object.FindObjectsOfType<UIPopup>().Any(p => p.name.StartsWith(loggedIn ? "UI Koleksi" : "UI Ensiklopedia") && p.gameObject.activeSelf));
             Assert.Equal(loggedIn, _menu.Transition.CurrentState == "Hide Main Menu");
         }
     }

@@ -15,7 +15,6 @@ namespace GARRETRA.AssetBundleSystem
     public class AssetBundleManager : Singleton<AssetBundleManager>
     {
         private readonly List<string> _queue = new List<string>();
-        private readonly HashSet<string> _loaded = new HashSet<string>();
         private readonly Dictionary<string, AssetBundle> _bundles = new Dictionary<string, AssetBundle>();
         private Coroutine _download;
 
@@ -31,10 +30,10 @@ namespace GARRETRA.AssetBundleSystem
             if (miniGame == null)
                 return;
 
-            _loaded.Remove(miniGame.AssetBundleNameForUI.Name);
-            _loaded.Remove(miniGame.AssetBundleNamesForMiniGame.Name);
-            _loaded.Remove(miniGame.AssetBundleNameForScenes.Name);
-            _loaded.Remove(miniGame.AssetBundleNameForLevelConfiguration.Name);
+            _bundles.Remove(miniGame.AssetBundleNameForUI.Name);
+            _bundles.Remove(miniGame.AssetBundleNamesForMiniGame.Name);
+            _bundles.Remove(miniGame.AssetBundleNameForScenes.Name);
+            _bundles.Remove(miniGame.AssetBundleNameForLevelConfiguration.Name);
         }
 
         /// <summary>
@@ -70,7 +69,7 @@ namespace GARRETRA.AssetBundleSystem
 
         public void UnloadComic(ComicData comic)
         {
-            _loaded.Remove("comics/" + comic.Id.ToLower());
+            _bundles.Remove("comics/" + comic.Id.ToLower());
         }
 
         public void LoadEpisode(EpisodeData episode, bool loadBg = false, bool loadBgm = false)
@@ -105,7 +104,7 @@ namespace GARRETRA.AssetBundleSystem
 
         public void UnloadSeason(SeasonData season)
         {
-            _loaded.Remove("seasons/" + season.MongoId.ToLower());
+            _bundles.Remove("seasons/" + season.MongoId.ToLower());
         }
 
         public void LoadColoringAR()
@@ -118,12 +117,9 @@ namespace GARRETRA.AssetBundleSystem
         /// </summary>
         public void StopEpisodesBackground()
         {
-            _loaded.RemoveWhere(name => name.StartsWith("episodes/") && name.EndsWith("/bg"));
-        }
-
-        public bool IsLoaded(string bundleName)
-        {
-            return _loaded.Contains(bundleName);
+            foreach (string name in new List<string>(_bundles.Keys))
+                if (name.StartsWith("episodes/") && name.EndsWith("/bg"))
+                    _bundles.Remove(name);
         }
 
         /// <summary>
@@ -156,7 +152,7 @@ namespace GARRETRA.AssetBundleSystem
         {
             for (int i = 0; i < bundles.Count; i++)
             {
-                if (!_loaded.Contains(bundles[i]))
+                if (!_bundles.ContainsKey(bundles[i]))
                 {
                     WWW www = new WWW(ServerSettings.AssetBundleServerUrl + bundles[i]);
                     yield return www;
@@ -168,7 +164,6 @@ namespace GARRETRA.AssetBundleSystem
                             onFailed();
                         yield break;
                     }
-                    _loaded.Add(bundles[i]);
                     _bundles[bundles[i]] = www.assetBundle;
                 }
                 if (onProgress != null)

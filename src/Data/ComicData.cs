@@ -7,12 +7,10 @@ namespace GARRETRA.Data
     public class ComicData
     {
         [SerializeField] private string _id;
-        [SerializeField] private string _title;
         [SerializeField] private string _sceneName;
         [SerializeField] private bool _online;
 
         public string Id { get { return _id; } set { _id = value; } }
-        public string Title { get { return _title; } set { _title = value; } }
         public string SceneName { get { return _sceneName; } set { _sceneName = value; } }
 
         /// <summary>

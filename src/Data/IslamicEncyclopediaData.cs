@@ -8,8 +8,7 @@ namespace GARRETRA.Data
         public enum ExplanationType
         {
             Ayat,
-            Hadits,
-            Penjelasan
+            Hadits
         }
     }
 }

@@ -74,10 +74,8 @@ namespace GARRETRA
         [Serializable]
         public class EpisodeProgress
         {
-            public string EpisodeId;
+            public string Id;
             public ComicProgress Comic = new ComicProgress();
-
-            public string Id { get { return EpisodeId; } }
             public bool IsLock = true;
             public bool BookTrophyCompleted;
             public bool AdditionalTrophyCompleted;
@@ -169,7 +167,7 @@ namespace GARRETRA
                 foreach (EpisodeData episode in arc.Episodes)
                 {
                     progress.EpisodeIds.Add(episode.EpisodeId);
-                    progress.EpisodesDict[episode.EpisodeId] = new EpisodeProgress { EpisodeId = episode.EpisodeId, IsLock = progress.EpisodeIds.Count > 1 };
+                    progress.EpisodesDict[episode.EpisodeId] = new EpisodeProgress { Id = episode.EpisodeId, IsLock = progress.EpisodeIds.Count > 1 };
                 }
                 return progress;
             }

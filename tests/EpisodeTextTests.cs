@@ -254,7 +254,7 @@ namespace Tests
             var scene = EpisodeScene.Build();
             var comic = new ComicData { Id = "Wudhu", SceneName = "Comic Wudhu", Online = true };
             Host.Set(ContentDataManager.Instance, "_comics", new List<ComicData> { comic });
-            var progress = new PlayerProgress.EpisodeProgress { EpisodeId = "ep1" };
+            var progress = new PlayerProgress.EpisodeProgress { Id = "ep1" };
             GameData.Instance.TempProgress.EpisodeProgress = progress;
             GameData.Instance.TempProgress.ArcProgress = new PlayerProgress.ArcProgress { MongoId = "arc1" };
             var bundle = Path.Combine(DataDir, "www", new System.Uri(ServerSettings.AssetBundleServerUrl).AbsolutePath.TrimStart('/'), "comics", "wudhu");
@@ -311,7 +311,7 @@ namespace Tests
             var episode = new EpisodeData { EpisodeId = "ep1", Title = "Bersuci", SceneNames = new[] { EpisodeScene.Name } };
             var progress = new PlayerProgress.EpisodeProgress();
             var arcProgress = new PlayerProgress.ArcProgress();
-            arcProgress.EpisodesDict["ep2"] = new PlayerProgress.EpisodeProgress { EpisodeId = "ep2" };
+            arcProgress.EpisodesDict["ep2"] = new PlayerProgress.EpisodeProgress { Id = "ep2" };
             var temp = GameData.Instance.TempProgress;
             temp.EpisodeData = episode;
             temp.EpisodeProgress = progress;

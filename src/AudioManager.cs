@@ -176,8 +176,7 @@ namespace GARRETRA
         public void StopAll()
         {
             _bgmSource.Stop();
-            foreach (var source in _sfxSources)
-                source.Stop();
+            StopAllSFX();
         }
 
         public void Pause()
@@ -205,10 +204,7 @@ namespace GARRETRA
         {
             OnSFX = isOn;
             if (!isOn)
-            {
-                foreach (var source in _sfxSources)
-                    source.Stop();
-            }
+                StopAllSFX();
             PlayerPrefs.SetInt(SFXKey, isOn ? 1 : 0);
         }
     }

@@ -94,15 +94,6 @@ namespace Fungus
             _running = null;
             _executing = false;
         }
-
-        public void Stop()
-        {
-            if (_running != null) StopCoroutine(_running);
-            if (_current != null) _current.IsExecuting = false;
-            _current = null;
-            _running = null;
-            _executing = false;
-        }
     }
 
     /// <summary>Holds the blocks of a scene (as components on its object) and starts them by name.</summary>

@@ -75,12 +75,7 @@ namespace com.kleberswf.lib.core
     }
 }
 
-namespace Com.Kleberswf.Lib.Core
-{
-    /// <summary>The same singleton under the other spelling some callers use.</summary>
-    public abstract class Singleton<T> : com.kleberswf.lib.core.Singleton<T> where T : com.kleberswf.lib.core.Singleton<T> { }
-}
-
 // Named by usings in src; nothing in them is called.
+namespace Com.Kleberswf.Lib.Core { internal static class NamespaceMarker { } }
 namespace com.kleberswf.lib.pattern.factory { internal static class NamespaceMarker { } }
 namespace com.kleberswf.lib.ultility { internal static class NamespaceMarker { } }

@@ -42,7 +42,6 @@ namespace UnityEngine
         public TextAsset() : this("") { }
         public TextAsset(string text) { _text = text ?? ""; }
         public string text { get { return _text; } }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(_text); } }
     }
 
     /// <summary>A blank clip that lasts the length the host part gives it.</summary>
@@ -52,28 +51,15 @@ namespace UnityEngine
         public static AudioClip Create(string name, float length) { return new AudioClip { name = name, length = length }; }
     }
 
-    public class Material : Object { public Color color { get; set; } = Color.white; }
-    public class Font : Object { }
+    public class Material : Object { }
 
-    /// <summary>Resources.Load returns what the host part put under that path, else null.</summary>
-    /// <summary>A downloaded bundle: the assets the host part put in it, by name.</summary>
+    /// <summary>A downloaded bundle: the server stand-in serves every bundle blank, so it holds no assets.</summary>
     public class AssetBundle : Object
     {
-        private static readonly Dictionary<string, AssetBundle> _served = new Dictionary<string, AssetBundle>();
-        private readonly Dictionary<string, Object> _assets = new Dictionary<string, Object>();
-
-        /// <summary>Host part: puts an asset in the bundle the server serves at that URL.</summary>
-        public static void Add(string url, string assetName, Object asset)
-        {
-            if (!_served.TryGetValue(url, out var bundle)) _served[url] = bundle = new AssetBundle { name = url };
-            bundle._assets[assetName] = asset;
-        }
-
-        internal static AssetBundle Served(string url) { return _served.TryGetValue(url, out var bundle) ? bundle : new AssetBundle { name = url }; }
-
-        public T LoadAsset<T>(string assetName) where T : Object { return _assets.TryGetValue(assetName, out var asset) ? asset as T : null; }
+        public T LoadAsset<T>(string assetName) where T : Object { return null; }
     }
 
+    /// <summary>Resources.Load returns what the host part put under that path, else null.</summary>
     public static class Resources
     {
         private static readonly Dictionary<string, Object> _assets = new Dictionary<string, Object>();
@@ -99,29 +85,13 @@ namespace UnityEngine
             return null;
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            string prefix = path.TrimEnd('/') + "/";
-            return _assets.Where(p => p.Key == path || p.Key.StartsWith(prefix)).Select(p => AsType(p.Value, typeof(T))).OfType<T>().ToArray();
-        }
-
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object
-        {
-            var request = new ResourceRequest { asset = Load<T>(path) };
-            request.Complete();
-            return request;
-        }
-
         public static AsyncOperation UnloadUnusedAssets()
         {
             var op = new AsyncOperation();
             op.Complete();
             return op;
         }
-
     }
-
-    public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
@@ -153,8 +123,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { _parameters[name] = value; }
         public bool GetBool(string name) { return _parameters.TryGetValue(name, out var v) && v is bool b && b; }
         public void SetInteger(string name, int value) { _parameters[name] = value; }
-        public void SetFloat(string name, float value) { _parameters[name] = value; }
-        public float GetFloat(string name) { return _parameters.TryGetValue(name, out var v) && v is float f ? f : 0f; }
         public void SetTrigger(string name) { _parameters[name] = true; Play(name); }
         public void Play(string stateName) { Play(stateName, 0); }
 
@@ -220,7 +188,6 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool playOnAwake { get; set; }
 
         public bool isPlaying
         {
@@ -249,19 +216,11 @@ namespace UnityEngine
         }
     }
 
-    public class AudioListener : Behaviour
-    {
-        public static bool pause { get; set; }
-        public static float volume { get; set; } = 1f;
-    }
-
     public class Camera : Behaviour
     {
         public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")); } }
         public float orthographicSize { get; set; } = 5f;
-        public bool orthographic { get; set; } = true;
         public float aspect { get { return (float)Screen.width / Screen.height; } }
-        public float depth { get; set; }
 
         /// <summary>An orthographic camera: world units map to pixels through orthographicSize.</summary>
         public Vector3 ScreenToWorldPoint(Vector3 p)
@@ -353,7 +312,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(int handle, string name) { this.handle = handle; this.name = name; }
         public int handle { get; }
         public string name { get; }
-        public bool IsValid() { return handle != 0; }
         public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
         public static bool operator !=(Scene a, Scene b) { return a.handle != b.handle; }
         public override bool Equals(object o) { return o is Scene s && s == this; }
@@ -373,7 +331,6 @@ namespace UnityEngine.SceneManagement
 
         /// <summary>The scenes loaded since the engine's reset, in order.</summary>
         public static readonly List<string> LoadedScenes = new List<string>();
-
 
         public static Scene GetActiveScene() { return Engine.SceneOf(Engine.ActiveSceneHandle); }
 

@@ -12,7 +12,6 @@ namespace UnityEngine
         private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         private object _waitingOn;
         private float _waitUntil;
-        internal string _methodName;
 
         internal MonoBehaviour Owner { get; }
         internal IEnumerator Root { get; }
@@ -38,7 +37,6 @@ namespace UnityEngine
                 case null: return false;
                 case WaitForEndOfFrame _: return !endOfFrame;
                 case WaitForSeconds _: return Time.time + 1e-6f < _waitUntil;
-                case WaitForSecondsRealtime _: return Time.unscaledTime + 1e-6f < _waitUntil;
                 case CustomYieldInstruction c: return c.keepWaiting;
                 case Coroutine co: return !co.IsDone;
                 case AsyncOperation ao: return !ao.isDone;
@@ -68,7 +66,6 @@ namespace UnityEngine
                 if (current is IEnumerator nested) { _stack.Push(nested); continue; }
                 _waitingOn = current ?? new NextFrame { Frame = Time.frameCount };
                 if (current is WaitForSeconds w) _waitUntil = Time.time + w.Seconds;
-                if (current is WaitForSecondsRealtime r) _waitUntil = Time.unscaledTime + r.waitTime;
                 if (!Waiting(false)) { if (current is CustomYieldInstruction || current is Coroutine || current is AsyncOperation) continue; }
                 return;
             }
@@ -84,21 +81,12 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
         public object Current { get { return null; } }
         public bool MoveNext() { return keepWaiting; }
         public virtual void Reset() { }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting { get { return false; } }
     }
 
     public sealed class WaitUntil : CustomYieldInstruction
@@ -120,7 +108,6 @@ namespace UnityEngine
         internal bool _isDone;
 
         public bool isDone { get { return _isDone; } }
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
 
         internal void Complete()
@@ -156,6 +143,5 @@ namespace UnityEngine
             time += deltaTime;
             frameCount++;
         }
-
     }
 }

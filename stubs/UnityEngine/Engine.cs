@@ -288,7 +288,6 @@ namespace UnityEngine
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string method) { _invokes.RemoveAll(i => i.Owner == owner && (method == null || i.Method == method)); }
-        internal static bool IsInvoking(MonoBehaviour owner, string method) { return _invokes.Any(i => i.Owner == owner && (method == null || i.Method == method)); }
 
         private static void RunInvokes()
         {

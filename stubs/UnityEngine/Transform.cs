@@ -49,7 +49,6 @@ namespace UnityEngine
             set { _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
         }
 
-        public Vector3 right { get { return rotation * Vector3.right; } }
         /// <summary>Setting it turns the object the shortest way so that its up axis points along the value.</summary>
         public Vector3 up
         {
@@ -63,7 +62,6 @@ namespace UnityEngine
                 rotation = to == Vector3.zero ? Quaternion.identity : Quaternion.AngleAxis(angle, axis);
             }
         }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 
@@ -130,7 +128,6 @@ namespace UnityEngine
             }
             return t;
         }
-
 
         internal IEnumerable<Transform> SelfAndDescendants()
         {

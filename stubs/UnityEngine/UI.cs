@@ -13,8 +13,6 @@ namespace UnityEngine.EventSystems
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-        public bool used { get; private set; }
-        public void Use() { used = true; }
     }
 
     /// <summary>The pointer event the host part raises on a handler.</summary>
@@ -22,12 +20,10 @@ namespace UnityEngine.EventSystems
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
         public GameObject pointerDrag { get; set; }
         public GameObject pointerEnter { get; set; }
     }
 
-    public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerEnterHandler { void OnPointerEnter(PointerEventData eventData); }
@@ -39,7 +35,6 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current { get; set; }
-        public bool IsPointerOverGameObject() { return false; }
         public bool IsPointerOverGameObject(int pointerId) { return false; }
         protected virtual void OnEnable() { current = this; }
     }
@@ -54,7 +49,7 @@ namespace UnityEngine.EventSystems
     public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
 
     /// <summary>Runs the entries of the pointer event the host part raises on it.</summary>
-    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
 
@@ -88,22 +83,17 @@ namespace UnityEngine.UI
         [SerializeField] private Color m_Color = Color.white;
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public virtual Material material { get; set; }
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
     }
 
     public abstract class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-
         [SerializeField] private Sprite m_Sprite;
         [SerializeField] private float m_FillAmount = 1f;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-        public Type type { get; set; }
     }
 
     public class RawImage : MaskableGraphic
@@ -129,11 +119,10 @@ namespace UnityEngine.UI
         public Transition transition { get; set; } = Transition.ColorTint;
         public Image image { get { return (m_TargetGraphic ?? GetComponent<Graphic>()) as Image; } set { m_TargetGraphic = value; } }
         public virtual bool IsInteractable() { return m_Interactable; }
-        public virtual void Select() { }
     }
 
     /// <summary>A button: the host part calls OnPointerClick (or onClick.Invoke) where a player taps.</summary>
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
 
@@ -146,7 +135,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler
+    public class Toggle : Selectable
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
@@ -158,22 +147,13 @@ namespace UnityEngine.UI
             get { return m_IsOn; }
             set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); }
         }
-
-        public void OnPointerClick(PointerEventData eventData) { if (IsActive() && IsInteractable()) isOn = !isOn; }
     }
 
     public class Slider : Selectable
     {
-        [Serializable] public class SliderEvent : UnityEvent<float> { }
-
-        [SerializeField] private float m_MinValue;
+        [SerializeField] private float m_MinValue = 0f;
         [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] private float m_Value;
-        [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
-
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; } }
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; } }
-        public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
         public float value
         {
@@ -181,9 +161,7 @@ namespace UnityEngine.UI
             set
             {
                 float v = Mathf.Clamp(value, m_MinValue, m_MaxValue);
-                if (v == m_Value) return;
                 m_Value = v;
-                m_OnValueChanged.Invoke(v);
             }
         }
     }
@@ -194,14 +172,10 @@ namespace UnityEngine.UI
 
         [SerializeField] private RectTransform m_Content;
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
         public Vector2 velocity { get; set; }
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
         public void StopMovement() { velocity = Vector2.zero; }
     }
-
-    public class Mask : UIBehaviour { }
 
     /// <summary>Keeps its mode and ratio; no layout is computed.</summary>
     public class AspectRatioFitter : UIBehaviour
@@ -218,7 +192,6 @@ namespace UnityEngine.UI
 
     public abstract class LayoutGroup : UIBehaviour
     {
-        public RectOffset padding { get; set; } = new RectOffset();
     }
 
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
@@ -231,7 +204,6 @@ namespace UnityEngine.UI
 
     public class GridLayoutGroup : LayoutGroup
     {
-        public Vector2 spacing { get; set; }
     }
 
     public class ContentSizeFitter : UIBehaviour { }
@@ -246,7 +218,6 @@ namespace UnityEngine.UI
         public float preferredWidth { get; set; } = -1;
         public float preferredHeight { get; set; } = -1;
     }
-
 }
 
 namespace UnityEngine
@@ -261,7 +232,6 @@ namespace UnityEngine
 
     public class Canvas : Behaviour
     {
-        public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
     }
 

@@ -20,7 +20,6 @@ namespace UnityEngine
         public string url { get; }
         public bool isDone { get { return Time.frameCount > _frame; } }
         public override bool keepWaiting { get { return !isDone; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
         public string error { get { return isDone ? _answer.Error : null; } }
         public string text { get { return isDone && _answer.Error == null ? _answer.Text : ""; } }
         public byte[] bytes { get { return isDone && _answer.Error == null ? _answer.Body : new byte[0]; } }
@@ -42,7 +41,7 @@ namespace UnityEngine
             texture.LoadImage(bytes);
         }
 
-        public AssetBundle assetBundle { get { return isDone && _answer.Error == null ? AssetBundle.Served(url) : null; } }
+        public AssetBundle assetBundle { get { return isDone && _answer.Error == null ? new AssetBundle { name = url } : null; } }
 
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? ""); }
 

@@ -30,9 +30,6 @@ namespace UnityPatterns
         public static GameObject Spawn(this GameObject prefab) { return Spawn(prefab, null, prefab.transform.localPosition, prefab.transform.localRotation); }
         public static GameObject Spawn(this GameObject prefab, Vector3 position, Quaternion rotation) { return Spawn(prefab, null, position, rotation); }
         public static GameObject Spawn(this GameObject prefab, Transform parent) { return Spawn(prefab, parent, parent.position, parent.rotation); }
-        public static T Spawn<T>(this T prefab) where T : Component { return Spawn(prefab.gameObject).GetComponent<T>(); }
-        public static T Spawn<T>(this T prefab, Vector3 position, Quaternion rotation) where T : Component { return Spawn(prefab.gameObject, position, rotation).GetComponent<T>(); }
-        public static T Spawn<T>(this T prefab, Transform parent) where T : Component { return Spawn(prefab.gameObject, parent).GetComponent<T>(); }
 
         public static void Recycle(this GameObject obj)
         {

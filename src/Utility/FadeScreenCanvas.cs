@@ -15,8 +15,7 @@ namespace GARRETRA
         private Image _fadeImage;
 
         private Coroutine _fading;
-        private bool _isFading = false;
-        public bool IsFading { get { return _isFading; } }
+        public bool IsFading { get { return _fading != null; } }
 
         public void Fade(float targetAlpha, float duration, TweenCallback onComplete = null)
         {
@@ -30,12 +29,10 @@ namespace GARRETRA
             if (duration <= 0f)
             {
                 SetAlpha(targetAlpha);
-                _isFading = false;
                 if (onComplete != null) onComplete();
                 return;
             }
 
-            _isFading = true;
             _fading = StartCoroutine(DoFade(targetAlpha, duration, onComplete));
         }
 
@@ -62,7 +59,6 @@ namespace GARRETRA
                 yield return null;
             }
             SetAlpha(targetAlpha);
-            _isFading = false;
             _fading = null;
             if (onComplete != null) onComplete();
         }

@@ -54,8 +54,8 @@ namespace GARRETRA
         }
 
         /// <summary>
-        /// Loads the game's bundles, then its scene; the episode being played is forgotten, so the
-        /// game knows it is a replay.
+        /// Loads the game's scene; the episode being played is forgotten, so the game knows it is a
+        /// replay.
         /// </summary>
         private void PlayMiniGame(MiniGameData miniGame)
         {

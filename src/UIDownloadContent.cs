@@ -23,8 +23,7 @@ namespace GARRETRA
 
         public void CloseInitial()
         {
-            if (_initialPanel != null)
-                _initialPanel.SetActive(false);
+            UpdateInitial(false);
         }
 
         public void UpdateInitial(bool initial)

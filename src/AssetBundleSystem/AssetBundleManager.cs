@@ -82,13 +82,13 @@ namespace GARRETRA.AssetBundleSystem
         }
 
         /// <summary>
-        /// The episode's bundles and one for each of its rooms.
+        /// The episode's bundles and each of its rooms' own.
         /// </summary>
         public void LoadEpisode(EpisodeData episode, RoomData[] rooms, bool loadBg, bool loadBgm)
         {
             LoadEpisode(episode, loadBg, loadBgm);
             foreach (RoomData room in rooms)
-                _queue.Add("rooms/" + room.MainIdentifier);
+                _queue.Add(room.AssetBundle.Name);
         }
 
         public void LoadAR(Character[] characters)

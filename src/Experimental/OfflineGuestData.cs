@@ -22,7 +22,7 @@ namespace GARRETRA.Experimental
         }
 
         /// <summary>
-        /// Makes sure the guest plays when no account is logged in.
+        /// Logs that the guest plays when no account is logged on.
         /// </summary>
         public void Test()
         {

@@ -107,7 +107,10 @@ namespace GARRETRA
             foreach (ArcData arc in _arcs)
             {
                 foreach (EpisodeData episode in arc.Episodes)
+                {
+                    episode.ArcId = arc.Id;
                     episode.ArcMongoId = arc.MongoId;
+                }
             }
 
             if (OnLoadArcsProgressUpdated != null)

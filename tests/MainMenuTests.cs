@@ -163,7 +163,7 @@ namespace Tests
             Host.Tap(Episode("Perkenalan_Malik dan Gota").GetComponent<Button>());
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Perkenalan 1", 10f));
             var progress = Singleton<GameData>.Instance.TempProgress;
-            Assert.Equal(new[] { "ep1", "arc1", "season1" }, new[] { progress.EpisodeData.EpisodeId, progress.ArcData.MongoId, progress.SeasonData.MongoId });
+            Assert.Equal(new[] { "ep1", "arc1", "season1", "Perkenalan" }, new[] { progress.EpisodeData.EpisodeId, progress.ArcData.MongoId, progress.SeasonData.MongoId, progress.EpisodeData.ArcId });
 
             // What the episode keeps when it ends: two trophies earned and the next episode open.
             progress.EpisodeProgress.BookTrophyCompleted = progress.EpisodeProgress.AdditionalTrophyCompleted = true;

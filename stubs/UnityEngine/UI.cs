@@ -46,7 +46,7 @@ namespace UnityEngine.EventSystems
         public bool forceModuleActive { get; set; }
     }
 
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
+    public enum EventTriggerType { PointerDown, PointerUp, PointerClick, Scroll, BeginDrag, EndDrag, Cancel }
 
     /// <summary>Runs the entries of the pointer event the host part raises on it.</summary>
     public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
@@ -110,7 +110,7 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public enum Transition { None, ColorTint, Animation }
 
         [SerializeField] private bool m_Interactable = true;
         [SerializeField] private Graphic m_TargetGraphic;
@@ -180,7 +180,7 @@ namespace UnityEngine.UI
     /// <summary>Keeps its mode and ratio; no layout is computed.</summary>
     public class AspectRatioFitter : UIBehaviour
     {
-        public enum AspectMode { None, WidthControlsHeight, HeightControlsWidth, FitInParent, EnvelopeParent }
+        public enum AspectMode { None, WidthControlsHeight }
         public AspectMode aspectMode { get; set; }
         public float aspectRatio { get; set; } = 1f;
     }

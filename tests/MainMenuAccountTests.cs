@@ -4,38 +4,20 @@ using Example;
 using GameServerStandIn;
 using GARRETRA;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
 {
     /// <summary>The parent's side of the main menu: login, device, child, gate, store, voucher, settings, contact.</summary>
-    public class MainMenuAccountTests : GameTest
+    public class MainMenuAccountTests : MainMenuTest
     {
-        private MainMenuScene _menu;
         private readonly Account _account = new Account { Id = "user1", Email = "ibu@contoh.id", Password = "rahasia" };
 
         public MainMenuAccountTests()
         {
-            MainMenuScene.SeedServer();
-            MainMenuScene.BuildOnLoad(built => _menu = built);
             _account.Children.Add(new Child { Id = "child1", Name = "Aisyah" });
             GameServer.Accounts.Add(_account);
-        }
-
-        /// <summary>Loads the menu and runs it until the title shows, its input on.</summary>
-        private void OpenMenu()
-        {
-            _menu = null;
-            SceneManager.LoadScene(MainMenuScene.Name);
-            Assert.True(Engine.RunUntil(() => _menu != null && _menu.Transition.CurrentState == "Title", 10f));
-            _menu.TransitionEvents.RaiseEvent("EnableAction");
-        }
-
-        private static T Shown<T>() where T : Component
-        {
-            return Object.FindObjectsOfType<T>().LastOrDefault(c => c.gameObject.activeInHierarchy);
         }
 
         private static Button Button(Component popup, string name)
@@ -50,16 +32,6 @@ namespace Tests
 
         private Button LoginButton { get { return Host.Get<Button>(_menu.Manager.ParentMenu, "_loginButton"); } }
 
-        /// <summary>From the title's login button, the e-mail and password sent with OK.</summary>
-        private void Login(string email, string password, bool tapLogin = true)
-        {
-            if (tapLogin) Host.Tap(LoginButton);
-            var login = Shown<UILogin>();
-            Type(login, "Email", email);
-            Type(login, "Password", password);
-            Host.Tap(Button(login, "OK"));
-        }
-
         private static string ErrorShown
         {
             get
@@ -73,7 +45,7 @@ namespace Tests
         private void LoggedIn()
         {
             OpenMenu();
-            Login(_account.Email, _account.Password);
+            LogIn(_account.Email, _account.Password);
             Assert.True(Engine.RunUntil(() => ShownName == "Hai, Aisyah", 5f));
         }
 
@@ -82,14 +54,6 @@ namespace Tests
         {
             Host.Tap(Host.Get<Button>(_menu.Manager, "_settingButton"));
             Host.Tap(item(Host.Get<BurgerMenuController>(_menu.Manager, "_burgerMenuController")));
-        }
-
-        /// <summary>Answers the gate's sum, off by the given amount.</summary>
-        private static void Answer(UIParentalGate gate, int off)
-        {
-            var sum = gate.GetComponentInChildren<Text>().text.Split(' ');
-            Type(gate, "Answer", (int.Parse(sum[0]) * int.Parse(sum[2]) + off).ToString());
-            Host.Tap(Button(gate, "OK"));
         }
 
         private UISetting OpenSettings()
@@ -124,7 +88,7 @@ namespace Tests
         public void AKnownAccountLogsInBindsTheDeviceAndTheMenuGreetsItsFirstChildAlsoWhenItLoadsAgain()
         {
             OpenMenu();
-            Login("ibu@contoh.id", "rahasia");
+            LogIn("ibu@contoh.id", "rahasia");
             Assert.True(Engine.RunUntil(() => ShownName == "Hai, Aisyah", 5f));
             Assert.Equal(SystemInfo.deviceUniqueIdentifier, _account.Device);
             Assert.Equal(0, PlayerPrefs.GetInt("GuestMode"));
@@ -141,7 +105,7 @@ namespace Tests
         {
             _account.Device = "hp-lain";
             OpenMenu();
-            Login("ibu@contoh.id", "rahasia");
+            LogIn("ibu@contoh.id", "rahasia");
             Assert.True(Engine.RunUntil(() => Shown<UIConfirm>() != null, 5f));
             var first = _menu;
             Host.Tap(Button(Shown<UIConfirm>(), move ? "Yes" : "No"));
@@ -155,7 +119,7 @@ namespace Tests
         public void LogoutAsksFirstThenTheMenuStartsAgainForTheGuest()
         {
             LoggedIn();
-            Host.Tap(Object.FindObjectsOfType<Button>().First(b => b.name == "Logout"));
+            Host.Tap(Find("Logout"));
             var first = _menu;
             Host.Tap(Button(Shown<UIConfirm>(), "Yes"));
             Assert.True(Engine.RunUntil(() => _menu != first && _menu.Transition.CurrentState == "Title", 10f));
@@ -183,7 +147,7 @@ namespace Tests
             _account.NewSeasons.Add("season2");
             Host.Tap(_menu.PlayButton);
             Host.Tap(Host.Get<Button>(_menu.Manager, "_storeButton"));
-            Answer(Shown<UIParentalGate>(), 0);
+            AnswerGate();
             var store = Shown<UIPurchasing>();
             Host.Tap(Button(store, "Buy"));
             Assert.Equal("Pembelian belum berhasil.", Shown<UIInfo>().GetComponentInChildren<Text>().text);
@@ -209,15 +173,15 @@ namespace Tests
             if (from == "locked season")
             {
                 Host.Tap(_menu.PlayButton);
-                Host.Tap(Object.FindObjectsOfType<Button>().First(b => b.name == "Item-0"));
+                Host.Tap(Find("Item-0"));
                 Assert.True(Engine.RunUntil(() => Shown<UISeasonItem>() != null, 10f));
                 Host.Tap(Object.FindObjectsOfType<UISeasonItem>().Last().GetComponent<Button>());
             }
-            Answer(Shown<UIParentalGate>(), 0);
+            AnswerGate();
             if (from == "locked season")
             {
                 Host.Tap(Button(Shown<UIInfo>(), "Close"));
-                Login(_account.Email, _account.Password, false);
+                LogIn(_account.Email, _account.Password, false);
                 Assert.True(Engine.RunUntil(() => ShownName == "Hai, Aisyah", 5f));
             }
             Assert.NotNull(Shown<UIPurchasing>());
@@ -229,8 +193,8 @@ namespace Tests
             GameServer.Vouchers["KADO-2"] = new[] { "season2" };
             OpenMenu();
             TapInBurger(b => b.KodeVoucherButton);
-            Answer(Shown<UIParentalGate>(), 0);
-            Login(_account.Email, _account.Password, false);
+            AnswerGate();
+            LogIn(_account.Email, _account.Password, false);
             Assert.True(Engine.RunUntil(() => Shown<UIInputName>() != null, 5f));
             RedeemVoucher("KADO-2");
             Assert.True(Engine.RunUntil(() => Shown<UIKado>() != null, 5f));
@@ -243,7 +207,7 @@ namespace Tests
         {
             LoggedIn();
             TapInBurger(b => b.KodeVoucherButton);
-            Answer(Shown<UIParentalGate>(), 0);
+            AnswerGate();
             RedeemVoucher("SALAH");
             Assert.True(Engine.RunUntil(() => ErrorShown == "Kode voucher tidak berlaku", 5f));
             Assert.Null(Shown<UIKado>());
@@ -297,7 +261,7 @@ namespace Tests
             OpenMenu();
             TapInBurger(b => b.ContactSelectButton);
             var gate = Shown<UIParentalGate>();
-            Answer(gate, right ? 0 : 1);
+            AnswerGate(right ? 0 : 1);
             Assert.Equal(!right, gate.gameObject.activeSelf);
             Assert.Equal(right, Shown<UIContactUs>() != null);
         }
@@ -307,7 +271,7 @@ namespace Tests
         {
             OpenMenu();
             TapInBurger(b => b.ContactSelectButton);
-            Answer(Shown<UIParentalGate>(), 0);
+            AnswerGate();
             var contact = Shown<UIContactUs>();
             Host.Tap(Button(contact, "Email"));
             var mail = Shown<UIEmailFeedback>();
@@ -337,7 +301,7 @@ namespace Tests
         public void AFailedLoginShowsItsErrorAndTheGuestPlaysOn(string email, string password, string error)
         {
             OpenMenu();
-            Login(email, password);
+            LogIn(email, password);
             Assert.True(Engine.RunUntil(() => ErrorShown == error, 5f));
             Assert.Null(ShownName);
             Assert.Null(_account.Device);

@@ -12,22 +12,12 @@ using Xunit;
 namespace Tests
 {
     /// <summary>The main menu's other slots and popups, from the menu as a guest opens it (tests/MainMenuTests.cs has its start).</summary>
-    public class MainMenuExtrasTests : GameTest
+    public class MainMenuExtrasTests : MainMenuTest
     {
-        private MainMenuScene _menu;
-
-        public MainMenuExtrasTests()
-        {
-            MainMenuScene.SeedServer();
-            MainMenuScene.BuildOnLoad(built => _menu = built);
-        }
-
         /// <summary>Loads the menu and goes from its title to the slots.</summary>
         private void OpenMainMenu()
         {
-            SceneManager.LoadScene(MainMenuScene.Name);
-            Assert.True(Engine.RunUntil(() => _menu != null && _menu.Transition.CurrentState == "Title", 10f));
-            _menu.TransitionEvents.RaiseEvent("EnableAction");
+            OpenMenu();
             Host.Tap(_menu.PlayButton);
         }
 
@@ -36,11 +26,7 @@ namespace Tests
         {
             GameServer.Accounts.Add(new Account { Id = "user1", Email = "ibu@contoh.id", Password = "rahasia", Children = { new Child { Id = "child1", Name = "Aisyah" } } });
             OpenMainMenu();
-            Host.Tap(Find("Login"));
-            var login = Object.FindObjectOfType<UILogin>();
-            Host.Get<InputField>(login, "_emailInput").text = "ibu@contoh.id";
-            Host.Get<InputField>(login, "_passwordInput").text = "rahasia";
-            Host.Tap(Host.Get<Button>(login, "_okBtn"));
+            LogIn("ibu@contoh.id", "rahasia");
             Assert.True(Engine.RunUntil(() => _menu.IdHolder.activeSelf, 5f));
         }
 
@@ -56,18 +42,7 @@ namespace Tests
             Host.Tap(item);
         }
 
-        private static Button Find(string name) { return Object.FindObjectsOfType<Button>().First(b => b.name == name && b.gameObject.activeInHierarchy); }
-
         private static PlayerProgress Child { get { return Singleton<PlayerDataManager>.Instance.Parent.PlayingChild; } }
-
-        /// <summary>Answers the shown parental gate's question as a parent would.</summary>
-        private static void AnswerGate()
-        {
-            var gate = Object.FindObjectsOfType<UIParentalGate>().Single(g => g.gameObject.activeSelf);
-            var factors = Host.Get<Text>(gate, "_questionText").text.Split(' ');
-            Host.Get<InputField>(gate, "_answerInput").text = (int.Parse(factors[0]) * int.Parse(factors[2])).ToString();
-            Host.Tap(Host.Get<Button>(gate, "_okBtn"));
-        }
 
         [Fact]
         public void TappingTheHiddenSequencesUnlocksEveryEpisodeAndLiftsTheDateLock()

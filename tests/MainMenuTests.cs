@@ -11,40 +11,12 @@ using Xunit;
 
 namespace Tests
 {
-    public class MainMenuTests : GameTest
+    public class MainMenuTests : MainMenuTest
     {
-        private MainMenuScene _menu;
-
-        /// <summary>Loads the menu (its host part builds it) and runs it until its first screen shows.</summary>
-        private MainMenuScene OpenMenu(string firstScreen = "Title")
-        {
-            _menu = null;
-            SceneManager.LoadScene(MainMenuScene.Name);
-            Assert.True(Engine.RunUntil(() => _menu != null && _menu.Transition.CurrentState == firstScreen, 10f));
-            _menu.TransitionEvents.RaiseEvent("EnableAction");
-            return _menu;
-        }
-
-        public MainMenuTests()
-        {
-            MainMenuScene.SeedServer();
-            MainMenuScene.BuildOnLoad(built => _menu = built);
-        }
-
         private static void Escape()
         {
             Input.Release(KeyCode.Escape);
             Engine.Frame();
-        }
-
-        private static Button Find(string name)
-        {
-            return Object.FindObjectsOfType<Button>().First(b => b.name == name);
-        }
-
-        private static T Shown<T>() where T : Component
-        {
-            return Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
         }
 
         /// <summary>From the title, the story slot: the season list once the worlds are loaded.</summary>
@@ -76,24 +48,12 @@ namespace Tests
             return account;
         }
 
-        /// <summary>From the title: the login panel, e-mail and password, OK; back on the title with the child.</summary>
+        /// <summary>From the title: the account logs in; back on the title with the child.</summary>
         private void LogIn(Account account)
         {
-            Host.Tap(Find("Login"));
-            var login = Shown<UILogin>();
-            Host.Get<InputField>(login, "_emailInput").text = account.Email;
-            Host.Get<InputField>(login, "_passwordInput").text = account.Password;
-            Host.Tap(Host.Get<Button>(login, "_okBtn"));
+            LogIn(account.Email, account.Password);
             Assert.True(Engine.RunUntil(() => _menu.IdHolder.activeSelf, 5f));
             _menu.TransitionEvents.RaiseEvent("EnableAction");
-        }
-
-        private static void AnswerParentalGate()
-        {
-            var gate = Shown<UIParentalGate>();
-            var factors = Host.Get<Text>(gate, "_questionText").text.Split(' ');
-            Host.Get<InputField>(gate, "_answerInput").text = (int.Parse(factors[0]) * int.Parse(factors[2])).ToString();
-            Host.Tap(Host.Get<Button>(gate, "_okBtn"));
         }
 
         private static bool Locked(Component item) { return Host.Get<GameObject>(item, "_lockIcon").activeSelf; }
@@ -198,7 +158,7 @@ namespace Tests
         {
             OpenMenu();
             Host.Tap(SeasonItems(OpenSeasons())[1].GetComponent<Button>());
-            AnswerParentalGate();
+            AnswerGate();
             Host.Tap(Host.Get<Button>(Shown<UIInfo>(), "_closeBtn"));
             Assert.NotNull(Shown<UILogin>());
             Assert.True(Singleton<GameData>.Instance.OpenIAPAfterLogin);
@@ -211,7 +171,7 @@ namespace Tests
             OpenMenu();
             LogIn(account);
             Host.Tap(SeasonItems(OpenSeasons())[1].GetComponent<Button>());
-            AnswerParentalGate();
+            AnswerGate();
             Host.Tap(Host.Get<Button>(Shown<UIPurchasing>(), "_buyBtn"));
             Assert.Equal("Pembelian belum berhasil.", Host.Get<Text>(Shown<UIInfo>(), "_messageText").text);
             Assert.True(Singleton<PlayerDataManager>.Instance.Parent.PlayingChild.GetArcProgress("arc3").IsLock);

@@ -11,16 +11,13 @@ using Xunit;
 
 namespace Tests
 {
-    public class ParentMessageTests : GameTest
+    public class ParentMessageTests : MainMenuTest
     {
         private const string IconUrl = "http://parent.app/news/semangat.png";
         private readonly Child _child = new Child { Id = "child1", Name = "Aisyah" };
-        private MainMenuScene _menu;
 
         public ParentMessageTests()
         {
-            MainMenuScene.SeedServer();
-            MainMenuScene.BuildOnLoad(built => _menu = built);
             var account = new Account { Id = "user1", Email = "ayah@contoh.id", Password = "rahasia" };
             account.Children.Add(_child);
             GameServer.Accounts.Add(account);
@@ -43,11 +40,6 @@ namespace Tests
         }
 
         private GameObject Badge { get { return Host.Get<RectTransform>(_menu.ParentMessages, "_totalNewParentMessageHolder").gameObject; } }
-
-        private static T Shown<T>() where T : Component
-        {
-            return Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
-        }
 
         private static UIParentMessageItem[] Rows() { return Shown<UIParentMessage>().GetComponentsInChildren<UIParentMessageItem>(); }
 

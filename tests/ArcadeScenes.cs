@@ -36,12 +36,6 @@ namespace Tests
         /// <summary>The base game manager's fields followed by the game's own, as name, value pairs.</summary>
         public static object[] With(object[] baseFields, params object[] fields) { return baseFields.Concat(fields).ToArray(); }
 
-        /// <summary>The engine raises a trigger message (OnTriggerEnter2D by default) on the target's scripts with the other's collider.</summary>
-        public static void Trigger(Component target, Component other, string message = "OnTriggerEnter2D")
-        {
-            target.gameObject.SendMessage(message, other.GetComponent<Collider2D>(), SendMessageOptions.DontRequireReceiver);
-        }
-
         /// <summary>The text of the game's score view held in the given field.</summary>
         public static string ScoreText(Component game, string field)
         {
@@ -199,7 +193,7 @@ namespace Tests
         public int Score { get { return Host.Get<NormalScoringSystem>(Game, "_scoringSystem").Score; } }
 
         /// <summary>The player touches the object, as the engine raises the trigger.</summary>
-        public void Touch(GameObject obstacle) { ArcadeScene.Trigger(Player, obstacle.transform); }
+        public void Touch(GameObject obstacle) { Host.Trigger(Player, obstacle.transform); }
 
         /// <summary>Runs frames, moving the player's body by its velocity as the physics step would, until the condition holds.</summary>
         public bool RunUntil(System.Func<bool> condition, float seconds)
@@ -308,7 +302,7 @@ namespace Tests
         }
 
         /// <summary>The player touches the item, as the engine raises the item's trigger.</summary>
-        public void Collect(Component item) { ArcadeScene.Trigger(item, Player); }
+        public void Collect(Component item) { Host.Trigger(item, Player); }
     }
 
     public class CraneScene
@@ -405,8 +399,8 @@ namespace Tests
         /// <summary>Both objects get OnTriggerEnter2D with the other's collider, as the engine raises a contact.</summary>
         public static void Contact(Component a, Component b)
         {
-            ArcadeScene.Trigger(a, b);
-            ArcadeScene.Trigger(b, a);
+            Host.Trigger(a, b);
+            Host.Trigger(b, a);
         }
 
         /// <summary>
@@ -419,7 +413,7 @@ namespace Tests
             Input.SetTouches(new Touch { phase = TouchPhase.Began });
             Engine.Frame();
             Input.SetTouches();
-            ArcadeScene.Trigger(Pendulum, Claw, "OnTriggerExit2D");
+            Host.Trigger(Pendulum, Claw, "OnTriggerExit2D");
             var from = Claw.transform.position;
             item.transform.position = from + (Host.Get<Transform>(Claw, "_target").position - from).normalized * 4f;
             if (!Engine.RunUntil(() => Vector3.Distance(Claw.transform.position, item.transform.position) < 0.7f, 1f)) return false;

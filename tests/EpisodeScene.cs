@@ -274,7 +274,7 @@ namespace Tests
         /// <summary>The physics part: the player's collider enters the balloon's trigger.</summary>
         public void PlayerReaches(TwoWayInteractionObject target)
         {
-            target.GetComponentInChildren<PlayerCollideDetector>().gameObject.SendMessage("OnTriggerEnter2D", Player.GetComponent<Collider2D>());
+            Host.Trigger(target.GetComponentInChildren<PlayerCollideDetector>(), Player);
         }
     }
 }

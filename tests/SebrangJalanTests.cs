@@ -75,13 +75,13 @@ namespace Tests
             var walker = spawner.transform.GetChild(0);
             Press(walker.position, obstacle.transform.position);
             Assert.Equal(-1.5f, walker.position.y, 1);
-            walker.SendMessage("OnTriggerEnter2D", obstacle.GetComponent<Collider2D>());
+            Host.Trigger(walker, obstacle.transform);
             Assert.Equal(-3.5f, walker.position.y, 1);
             Assert.True(zebra.activeSelf);
             Release();
 
             Press(walker.position, farSide.transform.position);
-            walker.SendMessage("OnTriggerEnter2D", farSide.GetComponent<Collider2D>());
+            Host.Trigger(walker, farSide.transform);
             Release();
             Assert.True(walker == null);
             Assert.Equal(10, scoreView.Score);

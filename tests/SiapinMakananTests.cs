@@ -77,7 +77,7 @@ namespace Tests
         {
             var food = Object.Instantiate(foods[0].gameObject, _catcher.transform.position + Vector3.up, Quaternion.identity);
             Engine.Frame();
-            _catcher.SendMessage("OnTriggerEnter2D", food.GetComponent<Collider2D>());
+            Host.Trigger(_catcher.transform, food.transform);
             Engine.Frame();
         }
 

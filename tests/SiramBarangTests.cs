@@ -95,7 +95,7 @@ namespace Tests
             Assert.False(_water.isPlaying);
             Assert.Equal("bud", Stage(plant));
 
-            plant.SendMessage("OnTriggerEnter2D", Object.Instantiate(_pebble).GetComponent<Collider2D>());
+            Host.Trigger(plant, Object.Instantiate(_pebble).transform);
             Engine.Frame();
             Assert.Equal("seed", Stage(plant));
 

@@ -90,7 +90,7 @@ namespace Tests
         }
 
         /// <summary>The engine raises the head's trigger when it touches the item.</summary>
-        private void Touch(GameObject item) { ArcadeScene.Trigger(_snake, item.transform); }
+        private void Touch(GameObject item) { Host.Trigger(_snake, item.transform); }
 
         /// <summary>Holds a finger on the given side of the screen for the given seconds; returns how far the head turned, counterclockwise positive.</summary>
         private float Steer(bool right, float seconds)

@@ -86,7 +86,7 @@ namespace Tests
         private static void Reach(Pickables pickable)
         {
             var character = GameObject.FindGameObjectWithTag("Player");
-            pickable.SendMessage("OnTriggerEnter2D", character.GetComponent<Collider2D>());
+            Host.Trigger(pickable, character.transform);
             Engine.Frame();
         }
 

@@ -107,10 +107,8 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-
         /// <summary>Calls the method on every MonoBehaviour of this object, as Unity does for SendMessage and animation events.</summary>
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             bool received = false;
             foreach (var c in _components.OfType<MonoBehaviour>().ToArray())

@@ -94,7 +94,7 @@ namespace Tests
             var game = Host.Root("Game Manager");
             scene.Timer = Host.Add<Timer>(game, "_isCountDown", true);
             Host.Add<TargetTimeScoringSystem>(game, "_scoreToStartConverter",
-                new ScoreToStarConverter { OneStarThresholder = 1f, TwoStarThresholder = 3f, ThreeStarThresholder = 6f });
+                MiniGameScene.Stars(1f, 3f, 6f));
             scene.Game = Host.Add<Mashing.GameManager>(game, ArcadeScene.With(scene.Ui.BaseFields,
                 "_finishFlag", (RectTransform)Host.Child(world.transform, "Finish").transform, "_playerPrefab", player,
                 "_backgrounds", new[] { Host.Add<Mashing.ParallaxBackground>(Host.Child(world.transform, "Hills"), "_xRefresh", 1000f) },

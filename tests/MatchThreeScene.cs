@@ -27,14 +27,12 @@ namespace Tests
         public Animator Letter;
         public List<GenerateMatchObject> Letters;
 
-        private static AudioDetail Sound(string name) { return new AudioDetail { Clip = AudioClip.Create(name, 0.2f) }; }
-        private static Sprite Art(string name) { return new Sprite { name = name }; }
 
         /// <summary>The level's letters: each with its tile art, held art, letter animation and sound.</summary>
         public static List<GenerateMatchObject> MakeLetters(params string[] names)
         {
-            return names.Select(n => new GenerateMatchObject { Hijaiyah = Art(n), Background = Art(n + " bg"), OnHold = Art(n + " held"),
-                HijaiyahAnimation = Art(n + " big"), Audio = Sound(n) }).ToList();
+            return names.Select(n => new GenerateMatchObject { Hijaiyah = MiniGameScene.Picture(n), Background = MiniGameScene.Picture(n + " bg"), OnHold = MiniGameScene.Picture(n + " held"),
+                HijaiyahAnimation = MiniGameScene.Picture(n + " big"), Audio = MiniGameScene.Sound(n, 0.2f) }).ToList();
         }
 
         private static GameObject TilePrefab(out Image background, out Image letter)
@@ -109,7 +107,7 @@ namespace Tests
             var scoring = Host.Add<TScoring>(game, "_scoreToStartConverter", MiniGameScene.Stars(stars[0], stars[1], stars[2]));
             if (scoring is NormalScoringSystem normal) normal.MaxScore = (int)stars[3];
             else Host.Set(scoring, "_maxTask", (int)stars[3]);
-            scene.Game = Host.Add<TGame>(game, ui.BaseFields.Concat(new object[] { "_bgm", Sound("bgm"), "_matchSFX", Sound("match"),
+            scene.Game = Host.Add<TGame>(game, ui.BaseFields.Concat(new object[] { "_bgm", MiniGameScene.Sound("bgm", 0.2f), "_matchSFX", MiniGameScene.Sound("match", 0.2f),
                 "_chessBoardPrefab", Engine.Prefab("Board Cell"), "_matchObjectPrefab", tile, "_matchObjectHolder", holder, "_uiStarTracker", tracker,
                 "_childAnimationManager", child.GetComponent<ChildAnimationManager>(),
                 "_hijaiyahAnimationManager", letterAnimation.GetComponent<HijaiyahAnimationManager>(), "_defaultConfiguration", level,
@@ -135,7 +133,7 @@ namespace Tests
         /// </summary>
         public static MatchThreeScene BuildHijaiyah3(float seconds, params (int letter, int count)[] goals)
         {
-            var level = new H3.LevelConfiguration { HijaiyahList = MakeLetters("alif", "ba", "ta"), Background = Art("desert"),
+            var level = new H3.LevelConfiguration { HijaiyahList = MakeLetters("alif", "ba", "ta"), Background = MiniGameScene.Picture("desert"),
                 Objectives = goals.Select(g => new H3.LevelConfiguration.Objective { Id = g.letter, Number = g.count }).ToList() };
             var ui = Host.Root("Objectives");
             var objectives = goals.Select((g, i) =>

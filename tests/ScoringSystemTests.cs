@@ -17,12 +17,6 @@ namespace Tests
     /// </summary>
     public class ScoringSystemTests : GameTest
     {
-        /// <summary>The converter as the inspector holds it on the scoring system.</summary>
-        private static ScoreToStarConverter Stars(float one, float two, float three)
-        {
-            return new ScoreToStarConverter { OneStarThresholder = one, TwoStarThresholder = two, ThreeStarThresholder = three };
-        }
-
         /// <summary>A timer set in the inspector to count down from the given seconds.</summary>
         private static Timer CountDown(GameObject go, float seconds)
         {
@@ -46,7 +40,7 @@ namespace Tests
         [InlineData(1500f, 3)]
         public void NormalRatesScoreAgainstMaxScore(float score, int stars)
         {
-            var scoring = Host.Add<NormalScoringSystem>(new GameObject("Game Manager"), "_scoreToStartConverter", Stars(0.25f, 0.5f, 0.75f));
+            var scoring = Host.Add<NormalScoringSystem>(new GameObject("Game Manager"), "_scoreToStartConverter", MiniGameScene.Stars(0.25f, 0.5f, 0.75f));
             scoring.MaxScore = 1000;
             scoring.AddScore(score);
             Assert.Equal(stars, Result(scoring));
@@ -66,7 +60,7 @@ namespace Tests
         {
             var go = new GameObject("Game Manager");
             var timer = CountDown(go, 10f);
-            var scoring = Host.Add<TargetTimeScoringSystem>(go, "_start3TimeRemaining", 4.5f, "_scoreToStartConverter", Stars(0.25f, 0.6f, 1f));
+            var scoring = Host.Add<TargetTimeScoringSystem>(go, "_start3TimeRemaining", 4.5f, "_scoreToStartConverter", MiniGameScene.Stars(0.25f, 0.6f, 1f));
             timer.StartTimer();
             Engine.Run(secondsPlayed, 0.25f);
             timer.StopTimer();
@@ -82,7 +76,7 @@ namespace Tests
         [InlineData(20, 0f, 3)]
         public void MatchThreeRatesBlocksWithTheirFadingBonus(int blocks, float secondsThinking, int stars)
         {
-            var scoring = Host.Add<MatchThreeScoringSystem>(new GameObject("Game Manager"), "_maxScore", 600, "_scoreToStartConverter", Stars(0.25f, 0.5f, 0.75f));
+            var scoring = Host.Add<MatchThreeScoringSystem>(new GameObject("Game Manager"), "_maxScore", 600, "_scoreToStartConverter", MiniGameScene.Stars(0.25f, 0.5f, 0.75f));
             scoring.Match(blocks, secondsThinking);
             Assert.Equal(stars, Result(scoring));
         }
@@ -96,7 +90,7 @@ namespace Tests
         [InlineData(0, 3, 0)]
         public void MathGameRatesAgainstNinetyPercentOfAPerfectRun(int perfect, int retriesOnNext, int stars)
         {
-            var scoring = Host.Add<MathGameScoringSystem>(new GameObject("Game Manager"), "_scoreToStartConverter", Stars(0.25f, 0.5f, 1f));
+            var scoring = Host.Add<MathGameScoringSystem>(new GameObject("Game Manager"), "_scoreToStartConverter", MiniGameScene.Stars(0.25f, 0.5f, 1f));
             scoring.BaseScorePerQuestion = 10000 / 10;
             scoring.PenaltyPerRetry = 10000 / 10 / 3;
             scoring.SetMaxScore(10);
@@ -115,7 +109,7 @@ namespace Tests
         [InlineData(4, 3)]
         public void MazeRatesOnlyTheGoalItemsCaught(int caught, int stars)
         {
-            var scoring = Host.Add<MazeScoringSystem>(new GameObject("Game Manager"), "_scoreToStartConverter", Stars(0.25f, 0.5f, 1f));
+            var scoring = Host.Add<MazeScoringSystem>(new GameObject("Game Manager"), "_scoreToStartConverter", MiniGameScene.Stars(0.25f, 0.5f, 1f));
             scoring.CalculateResult(caught, 4, 10, caught == 4, caught == 4 ? 50 : 0);
             Assert.Equal(stars, Result(scoring));
         }
@@ -131,7 +125,7 @@ namespace Tests
         [InlineData(12, 12, 3)]
         public void PetakUmpetRatesTheHidesFound(int hides, int found, int stars)
         {
-            var scoring = Host.Add<PetakUmpetScoringSystem>(new GameObject("Game Manager"), "_scoreToStartConverter", Stars(0.3f, 0.6f, 0.9f));
+            var scoring = Host.Add<PetakUmpetScoringSystem>(new GameObject("Game Manager"), "_scoreToStartConverter", MiniGameScene.Stars(0.3f, 0.6f, 0.9f));
             scoring.SetScoring(hides);
             for (int i = 0; i < found; i++) scoring.AddScore();
             Assert.Equal(stars, Result(scoring));
@@ -150,7 +144,7 @@ namespace Tests
         {
             var go = new GameObject("Game Manager");
             var timer = go.AddComponent<Timer>();
-            var scoring = Host.Add<PuzzleScoringSystem>(go, "_puzzleTimer", timer, "_scoreToStartConverter", Stars(0.25f, 0.5f, 1f));
+            var scoring = Host.Add<PuzzleScoringSystem>(go, "_puzzleTimer", timer, "_scoreToStartConverter", MiniGameScene.Stars(0.25f, 0.5f, 1f));
             float perPiece = (10000f - 64 * scoring.TimeBonus * 0.75f) / (4 * 4);
             scoring.MaxScore = perPiece * 16;
             timer.StartCountDown(64);
@@ -170,7 +164,7 @@ namespace Tests
         [InlineData(1, 0f, 375.5f, 0)]
         public void SwapPuzzleRatesMovesAndEndBonus(int moves, float secondsPerMove, float totalSeconds, int stars)
         {
-            var scoring = Host.Add<SwapPuzzleScoringSystem>(new GameObject("Game Manager"), "_maxScore", 3900, "_scoreToStartConverter", Stars(0.25f, 0.5f, 1f));
+            var scoring = Host.Add<SwapPuzzleScoringSystem>(new GameObject("Game Manager"), "_maxScore", 3900, "_scoreToStartConverter", MiniGameScene.Stars(0.25f, 0.5f, 1f));
             for (int i = 0; i < moves; i++) scoring.CorrectMove(secondsPerMove);
             scoring.CalculateEndScore(totalSeconds);
             Assert.Equal(stars, Result(scoring));
@@ -187,7 +181,7 @@ namespace Tests
         [InlineData(new[] { 1 }, 0)]
         public void TebakGambarRatesPicturesLessTheWrongPicks(int[] wrongPicksPerPicture, int stars)
         {
-            var scoring = Host.Add<TebakGambarScoringSystem>(new GameObject("Game Manager"), "_scoreToStartConverter", Stars(0.3f, 0.6f, 0.9f));
+            var scoring = Host.Add<TebakGambarScoringSystem>(new GameObject("Game Manager"), "_scoreToStartConverter", MiniGameScene.Stars(0.3f, 0.6f, 0.9f));
             scoring.SetMaxScore(4, 4);
             foreach (var wrong in wrongPicksPerPicture) scoring.CorrectMove(wrong);
             Assert.Equal(stars, Result(scoring));
@@ -205,7 +199,7 @@ namespace Tests
         public void WhackAHammerRatesHitsAndFoodAgainstTheHammersSpawned(int smallHits, int bigHits, int food, int swats, int stars)
         {
             var scoring = Host.Add<WhackAHammerScoringSystem>(new GameObject("Game Manager"), "hammerScore", new[] { 100, 200 },
-                "foodScore", 50, "foodSwatPenalty", 150, "_scoreToStartConverter", Stars(0.25f, 0.5f, 1f));
+                "foodScore", 50, "foodSwatPenalty", 150, "_scoreToStartConverter", MiniGameScene.Stars(0.25f, 0.5f, 1f));
             scoring.SetMaxScore(new[] { 4, 3 });
             for (int i = 0; i < smallHits; i++) scoring.AddScore(0);
             for (int i = 0; i < bigHits; i++) scoring.AddScore(1);
@@ -225,7 +219,7 @@ namespace Tests
         [InlineData(1, 11f, 0)]
         public void WordFindingRatesWordsAndTimeLeftAgainstTenThousand(int answered, float secondsLeft, int stars)
         {
-            var scoring = Host.Add<WordFindingScoringSystem>(new GameObject("Game Manager"), "_timeBonus", 10f, "_scoreToStartConverter", Stars(0.25f, 0.5f, 1f));
+            var scoring = Host.Add<WordFindingScoringSystem>(new GameObject("Game Manager"), "_timeBonus", 10f, "_scoreToStartConverter", MiniGameScene.Stars(0.25f, 0.5f, 1f));
             scoring.SetMaxScore(4, 60f);
             scoring.CalculateScore(answered, secondsLeft);
             Assert.Equal(stars, Result(scoring));
@@ -241,7 +235,7 @@ namespace Tests
         [InlineData(4, 1, 4, 0)]
         public void WudhuRatesMovesLessTheWrongOnes(int clean, int withWrongs, int wrongsEach, int stars)
         {
-            var scoring = Host.Add<WudhuScoringSytem>(new GameObject("Game Manager"), "_scoreToStartConverter", Stars(0.25f, 0.5f, 1f));
+            var scoring = Host.Add<WudhuScoringSytem>(new GameObject("Game Manager"), "_scoreToStartConverter", MiniGameScene.Stars(0.25f, 0.5f, 1f));
             scoring.SetMaxScore(20);
             for (int i = 0; i < clean; i++) scoring.CorrectMove(0);
             for (int i = 0; i < withWrongs; i++) scoring.CorrectMove(wrongsEach);
@@ -258,7 +252,7 @@ namespace Tests
         [InlineData(8, 0)]
         public void IsjharRatesWhatTheWrongStepsLeave(int wrongSteps, int stars)
         {
-            var scoring = Host.Add<IsjharStepScoringSystem>(new GameObject("Game Manager"), "_scoreToStartConverter", Stars(0.3f, 0.5f, 0.8f));
+            var scoring = Host.Add<IsjharStepScoringSystem>(new GameObject("Game Manager"), "_scoreToStartConverter", MiniGameScene.Stars(0.3f, 0.5f, 0.8f));
             scoring.Init();
             for (int i = 0; i < wrongSteps; i++) scoring.Pinalty();
             Assert.Equal(stars, Result(scoring));
@@ -275,7 +269,7 @@ namespace Tests
         {
             var go = new GameObject("Game Manager");
             var timer = go.AddComponent<Timer>();
-            var scoring = Host.Add<NakyStepScoringSystem>(go, "_minimumStepToFinishGame", 10, "_timer", timer, "_scoreToStartConverter", Stars(2f, 1.5f, 1f));
+            var scoring = Host.Add<NakyStepScoringSystem>(go, "_minimumStepToFinishGame", 10, "_timer", timer, "_scoreToStartConverter", MiniGameScene.Stars(2f, 1.5f, 1f));
             timer.StartCountUp();
             for (int i = 0; i < steps; i++) { Engine.Run(1f); scoring.StepCounter++; scoring.StepCorrect(); }
             timer.StopTimer();
@@ -292,7 +286,7 @@ namespace Tests
         [InlineData(0, 1000f, 0)]
         public void BeethovenGoogleRatesStepsAndTheTimeBonus(int steps, float secondsSpent, int stars)
         {
-            var scoring = Host.Add<BeethovenGoogleScoringSystem>(new GameObject("Game Manager"), "_scoreToStartConverter", Stars(0.25f, 0.5f, 0.75f));
+            var scoring = Host.Add<BeethovenGoogleScoringSystem>(new GameObject("Game Manager"), "_scoreToStartConverter", MiniGameScene.Stars(0.25f, 0.5f, 0.75f));
             scoring.InitMaxScore(10);
             for (int i = 0; i < steps; i++) scoring.StepCorrect();
             scoring.CalculateEndScore(secondsSpent);
@@ -313,7 +307,7 @@ namespace Tests
         {
             var go = new GameObject("Game Manager");
             var timer = go.AddComponent<Timer>();
-            var scoring = Host.Add<MasakSystem>(go, "_scoreToStartConverter", Stars(0.25f, 0.5f, 1f));
+            var scoring = Host.Add<MasakSystem>(go, "_scoreToStartConverter", MiniGameScene.Stars(0.25f, 0.5f, 1f));
             scoring.MaxScore = 10000;
             scoring.FoodItemSuccessScore = 10000f / (2 * 4);
             timer.StartCountDown(60);
@@ -331,7 +325,7 @@ namespace Tests
         {
             var go = new GameObject("Game Manager");
             var timer = go.AddComponent<Timer>();
-            var scoring = Host.Add<PilihMakanSystem>(go, "_scoreToStartConverter", Stars(0.25f, 0.5f, 1f));
+            var scoring = Host.Add<PilihMakanSystem>(go, "_scoreToStartConverter", MiniGameScene.Stars(0.25f, 0.5f, 1f));
             scoring.MaxScore = 10000;
             timer.StartCountDown(60);
             for (int i = 0; i < 7; i++) scoring.AddScore(1250f);

@@ -40,11 +40,10 @@ namespace Tests
             Host.Add<ScoreView>(root, "_scoreText", Host.Text(panel.transform, "Score"), "_fillEmptyDigitWithZero", false);
             Host.Add<StarPanelScoreView>(root, "_panel", panel, "_animationEventBroadcaster", Host.Add<AnimationEventBroadcaster>(root),
                 "_nextButton", Host.Button(panel.transform, "Next"), "_retryButton", Host.Button(panel.transform, "Retry"),
-                "_openingAudio", Sound("opening"), "_starsAudio", new[] { Sound("star 1"), Sound("star 2"), Sound("star 3") });
+                "_openingAudio", MiniGameScene.Sound("opening"), "_starsAudio", new[] { MiniGameScene.Sound("star 1"), MiniGameScene.Sound("star 2"), MiniGameScene.Sound("star 3") });
             return root;
         }
 
-        private static AudioDetail Sound(string name) { return new AudioDetail { Clip = AudioClip.Create(name, 0.5f) }; }
 
         private static GameObject CharacterPrefab(string name)
         {
@@ -74,14 +73,14 @@ namespace Tests
 
             var game = Host.Root("Game Manager");
             var timer = Host.Add<Timer>(game, "_isCountDown", true);
-            scene.Game = Host.Add<SimonSaysGame>(game, "_UICanvas", canvas, "_pauseButton", scene.PauseButton, "_bgm", Sound("bgm"),
-                "_trueButtonAudio", Sound("true"), "_falseAudio", Sound("false"),
+            scene.Game = Host.Add<SimonSaysGame>(game, "_UICanvas", canvas, "_pauseButton", scene.PauseButton, "_bgm", MiniGameScene.Sound("bgm"),
+                "_trueButtonAudio", MiniGameScene.Sound("true"), "_falseAudio", MiniGameScene.Sound("false"),
                 "_janaPrefab", CharacterPrefab("Jana"), "_malikPrefab", CharacterPrefab("Malik"),
                 "_gotaPrefab", CharacterPrefab("Gota"), "_danisPrefab", CharacterPrefab("Danis"),
                 "_scoreView", scoreView, "_UITimer", Host.Text(canvasGo.transform, "Timer"), "_UISteps", Host.Text(canvasGo.transform, "Steps"),
                 "_UILifes", Host.Text(canvasGo.transform, "Lifes"), "_UINotification", Host.Text(canvasGo.transform, "Notification"),
-                "_gameField", scene.GameField, "_soundJana", Sound("jana"), "_soundMalik", Sound("malik"),
-                "_soundGota", Sound("gota"), "_soundDanis", Sound("danis"),
+                "_gameField", scene.GameField, "_soundJana", MiniGameScene.Sound("jana"), "_soundMalik", MiniGameScene.Sound("malik"),
+                "_soundGota", MiniGameScene.Sound("gota"), "_soundDanis", MiniGameScene.Sound("danis"),
                 "_durationIn", 0.1f, "_durationStay", 0.1f, "_durationExit", 0.1f, "_duration", 10, "_timer", timer,
                 "_star1", 10, "_star2", 30, "_star3", 60);
 

@@ -43,7 +43,6 @@ namespace Tests
             Engine.Frame();
         }
 
-        private static AudioDetail Sound(string name, float length) { return new AudioDetail { Clip = AudioClip.Create(name, length) }; }
 
         [Fact]
         public void SpineStoryRunsItsEventsSkipFadesIntoTheTransitionThenTheNextSceneLoads()
@@ -53,12 +52,12 @@ namespace Tests
             var skeleton = Host.Add<SkeletonGraphic>(Host.Child(intro.transform, "Jana"));
             var door = Host.Add<Animator>(Host.Child(intro.transform, "Door"));
             var balloon = Host.Child(intro.transform, "Balloon");
-            var knock = Sound("knock", 1f);
+            var knock = MiniGameScene.Sound("knock", 1f);
             var events = new List<BaseStoryEvent>
             {
                 Host.Add<SpineEvent>(intro, "_spineSkeleton", skeleton, "_animationName", "wave", "_isLoop", true),
                 Host.Add<AnimationStoryEvent>(intro, "_animator", door, "_triggerKey", "Open"),
-                Host.Add<DialogStoryEvent>(intro, "_balloonChat", balloon, "_audioChat", Sound("salam", 2f)),
+                Host.Add<DialogStoryEvent>(intro, "_balloonChat", balloon, "_audioChat", MiniGameScene.Sound("salam", 2f)),
                 Host.Add<SFXEvent>(intro, "_sfx", knock),
             };
             var spineStory = Host.Add<SpineStory>(intro, "_eventList", events, "_isFadeIn", true);

@@ -32,7 +32,7 @@ namespace Tests
         private static GerakanShalat Movement(string name, int arabicWidth)
         {
             return new GerakanShalat { Id = name.ToLower(), NamaGerakan = name, DeskripsiGerakan = "Bacaan " + name, GerakanSprite = new Sprite(),
-                GerakanButtonSprite = new Sprite { name = name }, DeskripsiArab = Picture(arabicWidth, 100), BunyiBacaan = new AudioDetail { Clip = AudioClip.Create(name, 2f) } };
+                GerakanButtonSprite = MiniGameScene.Picture(name), DeskripsiArab = Picture(arabicWidth, 100), BunyiBacaan = MiniGameScene.Sound(name, 2f) };
         }
 
         private void Build()

@@ -26,7 +26,7 @@ namespace Tests
         {
             var button = Host.Button(canvas, id);
             return new WudhuMovement { Id = id, ButtonAction = button, AnimationPanel = Host.Child(canvas, id + " Panel"),
-                SuccessSymbol = new Sprite { name = id }, Description = "Membasuh " + id, Audio = new AudioDetail { Clip = AudioClip.Create(id, 1f) } };
+                SuccessSymbol = MiniGameScene.Picture(id), Description = "Membasuh " + id, Audio = MiniGameScene.Sound(id, 1f) };
         }
 
         private static ChoiceResultView ResultView(Component canvas, string name)

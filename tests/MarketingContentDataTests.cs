@@ -7,31 +7,22 @@ namespace Tests
 {
     public class MarketingContentDataTests : GameTest
     {
-        /// <summary>A content item with its serialized fields, given as name, value pairs.</summary>
-        private static T Item<T>(params object[] fields) where T : new()
-        {
-            var item = new T();
-            for (int i = 0; i < fields.Length; i += 2)
-                Host.Set(item, (string)fields[i], fields[i + 1]);
-            return item;
-        }
-
         [Fact]
         public void TheContentIndexFindsEachEpisodesContentByIdTheFirstOfAnIdWinning()
         {
-            var wudhu = Item<MarketingMiniGameData>("_id", "wudhu", "_name", "Wudhu");
-            var wudhuAgain = Item<MarketingMiniGameData>("_id", "wudhu", "_name", "Wudhu 2");
-            var comic = Item<MarketingComicData>("_id", "comic-1");
-            var trivium = Item<MarketingTriviumData>("_id", "trivia-1");
-            var card = Item<MarketingKartuKebaikanData>("_id", "card-1");
-            var jana = Item<MarketingCharacterData>("_id", "jana");
-            var entry = Item<MarketingIslamicEncyclopediaData>("_id", "masjid");
-            var first = Item<MarketingEpisodeData>("_id", "ep-1", "_miniGames", new[] { wudhu }, "_comic", comic, "_trivium", trivium,
+            var wudhu = Host.New<MarketingMiniGameData>("_id", "wudhu", "_name", "Wudhu");
+            var wudhuAgain = Host.New<MarketingMiniGameData>("_id", "wudhu", "_name", "Wudhu 2");
+            var comic = Host.New<MarketingComicData>("_id", "comic-1");
+            var trivium = Host.New<MarketingTriviumData>("_id", "trivia-1");
+            var card = Host.New<MarketingKartuKebaikanData>("_id", "card-1");
+            var jana = Host.New<MarketingCharacterData>("_id", "jana");
+            var entry = Host.New<MarketingIslamicEncyclopediaData>("_id", "masjid");
+            var first = Host.New<MarketingEpisodeData>("_id", "ep-1", "_miniGames", new[] { wudhu }, "_comic", comic, "_trivium", trivium,
                 "_kartuKebaikan", card, "_characters", new[] { jana }, "_islamicEncyclopedias", new[] { entry });
-            var second = Item<MarketingEpisodeData>("_id", "ep-2", "_miniGames", new[] { wudhuAgain },
+            var second = Host.New<MarketingEpisodeData>("_id", "ep-2", "_miniGames", new[] { wudhuAgain },
                 "_characters", new MarketingCharacterData[0], "_islamicEncyclopedias", new MarketingIslamicEncyclopediaData[0]);
-            var arc = Item<MarketingArcData>("_id", "arc-1", "_episodes", new[] { first, second });
-            var content = Item<MarketingContentData>("_arcs", new[] { arc });
+            var arc = Host.New<MarketingArcData>("_id", "arc-1", "_episodes", new[] { first, second });
+            var content = Host.New<MarketingContentData>("_arcs", new[] { arc });
             Resources.Add("Marketing Content Data", content);
 
             var index = MarketingContentData.Instance;

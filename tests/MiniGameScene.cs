@@ -71,7 +71,7 @@ namespace Tests
             {
                 object item = System.Activator.CreateInstance(type);
                 var values = fields(i);
-                for (int f = 0; f < values.Length; f += 2) type.GetField((string)values[f]).SetValue(item, values[f + 1]);
+                for (int f = 0; f < values.Length; f += 2) Host.Set(item, (string)values[f], values[f + 1]);
                 items.SetValue(item, i);
             }
             return items;

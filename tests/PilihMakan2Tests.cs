@@ -12,19 +12,12 @@ namespace Tests
 {
     public class PilihMakan2Tests : GameTest
     {
-        private static T Data<T>(params object[] fields) where T : new()
-        {
-            var data = new T();
-            for (int i = 0; i < fields.Length; i += 2) Host.Set(data, (string)fields[i], fields[i + 1]);
-            return data;
-        }
-
         /// <summary>Two foods of each dish type and one character who is not picky.</summary>
         private static LevelConfiguration Level()
         {
             var level = new LevelConfiguration();
-            Host.Set(level, "_foods", Enumerable.Range(0, 8).Select(i => Data<FoodData>("_id", i, "_sprite", MiniGameScene.Picture("food " + i), "_foodType", (FoodType)(i / 2 + 1))).ToArray());
-            Host.Set(level, "_characters", new[] { Data<Character>("_characterSprite", MiniGameScene.Picture("jana")) });
+            Host.Set(level, "_foods", Enumerable.Range(0, 8).Select(i => Host.New<FoodData>("_id", i, "_sprite", MiniGameScene.Picture("food " + i), "_foodType", (FoodType)(i / 2 + 1))).ToArray());
+            Host.Set(level, "_characters", new[] { Host.New<Character>("_characterSprite", MiniGameScene.Picture("jana")) });
             return level;
         }
 

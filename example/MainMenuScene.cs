@@ -62,22 +62,22 @@ namespace Example
             Resources.Add("UI/UI Selamat", BootScene.UISelamatPrefab().gameObject);
             Resources.Add("UI/UI Info", InfoPrefab().gameObject);
             Resources.Add("UI/UI Confirm", ConfirmPrefab().gameObject);
-            Resources.Add("UI/UI Parental Gate", Popup<UIParentalGate>("UI Parental Gate", (root, ui) => Fields(ui,
+            Resources.Add("UI/UI Parental Gate", Popup<UIParentalGate>("UI Parental Gate", (root, ui) => Host.Fields(ui,
                 "_questionText", Host.Text(root.transform, "Question"), "_answerInput", Input(root, "Answer"),
                 "_okBtn", Host.Button(root.transform, "OK"), "_closeBtn", Host.Button(root.transform, "Close"))).gameObject);
-            Resources.Add("UI/UI Login", Popup<UILogin>("UI Login", (root, ui) => Fields(ui,
+            Resources.Add("UI/UI Login", Popup<UILogin>("UI Login", (root, ui) => Host.Fields(ui,
                 "_emailInput", Input(root, "Email"), "_passwordInput", Input(root, "Password"), "_okBtn", Host.Button(root.transform, "OK"),
                 "_lupaKataSandiBtn", Host.Button(root.transform, "Lupa Kata Sandi"), "_googleLoginBtn", Host.Button(root.transform, "Google"))).gameObject);
-            Resources.Add("UI/UI Purchasing", Popup<UIPurchasing>("UI Purchasing", (root, ui) => Fields(ui,
+            Resources.Add("UI/UI Purchasing", Popup<UIPurchasing>("UI Purchasing", (root, ui) => Host.Fields(ui,
                 "_buyBtn", Host.Button(root.transform, "Buy"), "_closeBtn", Host.Button(root.transform, "Close"), "_productId", "season2")).gameObject);
             Resources.Add("UI/UI Change Name", InputNamePrefab("UI Change Name").gameObject);
-            Resources.Add("UI/UI Forgot Password", Popup<UIForgotPassword>("UI Forgot Password", (root, ui) => Fields(ui,
+            Resources.Add("UI/UI Forgot Password", Popup<UIForgotPassword>("UI Forgot Password", (root, ui) => Host.Fields(ui,
                 "_emailInput", Input(root, "Email"), "_confirmBtn", Host.Button(root.transform, "OK"))).gameObject);
-            Resources.Add("UI/UI Contact Us", Popup<UIContactUs>("UI Contact Us", (root, ui) => Fields(ui,
+            Resources.Add("UI/UI Contact Us", Popup<UIContactUs>("UI Contact Us", (root, ui) => Host.Fields(ui,
                 "_emailBtn", Host.Button(root.transform, "Email"), "_closeBtn", Host.Button(root.transform, "Close"))).gameObject);
-            Resources.Add("UI/UI Email Feedback", Popup<UIEmailFeedback>("UI Email Feedback", (root, ui) => Fields(ui, "_messageInput", Input(root, "Message"),
+            Resources.Add("UI/UI Email Feedback", Popup<UIEmailFeedback>("UI Email Feedback", (root, ui) => Host.Fields(ui, "_messageInput", Input(root, "Message"),
                 "_sendBtn", Host.Button(root.transform, "Send"), "_closeBtn", Host.Button(root.transform, "Close"), "_address", "halo@contoh.id")).gameObject);
-            Resources.Add("UI/UI Ask Review", Popup<UIAskReview>("UI Ask Review", (root, ui) => Fields(ui, "_yesBtn", Host.Button(root.transform, "Yes"),
+            Resources.Add("UI/UI Ask Review", Popup<UIAskReview>("UI Ask Review", (root, ui) => Host.Fields(ui, "_yesBtn", Host.Button(root.transform, "Yes"),
                 "_noBtn", Host.Button(root.transform, "No"), "_storeUrl", "market://details?id=contoh")).gameObject);
         }
 
@@ -155,11 +155,6 @@ namespace Example
             GameServer.PublishedArcs = Content;
         }
 
-        private static void Fields(Component c, params object[] fields)
-        {
-            for (int i = 0; i < fields.Length; i += 2) Host.Set(c, (string)fields[i], fields[i + 1]);
-        }
-
         private static InputField Input(GameObject parent, string name) { return Host.Add<InputField>(Host.Child(parent.transform, name)); }
 
         private static GameObject PrefabRoot(string name)
@@ -179,18 +174,18 @@ namespace Example
 
         private static UIInfo InfoPrefab()
         {
-            return Popup<UIInfo>("UI Info", (root, ui) => Fields(ui, "_messageText", Host.Text(root.transform, "Message"), "_closeBtn", Host.Button(root.transform, "Close")));
+            return Popup<UIInfo>("UI Info", (root, ui) => Host.Fields(ui, "_messageText", Host.Text(root.transform, "Message"), "_closeBtn", Host.Button(root.transform, "Close")));
         }
 
         private static UIConfirm ConfirmPrefab()
         {
-            return Popup<UIConfirm>("UI Confirm", (root, ui) => Fields(ui, "_messageText", Host.Text(root.transform, "Message"),
+            return Popup<UIConfirm>("UI Confirm", (root, ui) => Host.Fields(ui, "_messageText", Host.Text(root.transform, "Message"),
                 "_yesBtn", Host.Button(root.transform, "Yes"), "_noBtn", Host.Button(root.transform, "No")));
         }
 
         private static UIInputName InputNamePrefab(string name)
         {
-            return Popup<UIInputName>(name, (root, ui) => Fields(ui, "_nameInput", Input(root, "Input"), "_lanjutBtn", Host.Button(root.transform, "Lanjut")));
+            return Popup<UIInputName>(name, (root, ui) => Host.Fields(ui, "_nameInput", Input(root, "Input"), "_lanjutBtn", Host.Button(root.transform, "Lanjut")));
         }
 
         private static UISelectChild SelectChildPrefab()
@@ -198,7 +193,7 @@ namespace Example
             var child = PrefabRoot("Child Button");
             Host.Text(child.transform, "Name");
             var button = Host.Add<Button>(child, "m_TargetGraphic", Host.Add<Image>(child));
-            return Popup<UISelectChild>("UI Select Child", (root, ui) => Fields(ui, "_childButtonPrefab", button, "_holder", Host.Child(root.transform, "Holder").GetComponent<RectTransform>()));
+            return Popup<UISelectChild>("UI Select Child", (root, ui) => Host.Fields(ui, "_childButtonPrefab", button, "_holder", Host.Child(root.transform, "Holder").GetComponent<RectTransform>()));
         }
 
         private static GameObject FloatingTextPrefab()
@@ -210,7 +205,7 @@ namespace Example
 
         private static FadeScreenCanvas FadePrefab()
         {
-            return Popup<FadeScreenCanvas>("Fade Screen", (root, ui) => Fields(ui, "_fadeImage", Host.Add<Image>(Host.Child(root.transform, "Image"))));
+            return Popup<FadeScreenCanvas>("Fade Screen", (root, ui) => Host.Fields(ui, "_fadeImage", Host.Add<Image>(Host.Child(root.transform, "Image"))));
         }
 
         private static UISelectSeason SelectSeasonPrefab()
@@ -231,7 +226,7 @@ namespace Example
 
         private static UISeasonItem SeasonItemPrefab()
         {
-            return Popup<UISeasonItem>("UI Season Item", (root, ui) => Fields(ui, "_button", Host.Add<Button>(root, "m_TargetGraphic", Host.Add<Image>(root)),
+            return Popup<UISeasonItem>("UI Season Item", (root, ui) => Host.Fields(ui, "_button", Host.Add<Button>(root, "m_TargetGraphic", Host.Add<Image>(root)),
                 "_background", root.GetComponent<Image>(), "_icon", Host.Add<Image>(Host.Child(root.transform, "Icon")),
                 "_titleBg", Host.Add<Image>(Host.Child(root.transform, "Title Bg")), "_numberBg", Host.Add<Image>(Host.Child(root.transform, "Number Bg")),
                 "_titleText", Host.Text(root.transform, "Title"), "_numberText", Host.Text(root.transform, "Number"),
@@ -243,13 +238,13 @@ namespace Example
             return Popup<UIKado>("UI Kado", (root, ui) =>
             {
                 Host.Add<AnimationEventBroadcaster>(root);
-                Fields(ui, "_kadoBtn", Host.Button(root.transform, "Kado"), "_anim", Host.Add<Animator>(root));
+                Host.Fields(ui, "_kadoBtn", Host.Button(root.transform, "Kado"), "_anim", Host.Add<Animator>(root));
             });
         }
 
         private static UINewSeason NewSeasonPrefab()
         {
-            return Popup<UINewSeason>("UI New Season", (root, ui) => Fields(ui, "_icon", Host.Add<Image>(Host.Child(root.transform, "Icon")),
+            return Popup<UINewSeason>("UI New Season", (root, ui) => Host.Fields(ui, "_icon", Host.Add<Image>(Host.Child(root.transform, "Icon")),
                 "_titleText", Host.Text(root.transform, "Title"), "_arcsText", Host.Text(root.transform, "Arcs"), "_closeBtn", Host.Button(root.transform, "Close")));
         }
 
@@ -308,7 +303,7 @@ namespace Example
             Host.Add<UIMiniGameItem>(item, "_button", Host.Add<Button>(item, "m_TargetGraphic", Host.Add<Image>(item)),
                 "_titleText", Host.Text(item.transform, "Title"), "_star", Host.Add<Image>(Host.Child(item.transform, "Star")),
                 "_starText", Host.Text(item.transform, "Star Count"), "_lockIcon", Host.Child(item.transform, "Lock"), "_anim", Host.Add<Animator>(item));
-            var miniGames = Popup<UIMiniGameMenu>("UI Mini Game Menu", (root, ui) => Fields(ui, "_scrollRect", Scroll(root, "List"), "_backBtn", Host.Button(root.transform, "Back")));
+            var miniGames = Popup<UIMiniGameMenu>("UI Mini Game Menu", (root, ui) => Host.Fields(ui, "_scrollRect", Scroll(root, "List"), "_backBtn", Host.Button(root.transform, "Back")));
             var stars = new Sprite[Constants.MaxMiniGameGrindingStar + 1];
             for (int i = 0; i < stars.Length; i++) stars[i] = new Sprite { name = i + " star" };
             Host.Add<MiniGameMenuManager>(Host.Child(canvas.transform, "Mini Game Menu"), "_menuPrefab", miniGames,
@@ -348,15 +343,15 @@ namespace Example
             Host.Text(badge.transform, "Count");
             var rows = new UIParentMessageItem[2];
             for (int i = 0; i < rows.Length; i++)
-                rows[i] = Popup<UIParentMessageItem>(i == 0 ? "Semangat Item" : "Misi Khusus Item", (root, ui) => Fields(ui,
+                rows[i] = Popup<UIParentMessageItem>(i == 0 ? "Semangat Item" : "Misi Khusus Item", (root, ui) => Host.Fields(ui,
                     "_dateText", Host.Text(root.transform, "Date"), "_messageText", Host.Text(root.transform, "Message"),
                     "_button", Host.Add<Button>(root, "m_TargetGraphic", Host.Add<Image>(root))));
             var go = Host.Child(canvas.transform, "Parent Message Manager");
             Host.Add<Timer>(go);
-            var manager = Host.Add<ParentMessageManager>(go, "_UIPrefab", Popup<UIParentMessage>("UI Parent Message", (root, ui) => Fields(ui,
+            var manager = Host.Add<ParentMessageManager>(go, "_UIPrefab", Popup<UIParentMessage>("UI Parent Message", (root, ui) => Host.Fields(ui,
                     "_scrollRect", Scroll(root, "List"), "_closeBtn", Host.Button(root.transform, "Close"))),
                 "_UIHolder", holder, "_totalNewParentMessageHolder", badge.GetComponent<RectTransform>(), "_parentMessageButton", button,
-                "_itemPrefabs", rows, "_itemSemangat", Popup<UIParentMessageDetail>("UI Parent Message Detail", (root, ui) => Fields(ui,
+                "_itemPrefabs", rows, "_itemSemangat", Popup<UIParentMessageDetail>("UI Parent Message Detail", (root, ui) => Host.Fields(ui,
                     "_icon", Host.Add<RawImage>(Host.Child(root.transform, "Icon")), "_messageText", Host.Text(root.transform, "Message"),
                     "_deleteBtn", Host.Button(root.transform, "Delete"), "_closeBtn", Host.Button(root.transform, "Close"))));
 

@@ -193,12 +193,13 @@ namespace LansaRen.PHPServerConn.HttpRequest.User
     {
         public void SendRequest(string email, string password)
         {
-            Send(() =>
-            {
-                Account account;
-                int error = GameServer.Login(email, password, out account);
-                return error != GameServer.Done ? Fail(error, "Email atau password salah") : new LoginResult { UserId = account.Id, Email = account.Email, HasPhoneNumber = account.HasPhoneNumber };
-            });
+            Send(() => Answer(GameServer.Login(email, password, out var account), account, "Email atau password salah"));
+        }
+
+        /// <summary>The account logged in (or registered), else the error with the given message.</summary>
+        internal static LoginResult Answer(int error, Account account, string failMessage)
+        {
+            return error != GameServer.Done ? Fail(error, failMessage) : new LoginResult { UserId = account.Id, Email = account.Email, HasPhoneNumber = account.HasPhoneNumber };
         }
     }
 
@@ -206,12 +207,7 @@ namespace LansaRen.PHPServerConn.HttpRequest.User
     {
         public void SendRequest(string email, string password)
         {
-            Send(() =>
-            {
-                Account account;
-                int error = GameServer.Register(email, password, out account);
-                return error != GameServer.Done ? Fail(error, "Email sudah terdaftar") : new LoginResult { UserId = account.Id, Email = account.Email, HasPhoneNumber = account.HasPhoneNumber };
-            });
+            Send(() => LoginRequest.Answer(GameServer.Register(email, password, out var account), account, "Email sudah terdaftar"));
         }
     }
 

@@ -127,7 +127,7 @@ namespace GameServerStandIn
 
         public static int Login(string email, string password, out Account account)
         {
-            account = Accounts.FirstOrDefault(a => string.Equals(a.Email, email, StringComparison.OrdinalIgnoreCase));
+            account = FindAccount(email);
             if (account == null || account.Password != password) { account = null; return WrongLogin; }
             Session = account;
             return Done;
@@ -136,7 +136,7 @@ namespace GameServerStandIn
         public static int Register(string email, string password, out Account account)
         {
             account = null;
-            if (Accounts.Any(a => string.Equals(a.Email, email, StringComparison.OrdinalIgnoreCase))) return WrongLogin;
+            if (KnowsEmail(email)) return WrongLogin;
             account = new Account { Id = "user" + (Accounts.Count + 1), Email = email, Password = password };
             account.Children.Add(new Child { Id = account.Id + "-child1", Name = "Anak" });
             Accounts.Add(account);
@@ -144,9 +144,11 @@ namespace GameServerStandIn
             return Done;
         }
 
-        public static bool KnowsEmail(string email)
+        public static bool KnowsEmail(string email) { return FindAccount(email) != null; }
+
+        private static Account FindAccount(string email)
         {
-            return Accounts.Any(a => string.Equals(a.Email, email, StringComparison.OrdinalIgnoreCase));
+            return Accounts.FirstOrDefault(a => string.Equals(a.Email, email, StringComparison.OrdinalIgnoreCase));
         }
 
         public static Child FindChild(string childId)

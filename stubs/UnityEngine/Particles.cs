@@ -51,4 +51,3 @@ namespace UnityEngine
         public int AddKey(float time, float value) { _keys.Add(new Vector2(time, value)); return _keys.Count - 1; }
     }
 }
-namespace UnityPatterns.ObjectPool { internal static class NamespaceMarker { } }

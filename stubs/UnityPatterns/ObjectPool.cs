@@ -47,3 +47,6 @@ namespace UnityPatterns
         public static void Recycle<T>(this T obj) where T : Component { Recycle(obj.gameObject); }
     }
 }
+
+// Named by a using in src; nothing in it is called.
+namespace UnityPatterns.ObjectPool { internal static class NamespaceMarker { } }

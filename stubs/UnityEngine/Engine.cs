@@ -232,7 +232,7 @@ namespace UnityEngine
             if (c is Behaviour b)
             {
                 if (b._enabledState) DisableBehaviour(b);
-                if (b is MonoBehaviour mb) { StopCoroutines(mb, x => true); CancelInvoke(mb, null); }
+                if (b is MonoBehaviour mb) { StopCoroutines(mb, x => true); CancelInvokes(mb); }
                 if (b._awoken) CallMessage(b, "OnDestroy");
             }
             c._destroyed = true;
@@ -279,22 +279,22 @@ namespace UnityEngine
 
         private class InvokeCall
         {
-            public MonoBehaviour Owner; public string Method; public float Due; public float Repeat;
+            public MonoBehaviour Owner; public string Method; public float Due;
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
-            _invokes.Add(new InvokeCall { Owner = owner, Method = method, Due = Time.time + time, Repeat = repeat });
+            _invokes.Add(new InvokeCall { Owner = owner, Method = method, Due = Time.time + time });
         }
 
-        internal static void CancelInvoke(MonoBehaviour owner, string method) { _invokes.RemoveAll(i => i.Owner == owner && (method == null || i.Method == method)); }
+        internal static void CancelInvokes(MonoBehaviour owner) { _invokes.RemoveAll(i => i.Owner == owner); }
 
         private static void RunInvokes()
         {
             foreach (var call in _invokes.Where(i => i.Due <= Time.time + 1e-6f).ToArray())
             {
-                if (call.Repeat > 0) call.Due += call.Repeat; else _invokes.Remove(call);
-                if (call.Owner._destroyed) { _invokes.Remove(call); continue; }
+                _invokes.Remove(call);
+                if (call.Owner._destroyed) continue;
                 if (call.Owner.gameObject.activeInHierarchy) CallMessage(call.Owner, call.Method);
             }
         }

@@ -12,7 +12,6 @@ namespace UnityEngine
         public Vector2 offset { get; set; }
         public bool isTrigger { get; set; }
         internal Vector2 Center { get { return transform.TransformPoint(offset); } }
-        internal abstract bool OverlapPoint(Vector2 point);
         internal abstract bool OverlapCircle(Vector2 center, float radius);
         internal abstract bool OverlapArea(Vector2 min, Vector2 max);
     }
@@ -23,8 +22,6 @@ namespace UnityEngine
         public Vector2 size { get; set; } = Vector2.one;
 
         private Vector2 HalfSize { get { var s = transform.lossyScale; return new Vector2(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y)) / 2; } }
-
-        internal override bool OverlapPoint(Vector2 point) { return OverlapArea(point, point); }
 
         internal override bool OverlapCircle(Vector2 center, float radius)
         {
@@ -46,8 +43,6 @@ namespace UnityEngine
         public float radius { get; set; } = 0.5f;
 
         private float WorldRadius { get { return Mathf.Abs(radius * transform.lossyScale.x); } }
-
-        internal override bool OverlapPoint(Vector2 point) { return OverlapCircle(point, 0f); }
 
         internal override bool OverlapCircle(Vector2 center, float r) { return Vector2.Distance(Center, center) <= WorldRadius + r; }
 
@@ -126,7 +121,7 @@ namespace UnityEngine
             float length = direction == Vector2.zero ? 0f : Mathf.Min(distance, 1000f);
             for (float step = 0f; step <= length; step += 0.01f)
             {
-                var hit = colliders.FirstOrDefault(c => c.OverlapPoint(origin + direction.normalized * step));
+                var hit = colliders.FirstOrDefault(c => c.OverlapCircle(origin + direction.normalized * step, 0f));
                 if (hit != null) return new RaycastHit2D { collider = hit };
             }
             return new RaycastHit2D();

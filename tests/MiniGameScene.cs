@@ -18,6 +18,7 @@ namespace Tests
     {
         public Canvas Canvas;
         public Button PauseButton;
+        public UITutorial Tutorial;
 
         public static MiniGameScene Build(string gameId)
         {
@@ -25,16 +26,22 @@ namespace Tests
             Singleton<GameData>.Instance.CurrentMiniGame = new MiniGameData { Id = gameId, MongoId = "m-" + gameId };
             Singleton<GameData>.Instance.NextSceneLoaded = "MainMenu";
             PlayerPrefs.SetInt("MiniGames_HasPlayed_guest_" + gameId, 3);
-            Host.EventSystem();
+            var scene = BuildCanvas();
+            scene.Canvas.gameObject.SetActive(true);
+            return scene;
+        }
 
+        /// <summary>The event system and the canvas (not yet active) with its pause button and tutorial.</summary>
+        public static MiniGameScene BuildCanvas()
+        {
+            Host.EventSystem();
             var scene = new MiniGameScene();
             var canvasGo = Host.Root("Canvas");
             scene.Canvas = Host.Add<Canvas>(canvasGo);
             scene.PauseButton = Host.Button(canvasGo.transform, "Pause");
             var tutorialGo = Host.Child(canvasGo.transform, "Tutorial");
             var tutorialPanel = Host.Child(tutorialGo.transform, "Panel", false);
-            Host.Add<UITutorial>(tutorialGo, "_panel", tutorialPanel, "_confirmBtn", Host.Button(tutorialPanel.transform, "OK"));
-            canvasGo.SetActive(true);
+            scene.Tutorial = Host.Add<UITutorial>(tutorialGo, "_panel", tutorialPanel, "_confirmBtn", Host.Button(tutorialPanel.transform, "OK"));
             return scene;
         }
 

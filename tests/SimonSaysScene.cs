@@ -44,7 +44,6 @@ namespace Tests
             return root;
         }
 
-
         private static GameObject CharacterPrefab(string name)
         {
             var root = Engine.Prefab(name);
@@ -59,15 +58,11 @@ namespace Tests
         {
             AddResources();
             var scene = new SimonSaysScene();
-
-            Host.EventSystem();
-
-            var canvasGo = Host.Root("Canvas");
-            var canvas = Host.Add<Canvas>(canvasGo);
-            scene.PauseButton = Host.Button(canvasGo.transform, "Pause");
-            var tutorialGo = Host.Child(canvasGo.transform, "Tutorial");
-            var tutorialPanel = Host.Child(tutorialGo.transform, "Panel");
-            scene.Tutorial = Host.Add<UITutorial>(tutorialGo, "_panel", tutorialPanel, "_confirmBtn", Host.Button(tutorialPanel.transform, "OK"));
+            var ui = MiniGameScene.BuildCanvas();
+            var canvas = ui.Canvas;
+            var canvasGo = canvas.gameObject;
+            scene.PauseButton = ui.PauseButton;
+            scene.Tutorial = ui.Tutorial;
             scene.GameField = Host.Child(canvasGo.transform, "Game Field").transform;
             var scoreView = Host.Add<ScoreView>(Host.Child(canvasGo.transform, "Score"), "_scoreText", Host.Text(canvasGo.transform, "Score Text"));
 

@@ -88,16 +88,14 @@ namespace Example
 
         public static UISelamat UISelamatPrefab()
         {
-            var root = Engine.Prefab("UI Selamat");
-            root.AddComponent<RectTransform>();
+            var root = Host.Prefab("UI Selamat");
             return Host.Add<UISelamat>(root, "_icon", Host.Add<Image>(Host.Child(root.transform, "Icon")),
                 "_messageText", Host.Text(root.transform, "Message"), "_closeBtn", Host.Button(root.transform, "Close"));
         }
 
         public static UIEnergiKebaikan UIEnergiKebaikanPrefab()
         {
-            var root = Engine.Prefab("UI Energi Kebaikan");
-            root.AddComponent<RectTransform>();
+            var root = Host.Prefab("UI Energi Kebaikan");
             return Host.Add<UIEnergiKebaikan>(root, "_energiKebaikanText", Host.Text(root.transform, "Energi"),
                 "_currentEnergiKebaikanText", Host.Text(root.transform, "Total"), "_closeBtn", Host.Button(root.transform, "Close"));
         }
@@ -105,8 +103,7 @@ namespace Example
         /// <summary>The settings popup: an animator-driven panel with BGM, SFX, auto dialog and credit buttons.</summary>
         public static GameObject UISettingPrefab()
         {
-            var root = Engine.Prefab("UI Setting");
-            root.AddComponent<RectTransform>();
+            var root = Host.Prefab("UI Setting");
             var animator = Host.Add<Animator>(root);
             Host.Add<PopupAnimator>(root, "_anim", animator);
             Host.Add<AnimationEventBroadcaster>(root);

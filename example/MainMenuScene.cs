@@ -157,16 +157,9 @@ namespace Example
 
         private static InputField Input(GameObject parent, string name) { return Host.Add<InputField>(Host.Child(parent.transform, name)); }
 
-        private static GameObject PrefabRoot(string name)
-        {
-            var root = Engine.Prefab(name);
-            root.AddComponent<RectTransform>();
-            return root;
-        }
-
         private static T Popup<T>(string name, System.Action<GameObject, T> fields) where T : Component
         {
-            var root = PrefabRoot(name);
+            var root = Host.Prefab(name);
             var ui = root.AddComponent<T>();
             fields(root, ui);
             return ui;
@@ -190,7 +183,7 @@ namespace Example
 
         private static UISelectChild SelectChildPrefab()
         {
-            var child = PrefabRoot("Child Button");
+            var child = Host.Prefab("Child Button");
             Host.Text(child.transform, "Name");
             var button = Host.Add<Button>(child, "m_TargetGraphic", Host.Add<Image>(child));
             return Popup<UISelectChild>("UI Select Child", (root, ui) => Host.Fields(ui, "_childButtonPrefab", button, "_holder", Host.Child(root.transform, "Holder").GetComponent<RectTransform>()));
@@ -198,7 +191,7 @@ namespace Example
 
         private static GameObject FloatingTextPrefab()
         {
-            var root = PrefabRoot("Floating Text");
+            var root = Host.Prefab("Floating Text");
             Host.Text(root.transform, "Text");
             return root;
         }
@@ -210,7 +203,7 @@ namespace Example
 
         private static UISelectSeason SelectSeasonPrefab()
         {
-            var root = PrefabRoot("UI Select Season");
+            var root = Host.Prefab("UI Select Season");
             Host.Add<PopupAnimator>(root, "_anim", Host.Add<Animator>(root));
             Host.Add<AnimationEventBroadcaster>(root);
             return Host.Add<UISelectSeason>(root, "_backBtn", Host.Button(root.transform, "Back"),
@@ -255,7 +248,7 @@ namespace Example
             string[] names = { "Story", "Mini Games", "AR", "Comics" };
             for (int i = 0; i < items.Length; i++)
             {
-                var item = PrefabRoot(names[i]);
+                var item = Host.Prefab(names[i]);
                 Host.Add<Button>(item, "m_TargetGraphic", Host.Add<Image>(item));
                 items[i] = item.GetComponent<RectTransform>();
             }
@@ -270,7 +263,7 @@ namespace Example
         private static EpisodeWorldManager EpisodeWorldPart(GameObject canvas)
         {
             var go = Host.Child(canvas.transform, "Episode World", false);
-            var episode = PrefabRoot("UI Episode Item");
+            var episode = Host.Prefab("UI Episode Item");
             var stars = Host.Child(episode.transform, "Stars");
             Host.Add<UIEpisodeItem>(episode, "_button", Host.Add<Button>(episode, "m_TargetGraphic", Host.Add<Image>(episode)),
                 "_numberText", Host.Text(episode.transform, "Number"), "_lockIcon", Host.Child(episode.transform, "Lock"),
@@ -299,7 +292,7 @@ namespace Example
             Host.Add<UIErrorMessage>(error, "_panel", errorPanel, "_messageText", Host.Text(errorPanel.transform, "Message"),
                 "_closeBtn", Host.Button(errorPanel.transform, "Close"));
 
-            var item = PrefabRoot("UI Mini Game Item");
+            var item = Host.Prefab("UI Mini Game Item");
             Host.Add<UIMiniGameItem>(item, "_button", Host.Add<Button>(item, "m_TargetGraphic", Host.Add<Image>(item)),
                 "_titleText", Host.Text(item.transform, "Title"), "_star", Host.Add<Image>(Host.Child(item.transform, "Star")),
                 "_starText", Host.Text(item.transform, "Star Count"), "_lockIcon", Host.Child(item.transform, "Lock"), "_anim", Host.Add<Animator>(item));
@@ -317,7 +310,7 @@ namespace Example
 
         private static UIAnnouncementCenterPopup AnnouncementPrefab()
         {
-            var root = PrefabRoot("UI Announcement Center");
+            var root = Host.Prefab("UI Announcement Center");
             Host.Add<UIPopup>(root);
             var tabs = new Button[4];
             for (int i = 0; i < tabs.Length; i++) tabs[i] = Host.Button(root.transform, "Tab " + i);

@@ -15,8 +15,7 @@ namespace Tests
     {
         private static GameObject Prefab(string name, params System.Type[] components)
         {
-            var go = Engine.Prefab(name);
-            go.AddComponent<RectTransform>();
+            var go = Host.Prefab(name);
             foreach (var c in components) go.AddComponent(c);
             return go;
         }

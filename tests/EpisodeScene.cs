@@ -207,8 +207,7 @@ namespace Tests
 
         private static GameObject QuizPrefab()
         {
-            var quiz = Engine.Prefab("Quiz Panel");
-            quiz.AddComponent<RectTransform>();
+            var quiz = Host.Prefab("Quiz Panel");
             Host.Add<AnimationEventBroadcaster>(quiz);
             var answers = new Button[4];
             for (int i = 0; i < answers.Length; i++)
@@ -223,8 +222,7 @@ namespace Tests
 
         private static UIConfirm ConfirmPrefab()
         {
-            var confirm = Engine.Prefab("Confirm");
-            confirm.AddComponent<RectTransform>();
+            var confirm = Host.Prefab("Confirm");
             return Host.Add<UIConfirm>(confirm, "_messageText", Host.Text(confirm.transform, "Message"), "_yesBtn", Host.Button(confirm.transform, "Yes"), "_noBtn", Host.Button(confirm.transform, "No"));
         }
 

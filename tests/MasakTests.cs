@@ -15,8 +15,7 @@ namespace Tests
         /// <summary>An ingredient as its prefab holds it: image, canvas group, animator, name text and tick.</summary>
         private static GameObject Ingredient(Transform parent = null)
         {
-            var go = parent == null ? Engine.Prefab("Ingredient") : Host.Child(parent, "Ingredient");
-            go.AddComponent<RectTransform>();
+            var go = parent == null ? Host.Prefab("Ingredient") : Host.Child(parent, "Ingredient");
             Host.Add<Image>(go);
             Host.Add<CanvasGroup>(go);
             Host.Add<Animator>(go);
@@ -28,8 +27,7 @@ namespace Tests
         /// <summary>An option or goal holder as its prefab holds it, with its own ingredient (and a goal's quantity text).</summary>
         private static T Holder<T>(string name) where T : Component
         {
-            var go = Engine.Prefab(name);
-            go.AddComponent<RectTransform>();
+            var go = Host.Prefab(name);
             Host.Add<Image>(go);
             var food = Ingredient(go.transform).GetComponent<FoodIngredient>();
             if (name == "Goal") return Host.Add<T>(go, "_foodIngredient", food, "_quantity", Host.Text(go.transform, "Quantity"));

@@ -37,8 +37,7 @@ namespace Tests
 
         private static GameObject TilePrefab(out Image background, out Image letter)
         {
-            var tile = Engine.Prefab("Match Object");
-            tile.AddComponent<RectTransform>();
+            var tile = Host.Prefab("Match Object");
             background = Host.Add<Image>(Host.Child(tile.transform, "Background"));
             letter = Host.Add<Image>(Host.Child(tile.transform, "Letter"));
             Host.Add<BoxCollider2D>(tile).size = new Vector2(100, 100);
@@ -121,8 +120,7 @@ namespace Tests
 
         private static GameObject EffectPrefab(string name)
         {
-            var prefab = Engine.Prefab(name);
-            prefab.AddComponent<RectTransform>();
+            var prefab = Host.Prefab(name);
             Host.Text(prefab.transform, "Text");
             return prefab;
         }

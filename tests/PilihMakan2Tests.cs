@@ -29,8 +29,7 @@ namespace Tests
             field.transform.SetParent(scene.Canvas.transform, false);
             var options = Host.Child(field.transform, "Options");
             HorizontalLayoutGroup Row(string name) { return Host.Add<HorizontalLayoutGroup>(Host.Child(options.transform, name)); }
-            var foodPrefab = Engine.Prefab("Food");
-            foodPrefab.AddComponent<RectTransform>();
+            var foodPrefab = Host.Prefab("Food");
             Host.Add<Image>(foodPrefab);
             Host.Add<OptionHolder>(options, "_mainDishHolder", Row("Main"), "_sideDishHolder", Row("Side"), "_fruitDishHolder", Row("Fruit"),
                 "_wateryDishHolder", Row("Watery"), "_columnCount", 2, "_foodPrefab", Host.Add<Food>(foodPrefab));

@@ -20,8 +20,7 @@ namespace Tests
             Host.Set(level, "_puzzleSprite", Sprite.Create(new Texture2D(400, 400), new Rect(0, 0, 400, 400), Vector2.zero));
             Host.Set(level, "_countPatchAtSide", 2);
             Host.Set(level, "_squarePiece", true);
-            var patch = Engine.Prefab("Patch");
-            patch.AddComponent<RectTransform>();
+            var patch = Host.Prefab("Patch");
             Host.Add<CanvasGroup>(patch);
             Host.Add<PuzzleAnswerPatch>(patch, "_mask", Host.Add<Image>(Host.Child(patch.transform, "Mask")));
             var board = Host.Add<Image>(Host.Child(field.transform, "UI Game"));

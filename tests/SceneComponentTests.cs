@@ -61,8 +61,7 @@ namespace Tests
         {
             var root = Host.Root("Views");
             var pool = Host.Child(root.transform, "Pool");
-            var prefab = Engine.Prefab("Item");
-            prefab.AddComponent<RectTransform>();
+            var prefab = Host.Prefab("Item");
             var factory = Host.Add<OneQueueViewFactory>(root, "_itemPrefab", prefab, "_poolLocation", pool.transform);
             root.SetActive(true);
 

@@ -22,8 +22,7 @@ namespace Tests
         public static void AddResources()
         {
             BootScene.AddResources();
-            var countDown = Engine.Prefab("Count Down");
-            countDown.AddComponent<RectTransform>();
+            var countDown = Host.Prefab("Count Down");
             Host.Add<Animator>(countDown);
             Host.Add<AnimationEventBroadcaster>(countDown);
             Host.Button(countDown.transform, "Tutorial Button");
@@ -34,8 +33,7 @@ namespace Tests
 
         private static GameObject ResultPrefab(string name)
         {
-            var root = Engine.Prefab(name);
-            root.AddComponent<RectTransform>();
+            var root = Host.Prefab(name);
             var panel = Host.Child(root.transform, "Panel", false);
             Host.Add<ScoreView>(root, "_scoreText", Host.Text(panel.transform, "Score"), "_fillEmptyDigitWithZero", false);
             Host.Add<StarPanelScoreView>(root, "_panel", panel, "_animationEventBroadcaster", Host.Add<AnimationEventBroadcaster>(root),
@@ -46,8 +44,7 @@ namespace Tests
 
         private static GameObject CharacterPrefab(string name)
         {
-            var root = Engine.Prefab(name);
-            root.AddComponent<RectTransform>();
+            var root = Host.Prefab(name);
             Host.Add<Button>(root, "m_TargetGraphic", Host.Add<Image>(root));
             Host.Add<SkeletonGraphic>(Host.Child(root.transform, "Skeleton"));
             return root;

@@ -114,7 +114,7 @@ namespace Tests
 
             PlayerPrefs.SetInt("MiniGames_HasPlayed_" + Child.Id + "_simon-says", 3);
             Engine.Frame();
-            game.FinishCountDown();
+            MiniGameScene.FinishCountDown();
             game.RepeatSequence();
             game.RepeatSequence();
             for (int i = 0; i < 3; i++) game.PressWrong();

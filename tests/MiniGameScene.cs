@@ -110,9 +110,12 @@ namespace Tests
         {
             foreach (var go in built) go.SetActive(true);
             Engine.Frame();
-            Host.AnimationEvent(GameObject.Find("Count Down").GetComponent<Animator>(), "RaiseEvent", "CountDownCompleted");
+            FinishCountDown();
             Engine.Frame();
         }
+
+        /// <summary>The countdown's clip reaching its end raises this animation event.</summary>
+        public static void FinishCountDown() { Host.AnimationEvent(GameObject.Find("Count Down").GetComponent<Animator>(), "RaiseEvent", "CountDownCompleted"); }
 
         /// <summary>A tap on the screen where the camera shows the world point: the pointer goes down for a frame, then up.</summary>
         public static void Click(Camera camera, Vector3 world)

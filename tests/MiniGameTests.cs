@@ -46,7 +46,7 @@ namespace Tests
             PlayerPrefs.SetInt(HasPlayedKey, 3);
             var scene = SimonSaysScene.Build();
             Engine.Frame();
-            scene.FinishCountDown();
+            MiniGameScene.FinishCountDown();
             Engine.Frame();
             return scene;
         }
@@ -66,7 +66,7 @@ namespace Tests
             Assert.Equal("Play", scene.CountDown.CurrentState);
             Assert.Equal(0, scene.GameField.childCount);
 
-            scene.FinishCountDown();
+            MiniGameScene.FinishCountDown();
             Assert.Equal(1f, Time.timeScale);
             Assert.Equal(4, scene.GameField.childCount);
             Engine.Frame();

@@ -83,9 +83,6 @@ namespace Tests
 
         public Animator CountDown { get { return GameObject.Find("Count Down")?.GetComponent<Animator>(); } }
 
-        /// <summary>The countdown's clip reaching its end raises this animation event.</summary>
-        public void FinishCountDown() { Host.AnimationEvent(CountDown, "RaiseEvent", "CountDownCompleted"); }
-
         /// <summary>Waits for the sequence to be shown, then presses the character buttons.</summary>
         public void Press(params int[] characters)
         {

@@ -260,14 +260,7 @@ namespace Tests
         public Note Noted() { return Command<Note>("Ran", Ran); }
 
         /// <summary>A tap at a world point: pressed on one frame, let go on the next.</summary>
-        public void Tap(Vector3 world)
-        {
-            Input.mousePosition = UnityEngine.Camera.main.WorldToScreenPoint(world);
-            Input.Press(KeyCode.Mouse0);
-            Engine.Frame();
-            Input.Release(KeyCode.Mouse0);
-            Engine.Frame();
-        }
+        public void Tap(Vector3 world) { Host.Click(UnityEngine.Camera.main, world); }
 
         /// <summary>The physics part: the player's collider enters the balloon's trigger.</summary>
         public void PlayerReaches(TwoWayInteractionObject target)

@@ -64,7 +64,7 @@ namespace Tests
 
         private void Tap(MathItem bubble)
         {
-            MiniGameScene.Click(_camera, bubble.transform.position);
+            Host.Click(_camera, bubble.transform.position);
         }
 
         [Fact]

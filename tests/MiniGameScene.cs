@@ -117,16 +117,6 @@ namespace Tests
         /// <summary>The countdown's clip reaching its end raises this animation event.</summary>
         public static void FinishCountDown() { Host.AnimationEvent(GameObject.Find("Count Down").GetComponent<Animator>(), "RaiseEvent", "CountDownCompleted"); }
 
-        /// <summary>A tap on the screen where the camera shows the world point: the pointer goes down for a frame, then up.</summary>
-        public static void Click(Camera camera, Vector3 world)
-        {
-            Input.mousePosition = camera.WorldToScreenPoint(world);
-            Input.Press(KeyCode.Mouse0);
-            Engine.Frame();
-            Input.Release(KeyCode.Mouse0);
-            Engine.Frame();
-        }
-
         public static StarPanelScoreView Result { get { return Object.FindObjectOfType<StarPanelScoreView>(); } }
 
         public static string ResultScore { get { return Host.Get<Text>(Result.GetComponent<ScoreView>(), "_scoreText").text; } }

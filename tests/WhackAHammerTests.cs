@@ -79,7 +79,7 @@ namespace Tests
 
         private void Tap(Pickables pickable)
         {
-            MiniGameScene.Click(_camera, pickable.transform.position);
+            Host.Click(_camera, pickable.transform.position);
         }
 
         /// <summary>It flies into the character: the engine raises the trigger on both.</summary>

@@ -170,7 +170,8 @@ namespace Example
             return Popup<UIInfo>("UI Info", (root, ui) => Host.Fields(ui, "_messageText", Host.Text(root.transform, "Message"), "_closeBtn", Host.Button(root.transform, "Close")));
         }
 
-        private static UIConfirm ConfirmPrefab()
+        /// <summary>The confirmation popup prefab (a message, yes and no), as the menu and an episode hold it.</summary>
+        public static UIConfirm ConfirmPrefab()
         {
             return Popup<UIConfirm>("UI Confirm", (root, ui) => Host.Fields(ui, "_messageText", Host.Text(root.transform, "Message"),
                 "_yesBtn", Host.Button(root.transform, "Yes"), "_noBtn", Host.Button(root.transform, "No")));

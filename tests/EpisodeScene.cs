@@ -152,7 +152,7 @@ namespace Tests
             var room = new RoomSetting { Zoom = new ZoomSetting(), Camera = new CameraSetting { CameraMoveBound = new RangeValueFloat(-20, 20), CameraHeightBound = new RangeValueFloat(0, 10) } };
             scene.Game = Host.Add<GameManager>(Host.Root("Game Manager"), "_flowchart", flowchart, "_roomSetting", room, "_firstBlock", "Start",
                 "_mainMissions", new[] { scene.Mission }, "_sideMissions", new[] { scene.SideMission }, "_doors", new[] { scene.Door },
-                "_suspendPopupPrefab", ConfirmPrefab(), "_savedObjects", new[] { new SavedObject { Object = scene.Box } },
+                "_suspendPopupPrefab", MainMenuScene.ConfirmPrefab(), "_savedObjects", new[] { new SavedObject { Object = scene.Box } },
                 "_playerSpawnLocations", new[] { new PlayerSpawnLocationData { PrevScene = "Room B", SpawnPosition = Obj(null, "From Room B", 5f, -1f).transform, LookAtRight = true } }, "_normalWorld", scene.NormalWorld, "_dreamWorld", scene.DreamWorld,
                 "_bgms", new[] { new GameManager.BGM { Title = "Pagi", Audio = new GARRETRA.AudioDetail { Clip = AudioClip.Create("pagi", 60f), Volume = 1f } } });
 
@@ -170,7 +170,7 @@ namespace Tests
             scene.AutoOff = Host.Button(ui.transform, "Auto Off");
             scene.PopupHolder = Host.Child(ui.transform, "Popups").transform;
             Host.Add<UIPACManager>(ui, "_settingBtn", scene.AutoOn, "_settingBtnOff", scene.AutoOff, "_pauseButton", Host.Button(ui.transform, "Pause"),
-                "_quizHolder", scene.PopupHolder.GetComponent<RectTransform>(), "_quizPanelPrefab", QuizPrefab(), "_UIConfirmPrefab", ConfirmPrefab(),
+                "_quizHolder", scene.PopupHolder.GetComponent<RectTransform>(), "_quizPanelPrefab", QuizPrefab(), "_UIConfirmPrefab", MainMenuScene.ConfirmPrefab(),
                 "_toRightGroupPanel", Host.Add<CanvasGroup>(Host.Child(ui.transform, "Right Panel")));
 
             var trophies = Host.Child(canvas.transform, "Trophy Displayer");
@@ -218,12 +218,6 @@ namespace Tests
             Host.Add<UIQuiz>(quiz, "_panel", Host.Add<PopupAnimator>(quiz, "_anim", Host.Add<Animator>(quiz)), "_question", Host.Text(quiz.transform, "Question"),
                 "_answerBtns", answers, "_normalAnswerEffect", new Sprite { name = "normal" }, "_correctAnswerEffect", new Sprite { name = "correct" }, "_wrongAnswerEffect", new Sprite { name = "wrong" });
             return quiz;
-        }
-
-        private static UIConfirm ConfirmPrefab()
-        {
-            var confirm = Host.Prefab("Confirm");
-            return Host.Add<UIConfirm>(confirm, "_messageText", Host.Text(confirm.transform, "Message"), "_yesBtn", Host.Button(confirm.transform, "Yes"), "_noBtn", Host.Button(confirm.transform, "No"));
         }
 
         private static DialogTextDisplayer DialogBox(GameObject parent, string name, out Text text, out Text speaker, out Button skip)

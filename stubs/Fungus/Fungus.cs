@@ -61,8 +61,6 @@ namespace Fungus
         public string BlockName;
         public List<Command> commandList = new List<Command>();
 
-        private Coroutine _running;
-        private Command _current;
         internal int JumpTo = -1;
 
         private bool _executing;
@@ -74,7 +72,7 @@ namespace Fungus
         {
             if (_executing) return false;
             _executing = true;
-            _running = StartCoroutine(Execute());
+            StartCoroutine(Execute());
             return true;
         }
 
@@ -83,15 +81,12 @@ namespace Fungus
             for (int i = 0; i < commandList.Count; i = JumpTo)
             {
                 var command = commandList[i];
-                _current = command;
                 command.ParentBlock = this;
                 JumpTo = -1;
                 command.IsExecuting = true;
                 command.OnEnter();
                 while (JumpTo < 0) yield return null;
             }
-            _current = null;
-            _running = null;
             _executing = false;
         }
     }

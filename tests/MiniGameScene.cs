@@ -60,13 +60,6 @@ namespace Tests
             return Host.Add<T>(go);
         }
 
-        public static Button AnimatedButton(Component parent, string name)
-        {
-            var button = Host.Button(parent, name);
-            Host.Add<Animator>(button.gameObject);
-            return button;
-        }
-
         public static ParticleSystem Effect(string name) { return Engine.Prefab(name).AddComponent<ParticleSystem>(); }
 
         /// <summary>An array of a game's private serialized struct, each item's fields given as name, value pairs.</summary>

@@ -336,10 +336,7 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
 
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
-        {
-            _pending.Add(new KeyValuePair<string, AsyncOperation>(sceneName, null));
-        }
+        public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadSceneAsync(sceneName, mode); }
 
         public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 
@@ -356,13 +353,12 @@ namespace UnityEngine.SceneManagement
             {
                 _pending.Remove(p);
                 Load(p.Key);
-                p.Value?.Complete();
+                p.Value.Complete();
             }
         }
 
         private static void Load(string sceneName)
         {
-            var old = GetActiveScene();
             Engine.EndSceneObjects();
             Engine.ActiveSceneHandle = Engine.NewScene(sceneName);
             LoadedScenes.Add(sceneName);

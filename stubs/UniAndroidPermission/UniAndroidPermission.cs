@@ -11,19 +11,22 @@ public enum AndroidPermission
 
 public class UniAndroidPermission : Singleton<UniAndroidPermission>
 {
+    private static readonly HashSet<AndroidPermission> _granted = new HashSet<AndroidPermission>();
+
     /// <summary>Host part: what the player answers when asked.</summary>
-    public static readonly HashSet<AndroidPermission> Granted = new HashSet<AndroidPermission>();
     public static bool GrantWhenAsked;
+
+    internal static void ResetForHost() { _granted.Clear(); GrantWhenAsked = false; }
 
     public static bool IsPermitted(AndroidPermission permission)
     {
-        return Granted.Contains(permission);
+        return _granted.Contains(permission);
     }
 
     /// <summary>Asks the player; the answer comes as one of the two callbacks.</summary>
     public static void RequestPremission(AndroidPermission permission, UnityAction onAllow, UnityAction onDeny)
     {
-        if (GrantWhenAsked) Granted.Add(permission);
-        if (Granted.Contains(permission)) onAllow(); else onDeny();
+        if (GrantWhenAsked) _granted.Add(permission);
+        if (_granted.Contains(permission)) onAllow(); else onDeny();
     }
 }

@@ -51,8 +51,7 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             GameServerStandIn.GameServer.Reset();
             Stores.Store.Reset();
-            UniAndroidPermission.Granted.Clear();
-            UniAndroidPermission.GrantWhenAsked = false;
+            UniAndroidPermission.ResetForHost();
         }
 
         internal static int NewScene(string name) { int h = _nextScene++; _sceneNames[h] = name; return h; }

@@ -310,8 +310,7 @@ namespace DG.Tweening
     {
         public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
         {
-            Vector2 from = target.anchoredPosition;
-            return new FloatTweener(0f, 1f, duration, t => target.anchoredPosition = from + (endValue - from) * t);
+            return DOTween.To(() => target.anchoredPosition, v => target.anchoredPosition = v, endValue, duration);
         }
 
         public static Tweener DOValue(this Slider target, float endValue, float duration, bool snapping = false)

@@ -37,7 +37,6 @@ namespace UnityEngine
                 case null: return false;
                 case WaitForEndOfFrame _: return !endOfFrame;
                 case WaitForSeconds _: return Time.time + 1e-6f < _waitUntil;
-                case CustomYieldInstruction c: return c.keepWaiting;
                 case Coroutine co: return !co.IsDone;
                 case AsyncOperation ao: return !ao.isDone;
                 case NextFrame n: return n.Frame >= Time.frameCount || endOfFrame;
@@ -66,7 +65,7 @@ namespace UnityEngine
                 if (current is IEnumerator nested) { _stack.Push(nested); continue; }
                 _waitingOn = current ?? new NextFrame { Frame = Time.frameCount };
                 if (current is WaitForSeconds w) _waitUntil = Time.time + w.Seconds;
-                if (!Waiting(false)) { if (current is CustomYieldInstruction || current is Coroutine || current is AsyncOperation) continue; }
+                if (!Waiting(false)) { if (current is Coroutine || current is AsyncOperation) continue; }
                 return;
             }
             Stop();
@@ -81,6 +80,7 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
+    /// <summary>Run as a nested routine: it holds the coroutine a frame at a time while keepWaiting.</summary>
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }

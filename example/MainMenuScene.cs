@@ -117,12 +117,6 @@ namespace Example
                 "_closeButton", Host.Button(burger.transform, "Close"));
 
             MenuParts(canvas, scene.LoginHolder);
-            foreach (var input in new[] { global::FiniteStateMachine.InputKey.Sun, global::FiniteStateMachine.InputKey.Cloud, global::FiniteStateMachine.InputKey.Tree, global::FiniteStateMachine.InputKey.Hill })
-            {
-                var interactable = Host.Button(canvas.transform, input.ToString());
-                Host.Add<Animator>(interactable.gameObject);
-                Host.Add<UIInteractable>(interactable.gameObject, "_input", input);
-            }
             scene.ParentMessages = ParentMessageParts(canvas, scene.LoginHolder);
 
             var sprites = new Sprite[Constants.MaxMiniGameGrindingStar + 1];

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using com.kleberswf.lib.core;
 using UnityEngine.Events;
 
@@ -6,26 +5,22 @@ namespace FiniteStateMachine
 {
     /// <summary>
     /// What the menu tells the state machine: an episode started (Initial, or AliMuza for the
-    /// introduction episode), or one of the interactable objects on the menu tapped.
+    /// introduction episode). The menu's interactable objects send the value set in the scene.
     /// </summary>
     public enum InputKey
     {
         Initial,
-        AliMuza,
-        Sun,
-        Cloud,
-        Tree,
-        Hill
+        AliMuza
     }
 }
 
 namespace GARRETRA
 {
     /// <summary>
-    /// Watches the taps on the menu's interactable objects for the hidden sequences and raises
-    /// their event: "UnlockEpisodeCheatActivated" (every episode open) and
-    /// "TurnOffEpisodeDateLockingSystem" (no more one new episode a day). Starting an episode
-    /// begins the watch again.
+    /// Takes the menu's inputs. The menu handles the events of hidden tap sequences
+    /// ("UnlockEpisodeCheatActivated", "TurnOffEpisodeDateLockingSystem"), but the sequences are
+    /// not in the first commit, and none is made up here: they would open locked arcs and lift the
+    /// one-new-episode-a-day lock. So no input raises an event.
     /// </summary>
     public class FiniteStateMachine : Singleton<FiniteStateMachine>
     {
@@ -38,50 +33,10 @@ namespace GARRETRA
             public const global::FiniteStateMachine.InputKey AliMuza = global::FiniteStateMachine.InputKey.AliMuza;
         }
 
-        private static readonly Dictionary<string, global::FiniteStateMachine.InputKey[]> Sequences = new Dictionary<string, global::FiniteStateMachine.InputKey[]>
-        {
-            { "UnlockEpisodeCheatActivated", new[] { global::FiniteStateMachine.InputKey.Sun, global::FiniteStateMachine.InputKey.Sun, global::FiniteStateMachine.InputKey.Cloud, global::FiniteStateMachine.InputKey.Cloud, global::FiniteStateMachine.InputKey.Tree } },
-            { "TurnOffEpisodeDateLockingSystem", new[] { global::FiniteStateMachine.InputKey.Hill, global::FiniteStateMachine.InputKey.Tree, global::FiniteStateMachine.InputKey.Cloud, global::FiniteStateMachine.InputKey.Sun } }
-        };
-
-        private readonly List<global::FiniteStateMachine.InputKey> _inputs = new List<global::FiniteStateMachine.InputKey>();
-
         public UnityAction<string> OnEventRaises;
 
-        /// <summary>
-        /// A tap that ends a sequence raises its event and the watch begins again.
-        /// </summary>
         public void Input(global::FiniteStateMachine.InputKey input)
         {
-            if (input == global::FiniteStateMachine.InputKey.Initial || input == global::FiniteStateMachine.InputKey.AliMuza)
-            {
-                _inputs.Clear();
-                return;
-            }
-
-            _inputs.Add(input);
-            foreach (KeyValuePair<string, global::FiniteStateMachine.InputKey[]> sequence in Sequences)
-            {
-                if (EndsWith(sequence.Value))
-                {
-                    _inputs.Clear();
-                    if (OnEventRaises != null)
-                        OnEventRaises(sequence.Key);
-                    return;
-                }
-            }
-        }
-
-        private bool EndsWith(global::FiniteStateMachine.InputKey[] sequence)
-        {
-            if (_inputs.Count < sequence.Length)
-                return false;
-            for (int i = 0; i < sequence.Length; i++)
-            {
-                if (_inputs[_inputs.Count - sequence.Length + i] != sequence[i])
-                    return false;
-            }
-            return true;
         }
     }
 }

@@ -44,21 +44,6 @@ namespace Tests
 
         private static PlayerProgress Child { get { return Singleton<PlayerDataManager>.Instance.Parent.PlayingChild; } }
 
-        [Fact]
-        public void TappingTheHiddenSequencesUnlocksEveryEpisodeAndLiftsTheDateLock()
-        {
-            OpenMainMenu();
-            var arcs = Singleton<ContentDataManager>.Instance.Arcs.Select(a => Child.GetArcProgress(a.MongoId)).ToArray();
-            Assert.Contains(arcs.SelectMany(a => a.EpisodesDict.Values), e => e.IsLock);
-            foreach (var name in new[] { "Sun", "Sun", "Cloud", "Cloud", "Tree" }) Host.Tap(Find(name));
-            Assert.All(arcs, a => Assert.False(a.IsLock));
-            Assert.All(arcs.SelectMany(a => a.EpisodesDict.Values), e => Assert.False(e.IsLock));
-
-            Assert.True(Child.EpisodeDateLockingSystem);
-            foreach (var name in new[] { "Hill", "Tree", "Cloud", "Sun" }) Host.Tap(Find(name));
-            Assert.False(Child.EpisodeDateLockingSystem);
-        }
-
         [Theory]
         [InlineData(null)]
         [InlineData("https://example.org")]

@@ -15,7 +15,7 @@ namespace Example
 
         /// <summary>
         /// Two seasons as the server publishes them: the first with two arcs (the first is the
-        /// introduction, open to guests), the second with one.
+        /// introduction, open to guests; its first episode holds a comic), the second with one.
         /// </summary>
         public const string Content = @"{
   ""Seasons"": [
@@ -25,7 +25,8 @@ namespace Example
     { ""Id"": ""Perkenalan"", ""MongoId"": ""arc1"", ""Title"": ""Perkenalan"", ""Kode"": ""01"", ""Episodes"": [
       { ""Id"": ""Perkenalan_Malik dan Gota"", ""EpisodeId"": ""ep1"", ""Title"": ""Malik dan Gota"", ""EpisodeNumber"": 1, ""SceneNames"": [ ""Perkenalan 1"", ""Perkenalan 2"" ],
         ""MiniGames"": [ { ""MongoId"": ""m-simon"", ""Id"": ""simon-says"", ""Title"": ""Simon Says"", ""SceneName"": ""SimonSays"", ""MainIdentifier"": ""SimonSays"", ""ConfigurationIdentifier"": ""Level 1"" },
-          { ""MongoId"": ""m-crane"", ""Id"": ""crane"", ""Title"": ""Crane"", ""SceneName"": ""Crane"", ""IsPremium"": true } ] },
+          { ""MongoId"": ""m-crane"", ""Id"": ""crane"", ""Title"": ""Crane"", ""SceneName"": ""Crane"", ""IsPremium"": true } ],
+        ""Comic"": { ""Id"": ""Perkenalan"", ""SceneName"": ""Comic Perkenalan"", ""Online"": true } },
       { ""Id"": ""Perkenalan_Rumah Malik"", ""EpisodeId"": ""ep2"", ""Title"": ""Rumah Malik"", ""EpisodeNumber"": 2, ""SceneNames"": [ ""Rumah Malik 1"" ] } ] },
     { ""Id"": ""Berbagi"", ""MongoId"": ""arc2"", ""Title"": ""Berbagi"", ""Kode"": ""02"", ""Episodes"": [
       { ""Id"": ""Berbagi_Kue"", ""EpisodeId"": ""ep3"", ""Title"": ""Kue untuk Tetangga"", ""EpisodeNumber"": 1, ""SceneNames"": [ ""Berbagi 1"" ] } ] },

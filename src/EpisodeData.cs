@@ -20,6 +20,7 @@ namespace GARRETRA.Data
         [SerializeField] private string[] _sceneNames = new string[0];
         [SerializeField] private TrophyType _additionalTrophyType;
         [SerializeField] private List<MiniGameData> _miniGames = new List<MiniGameData>();
+        [SerializeField] private ComicData _comic;
 
         public string Id { get { return _id; } set { _id = value; } }
         public string Title { get { return _title; } set { _title = value; } }
@@ -43,6 +44,11 @@ namespace GARRETRA.Data
         public string[] SceneNames { get { return _sceneNames; } set { _sceneNames = value; } }
         public TrophyType AdditionalTrophyType { get { return _additionalTrophyType; } set { _additionalTrophyType = value; } }
         public List<MiniGameData> MiniGames { get { return _miniGames; } set { _miniGames = value; } }
+
+        /// <summary>
+        /// The episode's comic, or null; the comic menu opens it once the episode has unlocked it.
+        /// </summary>
+        public ComicData Comic { get { return _comic; } set { _comic = value; } }
 
         public MiniGameData GetMiniGame(string mongoId)
         {

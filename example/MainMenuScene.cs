@@ -298,7 +298,8 @@ namespace Example
             Host.Add<MiniGameMenuManager>(Host.Child(canvas.transform, "Mini Game Menu"), "_menuPrefab", miniGames,
                 "_holder", holder, "_UIMiniGameItemPrefab", item.GetComponent<UIMiniGameItem>(), "_starSprites", stars);
 
-            Host.Add<ComicMenuManager>(Host.Child(canvas.transform, "Comic Menu"), "_menuPrefab", Popup<UIPopup>("UI Comic", (r, u) => { }), "_holder", holder);
+            Host.Add<ComicMenuManager>(Host.Child(canvas.transform, "Comic Menu"), "_menuPrefab", Popup<UIMiniGameMenu>("UI Comic", (root, ui) => Host.Fields(ui, "_scrollRect", Scroll(root, "List"), "_backBtn", Host.Button(root.transform, "Back"))),
+                "_holder", holder, "_UIComicItemPrefab", item.GetComponent<UIMiniGameItem>());
             Host.Add<EnsiklopediaMenuManager>(Host.Child(canvas.transform, "Ensiklopedia Menu"), "_menuPrefab", Popup<UIPopup>("UI Ensiklopedia", (r, u) => { }), "_holder", holder);
             Host.Add<KoleksiMenuManager>(Host.Child(canvas.transform, "Koleksi Menu"), "_menuPrefab", Popup<UIPopup>("UI Koleksi", (r, u) => { }), "_holder", holder);
             Host.Add<AnnouncementCenterManager>(Host.Child(canvas.transform, "Announcement Center"), "_UIPrefab", AnnouncementPrefab(), "_holder", holder);

@@ -526,6 +526,7 @@ namespace GARRETRA
 
 			Singleton<ComicMenuManager>.Instance.OnOpened += OnComicMenuOpened;
 			Singleton<ComicMenuManager>.Instance.OnClosed += OnComicMenuClosed;
+			Singleton<ComicMenuManager>.Instance.OnComicLoaded = comic => StartCoroutine(OnLoadComicSuccess(comic));
 			Singleton<EnsiklopediaMenuManager>.Instance.OnOpened += OnComicMenuOpened;
 			Singleton<EnsiklopediaMenuManager>.Instance.OnClosed += OnComicMenuClosed;
 			Singleton<KoleksiMenuManager>.Instance.OnOpened += OnComicMenuOpened;

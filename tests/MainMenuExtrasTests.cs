@@ -144,24 +144,48 @@ namespace Tests
             Assert.Equal(grant, Engine.RunUntil(() => SceneManager.GetActiveScene().name == "AR", 5f));
         }
 
-        /// <summary>The comic popup holds no list of comics, so the test calls the menu's entry for a chosen comic.</summary>
-        [Fact]
-        public void TheComicSlotOpensTheComicMenuAndAChosenComicLoadsItsScene()
+        /// <summary>The comic's scene as it holds it (its animation, skip and pause), made when it loads; gives its pause button.</summary>
+        private static Button ComicScene()
         {
+            Host.EventSystem();
+            var root = Host.Root("Comic Manager");
+            var animator = Host.Add<Animator>(root);
+            animator.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { new AnimationClip { name = "Comic", length = 10f } } };
+            var pause = Host.Button(root.transform, "Pause");
+            Host.Add<GARRETRA.Comic.ComicManager>(root, "_animator", animator, "_skipButton", Host.Button(root.transform, "Skip"), "_pauseButton", pause,
+                "_audios", new AudioDetail[0], "_fadeData", new GARRETRA.Comic.FadeData[0], "_stateName", "Comic");
+            root.SetActive(true);
+            return pause;
+        }
+
+        [Fact]
+        public void TheComicSlotOpensTheFirstEpisodesComicOnceTheEpisodeUnlockedItAndItsExitComesBackToTheComicMenu()
+        {
+            Button pause = null;
+            SceneManager.sceneLoaded += (s, mode) => { if (s.name == "Comic Perkenalan") pause = ComicScene(); };
+            UIMiniGameItem Comic() => Singleton<ComicMenuManager>.Instance.UIComic.GetComponentsInChildren<UIMiniGameItem>().Single();
             OpenMainMenu();
             TapSlot(3);
-            var comics = Singleton<ComicMenuManager>.Instance.UIComic;
-            Assert.True(comics.gameObject.activeSelf);
-            Assert.Equal("Hide Main Menu", _menu.Transition.CurrentState);
-            comics.Close();
-            Assert.Equal("Show Main Menu", _menu.Transition.CurrentState);
+            Assert.True(Host.Get<GameObject>(Comic(), "_lockIcon").activeSelf);
+            Host.Tap(Host.Get<Button>(Comic(), "_button"));
+            Engine.Run(2f);
+            Assert.Null(Singleton<GameData>.Instance.CurrentComic);
 
-            var comic = new GARRETRA.Data.ComicData { Id = "ramadhan", SceneName = "Comic Ramadhan" };
-            _menu.Manager.StartCoroutine((System.Collections.IEnumerator)typeof(MainMenuManager)
-                .GetMethod("OnLoadComicSuccess", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(_menu.Manager, new object[] { comic }));
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Comic Ramadhan", 5f));
-            Assert.Same(comic, Singleton<GameData>.Instance.CurrentComic);
-            Assert.Equal(MainMenuScene.Name, Singleton<GameData>.Instance.NextSceneLoaded);
+            // What the episode keeps when it shows its comic (PlayComicCommand): the comic open, saved.
+            Child.GetArcProgress("arc1").GetEpisodeProgress("ep1").Comic.IsLock = false;
+            Singleton<PlayerDataManager>.Instance.SaveComicUnlocked("arc1", "ep1");
+            OpenMainMenu();
+            TapSlot(3);
+            Host.Tap(Host.Get<Button>(Comic(), "_button"));
+            Assert.True(Engine.RunUntil(() => pause != null, 10f));
+            Assert.Equal("Perkenalan", Singleton<GameData>.Instance.CurrentComic.Id);
+            Assert.NotNull(Singleton<GARRETRA.AssetBundleSystem.AssetBundleManager>.Instance.GetAssetBundle("comics/perkenalan"));
+
+            Engine.Frame();
+            Host.Tap(pause);
+            Host.Tap(Host.Get<Button>(Singleton<UIGeneral>.Instance.Exit, "_confirmExitBtn"));
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == MainMenuScene.Name && Singleton<ComicMenuManager>.Instance.UIComic != null
+                && Singleton<ComicMenuManager>.Instance.UIComic.gameObject.activeSelf, 10f));
         }
 
         /// <summary>A panel as its prefab holds it: text fields given by their name, other parts made on it.</summary>

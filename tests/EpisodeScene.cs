@@ -60,9 +60,9 @@ namespace Tests
         }
 
         /// <summary>Builds the scene's objects (as the scene file holds them) with the scene loaded under its name; blocks are added before the first frame.</summary>
-        public static EpisodeScene Build()
+        public static EpisodeScene Build(bool reset = true)
         {
-            Engine.Reset(Name);
+            if (reset) Engine.Reset(Name);
             var scene = new EpisodeScene();
             Host.EventSystem();
 
@@ -159,6 +159,12 @@ namespace Tests
             foreach (var root in new Component[] { canvas.transform, scene.Camera, markGo.transform, scene.Player, scene.Jana, interaction, fadeGo.transform, scene.Lamp, scene.Cat, scene.Gate, flowchart, scene.Game })
                 root.gameObject.SetActive(true);
             return scene;
+        }
+
+        /// <summary>Builds the scene each time the episode's scene of that name loads, as the engine loads its objects; built adds its blocks.</summary>
+        public static void BuildOnLoad(string name, System.Action<EpisodeScene> built)
+        {
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += (s, mode) => { if (s.name == name) built(Build(false)); };
         }
 
         /// <summary>The episode's own UI: the auto dialog toggle, the quiz and confirm popups, trophies, the encyclopedia and the title card.</summary>

@@ -4,6 +4,7 @@ using GARRETRA.Data;
 using GARRETRA.PAC;
 using GARRETRA.Utility;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -318,6 +319,33 @@ namespace Tests
             Assert.Equal(skeleton.transform.TransformPoint(new Vector3(0.5f, 0f, 0f)).x, spawned.transform.position.x, 3);
             Engine.Run(0.6f);
             Assert.False(spawned.gameObject.activeSelf);
+        }
+    }
+
+    /// <summary>The first episode as a guest plays it: chosen on the menu, its scene built each time it loads.</summary>
+    public class EpisodeFromMenuTests : MainMenuTest
+    {
+        private EpisodeScene _episode;
+
+        private void PlayEpisode(System.Action<EpisodeScene> blocks)
+        {
+            EpisodeScene.BuildOnLoad("Perkenalan 1", built => { blocks(built); _episode = built; });
+            OpenMenu();
+            Host.Tap(_menu.PlayButton);
+            Host.Tap(Find("Item-0"));
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<UISelectSeason>() != null, 10f));
+            Host.Tap(Host.Get<ScrollRect>(Object.FindObjectOfType<UISelectSeason>(), "_itemListScrollRect").content.GetComponentInChildren<Button>());
+            _menu.TransitionEvents.RaiseEvent("EnableAction");
+            Host.Tap(Find("Perkenalan_Malik dan Gota"));
+            Assert.True(Engine.RunUntil(() => _episode != null, 10f));
+        }
+
+        [Fact]
+        public void ThePlayReminderShowsInTheEpisodeAndPausesIt()
+        {
+            PlayEpisode(scene => { });
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<UISelamat>() != null, 1800f, 1f));
+            Assert.Equal(0f, Time.timeScale);
         }
     }
 }

@@ -77,6 +77,7 @@ namespace GARRETRA.PAC
                 ShowMiniGameTrophy();
             GameData.Instance.CurrentSceneType = SceneType.PointAndClick;
             GameData.Instance.LastSceneType = SceneType.PointAndClick;
+            UIGeneral.Instance.Reminder.CanOpenReminder = true;
 
             foreach (var interactionObject in AttachObjects())
                 interactionObject.OnObjectClicked += OnObjectClicked;

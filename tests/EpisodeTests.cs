@@ -4,6 +4,7 @@ using GARRETRA.Data;
 using GARRETRA.PAC;
 using GARRETRA.Utility;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -346,6 +347,37 @@ namespace Tests
             PlayEpisode(scene => { });
             Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<UISelamat>() != null, 1800f, 1f));
             Assert.Equal(0f, Time.timeScale);
+        }
+
+        /// <summary>The episode's first block plays its mini-game, whose scene is built when it loads; the episode goes on at "After Game".</summary>
+        private SimonSaysScene PlayEpisodesMiniGame()
+        {
+            SimonSaysScene game = null;
+            SceneManager.sceneLoaded += (s, mode) => { if (s.name == SimonSaysScene.Name) game = SimonSaysScene.Build(); };
+            PlayEpisode(scene =>
+            {
+                Host.Set(ContentDataManager.Instance, "_miniGames", GameData.Instance.TempProgress.EpisodeData.MiniGames);
+                scene.Block("Start", scene.Command<PlayMiniGameCommand>("_title", "simon-says", "_onDoneBlock", "After Game"));
+                scene.Block("After Game");
+            });
+            Assert.True(Engine.RunUntil(() => game != null, 10f));
+            _episode = null;
+            Engine.Frame();
+            return game;
+        }
+
+        [Fact]
+        public void BackFromItsMiniGameTheEpisodesPauseLeadsToTheMenu()
+        {
+            var game = PlayEpisodesMiniGame();
+            Host.Tap(game.PauseButton);
+            Host.Tap(Host.Get<Button>(UIGeneral.Instance.Exit, "_confirmExitBtn"));
+            Assert.True(Engine.RunUntil(() => _episode != null, 10f));
+            Engine.Frame();
+
+            Host.Tap(Host.Get<Button>(UIPACManager.Instance, "_pauseButton"));
+            Host.Tap(Host.Get<Button>(UIGeneral.Instance.Exit, "_confirmExitBtn"));
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == MainMenuScene.Name, 10f));
         }
     }
 }

@@ -362,7 +362,6 @@ namespace Tests
         {
             EpisodeScene.Build();
             GameData.Instance.TempProgress.EpisodeData = new EpisodeData { EpisodeId = "ep1", SceneNames = new[] { EpisodeScene.Name } };
-            GameData.Instance.NextSceneLoaded = "MainMenu";
             Engine.Frame();
             var pause = Host.Get<Button>(UIPACManager.Instance, "_pauseButton");
             var exit = UIGeneral.Instance.Exit;

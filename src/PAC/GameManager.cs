@@ -374,7 +374,7 @@ namespace GARRETRA.PAC
                 Time.timeScale = 1f;
                 Save(true);
                 exit.Close();
-                SceneManagerExtensionMethods.GoToMainPanel();
+                UIGeneral.Instance.Loading.LoadScene("MainMenu");
             });
             Time.timeScale = 0f;
             exit.Open();

@@ -159,7 +159,7 @@ namespace GARRETRA
             }
 
             /// <summary>
-            /// Progress for the arc's episodes, the first one open.
+            /// Progress for the arc's episodes and each one's mini-games, the first episode open.
             /// </summary>
             public static ArcProgress Create(ArcData arc)
             {
@@ -167,7 +167,8 @@ namespace GARRETRA
                 foreach (EpisodeData episode in arc.Episodes)
                 {
                     progress.EpisodeIds.Add(episode.EpisodeId);
-                    progress.EpisodesDict[episode.EpisodeId] = new EpisodeProgress { Id = episode.EpisodeId, IsLock = progress.EpisodeIds.Count > 1 };
+                    progress.EpisodesDict[episode.EpisodeId] = new EpisodeProgress { Id = episode.EpisodeId, IsLock = progress.EpisodeIds.Count > 1,
+                        MiniGames = episode.MiniGames.ConvertAll(m => new MiniGameProgress { MongoId = m.MongoId }).ToArray() };
                 }
                 return progress;
             }

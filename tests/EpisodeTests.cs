@@ -379,5 +379,20 @@ namespace Tests
             Host.Tap(Host.Get<Button>(UIGeneral.Instance.Exit, "_confirmExitBtn"));
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == MainMenuScene.Name, 10f));
         }
+
+        [Fact]
+        public void StarsWonInTheEpisodesMiniGameShowItsTrophyBackInTheEpisode()
+        {
+            var game = PlayEpisodesMiniGame();
+            Host.Tap(Host.Get<Button>(game.Tutorial, "_confirmBtn"));
+            MiniGameScene.FinishCountDown();
+            game.RepeatSequence();
+            for (int i = 0; i < 3; i++) game.PressWrong();
+            Assert.True(Engine.RunUntil(() => MiniGameScene.Result != null, 3f));
+            Host.Tap(Host.Get<Button>(MiniGameScene.Result, "_nextButton"));
+
+            Assert.True(Engine.RunUntil(() => _episode != null && _episode.Trophies.IsOpen, 10f));
+            Assert.Equal("Simon Says", _episode.Trophies.transform.Find("Mini Game/Title").GetComponent<Text>().text);
+        }
     }
 }

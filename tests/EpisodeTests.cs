@@ -1,8 +1,10 @@
+using System.Linq;
 using Example;
 using GARRETRA;
 using GARRETRA.Data;
 using GARRETRA.PAC;
 using GARRETRA.Utility;
+using GameServerStandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -393,6 +395,20 @@ namespace Tests
 
             Assert.True(Engine.RunUntil(() => _episode != null && _episode.Trophies.IsOpen, 10f));
             Assert.Equal("Simon Says", _episode.Trophies.transform.Find("Mini Game/Title").GetComponent<Text>().text);
+        }
+
+        [Fact]
+        public void TheEpisodesQuizAsksThePublishedEvaluationOfItsArc()
+        {
+            GameServer.PublishedArcs = MainMenuScene.Content.Replace(@"""Kode"": ""01"",", @"""Kode"": ""01"", ""Evaluations"": [ { ""Id"": ""Q1"",
+                ""Question"": ""Siapa nabi terakhir?"", ""Answers"": [ ""Nabi Isa"", ""Nabi Muhammad"" ], ""Answer"": 1 } ],");
+            var quiz = new QuizCommand.Quiz { Id = "Q1", AnswerList = new[] { new QuizCommand.QuizAnswer(), new QuizCommand.QuizAnswer() } };
+            PlayEpisode(scene => scene.Block("Start", scene.Command<QuizCommand>("quiz", quiz)));
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<UIQuiz>() != null, 1f));
+
+            var panel = Object.FindObjectOfType<UIQuiz>().transform;
+            Assert.Equal("Siapa nabi terakhir?", panel.Find("Question").GetComponent<Text>().text);
+            Assert.Equal(new[] { "Nabi Isa", "Nabi Muhammad" }, new[] { 0, 1 }.Select(i => panel.Find("Answer " + i + "/Text").GetComponent<Text>().text));
         }
     }
 }

@@ -33,6 +33,7 @@ namespace GARRETRA.Data
         public string Kode { get { return _kode; } set { _kode = value; } }
         public bool IsSubscribed { get { return _isSubscribed; } set { _isSubscribed = value; } }
         public List<EpisodeData> Episodes { get { return _episodes; } set { _episodes = value; } }
+        public MarketingEvaluationData[] Evaluations { get { return _evaluations; } set { _evaluations = value; } }
 
         /// <summary>
         /// The arc's evaluation question of that id, or null when it has none.

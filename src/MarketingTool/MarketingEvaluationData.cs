@@ -36,6 +36,7 @@ namespace GARRETRA.MarketingTool
         public string Id
         {
             get { return _id; }
+            set { _id = value; }
         }
         /// <summary>
         /// Getter of Question  (for current editor usage only)
@@ -43,6 +44,7 @@ namespace GARRETRA.MarketingTool
         public string Question
         {
             get { return _question; }
+            set { _question = value; }
         }
         /// <summary>
         /// Getter of Answers  (for current editor usage only)
@@ -50,6 +52,7 @@ namespace GARRETRA.MarketingTool
         public string[] Answers
         {
             get { return _answers; }
+            set { _answers = value; }
         }
         /// <summary>
         /// Getter of Answer  (for current editor usage only)
@@ -57,6 +60,7 @@ namespace GARRETRA.MarketingTool
         public int Answer
         {
             get { return _answer; }
+            set { _answer = value; }
         }
         #endregion
     }

@@ -110,8 +110,6 @@ namespace GARRETRA
                 {
                     episode.ArcId = arc.Id;
                     episode.ArcMongoId = arc.MongoId;
-                    if (episode.Comic != null && GetComicById(episode.Comic.Id) == null)
-                        _comics.Add(episode.Comic);
                 }
             }
 

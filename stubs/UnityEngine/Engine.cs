@@ -48,6 +48,7 @@ namespace UnityEngine
             Input.ResetForHost();
             Resources.ResetForHost();
             Application.ResetForHost();
+            Screen.ResetForHost();
             PlayerPrefs.Reload();
             GameServerStandIn.GameServer.Reset();
             Stores.Store.Reset();

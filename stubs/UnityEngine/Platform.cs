@@ -63,6 +63,8 @@ namespace UnityEngine
             width = w;
             height = h;
         }
+
+        internal static void ResetForHost() { SetResolution(1920, 1080, true); }
     }
 
     public static class SleepTimeout

@@ -1,12 +1,14 @@
 // The host's part for the boot scene: the objects SplashScreenManager's fields need and the "UI General" prefab.
 using GARRETRA;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 namespace Example
 {
     public class BootScene
     {
+        public const string Name = "SplashScreen";
         public const string Quotes = "- Senyum itu sedekah.\n- Kebersihan sebagian dari iman.\n- Sayangi yang muda, hormati yang tua.\n";
 
         public SplashScreenManager Splash;
@@ -20,6 +22,12 @@ namespace Example
             Resources.Add("UI General", UIGeneralPrefab());
             Resources.Add("UI/UI Setting", UISettingPrefab());
             Resources.Add("Audio/SFX/select", AudioClip.Create("select", 0.2f));
+        }
+
+        /// <summary>Builds the boot scene each time it loads again, as the engine loads its objects.</summary>
+        public static void BuildOnLoad()
+        {
+            SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == Name) Build(); };
         }
 
         /// <summary>Builds the boot scene's objects and lets them run.</summary>

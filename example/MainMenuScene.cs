@@ -138,6 +138,7 @@ namespace Example
                 "_vip", Host.Child(canvas.transform, "VIP"), "_nonVip", Host.Child(canvas.transform, "Non VIP"),
                 "_parentMenuManager", parentMenu, "_smsTimer", Host.Add<Timer>(menu), "_UILoginHolder", scene.LoginHolder,
                 "_UISelectChildPrefab", SelectChildPrefab(), "_burgerMenuController", burgerMenu);
+            Host.Button(scene.IdHolder.transform, "Change Name").onClick.AddListener(scene.Manager.OpenChangeNamePanel);
 
             canvas.SetActive(true);
             menu.SetActive(true);

@@ -13,7 +13,7 @@ namespace Example
     {
         public static int Main(string[] args)
         {
-            Engine.Reset("Boot");
+            Engine.Reset(BootScene.Name);
             int v = Array.IndexOf(args, "--version");
             if (v >= 0 && v + 1 < args.Length) Application.version = args[v + 1];
             GameServer.Online = !args.Contains("--offline");
@@ -21,6 +21,7 @@ namespace Example
             MainMenuScene menu = null;
             MainMenuScene.SeedServer();
             MainMenuScene.BuildOnLoad(built => menu = built);
+            BootScene.BuildOnLoad();
 
             Console.WriteLine("build version: " + Application.version);
             var boot = BootScene.Build();

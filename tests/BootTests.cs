@@ -20,10 +20,10 @@ namespace Tests
             PlayerPrefs.SetInt("ReviewStatus", 1);
             PlayerPrefs.SetString("SessionId", "old session");
             PlayerPrefs.Save();
-            Engine.Reset("Boot");
+            Engine.Reset(BootScene.Name);
 
             BootScene.Build();
-            Engine.Reset("Boot"); // a new start reads what the first one saved
+            Engine.Reset(BootScene.Name); // a new start reads what the first one saved
             Assert.False(PlayerPrefs.HasKey("SessionId"));
             Assert.Equal(new[] { 1, 0, 1 }, new[] { "ResetData", "GuestMode", "ReviewStatus" }.Select(k => PlayerPrefs.GetInt(k, -1)));
 
@@ -45,7 +45,7 @@ namespace Tests
         {
             var boot = BootScene.Build();
             Assert.True(Engine.RunUntil(() => Singleton<UIGeneral>.Instance.Loading.IsLoading, 2f));
-            Assert.Equal("Boot", SceneManager.GetActiveScene().name);
+            Assert.Equal(BootScene.Name, SceneManager.GetActiveScene().name);
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 5f));
             Assert.False(boot.OutDatedPanel.activeSelf);
         }
@@ -114,7 +114,7 @@ namespace Tests
 
             Host.Tap(autoDialog);
             Assert.True(Singleton<GameData>.Instance.AutoDialog);
-            Engine.Reset("Boot");
+            Engine.Reset(BootScene.Name);
             Assert.Equal(1, PlayerPrefs.GetInt("AutoDialog"));
 
             BootScene.AddResources();

@@ -26,7 +26,7 @@ namespace Tests
             Directory.CreateDirectory(DataDir);
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
             Environment.SetEnvironmentVariable("GAME_SERVER_ROOT", null);
-            Engine.Reset("Boot");
+            Engine.Reset(Example.BootScene.Name);
         }
 
         /// <summary>Serves the given version_check.json from a server folder of this test's own.</summary>
@@ -40,7 +40,7 @@ namespace Tests
 
         public void Dispose()
         {
-            Engine.Reset("Boot");
+            Engine.Reset(Example.BootScene.Name);
             Environment.SetEnvironmentVariable("GAME_SERVER_ROOT", null);
         }
     }

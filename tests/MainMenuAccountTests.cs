@@ -129,14 +129,24 @@ namespace Tests
         }
 
         [Fact]
-        public void TheChildsNewNameIsKeptByTheServerAndTheChildReloads()
+        public void TheChildsNewNameIsKeptByTheServerAndTheMenuOpensAgainThroughTheBootSceneGreetingIt()
         {
-            LoggedIn();
-            _menu.Manager.OpenChangeNamePanel();
+            // The parent logged in on an earlier start of this device.
+            Singleton<LoginManager>.Instance.Login(_account.Email, _account.Password, phone => { }, error => Assert.Fail(error));
+            Engine.Frame();
+            PlayerPrefs.SetInt("ResetData", 1);
+            PlayerPrefs.SetInt("GuestMode", 0);
+            OpenMenu();
+            Assert.True(Engine.RunUntil(() => ShownName == "Hai, Aisyah", 5f));
+
+            Host.Tap(Find("Change Name"));
             var popup = Shown<UIInputName>();
             Type(popup, "Input", "Aisyah Putri");
             Host.Tap(Button(popup, "Lanjut"));
-            Assert.True(Engine.RunUntil(() => Shown<UIInfo>() != null && Singleton<PlayerDataManager>.Instance.Parent.PlayingChild.Name == "Aisyah Putri", 5f));
+            Assert.True(Engine.RunUntil(() => Shown<UIInfo>() != null, 5f));
+            var first = _menu;
+            Host.Tap(Button(Shown<UIInfo>(), "Close"));
+            Assert.True(Engine.RunUntil(() => _menu != first && ShownName == "Hai, Aisyah Putri", 10f));
             Assert.Equal("Aisyah Putri", _account.Children[0].Name);
         }
 

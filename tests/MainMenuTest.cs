@@ -10,7 +10,8 @@ namespace Tests
 {
     /// <summary>
     /// A main menu test: the server stand-in publishes the menu's seasons, and the menu scene's host
-    /// part (example/MainMenuScene.cs) builds it when it loads; what a player does on the menu.
+    /// part (example/MainMenuScene.cs) builds it when it loads, as example/BootScene.cs builds the boot
+    /// scene; what a player does on the menu.
     /// </summary>
     public abstract class MainMenuTest : GameTest
     {
@@ -20,6 +21,7 @@ namespace Tests
         {
             MainMenuScene.SeedServer();
             MainMenuScene.BuildOnLoad(built => _menu = built);
+            BootScene.BuildOnLoad();
         }
 
         /// <summary>Loads the menu and runs it until its first screen shows, its input on.</summary>

@@ -244,6 +244,12 @@ namespace GARRETRA
 
         private void OpenMisiKhususMessage(ParentNewsData parentNews)
         {
+            // A special-mission message has no icon to download: it opens in the detail view at once.
+            UIParentMessageDetail item = Instantiate(_itemSemangat);
+            item.transform.SetParent(_UIHolder.transform, false);
+            item.Init(parentNews, DeleteMessage);
+
+            item.Open(parentNews);
         }
 
         private void DeleteMessage(ParentNewsData parentNews)

@@ -82,6 +82,22 @@ namespace Tests
         }
 
         [Fact]
+        public void ASpecialMissionMessageOpensWithItsTextAndNoIconAndIsDeletedFromThere()
+        {
+            OpenMenuLoggedIn();
+            Host.Tap(Host.Get<Button>(_menu.ParentMessages, "_parentMessageButton"));
+            Host.Tap(Host.Get<Button>(Rows()[1], "_button"));
+            var detail = Shown<UIParentMessageDetail>();
+            Assert.Equal("Bantu ibu ya", Host.Get<Text>(detail, "_messageText").text);
+            Assert.Null(Host.Get<RawImage>(detail, "_icon").texture);
+
+            Host.Tap(Host.Get<Button>(detail, "_deleteBtn"));
+            Engine.Frame();
+            Assert.Equal(new[] { "n1" }, _child.News.Select(n => n.Id));
+            Assert.Single(Rows());
+        }
+
+        [Fact]
         public void AnErrorAnswerKeepsTheStoredListAndTheNextPollComesOnTheTimer()
         {
             OpenMenuLoggedIn();

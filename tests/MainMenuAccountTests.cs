@@ -82,6 +82,14 @@ namespace Tests
             return seasons.ToArray();
         }
 
+        /// <summary>From the main screen, the story slot's season list: whether its last season shows locked.</summary>
+        private static bool LastSeasonLocked()
+        {
+            Host.Tap(Find("Item-0"));
+            Assert.True(Engine.RunUntil(() => Shown<UISeasonItem>() != null, 10f));
+            return Host.Get<GameObject>(Shown<UISeasonItem>(), "_lockIcon").activeSelf;
+        }
+
         private string ShownName { get { return _menu.IdHolder.activeSelf ? _menu.IdHolder.GetComponentInChildren<Text>().text : null; } }
 
         [Fact]
@@ -151,7 +159,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheStoreUnlocksNothingUnpaidAndAPaidSeasonComesOutOfTheGiftBox()
+        public void TheStoreUnlocksNothingUnpaidAndAPaidSeasonComesOutOfTheGiftBoxOpen()
         {
             LoggedIn();
             _account.NewSeasons.Add("season2");
@@ -169,6 +177,7 @@ namespace Tests
             Engine.Run(1f);
             Assert.Equal(new[] { "Musim Kedua\nSabar" }, OpenGiftBox());
             Assert.Equal("Title To Main Menu", _menu.Transition.CurrentState);
+            Assert.False(LastSeasonLocked());
         }
 
         [Theory]
@@ -198,7 +207,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AGuestsVoucherWaitsForTheLoginThenTheGiftBoxShowsItsSeason()
+        public void AGuestsVoucherWaitsForTheLoginThenTheGiftBoxShowsItsSeasonNowOpen()
         {
             GameServer.Vouchers["KADO-2"] = new[] { "season2" };
             OpenMenu();
@@ -210,6 +219,8 @@ namespace Tests
             Assert.True(Engine.RunUntil(() => Shown<UIKado>() != null, 5f));
             Assert.Equal(new[] { "Musim Kedua\nSabar" }, OpenGiftBox());
             Assert.Empty(GameServer.Vouchers);
+            Host.Tap(_menu.PlayButton);
+            Assert.False(LastSeasonLocked());
         }
 
         [Fact]

@@ -176,6 +176,7 @@ namespace LansaRen.PHPServerConn.HttpRequest.Experimental
             {
                 if (GameServer.Session == null) return Fail(GameServer.NoSession);
                 var result = new GetUnlockedSeasonListResult { UnlockedSeasons = GameServer.Session.NewSeasons.ToArray() };
+                GameServer.OpenSeasons(GameServer.Session, result.UnlockedSeasons);
                 GameServer.Session.NewSeasons.Clear();
                 return result;
             });

@@ -47,7 +47,7 @@ namespace GameServerStandIn
         public string Id, Email, Password, Device;
         public bool IsVip, HasPhoneNumber;
         public List<Child> Children = new List<Child>();
-        /// <summary>Seasons unlocked by a purchase or voucher that the game has not fetched yet.</summary>
+        /// <summary>Seasons unlocked by a purchase or voucher that the game has not fetched yet; handing them out opens their arcs.</summary>
         public List<string> NewSeasons = new List<string>();
     }
 
@@ -67,7 +67,7 @@ namespace GameServerStandIn
 
         public static readonly List<Account> Accounts = new List<Account>();
 
-        /// <summary>Host part: voucher codes and the seasons each unlocks; a code is used once.</summary>
+        /// <summary>Host part: voucher codes and the seasons each unlocks (their arcs open for the account's children); a code is used once.</summary>
         public static readonly Dictionary<string, string[]> Vouchers = new Dictionary<string, string[]>();
 
         /// <summary>The account logged in on this device, as the server's session knows it.</summary>
@@ -115,7 +115,17 @@ namespace GameServerStandIn
             if (!Vouchers.TryGetValue(query["token"] ?? "", out seasons))
                 return System.Text.Json.JsonSerializer.Serialize(new { ErrorCode = WrongLogin, ErrorMessage = "Kode voucher tidak berlaku" });
             Vouchers.Remove(query["token"]);
+            OpenSeasons(account, seasons);
             return System.Text.Json.JsonSerializer.Serialize(new { ErrorCode = Done, UnlockedSeasons = seasons });
+        }
+
+        /// <summary>Opens the arcs of the seasons, as the published content lists them, for each of the account's children.</summary>
+        public static void OpenSeasons(Account account, string[] seasons)
+        {
+            using (var content = System.Text.Json.JsonDocument.Parse(PublishedArcs))
+                foreach (var season in content.RootElement.GetProperty("Seasons").EnumerateArray().Where(x => seasons.Contains(x.GetProperty("MongoId").GetString())))
+                    foreach (var arc in season.GetProperty("Arcs").EnumerateArray())
+                        account.Children.ForEach(c => c.ArcLocks[arc.GetString()] = false);
         }
 
         private static Answer Ok(string text) { return new Answer { Status = 200, Body = System.Text.Encoding.UTF8.GetBytes(text) }; }

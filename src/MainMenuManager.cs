@@ -1424,6 +1424,7 @@ namespace GARRETRA
 			}
 			else if (from == Menu.Title && to == Menu.Main)
 			{
+				Singleton<HardButtonManager>.Instance.PushAction(CloseMainMenuAction);
 				_menuTransitionAnim.SetTrigger(_titleToMainMenuAnimKey);
 			}
 			else if (from == Menu.Main && to == Menu.Episode)

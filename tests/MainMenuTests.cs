@@ -71,6 +71,8 @@ namespace Tests
 
             Escape();
             Assert.Equal("Episode To Main Menu", _menu.Transition.CurrentState);
+            Escape();
+            Assert.Equal("Title", _menu.Transition.CurrentState);
             var exit = Singleton<UIGeneral>.Instance.Exit;
             Escape();
             Assert.True(exit.IsOpen);
@@ -80,6 +82,17 @@ namespace Tests
             Host.Tap(Host.Get<Button>(exit, "_confirmExitBtn"));
             Assert.True(_menu.GoodbyePanel.activeSelf);
             Assert.True(Engine.RunUntil(() => Application.QuitRequested, 3f));
+        }
+
+        [Fact]
+        public void AfterTheMainScreensBackButtonEscapeStillOpensTheExitQuestion()
+        {
+            OpenMenu();
+            Host.Tap(_menu.PlayButton);
+            Host.Tap(Find("Back In Main Menu"));
+            Assert.Equal("Title", _menu.Transition.CurrentState);
+            Escape();
+            Assert.True(Singleton<UIGeneral>.Instance.Exit.IsOpen);
         }
     
         [Theory]

@@ -194,12 +194,14 @@ namespace GARRETRA
         }
 
         /// <summary>
-        /// The account's data and its children's names.
+        /// The account's data and its children's names; once they load, the account is logged on
+        /// (a new start with a child chosen before shows that child without loading it again).
         /// </summary>
         public void LoadUser()
         {
             SendGetUser(delegate (GetUserResult result)
             {
+                IsLogOn = true;
                 if (OnLoadUserSuccess != null)
                     OnLoadUserSuccess();
             }, OnLoadUserFailed);

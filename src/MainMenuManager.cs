@@ -2267,12 +2267,14 @@ namespace GARRETRA
 
         /// <summary>
         /// PlayerPrefs.DeleteAll runs before the fields are checked, so even an empty-field attempt
-        /// wipes the saved keys.
+        /// wipes the saved keys. The boot scene's "ResetData" flag is written back, so its wipe does
+        /// not run again at the next start and log the parent out.
         /// </summary>
         private void Login()
         {
 			Singleton<AnalyticsManager>.Instance.Click("Login");
 			PlayerPrefs.DeleteAll();
+			PlayerPrefs.SetInt("ResetData", 1);
 			_UILogin.ToggleAllButtonActive(false);
             if (string.IsNullOrEmpty(_UILogin.Email) || string.IsNullOrEmpty(_UILogin.Password))
             {
@@ -2789,6 +2791,7 @@ namespace GARRETRA
         {
 			Singleton<AnalyticsManager>.Instance.Click("GoogleLogin");
 			PlayerPrefs.DeleteAll();
+			PlayerPrefs.SetInt("ResetData", 1);
             _UILogin.ToggleAllButtonActive(false);
 		
 			EnabledAction = false;

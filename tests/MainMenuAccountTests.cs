@@ -106,6 +106,20 @@ namespace Tests
             Assert.False(LoginButton.gameObject.activeSelf);
         }
 
+        [Fact]
+        public void ALoggedInParentIsStillLoggedInAfterANewStartOfTheBootScene()
+        {
+            LoggedIn();
+            Engine.Reset("Boot"); // a new start reads what the first one saved; the server keeps its account and session
+            GameServer.Accounts.Add(_account);
+            GameServer.Login(_account.Email, _account.Password, out _);
+            MainMenuScene.SeedServer();
+            MainMenuScene.BuildOnLoad(built => _menu = built);
+            _menu = null;
+            BootScene.Build();
+            Assert.True(Engine.RunUntil(() => _menu != null && ShownName == "Hai, Aisyah", 10f));
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]

@@ -29,7 +29,12 @@ namespace GARRETRA
 
         private void Awake()
         {
-            UIUtility.SetButtonAction(_loginButton, delegate { Singleton<MainMenuManager>.Instance.ShowLoginPanel(); });
+            // As on every other way into the login, Escape closes the login panel opened here.
+            UIUtility.SetButtonAction(_loginButton, delegate
+            {
+                Singleton<MainMenuManager>.Instance.ShowLoginPanel();
+                Singleton<HardButtonManager>.Instance.PushAction(Singleton<MainMenuManager>.Instance.CloseLoginHardBtn);
+            });
             UIUtility.SetButtonAction(_logoutButton, delegate { Logout(true); });
         }
 

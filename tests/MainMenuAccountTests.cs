@@ -263,6 +263,18 @@ namespace Tests
             Assert.Equal(new[] { "bgm off", "sfx off", "auto on" }, new[] { "BGM", "SFX", "Auto Dialog" }.Select(b => Button(setting, b).image.sprite.name));
         }
 
+        [Fact]
+        public void EscapeClosesTheLoginOpenedFromTheLoginButton()
+        {
+            OpenMenu();
+            Host.Tap(LoginButton);
+            var login = Shown<UILogin>();
+            Input.Release(KeyCode.Escape);
+            Engine.Frame();
+            Assert.False(login.gameObject.activeSelf);
+            Assert.False(Singleton<UIGeneral>.Instance.Exit.IsOpen);
+        }
+
         [Theory]
         [InlineData("ibu@contoh.id", "Permintaan untuk reset Password sudah dikirim ke email", null)]
         [InlineData("ayah@contoh.id", null, "Email tidak terdaftar")]

@@ -480,7 +480,7 @@ namespace GARRETRA
 				if(_UIPurchasing==null){
 					_UIPurchasing = ShowPurchaseWindow(_UILoginHolder);
 				} else {
-					_UIPurchasing.Open();
+					_UIPurchasing.Open(false);
 				}
 			});
 
@@ -618,7 +618,7 @@ namespace GARRETRA
 				if(_UIPurchasing==null){
 					_UIPurchasing = ShowPurchaseWindow(_UILoginHolder);
 				} else {
-					_UIPurchasing.Open();
+					_UIPurchasing.Open(false);
 				}
 			});
 

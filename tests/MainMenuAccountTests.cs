@@ -220,6 +220,22 @@ namespace Tests
             Assert.NotNull(Shown<UIPurchasing>());
         }
 
+        [Theory]
+        [InlineData("store button")]
+        [InlineData("burger menu")]
+        public void TheStoreOpensAgainOnlyBehindTheParentalGate(string from)
+        {
+            OpenMenu();
+            for (int open = 0; open < 2; open++)
+            {
+                if (from == "store button") Host.Tap(Host.Get<Button>(_menu.Manager, "_storeButton"));
+                if (from == "burger menu") TapInBurger(b => b.StoreButton);
+                Assert.Null(Shown<UIPurchasing>());
+                AnswerGate();
+                Host.Tap(Button(Shown<UIPurchasing>(), "Close"));
+            }
+        }
+
         [Fact]
         public void AGuestsVoucherWaitsForTheLoginThenTheGiftBoxShowsItsSeasonNowOpen()
         {

@@ -3635,6 +3635,7 @@ namespace GARRETRA
 
 		public static UIAskReview ShowAskReview(Transform parent)
 		{
+			if (Singleton<GameData>.Instance.ReviewStatus == 1) return null;
 			UIAskReview UI = Resources.Load<UIAskReview>("UI/UI Ask Review");
 			UI = (Instantiate(UI) as UIAskReview);
 			UI.transform.SetParent(parent, false);

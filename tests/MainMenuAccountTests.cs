@@ -347,7 +347,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheReviewAskedForAfterAGameIsKeptAnswered()
+        public void TheReviewAskedForAfterAGameIsKeptAnsweredAndNotAskedAgain()
         {
             Singleton<GameData>.Instance.ShowReviewOnLoad = true;
             OpenMenu();
@@ -355,6 +355,10 @@ namespace Tests
             Host.Tap(Button(review, "No"));
             Assert.False(review.gameObject.activeSelf);
             Assert.Equal(1, PlayerPrefs.GetInt("ReviewStatus"));
+
+            Singleton<GameData>.Instance.ShowReviewOnLoad = true; // as the next games set it
+            OpenMenu();
+            Assert.Null(Shown<UIAskReview>());
         }
 
         [Theory]

@@ -110,7 +110,7 @@ namespace Tests
         public void ALoggedInParentIsStillLoggedInAfterANewStartOfTheBootScene()
         {
             LoggedIn();
-            Engine.Reset("Boot"); // a new start reads what the first one saved; the server keeps its account and session
+            Engine.Reset(BootScene.Name); // a new start reads what the first one saved; the server keeps its account and session
             GameServer.Accounts.Add(_account);
             GameServer.Login(_account.Email, _account.Password, out _);
             MainMenuScene.SeedServer();
@@ -153,13 +153,7 @@ namespace Tests
         [Fact]
         public void TheChildsNewNameIsKeptByTheServerAndTheMenuOpensAgainThroughTheBootSceneGreetingIt()
         {
-            // The parent logged in on an earlier start of this device.
-            Singleton<LoginManager>.Instance.Login(_account.Email, _account.Password, phone => { }, error => Assert.Fail(error));
-            Engine.Frame();
-            PlayerPrefs.SetInt("ResetData", 1);
-            PlayerPrefs.SetInt("GuestMode", 0);
-            OpenMenu();
-            Assert.True(Engine.RunUntil(() => ShownName == "Hai, Aisyah", 5f));
+            LoggedIn();
 
             Host.Tap(Find("Change Name"));
             var popup = Shown<UIInputName>();

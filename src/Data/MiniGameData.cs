@@ -322,8 +322,8 @@ namespace GARRETRA.Data
             AssetBundleNameForScenes = new AssetBundleData(FormatNaming.MiniGamesScenes(bundleInfo.MainIdentifier), bundleInfo.SceneAssetBundleVersion);
             AssetBundleNameForUI = new AssetBundleData(FormatNaming.MiniGamesUI(bundleInfo.MainIdentifier), bundleInfo.UIAssetBundleVersion);
             AssetBundleNamesForMiniGame = new AssetBundleData(FormatNaming.MiniGames(bundleInfo.MainIdentifier), bundleInfo.MainAssetBundleVersion);
-            // MainIdentifier is not copied here, so it stays null on objects built by this
-            // constructor.
+            // MainIdentifier is copied so that lazy getters and lookups can use it.
+            MainIdentifier = bundleInfo.MainIdentifier;
             ConfigurationIdentifier = bundleInfo.ConfigurationIdentifier;
             Online = bundleInfo.Online;
             // With no configuration identifier, the level-config bundle stays unset and is built

@@ -199,9 +199,9 @@ namespace GARRETRA
                     MoveLeft ();
                     _lastGeneratedPositionX -= _width;
                 }
-                // Raised only while _ignoredItemChanged is set, which only JumpTo does, so item
-                // changes from plain Next and Prev tweens are never reported.
-                if (OnItemChanged != null && _ignoredItemChanged)
+                // Suppressed while _ignoredItemChanged is set, which only JumpTo does, so item
+                // changes from plain Next and Prev tweens and drags are reported.
+                if (OnItemChanged != null && !_ignoredItemChanged)
                     OnItemChanged (_isActionFromButton);
             }
             // Cleared only after a move happens, so the button flag survives the frames of a tween
@@ -263,7 +263,7 @@ namespace GARRETRA
             _currentSelectedItem %= _buttons.Length;
 
             // Index of the item that now fills the new right-hand end of the ring.
-            int startIndex = (_currentSelectedItem + Mathf.Max (_buttons.Length - 1, 2))
+            int startIndex = (_currentSelectedItem + _viewSlots.Length - 1 - _itemOnLeft)
                              % _buttons.Length;
             var generatedButton = SpawnButtonAt (startIndex);
             generatedButton.anchoredPosition = new Vector2 (_viewSlots [_viewSlots.Length - 1].anchoredPosition.x + _width, 0);

@@ -178,7 +178,7 @@ namespace GARRETRA.MarketingTool
         private void AddMiniGameToDict(MarketingMiniGameData miniGame)
         {
             //check is mini game already added
-            if (!_miniGameDict.ContainsKey(miniGame.Id))
+            if (miniGame != null && !_miniGameDict.ContainsKey(miniGame.Id))
             {
                 //add mini game to dictionary
                 _miniGameDict.Add(miniGame.Id, miniGame);

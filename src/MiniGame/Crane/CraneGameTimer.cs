@@ -65,8 +65,8 @@ namespace GARRETRA.MiniGame.Crane
         /// <returns></returns>
         private IEnumerator CountUp()
         {
-            // Every start of the count-up restarts the counter from zero, so resuming after the
-            // coroutine has ended loses the elapsed time.
+            // Every start of the count-up restarts the counter from zero; ResumeTimer puts the
+            // elapsed time back afterwards.
             _counter = 0.0f;
 
             while (_isActive)
@@ -119,8 +119,8 @@ namespace GARRETRA.MiniGame.Crane
                 StopCoroutine(_timerCoroutine);
 
             _isActive = true;
-            // The coroutine reference is kept even after the coroutine ends, so ResumeTimer will
-            // not start a new one later.
+            // The coroutine reference is kept even after the coroutine ends, so ResumeTimer can
+            // tell a started timer from one that was never started.
             _timerCoroutine = StartCoroutine((!_isCountDown) ? CountUp() : CountDown());
         }
 
@@ -129,11 +129,18 @@ namespace GARRETRA.MiniGame.Crane
         /// </summary>
         public void ResumeTimer()
         {
-            // Resume only starts a coroutine if none was ever started; setting _isActive does not
-            // restart a loop that has already left its while.
+            // Resume starts a new loop and keeps the current counter if a timer was already
+            // started; a finished count-down is not restarted.
             _isActive = true;
-            if (_timerCoroutine == null)
-                _timerCoroutine = StartCoroutine((!_isCountDown) ? CountUp() : CountDown());
+            bool started = _timerCoroutine != null;
+            float counter = _counter;
+            if (started && _isCountDown && counter <= 0)
+                return;
+            if (started)
+                StopCoroutine(_timerCoroutine);
+            _timerCoroutine = StartCoroutine((!_isCountDown) ? CountUp() : CountDown());
+            if (started)
+                _counter = counter;
         }
 
         /// <summary>

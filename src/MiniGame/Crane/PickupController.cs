@@ -568,6 +568,11 @@ namespace GARRETRA.MiniGame.Crane
                         Destroy(gameObject, _animator.GetCurrentAnimatorStateInfo(0).length + 1.0f);
                     }
 
+                    if (!_isAged)
+                    {
+                        _objectSpawner.DecreaseItem();
+                    }
+
                     // Makes the claw go back after any obstacle hit.
                     claw.IsOnReverse = true;
                 }

@@ -260,7 +260,7 @@ namespace GARRETRA.MiniGame.Masak {
     protected void GenerateSet () {
       List<int> availableIngredients = new List<int> ();
 
-      for (int i = 0, n = _allFoodIngredients.Count; i < n; i++) {
+      for (int i = 0, n = Mathf.Min (_allFoodIngredients.Count, _optionIngredientSetCounts); i < n; i++) {
         availableIngredients.Add (i);
       }
 

@@ -114,8 +114,6 @@ namespace GARRETRA.MiniGame.MatchThree {
       _objectList = null;
       _axisYHolder = null;
       _matchObjectViewList = null;
-
-      _instance = null;
     }
 
     protected override void OnStart () {
@@ -187,6 +185,9 @@ namespace GARRETRA.MiniGame.MatchThree {
         }
 
         for (int y = 0; y < (_objectList.GetLength (1)); y++) {
+          if (_objectList[i, y] != null) {
+            ObjectPoolExtensions.Recycle<V> (_objectList[i, y]);
+          }
           InstansiateMatchObject (i, y, _matchObjectViewList);
         }
         

@@ -31,6 +31,7 @@ namespace GARRETRA.MiniGame.MatchThree.Hijaiyah1
         private Coord _targetCoord;
         private List<List<Coord>> _matchList = new List<List<Coord>>();
         private bool _isFillEmptyComplete = true;
+        private int _fillEmptyRunningCount = 0;
         private bool _isCanSwap = true;
 
 
@@ -573,7 +574,14 @@ namespace GARRETRA.MiniGame.MatchThree.Hijaiyah1
         private void FillEmpty(int coordX, List<GenerateMatchObject> generateMatchObjectList)
         {
             _isFillEmptyComplete = false;
-            StartCoroutine(DoFillEmptyCellAtColumn(coordX, generateMatchObjectList));
+            _fillEmptyRunningCount++;
+            StartCoroutine(DoFillEmptyAndCount(coordX, generateMatchObjectList));
+        }
+
+        private IEnumerator DoFillEmptyAndCount(int coordX, List<GenerateMatchObject> generateMatchObjectList)
+        {
+            yield return StartCoroutine(DoFillEmptyCellAtColumn(coordX, generateMatchObjectList));
+            _fillEmptyRunningCount--;
         }
 
         private bool IsMatchObjectCandidateCombo(int coordX,int coordY,GenerateMatchObject generateMatchObject)
@@ -598,7 +606,7 @@ namespace GARRETRA.MiniGame.MatchThree.Hijaiyah1
         private IEnumerator DoWaitFillEmptyCompletion()
         {
 
-            while (!_isFillEmptyComplete)
+            while (!_isFillEmptyComplete || _fillEmptyRunningCount > 0)
             {
                 yield return null;
             }

@@ -56,6 +56,7 @@ namespace GARRETRA.MiniGame.Maze
         protected bool _isDead;
         protected bool _isHittingObstacle;
         protected bool _isParticlePlayed;
+        private bool _isEndGameStarted;
         protected float _initialMaximumDistance;
         protected float _lerpValue;
         protected float _lastTime;
@@ -160,11 +161,14 @@ namespace GARRETRA.MiniGame.Maze
             }
             else
             {
-                // After death this halves velocity every frame and starts a new EndGame coroutine
-                // every frame, so MazeGameManager.EndGame is called once per frame that ran while
-                // dead, starting 1.5 s later.
+                // After death this halves velocity every frame and starts the EndGame coroutine
+                // once, so MazeGameManager.EndGame is called once, 1.5 s later.
                 player.velocity = player.velocity / 2.0f;
-                StartCoroutine(EndGame());
+                if (!_isEndGameStarted)
+                {
+                    _isEndGameStarted = true;
+                    StartCoroutine(EndGame());
+                }
             }
         }
 
@@ -305,19 +309,19 @@ namespace GARRETRA.MiniGame.Maze
         }
 
         /// <summary>
-        /// Direction points from the screen position of the world origin to the pointer, not from
+        /// Direction points from the screen position of the player to the pointer, not from
         /// where the press began, so holding steers continuously.
         /// </summary>
         protected void Touch()
         {
             if (Input.GetMouseButtonDown(0))
             {
-                _initialInputPos = _minigameCamera.WorldToScreenPoint(Vector3.zero);
+                _initialInputPos = _minigameCamera.WorldToScreenPoint(transform.position);
                 _targetInputPos = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
 
                 _direction = new Vector3(_targetInputPos.x - _initialInputPos.x, _targetInputPos.y - _initialInputPos.y).normalized;
 
-                // A pointer exactly on the origin's screen point gives a zero vector; the swipe is
+                // A pointer exactly on the player's screen point gives a zero vector; the swipe is
                 // ignored then, but the effect still plays.
                 if (_direction.sqrMagnitude != 0)
                 {
@@ -342,7 +346,7 @@ namespace GARRETRA.MiniGame.Maze
             // physics step while pressed.
             if (Input.GetMouseButton(0))
             {
-                _initialInputPos = _minigameCamera.WorldToScreenPoint(Vector3.zero);
+                _initialInputPos = _minigameCamera.WorldToScreenPoint(transform.position);
                 _targetInputPos = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
 
                 _direction = new Vector3(_targetInputPos.x - _initialInputPos.x, _targetInputPos.y - _initialInputPos.y).normalized;

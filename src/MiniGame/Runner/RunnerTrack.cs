@@ -127,7 +127,7 @@ namespace GARRETRA.MiniGame.Runner
                 _tracks[idx].transform.position = pos;
             }
 
-            if(_goalObject.gameObject.activeInHierarchy)
+            if(_goalObject != null && _goalObject.gameObject.activeInHierarchy)
             {
                 var pos = _goalObject.transform.position;
                 pos.x -= speed;

@@ -309,13 +309,13 @@ namespace GARRETRA.MiniGame.SimonSays {
 					}
 				}
 				
-				int index = _bleeps[_bleepCount - 1];
+				int index = _bleeps[_bleepCount];
 				// Rerolls until different; with four values this ends quickly.
 				while(index == _bleeps[_bleepCount - 1]) {
 					index = Random.Range(0, 4);
 				}
 
-				_bleeps.RemoveAt(_bleepCount - 1);
+				_bleeps.RemoveAt(_bleepCount);
 				_bleeps.Add(index);
 			}
 			

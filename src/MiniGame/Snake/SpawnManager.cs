@@ -232,8 +232,8 @@ namespace GARRETRA.MiniGame.Snake
                 posY = SpawnYArea();
 
                 #region + snake body + foods +
-                // The flag is overwritten on each body segment, so only the last segment's result
-                // decides whether the loop retries.
+                // The flag starts set and any matching body segment clears it, so the loop retries.
+                isWaitingInstantiateDone = true;
                 for (int i = 0; i < SBList_PosX.Count || i < SBList_PosY.Count; i++) //Will filter random postion so item wont be spawned on top of snake body
                 {
                     // A candidate counts as on the body when x matches exactly and y is within one
@@ -241,6 +241,7 @@ namespace GARRETRA.MiniGame.Snake
                     if (posX == SBList_PosX[i] & (posY <= SBList_PosY[i] + 1 & posY >= SBList_PosY[i] - 1))
                     {
                         isWaitingInstantiateDone = false; //On the snake body, so another random position will be created
+                        break;
                     }
                     else
                     {
@@ -250,15 +251,16 @@ namespace GARRETRA.MiniGame.Snake
                 #endregion
 
                 #region + black listed +
-                // The blacklist is only consulted when the body check failed, and like that check
-                // only its last entry decides the flag.
-                if (!isWaitingInstantiateDone) //Double check against the black listed positions
+                // The blacklist is only consulted when the body check passed, and any matching
+                // entry clears the flag.
+                if (isWaitingInstantiateDone) //Double check against the black listed positions
                 {
                     for (int i = 0; i < _PosXBlackListed.Count || i < _PosYBlackListed.Count; i++)
                     {
                         if (posX == _PosXBlackListed[i] & posY == _PosYBlackListed[i])
                         {
                             isWaitingInstantiateDone = false; //Mean generating is still continued 
+                            break;
                         }
                         else
                         {

@@ -109,8 +109,8 @@ namespace GARRETRA.MiniGame.SuratPendek
 			}
 
 			List<NoteData> datas = configuration.NoteDataList;
-			// The positions are negated in place on the shared list, so repeated generation from
-			// the same configuration flips them again.
+			// The positions are negated on a copy, so the shared configuration keeps its values and
+			// repeated generation from it gives the same result.
 			datas = AdjustListNotePosition(datas);
 			// Speed is negated for the negative direction so notes always travel toward the hit
 			// point.
@@ -251,13 +251,14 @@ namespace GARRETRA.MiniGame.SuratPendek
 
         private List<NoteData> AdjustListNotePosition(List<NoteData> notes)
         {
+			notes = new List<NoteData>(notes);
 			for (int i = 0; i < notes.Count; i++)
 			{
 				// Only the positive direction flips positions; the negative direction leaves them
 				// untouched, so the loop exits at once.
 				if (_isPositifDirection)
 				{
-					notes[ i ].Position = notes[ i ].Position * -1f;
+					notes[ i ] = new NoteData(notes[ i ].Position * -1f, notes[ i ].IsHold);
 				}
 				else
 				{

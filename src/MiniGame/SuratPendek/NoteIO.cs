@@ -35,7 +35,7 @@ namespace GARRETRA.MiniGame.SuratPendek
 				for (int i = 0, j = ( int ) stream.BaseStream.Length; i < j; i += 5)
 				{
 					// The "F" round trip keeps two decimals, so 1.2345 loads as 1.23.
-					float note = float.Parse(stream.ReadSingle().ToString("F", CultureInfo.InvariantCulture));
+					float note = float.Parse(stream.ReadSingle().ToString("F", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
 					NoteData noteData = new NoteData(note, stream.ReadBoolean());
 					returned.Add(noteData);
 				}

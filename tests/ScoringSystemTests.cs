@@ -46,17 +46,17 @@ namespace Tests
             Assert.Equal(stars, Result(scoring));
         }
 
-        // TargetTime (ButtonMashing): whole seconds left on the countdown against whole seconds of
-        // the three-star time (4.5 s counts as 4, 2.5 s left as 2).
+        // TargetTime (ButtonMashing): the time left on the countdown against the three-star time,
+        // to the hundredth of a second (4 s left of 4.5 is short of three stars).
         [Theory]
         [InlineData(1f, 3)]
-        [InlineData(6f, 3)]
+        [InlineData(6f, 2)]
         [InlineData(6.25f, 2)]
         [InlineData(7f, 2)]
         [InlineData(7.5f, 1)]
-        [InlineData(9f, 1)]
+        [InlineData(9f, 0)]
         [InlineData(9.25f, 0)]
-        public void TargetTimeRatesTheWholeSecondsLeft(float secondsPlayed, int stars)
+        public void TargetTimeRatesTheTimeLeft(float secondsPlayed, int stars)
         {
             var go = new GameObject("Game Manager");
             var timer = CountDown(go, 10f);

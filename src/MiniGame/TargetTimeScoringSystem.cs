@@ -26,9 +26,9 @@ namespace GARRETRA.MiniGame
 
         public override int GetStar()
         {
-            // The casts happen before multiplying by 100, so fractional seconds are dropped.
-            // Example: 2.25 becomes 200.
-            return _scoreToStartConverter.CalculateStarUseMaxValue((int)_start3TimeRemaining * 100, (int)_timer.GetCurrentTimer() * 100);
+            // The casts happen after multiplying by 100, so hundredths of a second are kept.
+            // Example: 2.25 becomes 225.
+            return _scoreToStartConverter.CalculateStarUseMaxValue((int)(_start3TimeRemaining * 100), (int)(_timer.GetCurrentTimer() * 100));
         }
         
         public override void ResetScore()

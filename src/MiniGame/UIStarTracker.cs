@@ -95,6 +95,10 @@ namespace GARRETRA.MiniGame
         {
             // Runs every frame so stars light while the bar is still moving, not only when it
             // stops.
+            if (_scoringSystem == null)
+            {
+                return;
+            }
             CheckStarOn();
         }
 

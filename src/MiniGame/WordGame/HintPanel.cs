@@ -25,7 +25,10 @@ namespace GARRETRA.MiniGame.WordGame
         {
             _hintText.text = text;
             if (image != null)
+            {
                 _hintImage.sprite = image;
+                _hintImage.color = Color.white;
+            }
             else
                 _hintImage.color = new Color(0f, 0f, 0f, 0f);
             // A new hint always starts with the cover hidden.

@@ -147,7 +147,7 @@ namespace GARRETRA.PAC
             CharacterProfile profile = null;
             if (!_currentDialog.IsMultiSpeaker)
             {
-                profile = info.Speaker.CharacterProfile;
+                profile = info.Speaker != null ? info.Speaker.CharacterProfile : null;
             }
             else
             {
@@ -263,7 +263,8 @@ namespace GARRETRA.PAC
             if (!_currentDialog.IsMultiSpeaker)
             {
                 // Gives the speaker back automatic rendering once the line has finished.
-                _currentDialog.Speaker.SetAutoRenderer(true);
+                if (_currentDialog.Speaker != null)
+                    _currentDialog.Speaker.SetAutoRenderer(true);
             }
             else
             {

@@ -131,14 +131,15 @@ namespace GARRETRA.PAC
 
         private void Freeze()
         {
+            var wasFrozen = _freeze;
             _freeze = true;
-            _lastTimeScale = _skeleton.timeScale;
+            if (!wasFrozen) _lastTimeScale = _skeleton.timeScale;
             _skeleton.timeScale = 0f;
             // Freeze length is the first clip in the effect's controller; an effect with no clips
             // throws here.
             _freezeDuration = _anim.runtimeAnimatorController.animationClips[0].length;
             _anim.gameObject.SetActive(true);
-            ShowEffect();
+            if (!wasFrozen) ShowEffect();
         }
 
         void ShowEffect()

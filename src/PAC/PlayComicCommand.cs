@@ -67,6 +67,9 @@ namespace GARRETRA.PAC
             {
                 // An unknown id logs an error and the flow continues in the current scene.
                 Debug.LogErrorFormat("Selected Mini Game : {0}", selectedComic);
+                UIGeneral.Instance.Loading.CloseLoadingPanel();
+                GameManager.Instance.Exit = false;
+                UIGeneral.Instance.Reminder.CanOpenReminder = true;
                 Continue();
             }
         }
@@ -94,6 +97,9 @@ namespace GARRETRA.PAC
             Debug.LogError("Load Mini Game Error");
             // Stops coroutines on this component before the flow resumes.
             StopAllCoroutines();
+            UIGeneral.Instance.Loading.CloseLoadingPanel();
+            GameManager.Instance.Exit = false;
+            UIGeneral.Instance.Reminder.CanOpenReminder = true;
             Continue();
         }
 

@@ -102,6 +102,9 @@ namespace GARRETRA.PAC
         {
             Debug.LogError("Load Mini Game Error");
             StopAllCoroutines();     
+            UIGeneral.Instance.Loading.CloseLoadingPanel();
+            GameManager.Instance.Exit = false;
+            UIGeneral.Instance.Reminder.CanOpenReminder = true;
             Continue();
         }
 

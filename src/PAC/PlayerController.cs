@@ -100,7 +100,8 @@ namespace GARRETRA.PAC
             _collider = null;
             _seeker = null;
             _clickedTarget = null;
-            _instance = null;
+            if (_instance == this)
+                _instance = null;
         }
 
         private void HandleInput()

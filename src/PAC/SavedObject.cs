@@ -30,7 +30,7 @@ namespace GARRETRA.PAC
             PlayerPrefs.SetFloat(PlayerPrefsKey.SavedObjectPositionY(SceneManager.GetActiveScene().name, _object.name), _object.transform.position.y);
             PlayerPrefs.SetFloat(PlayerPrefsKey.SavedObjectPositionZ(SceneManager.GetActiveScene().name, _object.name), _object.transform.position.z);
             // Save Active State
-            PlayerPrefs.SetInt(PlayerPrefsKey.SavedObjectActive(SceneManager.GetActiveScene().name, _object.name), (_object.activeInHierarchy) ? 1 : 0);
+            PlayerPrefs.SetInt(PlayerPrefsKey.SavedObjectActive(SceneManager.GetActiveScene().name, _object.name), (_object.activeSelf) ? 1 : 0);
 
             // Without directSave, the values wait until PlayerPrefs is written later.
             if (directSave)
@@ -48,7 +48,7 @@ namespace GARRETRA.PAC
             position.z = PlayerPrefs.GetFloat(PlayerPrefsKey.SavedObjectPositionZ(SceneManager.GetActiveScene().name, _object.name), _object.transform.position.z);
             _object.transform.position = position;
             // Set Active State
-            _object.SetActive(PlayerPrefs.GetInt(PlayerPrefsKey.SavedObjectActive(SceneManager.GetActiveScene().name, _object.name), (_object.activeInHierarchy) ? 1 : 0) == 1);
+            _object.SetActive(PlayerPrefs.GetInt(PlayerPrefsKey.SavedObjectActive(SceneManager.GetActiveScene().name, _object.name), (_object.activeSelf) ? 1 : 0) == 1);
         }
     }
 }

@@ -34,22 +34,23 @@ namespace GARRETRA.PAC
                 _cameraTarget == null ? string.Empty : _cameraTarget.gameObject.name,
                 CameraController.Instance.Camera.orthographicSize);
 
+            Transform target = _cameraTarget;
             if (_cameraTarget != null)
             {
                 // cek kalau target adalah character
                 SpineCharacterController character = _cameraTarget.GetComponent<SpineCharacterController>();
                 if (character != null)
                 {
-                    // A character is followed through its own camera target transform; this
-                    // overwrites the field for later runs.
-                    _cameraTarget = character.CameraTarget;
+                    // A character is followed through its own camera target transform; the
+                    // field itself is kept for later runs.
+                    target = character.CameraTarget;
                 }
             }
 
             if (_animating)
-                _cameraController.SetTarget(_cameraTarget, _duration);
+                _cameraController.SetTarget(target, _duration);
             else
-                _cameraController.SetTarget(_cameraTarget);
+                _cameraController.SetTarget(target);
 
             // Exactly one path continues the block: here, or in the change callback.
             if (!_waitUntilFinished)

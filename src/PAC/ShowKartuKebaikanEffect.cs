@@ -51,8 +51,8 @@ namespace GARRETRA.PAC
             // Inserted at time 0, so the scale tween runs alongside the rise rather than after it.
             mySequence.Insert(0f, kartuKebaikanObj.transform.DOScale(Vector3.one * scale, _duration));
             // Punch length is _duration / Distance, e.g. 0.8 / 2 = 0.4 seconds; a Distance of zero
-            // divides by zero.
-            mySequence.Append(kartuKebaikanObj.transform.DOPunchPosition(Vector3.up * 0.1f, _duration / Distance, 10, 1f, false));
+            // uses _duration.
+            mySequence.Append(kartuKebaikanObj.transform.DOPunchPosition(Vector3.up * 0.1f, Distance != 0f ? _duration / Distance : _duration, 10, 1f, false));
             mySequence.OnComplete(delegate ()
             {
                 effect.StopTrailer();

@@ -445,6 +445,7 @@ namespace GARRETRA.PAC
 			if (!_autoRescale)
 			{
                 transform.localScale = _defaulScale;
+                _lastYPosition = float.PositiveInfinity;
                 return;
 			}
 

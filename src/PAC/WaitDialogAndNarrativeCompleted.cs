@@ -13,8 +13,10 @@ namespace GARRETRA.PAC
 
 		public override void OnEnter ()
 		{
-            // With an empty queue it continues at once, even if a panel is still open.
-            if(Singleton<GameManager>.Instance.CommandQueue.Count > 0)
+            // With an empty queue and no panel open it continues at once.
+            if(Singleton<GameManager>.Instance.CommandQueue.Count > 0 ||
+                GameObject.Find("Dialog Text Displayer").GetComponent<DialogTextDisplayer>().IsOpen ||
+                Singleton<NarrativeTextDisplayer>.Instance.IsOpen)
             {
                 StartCoroutine(DoWait());
             }

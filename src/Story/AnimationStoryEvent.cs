@@ -13,11 +13,16 @@ namespace GARRETRA.Story
 
         public override IEnumerator ExecuteEvent()
         {
+            int startStateHash = _animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
             _animator.SetTrigger(_triggerKey);
 
-            // Waits one frame so the trigger has switched state before normalizedTime is read;
+            // Waits until the trigger has switched state before normalizedTime is read;
             // otherwise the old state's time would be checked.
             yield return null;
+            while(_animator.IsInTransition(0) || _animator.GetCurrentAnimatorStateInfo(0).fullPathHash == startStateHash)
+            {
+                yield return null;
+            }
 
             while(_animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)
             {

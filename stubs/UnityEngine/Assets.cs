@@ -135,6 +135,9 @@ namespace UnityEngine
         /// <summary>Enabling starts again from the entry state, as Unity resets an animator when its object is re-enabled.</summary>
         private void OnEnable() { Play(""); }
 
+        /// <summary>A state change is immediate here, so no transition is ever under way.</summary>
+        public bool IsInTransition(int layerIndex) { return false; }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return new AnimatorStateInfo(CurrentState, (Time.time - _stateStartedAt) * speed / StateLength(), StateLength());
@@ -154,6 +157,7 @@ namespace UnityEngine
         private readonly string _name;
         internal AnimatorStateInfo(string name, float normalizedTime, float length) { _name = name; this.normalizedTime = normalizedTime; this.length = length; }
         public bool IsName(string name) { return _name == name; }
+        public int fullPathHash { get { return (_name ?? "").GetHashCode(); } }
         public float normalizedTime { get; }
         public float length { get; }
     }

@@ -75,7 +75,15 @@ namespace GARRETRA.Story
         /// </summary>
         public IEnumerator StopLoopAnimation(TrackEntry track)
         {
-            while (track.TrackTime < track.AnimationEnd)
+            // A loop that has already run several cycles waits for the end of its current cycle.
+            var cycleLength = track.AnimationEnd - track.AnimationStart;
+            var endTime = track.AnimationEnd;
+            if (track.Loop && cycleLength > 0f)
+            {
+                endTime = (Mathf.Floor(track.TrackTime / cycleLength) + 1f) * cycleLength;
+            }
+
+            while (track.TrackTime < endTime)
             {
                 yield return null;
             }

@@ -17,6 +17,7 @@ namespace Spine
         internal float Delay;
         internal int Completed;
         public float TrackTime { get; set; }
+        public float AnimationStart { get { return 0f; } }
         public float AnimationEnd { get { return AnimationState.Durations.TryGetValue(Name, out var d) ? d : 1f; } }
     }
 

@@ -203,7 +203,7 @@ namespace Tests
             Engine.Frame();
             Assert.Equal(new[] { "0", "1", "2" }, notes.GetComponentsInChildren<Text>().Select(t => t.text));
             Assert.Equal(0f, notes.GetChild(0).position.y, 2);
-            Assert.Equal(loaded[1].Position - loaded[0].Position, notes.GetChild(1).position.y, 2); // the positions are turned round in place for the positive direction
+            Assert.Equal(loaded[0].Position - loaded[1].Position, notes.GetChild(1).position.y, 2); // the positions are turned round for the positive direction, on a copy
             Assert.True(notes.GetChild(1).GetComponent<Note>().IsHold);
             Assert.Same(holdEnd, notes.GetChild(1).GetComponent<Image>().sprite);
 

@@ -112,8 +112,8 @@ namespace GARRETRA.MiniGame.SuratPendek
         {
             ClearChild();
             var levelConfig = _data;
-            // NoteDataList is edited in place by AdjustListNotePosition, so calling GenerateNotes
-            // again on the same data flips the positions back.
+            // AdjustListNotePosition negates a copy, so calling GenerateNotes again on the same
+            // data gives the same positions.
             var datas = levelConfig.NoteDataList;
             datas = AdjustListNotePosition(datas);
             // Negative speed makes notes travel toward decreasing coordinates when the direction
@@ -175,13 +175,14 @@ namespace GARRETRA.MiniGame.SuratPendek
 
         private List<NoteData> AdjustListNotePosition(List<NoteData> notes)
         {
+            notes = new List<NoteData>(notes);
             for (int i = 0; i < notes.Count; i++)
             {
                 // The direction is the same for every item, so when not positive the loop stops at
                 // once and no position changes.
                 if (_isPositifDirection)
                 {
-                    notes[i].Position *= -1f;
+                    notes[i] = new NoteData(notes[i].Position * -1f, notes[i].IsHold);
                 }
                 else
                 {

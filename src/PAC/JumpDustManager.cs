@@ -48,7 +48,7 @@ namespace GARRETRA.PAC
 
         private void OnDestroy()
         {
-            _instance = null;
+            if (_instance == this) _instance = null;
             _dustPrefab = null;
             _startLifeTimeFunction = null;
             _startSize = null;

@@ -29,8 +29,8 @@ namespace GARRETRA.PAC {
         [SerializeField] private LinearFunction _startLifeTimeFunction;
         [SerializeField] private LinearFunction _sizeOverLifeTimeFunction;
         /// <summary>
-        /// A second instance destroys itself. Its OnDestroy still nulls the static field, so the
-        /// next Instance access loads a new prefab.
+        /// A second instance destroys itself. Its OnDestroy leaves the static field to the first
+        /// one.
         /// </summary>
         private void Awake() {
             if (_instance != null && _instance != this) {
@@ -39,13 +39,12 @@ namespace GARRETRA.PAC {
         }
 
         private void OnDestroy() {
-            _instance = null;
+            if (_instance == this) _instance = null;
             _dustPrefab = null;
             _emissionFunction = null;
             _startSpeedFuntion = null;
             _startLifeTimeFunction = null;
             _sizeOverLifeTimeFunction = null;
-            _instance = null;
         }
 
         /// <summary>

@@ -373,7 +373,7 @@ namespace GARRETRA.MiniGame.ButtonMashing
 
             _scoringSystem = null;
 
-            _instance = null;
+            if (_instance == this) _instance = null;
         }
         
         protected override void OnCountDownCompleted()

@@ -20,10 +20,14 @@ namespace Tests
         private readonly HashSet<Collider2D> _inZone = new HashSet<Collider2D>();
         private TouchManager _zone;
         private Transform _notes;
+        private readonly LevelConfiguration _config; // the level asset, the same object on each load of the scene
 
         public SuratPendekTests()
         {
             Engine.Reset("Surat Pendek");
+            _config = new LevelConfiguration { Speed = 2f, Offset = 1f, SuratAudio = new AudioDetail { Clip = _surat },
+                NoteDataList = new List<NoteData> { new NoteData(1, false), new NoteData(2, false), new NoteData(3, false),
+                    new NoteData(4, false), new NoteData(5, true), new NoteData(6, false) } };
         }
 
         private static GameObject RecordedNote(string name, Sprite sprite)
@@ -58,9 +62,6 @@ namespace Tests
         {
             var ui = MiniGameScene.Build("surat-pendek");
             var canvas = ui.Canvas;
-            var config = new LevelConfiguration { Speed = 2f, Offset = 1f, SuratAudio = new AudioDetail { Clip = _surat },
-                NoteDataList = new List<NoteData> { new NoteData(1, false), new NoteData(2, false), new NoteData(3, false),
-                    new NoteData(4, false), new NoteData(5, true), new NoteData(6, false) } };
 
             var field = Host.Root("Field");
             _notes = Host.Child(field.transform, "Notes").transform;
@@ -77,7 +78,7 @@ namespace Tests
                 "_noteHolder", _notes, "_touchManagerTransform", zone.transform, "_firstPointer", Host.Add<Mover>(pointer),
                 "_notePrefab", Note("Note", Vector2.zero, new Vector2(0.5f, 0.5f)), "_noteHoldPrefab", Note("Hold End", Vector2.zero, new Vector2(0.5f, 0.5f)),
                 "_holdPrefab", Note("Hold", new Vector2(0.005f, 0), new Vector2(0.01f, 0.5f)), "_isPositifDirection", true,
-                "_defaultConfiguration", config, "_starTracker", ui.StarTracker(), "_score", ArcadeScene.ScoreView<DefaultScoreView>(canvas, "Score")));
+                "_defaultConfiguration", _config, "_starTracker", ui.StarTracker(), "_score", ArcadeScene.ScoreView<DefaultScoreView>(canvas, "Score")));
 
             var tapStatus = Host.Add<TapStatus>(Host.Child(canvas, "Tap Status"), "_tapStatusImage", Host.Add<Image>(Host.Child(canvas, "Grade")),
                 "_perfect", _perfect, "_great", _great, "_bad", _bad, "_miss", _miss, "_fadeSpeed", 1f);
@@ -148,6 +149,24 @@ namespace Tests
             while (_notes.childCount > 0) Frame();
             Assert.Same(_miss, Grade);
             MiniGameScene.AssertResult(2, "5200", 2.5f);
+        }
+
+        [Fact]
+        public void ARetryLaysTheNotesOutAsTheFirstPlay()
+        {
+            // The menu hands the level over through GameData, which keeps it for the retry.
+            GameData.Instance.LevelConfiguration = _config;
+            bool reloaded = false;
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += (s, mode) => reloaded = true;
+            Build();
+            var first = _notes.Cast<Transform>().Select(n => n.position.x).ToArray();
+
+            while (_notes.childCount > 0) Frame();
+            Assert.True(Engine.RunUntil(() => MiniGameScene.Result != null, 2.5f));
+            Host.Tap(Host.Get<Button>(MiniGameScene.Result, "_retryButton"));
+            Assert.True(Engine.RunUntil(() => reloaded, 5f));
+            Build();
+            Assert.Equal(first, _notes.Cast<Transform>().Select(n => n.position.x));
         }
     
         private void Hold(KeyCode key, float seconds)

@@ -252,6 +252,20 @@ namespace Tests
         }
 
         [Fact]
+        public void AnOnlineMiniGameThatCannotBeDownloadedClosesTheLoadingScreenAndTheEpisodeGoesOn()
+        {
+            var scene = EpisodeScene.Build();
+            Host.Set(ContentDataManager.Instance, "_miniGames", new System.Collections.Generic.List<MiniGameData> { new MiniGameData { Id = "crane", MainIdentifier = "Crane", SceneName = "Crane", Online = true } });
+            GameServer.Online = false;
+            scene.Block("Start", scene.Command<PlayMiniGameCommand>("_title", "crane"), scene.Noted());
+            Engine.Run(0.5f);
+
+            Assert.Equal(new[] { "Start" }, scene.Ran);
+            Assert.False(Host.Get<GameObject>(UIGeneral.Instance.Loading, "_loadingPanel").activeSelf);
+            Assert.True(UIGeneral.Instance.Reminder.CanOpenReminder);
+        }
+
+        [Fact]
         public void AudioAndFadeCommandsPlayTheMusicFadeItAndTheScreenThenContinue()
         {
             var scene = EpisodeScene.Build();

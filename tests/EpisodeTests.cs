@@ -310,6 +310,27 @@ namespace Tests
         }
 
         [Fact]
+        public void AFreezeOnTwoBonesStillLetsGotaGoOnWhereSheWasAfterTheEffect()
+        {
+            var scene = EpisodeScene.Build();
+            var effect = Engine.Prefab("Jump Effect");
+            Host.Add<Animator>(effect).runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { new AnimationClip { length = 1f } } };
+            var skeleton = scene.Player.CharacterSkeletonAnimation;
+            skeleton.Skeleton.Bones.Add(new Spine.Bone("hand", 0.5f, 1f));
+            skeleton.Skeleton.Bones.Add(new Spine.Bone("foot", 0.5f, 0f));
+            Host.Add<GotaSkill>(scene.Player.gameObject, "_skeleton", skeleton, "_skills", new[] { new Skill { AnimationName = "jump", Prefab = effect } });
+            Engine.Frame();
+            var position = scene.Player.transform.position;
+
+            skeleton.state.SetAnimation(0, "jump", false);
+            skeleton.state.Fire(new Spine.Event("freeze") { stringValue = "hand;foot" });
+            Engine.Run(1.1f);
+
+            Assert.Equal(1f, skeleton.timeScale);
+            Assert.Equal(position, scene.Player.transform.position);
+        }
+
+        [Fact]
         public void AmbientBehavioursSwayTheGrassAndRaiseDustWhereAFootSteps()
         {
             var scene = EpisodeScene.Build();

@@ -212,5 +212,21 @@ namespace Tests
             Engine.Run(10.5f);
             Assert.Equal("Star Score Result 2 Star", Object.FindObjectOfType<StarPanelScoreView>().name);
         }
+
+        [Fact]
+        public void TheStepsAlreadyShownStayTheSameAsTheSequenceGrows()
+        {
+            ReplayFromMenu();
+            var scene = StartPlaying();
+            var shown = WatchSequence(scene);
+            for (int round = 2; round <= 12; round++)
+            {
+                scene.Press(shown.ToArray());
+                var next = WatchSequence(scene);
+                Assert.Equal(round, next.Count);
+                Assert.Equal(shown, next.GetRange(0, shown.Count));
+                shown = next;
+            }
+        }
     }
 }

@@ -34,21 +34,24 @@ namespace Tests
             return Host.Add<T>(go, "_foodIngredientItem", food);
         }
 
-        [Fact]
-        public void AskedIngredientsInTheirQuantitiesFillThePotRoundByRoundToTheResult()
+        private GameObject pot;
+        private HorizontalLayoutGroup goals, options;
+
+        /// <summary>Builds the scene with a level of these foods and counts (at most two of each goal) and plays it past the countdown.</summary>
+        private MasakGameManager Play(string[] foods, int sets, int goalCount, int optionCount, out MasakScoringSystem scoring)
         {
             var scene = MiniGameScene.Build("masak");
             var field = Host.Root("Game Field");
             field.transform.SetParent(scene.Canvas.transform, false);
             var level = new LevelConfigurations();
-            Host.Set(level, "_foodItemImage", new[] { MiniGameScene.Picture("nasi"), MiniGameScene.Picture("telur"), MiniGameScene.Picture("wortel") });
-            Host.Set(level, "_countSet", 2);
-            Host.Set(level, "_countFoodGoal", 2);
-            Host.Set(level, "_countFoodOption", 3);
+            Host.Set(level, "_foodItemImage", foods.Select(MiniGameScene.Picture).ToArray());
+            Host.Set(level, "_countSet", sets);
+            Host.Set(level, "_countFoodGoal", goalCount);
+            Host.Set(level, "_countFoodOption", optionCount);
             Host.Set(level, "_maximumGoalQuantity", 2);
-            var pot = Host.Child(field.transform, "Panci");
-            var goals = Host.Add<HorizontalLayoutGroup>(Host.Child(field.transform, "Goals"));
-            var options = Host.Add<HorizontalLayoutGroup>(Host.Child(field.transform, "Options"));
+            pot = Host.Child(field.transform, "Panci");
+            goals = Host.Add<HorizontalLayoutGroup>(Host.Child(field.transform, "Goals"));
+            options = Host.Add<HorizontalLayoutGroup>(Host.Child(field.transform, "Options"));
             var root = Host.Root("Game Manager");
             var game = Host.Add<MasakGameManager>(root, scene.BaseFields.Concat(new object[] { "_defaultConfiguration", level, "_duration", 60,
                 "_backgroundImage", Host.Add<Image>(Host.Child(field.transform, "Background")), "_panci", pot,
@@ -60,10 +63,17 @@ namespace Tests
                 "_tutupPanciAnimator", Host.Add<Animator>(Host.Child(field.transform, "Tutup Panci")) }).ToArray());
             root.AddComponent<Animator>();
             root.AddComponent<Timer>();
-            var scoring = Host.Add<MasakScoringSystem>(root, "_scoreToStartConverter", MiniGameScene.Stars(0.3f, 0.6f, 0.9f));
+            scoring = Host.Add<MasakScoringSystem>(root, "_scoreToStartConverter", MiniGameScene.Stars(0.3f, 0.6f, 0.9f));
             scene.Play(field, root);
+            return game;
+        }
 
-            FoodIngredient Option(Sprite art) { return options.GetComponentsInChildren<FoodIngredient>().First(f => f.GetComponent<Image>().sprite == art); }
+        private FoodIngredient Option(Sprite art) { return options.GetComponentsInChildren<FoodIngredient>().First(f => f.GetComponent<Image>().sprite == art); }
+
+        [Fact]
+        public void AskedIngredientsInTheirQuantitiesFillThePotRoundByRoundToTheResult()
+        {
+            var game = Play(new[] { "nasi", "telur", "wortel" }, 2, 2, 3, out var scoring);
             var goalFoods = goals.GetComponentsInChildren<FoodIngredientGoal>().Select(g => g.Food.GetComponent<Image>().sprite).ToArray();
             var other = options.GetComponentsInChildren<FoodIngredient>().First(f => !goalFoods.Contains(f.GetComponent<Image>().sprite));
             Host.Drag(other, pot.transform);
@@ -85,6 +95,26 @@ namespace Tests
             Assert.True(Engine.RunUntil(() => MiniGameScene.Result != null, 1f));
             Assert.Equal("Star Score Result 3 Star", MiniGameScene.Result.name);
             Assert.InRange(scoring.Score, 10000 + 50 * 50, 10000 + 60 * 50);
+        }
+
+        [Fact]
+        public void WithMoreFoodsThanOptionsEveryAskedIngredientIsOfferedAndEachRoundCanBeFinished()
+        {
+            var game = Play(new[] { "nasi", "telur", "wortel", "ayam", "ikan", "tahu", "tempe", "bayam" }, 4, 2, 2, out _);
+
+            for (int round = 0; round < 4; round++)
+            {
+                Assert.True(Engine.RunUntil(() => game.CurrentSet == round, 5f));
+                var offered = options.GetComponentsInChildren<FoodIngredient>().Select(f => f.GetComponent<Image>().sprite).ToArray();
+                foreach (var goal in goals.GetComponentsInChildren<FoodIngredientGoal>())
+                {
+                    var art = goal.Food.GetComponent<Image>().sprite;
+                    Assert.Contains(art, offered);
+                    for (int n = int.Parse(Host.Get<Text>(goal, "_quantity").text.Substring(1)); n > 0; n--) Host.Drag(Option(art), pot.transform);
+                }
+                Engine.Frame();
+            }
+            Assert.True(Engine.RunUntil(() => MiniGameScene.Result != null, 1f));
         }
     }
 }

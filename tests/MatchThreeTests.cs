@@ -16,6 +16,9 @@ namespace Tests
     {
         private static LevelConfiguration Level() { return new LevelConfiguration { HijaiyahList = MatchThreeScene.MakeLetters("alif", "ba", "ta", "tsa") }; }
 
+        /// <summary>All 28 letters, so tiles dealt at random seldom line up.</summary>
+        private static LevelConfiguration AllLetters() { return new LevelConfiguration { HijaiyahList = MatchThreeScene.MakeLetters(Enumerable.Range(0, 28).Select(i => "huruf " + i).ToArray()) }; }
+
         /// <summary>The engine sends a tap on a tile's collider to the tile, while the collider is on.</summary>
         private static void Click(Component tile)
         {
@@ -59,6 +62,33 @@ namespace Tests
                 AssertBoardFull<H1.MatchObject>(scene);
             }
             Assert.Equal("Star Score Result 3 Star", scene.Result.name);
+        }
+
+        [Fact]
+        public void Hijaiyah1TakesTheNextSwapOnlyOnceEveryColumnHasRefilled()
+        {
+            var scene = MatchThreeScene.Build<H1.GameManager, MatchThreeScoringSystem>(AllLetters(), MatchThreeScene.Hijaiyah1Tile(),
+                new[] { 0.3f, 0.6f, 0.9f, 300f }, "_row", 3, "_padding", new RectOffset { top = 250, bottom = 250 });
+            scene.Ui.Play();
+            var game = (H1.GameManager)scene.Game;
+            // Three rows of 100: letters 2 and 3 in turn, but column 0 is letters 0, 0, 1 from the
+            // bottom and the top row starts 1, 0, 1, 1.
+            var board = scene.Board<H1.MatchObject>();
+            for (int x = 0; x < 8; x++)
+                for (int y = 0; y < 3; y++) board[x, y].GeneratedMatchObject = scene.Letters[2 + (x + y) % 2];
+            foreach (var (x, y, letter) in new[] { (0, 0, 0), (0, 1, 0), (0, 2, 1), (1, 2, 0), (2, 2, 1), (3, 2, 1) })
+                board[x, y].GeneratedMatchObject = scene.Letters[letter];
+
+            // The swap clears column 0 whole, which only pops new tiles in, and the top of columns
+            // 1 to 3, whose tiles slide down first; new tiles seldom line up for another clearing.
+            Click(board[0, 2]);
+            Click(board[1, 2]);
+            Assert.True(scene.RunUntil(() => game.IsCanSwap));
+            // Every cell holds a tile grown to its full size.
+            board = scene.Board<H1.MatchObject>();
+            for (int x = 0; x < 8; x++)
+                for (int y = 0; y < 3; y++)
+                    Assert.True(board[x, y] != null && board[x, y].gameObject.activeInHierarchy && (Vector2)board[x, y].transform.localScale == Vector2.one);
         }
     
 

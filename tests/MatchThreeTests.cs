@@ -90,6 +90,16 @@ namespace Tests
                 for (int y = 0; y < 3; y++)
                     Assert.True(board[x, y] != null && board[x, y].gameObject.activeInHierarchy && (Vector2)board[x, y].transform.localScale == Vector2.one);
         }
+
+        [Fact]
+        public void Hijaiyah1DealingTheBoardAgainLeavesOnlyTheNewTiles()
+        {
+            // One row of four: a deal seldom holds a move, so the board is dealt again until one does.
+            var scene = MatchThreeScene.Build<H1.GameManager, MatchThreeScoringSystem>(AllLetters(), MatchThreeScene.Hijaiyah1Tile(),
+                new[] { 0.3f, 0.6f, 0.9f, 300f }, "_row", 1, "_column", 4);
+            scene.Ui.Play();
+            Assert.Equal(4, Object.FindObjectsOfType<H1.MatchObject>().Length);
+        }
     
 
         [Fact]

@@ -104,6 +104,22 @@ namespace Tests
         }
 
         [Fact]
+        public void MazePressingBesideThePlayerAwayFromTheMiddlePushesItThatWay()
+        {
+            var scene = MazeScene.Build(60f);
+            scene.Ui.Play();
+            var body = scene.Player.GetComponent<Rigidbody2D>();
+            scene.Press(new Vector2(Screen.width, Screen.height / 2f));
+            // The engine moves the body by its velocity until it stops, the camera following it.
+            Assert.True(Engine.RunUntil(() => { body.transform.position += (Vector3)(body.velocity * Time.deltaTime); return body.velocity == Vector2.zero; }, 3f));
+            Assert.True(body.transform.position.x > 3f);
+
+            // Just left of the player on screen, still right of where the field's middle shows.
+            var push = scene.Press(new Vector2(Screen.width / 2f - 100f, Screen.height / 2f));
+            Assert.True(push.x < -5f && Mathf.Abs(push.y) < 0.01f);
+        }
+
+        [Fact]
         public void MazeTimeRunningOutScoresOnlyTheGoalsCaught()
         {
             var scene = MazeScene.Build(5f);

@@ -9,7 +9,7 @@ namespace GARRETRA
         /// <summary>
         /// Static so the same delegate instance is reused if Start runs again on a later instance.
         /// </summary>
-        private static OneSignal.NotificationOpened dgs;
+        private static OneSignal.NotificationOpened _notificationOpenedHandler;
 
         /// <summary>
         /// Initialises OneSignal once per component start, registering the opened-notification
@@ -19,12 +19,12 @@ namespace GARRETRA
         {
             OneSignal.UnityBuilder builder = OneSignal.StartInit(ONESIGNAL_APP_ID);
 
-            if (dgs == null)
+            if (_notificationOpenedHandler == null)
             {
-                dgs = new OneSignal.NotificationOpened(OneSignalManager.HandleNotificationOpened);
+                _notificationOpenedHandler = new OneSignal.NotificationOpened(OneSignalManager.HandleNotificationOpened);
             }
 
-            builder.HandleNotificationOpened(dgs);
+            builder.HandleNotificationOpened(_notificationOpenedHandler);
             builder.EndInit();
         }
 

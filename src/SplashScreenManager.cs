@@ -146,7 +146,7 @@ namespace GARRETRA
             Debug.LogFormat("Current res : {0}, {1}", Screen.width, Screen.height);
 
             // Devices with 1024 MB of memory or less drop to 800 px wide; all others use 1280.
-            int width = (memorySize > 1024) ? 1280 : 800;
+            int width = (memorySize > Settings.TargetRAM) ? Settings.TargetWidth : Settings.LowTargetWidth;
 
             int height = CalculateTargetHeight(width);
 

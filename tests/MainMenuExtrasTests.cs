@@ -113,7 +113,7 @@ namespace Tests
             var item = Object.FindObjectOfType<UIMiniGameMenu>().ItemHolder.GetComponentsInChildren<UIMiniGameItem>()[0];
             Assert.Equal(sprite, Host.Get<Image>(item, "_star").sprite.name);
             Assert.Contains(shown, _menu.LoginHolder.GetComponentsInChildren<Text>().Select(t => t.text));
-            Assert.Equal(System.Math.Min(starsBefore + 2, 3), Child.GetMiniGameGrindingProgress("m-simon").GrindingStar);
+            Assert.Equal(System.Math.Min(starsBefore + 2, Constants.MaxMiniGameGrindingStar), Child.GetMiniGameGrindingProgress("m-simon").GrindingStar);
             Assert.Equal(before + energiKebaikan, Child.EnergiKebaikan);
             Assert.Equal(energiKebaikan > 0, Object.FindObjectOfType<UIEnergiKebaikan>() != null);
             Assert.False(PlayerPrefs.HasKey("MiniGamesGrinded"));

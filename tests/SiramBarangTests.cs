@@ -33,8 +33,8 @@ namespace Tests
         private MiniGameScene Build()
         {
             var scene = MiniGameScene.Build("siram-barang");
-            foreach (var x in new[] { -2f, 0f, 2f }) Host.Child(scene.Canvas, "Plot").tag = "Respawn";
-            foreach (var x in new[] { -3f, 3f }) Host.Child(scene.Canvas, "Pebble Spawn").tag = "Drop Zone";
+            for (int i = 0; i < 3; i++) Host.Child(scene.Canvas, "Plot").tag = "Respawn";
+            for (int i = 0; i < 2; i++) Host.Child(scene.Canvas, "Pebble Spawn").tag = "Drop Zone";
             _pebble = Engine.Prefab("Kerikil");
             _pebble.tag = "Obstacle";
             _pebble.AddComponent<BoxCollider2D>();

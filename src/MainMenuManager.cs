@@ -2717,9 +2717,9 @@ namespace GARRETRA
 			}
 			Singleton<AnalyticsManager>.Instance.CurrentPage("AndroidLogin");
 			_UILogin = Resources.Load<UILogin>("UI/UI Login");
-			_UILogin = (Instantiate(_UILogin) as UILogin);
+			_UILogin = Instantiate(_UILogin);
 			_UILogin.Init();
-			((MonoBehaviour)_UILogin).transform.SetParent(_UILoginHolder, false);
+			_UILogin.transform.SetParent(_UILoginHolder, false);
 			_UILogin.SetOkButtonAction(
 			delegate ()
 			{
@@ -3585,7 +3585,7 @@ namespace GARRETRA
 		public static UILoginIOS ShowLoginIOS(Transform parent, UnityEngine.Events.UnityAction LanjutAction, UnityEngine.Events.UnityAction RegisterAction)
 		{
 			UILoginIOS UI = Resources.Load<UILoginIOS>("UI/UI Login IOS");
-            UI = (Instantiate(UI) as UILoginIOS);
+            UI = Instantiate(UI);
 			UI.transform.SetParent(parent, false);
 			UI.SetLanjutButtonAction(LanjutAction);
 			UI.SetRegiterButtonAction(RegisterAction);
@@ -3598,7 +3598,7 @@ namespace GARRETRA
 		public static UIRegister ShowRegister(Transform parent, UnityEngine.Events.UnityAction RegisterAction)
 		{
 			UIRegister UI = Resources.Load<UIRegister>("UI/UI Register");
-			UI = (Instantiate(UI) as UIRegister);
+			UI = Instantiate(UI);
 			UI.SetRegisterBtnAction(RegisterAction);
 			UI.transform.SetParent(parent, false);
 			UI.Init();
@@ -3610,7 +3610,7 @@ namespace GARRETRA
 		public static UIInputPassword ShowInputPasswordPopup(Transform parent, UnityEngine.Events.UnityAction LoginAction, UnityEngine.Events.UnityAction LupaPasswordAction, UnityEngine.Events.UnityAction OnClosed)
 		{
 			UIInputPassword UI = Resources.Load<UIInputPassword>("UI/UI Input Password");
-			UI = (Instantiate(UI) as UIInputPassword);
+			UI = Instantiate(UI);
 			UI.SetLanjutButtonAction(LoginAction);
 			UI.SetLupaPasswordButtonAction(LupaPasswordAction);
 			UI.transform.SetParent(parent, false);
@@ -3624,7 +3624,7 @@ namespace GARRETRA
 		public static UIForgotPassword ShowForgotPasswordPopup(Transform parent, UnityEngine.Events.UnityAction ConfirmAction)
 		{
 			UIForgotPassword UI = Resources.Load<UIForgotPassword>("UI/UI Forgot Password");
-			UI = (Instantiate(UI) as UIForgotPassword);
+			UI = Instantiate(UI);
 			UI.SetConfirmBtnAction(ConfirmAction);
 			UI.transform.SetParent(parent, false);
 			UI.Init();
@@ -3637,7 +3637,7 @@ namespace GARRETRA
 		{
 			if (Singleton<GameData>.Instance.ReviewStatus == 1) return null;
 			UIAskReview UI = Resources.Load<UIAskReview>("UI/UI Ask Review");
-			UI = (Instantiate(UI) as UIAskReview);
+			UI = Instantiate(UI);
 			UI.transform.SetParent(parent, false);
 			UI.Init();
 			UI.Open();
@@ -3648,7 +3648,7 @@ namespace GARRETRA
 		public static UIEmailFeedback ShowEmailForm(Transform parent)
 		{
 			UIEmailFeedback UI = Resources.Load<UIEmailFeedback>("UI/UI Email Feedback");
-			UI = (Instantiate(UI) as UIEmailFeedback);
+			UI = Instantiate(UI);
 			UI.transform.SetParent(parent, false);
 			UI.Init();
 			UI.Open();
@@ -3659,7 +3659,7 @@ namespace GARRETRA
 		public static UIParentalGate ShowParentalGate(Transform parent)
 		{
 			UIParentalGate UI = Resources.Load<UIParentalGate>("UI/UI Parental Gate");
-			UI = (Instantiate(UI) as UIParentalGate);
+			UI = Instantiate(UI);
 			UI.transform.SetParent(parent, false);
 			UI.Init();
 			UI.Open();
@@ -3669,7 +3669,7 @@ namespace GARRETRA
 
 		public UIContactUs ShowContactSelection(){
 			UIContactUs UI = Resources.Load<UIContactUs>("UI/UI Contact Us");
-			UI = (Instantiate(UI) as UIContactUs);
+			UI = Instantiate(UI);
 			UI.transform.SetParent(_UILoginHolder, false);
 			UI.Init();
 			UI.Open();
@@ -3680,7 +3680,7 @@ namespace GARRETRA
 		public static UIPurchasing ShowPurchaseWindow(Transform parent, bool bypass = false)
 		{
 			UIPurchasing UI = Resources.Load<UIPurchasing>("UI/UI Purchasing");
-			UI = (Instantiate(UI) as UIPurchasing);
+			UI = Instantiate(UI);
 			UI.transform.SetParent(parent, false);
 			UI.Init();
 			UI.Open(bypass);
@@ -3722,7 +3722,7 @@ namespace GARRETRA
 		public static UIInputName ShowChangeNamePopup( Transform parent, UnityEngine.Events.UnityAction ChangeNameAction, UnityEngine.Events.UnityAction OnClosed)
 		{
 			UIInputName UI = Resources.Load<UIInputName>("UI/UI Change Name");
-			UI = (Instantiate(UI) as UIInputName);
+			UI = Instantiate(UI);
 			UI.SetLanjutButtonAction(ChangeNameAction);
 			UI.transform.SetParent(parent, false);
 			UI.Init();

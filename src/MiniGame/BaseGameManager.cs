@@ -292,7 +292,7 @@ namespace GARRETRA.MiniGame
         {
             _tutorial = FindObjectOfType<UITutorial>();
             GameObject countDown = Resources.Load("MiniGames/Count Down") as GameObject;
-            GameObject countDownInstance = Instantiate(countDown) as GameObject;
+            GameObject countDownInstance = Instantiate(countDown);
             countDownInstance.name = countDown.name;
             countDownInstance.transform.SetParent (_UICanvas.transform, false);
             countDownInstance.transform.localScale = Vector3.one;
@@ -523,7 +523,7 @@ namespace GARRETRA.MiniGame
                 starScore = Resources.Load("MiniGames/Star Score Result 0 Star") as GameObject;
             }
 
-            GameObject scoreInstance = Instantiate(starScore) as GameObject;
+            GameObject scoreInstance = Instantiate(starScore);
             scoreInstance.name = starScore.name;
             scoreInstance.transform.SetParent(_UICanvas.transform, false);
             scoreInstance.transform.localScale = Vector3.one;

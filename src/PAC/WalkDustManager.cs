@@ -13,7 +13,7 @@ namespace GARRETRA.PAC {
         public static WalkDustManager Instance {
             get {
                 if (_instance == null) {
-                    GameObject go = Instantiate(Resources.Load<GameObject>(_prefabResourcePath)) as GameObject;
+                    GameObject go = Instantiate(Resources.Load<GameObject>(_prefabResourcePath));
                     _instance = go.GetComponent<WalkDustManager>();
                 }
                 return _instance;

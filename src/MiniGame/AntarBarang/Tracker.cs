@@ -50,7 +50,7 @@ namespace GARRETRA.MiniGame.AntarBarang
             _instance = this;
             // The arrow is spawned once per tracker and only shown or hidden afterwards; its
             // sprite starts hidden until ShowTracker is called.
-            _tracker = Instantiate(_trackerObject) as GameObject;
+            _tracker = Instantiate(_trackerObject);
             _tracker.SetActive (false);
             _tracker.name = "Home tracker";
             HideTracker ();

@@ -122,7 +122,7 @@ namespace GARRETRA.MiniGame.Masak {
       _scoringSystem = GetComponent<MasakScoringSystem> ();
 
       // Falls back to the serialized default when the shared game data carries no configuration.
-      _levelConfiguration = (LevelConfigurations) (object) Singleton<GameData>.Instance.LevelConfiguration;
+      _levelConfiguration = (LevelConfigurations) Singleton<GameData>.Instance.LevelConfiguration;
       if (_levelConfiguration == null) {
         _levelConfiguration = _defaultConfiguration;
       }

@@ -67,7 +67,7 @@ namespace GARRETRA.MiniGame.PetakUmpet
                         _timeRemaining += Time.deltaTime;
                         _movement = _timeRemaining / _showDuration;
 
-                        switch ((int)_direction)
+                        switch (_direction)
                         {
                             case 0:
                                 transform.localPosition = Vector2.up * _movement;

@@ -125,7 +125,7 @@ namespace GARRETRA.MiniGame.Puzzle
             {
                 for (int j = 0; j < _patchCountHorizontal; j++)
                 {
-                    _correctAnswerPatches[i, j] = Instantiate(_answerPatchPrefab) as PuzzleAnswerPatch;
+                    _correctAnswerPatches[i, j] = Instantiate(_answerPatchPrefab);
                     _correctAnswerPatches[i, j].transform.SetParent(_UIGame.transform, false);
 
                     // The "CorrectPatch" prefix is what PuzzleAnswerPatch.OnEndDrag looks for to
@@ -139,7 +139,7 @@ namespace GARRETRA.MiniGame.Puzzle
                     _correctPatchRectTransform.offsetMax = new Vector2(_correctPatchRectTransform.offsetMin.x + _patchWidth,
                         _correctPatchRectTransform.offsetMin.y + _patchHeight);
 
-                    Image puzzleImage = Instantiate(_completedAnswerImage) as Image;
+                    Image puzzleImage = Instantiate(_completedAnswerImage);
                     puzzleImage.rectTransform.offsetMin = _correctPatchRectTransform.offsetMin;
                     puzzleImage.rectTransform.offsetMax = _correctPatchRectTransform.offsetMax;
 
@@ -212,7 +212,7 @@ namespace GARRETRA.MiniGame.Puzzle
                     {
                         // The clone copies the source cell's ID, which is what matching a drop
                         // against the board cell relies on.
-                        PuzzleAnswerPatch _answerPatch = Instantiate(_correctAnswerPatches[i, j]) as PuzzleAnswerPatch;
+                        PuzzleAnswerPatch _answerPatch = Instantiate(_correctAnswerPatches[i, j]);
 
                         _answerPatch.transform.SetParent(_UIGame.transform, false);
                         _answerPatch.name = "KepingPuzzle" + i + j;

@@ -339,7 +339,6 @@ namespace GARRETRA
                 _prev.gameObject.SetActive(true);
 
             if (_snap) {
-                float _threshold = _width / 2f;
                 // True when the holder is less than one width from the recycle point, so snapping
                 // may go to a neighbour; otherwise it returns to the recycle point.
                 if (_listHolder.anchoredPosition.x >= _lastGeneratedPositionX && _listHolder.anchoredPosition.x - _lastGeneratedPositionX < _width ||

@@ -707,9 +707,7 @@ namespace GARRETRA.MiniGame.MathGame
                 if (!exception.Contains(index))
                     list.Add(index);
 
-            int[] source = list.ToArray();
-            int[] array = ItemGenerator.Shuffle<int>(source);
-            return array;
+            return ItemGenerator.Shuffle(list.ToArray());
         }
     }
 }

@@ -70,8 +70,8 @@ namespace GARRETRA.Story
         }
 
         /// <summary>
-        /// Waits until the track reaches its animation end, pins it to the last frame, then clears
-        /// track 0 whatever track was passed in.
+        /// Waits until the track reaches its animation end (for a loop, the end of its current
+        /// cycle), pins it to the last frame, then clears track 0 whatever track was passed in.
         /// </summary>
         public IEnumerator StopLoopAnimation(TrackEntry track)
         {

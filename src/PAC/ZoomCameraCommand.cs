@@ -34,22 +34,23 @@ namespace GARRETRA.PAC
                _target != null ? _target.gameObject.name : string.Empty,
                Singleton<CameraController>.Instance.CalculateTargetOrthographicSize(_multiple));
 
+            Transform target = _target;
             if (_target != null)
             {
                 var characterController = _target.GetComponent<SpineCharacterController>();
 
                 if (characterController != null)
                 {
-                    // Spine characters are zoomed to their CameraTarget; this overwrites the
-                    // serialized _target, so later runs start from CameraTarget.
-                    _target = characterController.CameraTarget;
+                    // Spine characters are zoomed to their CameraTarget; the serialized _target is
+                    // kept for later runs.
+                    target = characterController.CameraTarget;
                 }
             }
 
             // Subscribe before Zoom so an immediate completion is not missed; the handler removes
             // itself.
             Singleton<CameraController>.Instance.OnZoomCompleted += OnZoomCompleted;
-            Singleton<CameraController>.Instance.Zoom(_target, _multiple, _duration);
+            Singleton<CameraController>.Instance.Zoom(target, _multiple, _duration);
 
             if (!_waitUntilFinished)
             {

@@ -509,7 +509,7 @@ namespace GARRETRA.MiniGame.Crane
                 if (_isTimerModifier)
                 {
                     // The timer popup appears at the spawn position rather than the current one.
-                    GameObject instantiatedTimer = (GameObject)Instantiate(_timerEffect, _initialPosition, Quaternion.identity);
+                    GameObject instantiatedTimer = Instantiate(_timerEffect, _initialPosition, Quaternion.identity);
                     instantiatedTimer.GetComponent<ModifierText>().ModifierValue = _timeChanged;
                     CraneGameManager.Instance.ModifyTimer(_timeChanged);
                 }
@@ -542,7 +542,7 @@ namespace GARRETRA.MiniGame.Crane
                         // Turning the collider off stops this obstacle from firing a second hit
                         // during its delayed destruction.
                         GetComponent<Collider2D>().enabled = false;
-                        GameObject instantiatedTimer = (GameObject)Instantiate(_timerEffect, transform.position, Quaternion.identity);
+                        GameObject instantiatedTimer = Instantiate(_timerEffect, transform.position, Quaternion.identity);
                         instantiatedTimer.GetComponent<ModifierText>().ModifierValue = _timeChanged;
                         _animator.SetBool("IsHit", true);
 
@@ -561,7 +561,7 @@ namespace GARRETRA.MiniGame.Crane
 
                         CraneGameManager.Instance.ModifyTimer(_timeChanged);
 
-                        GameObject instantiatedTimer = (GameObject)Instantiate(_timerEffect, transform.position, Quaternion.identity);
+                        GameObject instantiatedTimer = Instantiate(_timerEffect, transform.position, Quaternion.identity);
                         instantiatedTimer.GetComponent<ModifierText>().ModifierValue = _timeChanged;
 
                         //Play Animation first before destroying

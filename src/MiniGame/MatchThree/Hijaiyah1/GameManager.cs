@@ -30,7 +30,6 @@ namespace GARRETRA.MiniGame.MatchThree.Hijaiyah1
         private Coord _holdCoord;
         private Coord _targetCoord;
         private List<List<Coord>> _matchList = new List<List<Coord>>();
-        private bool _isFillEmptyComplete = true;
         private int _fillEmptyRunningCount = 0;
         private bool _isCanSwap = true;
 
@@ -573,15 +572,8 @@ namespace GARRETRA.MiniGame.MatchThree.Hijaiyah1
 
         private void FillEmpty(int coordX, List<GenerateMatchObject> generateMatchObjectList)
         {
-            _isFillEmptyComplete = false;
             _fillEmptyRunningCount++;
-            StartCoroutine(DoFillEmptyAndCount(coordX, generateMatchObjectList));
-        }
-
-        private IEnumerator DoFillEmptyAndCount(int coordX, List<GenerateMatchObject> generateMatchObjectList)
-        {
-            yield return StartCoroutine(DoFillEmptyCellAtColumn(coordX, generateMatchObjectList));
-            _fillEmptyRunningCount--;
+            StartCoroutine(DoFillEmptyCellAtColumn(coordX, generateMatchObjectList));
         }
 
         private bool IsMatchObjectCandidateCombo(int coordX,int coordY,GenerateMatchObject generateMatchObject)
@@ -606,7 +598,7 @@ namespace GARRETRA.MiniGame.MatchThree.Hijaiyah1
         private IEnumerator DoWaitFillEmptyCompletion()
         {
 
-            while (!_isFillEmptyComplete || _fillEmptyRunningCount > 0)
+            while (_fillEmptyRunningCount > 0)
             {
                 yield return null;
             }
@@ -688,7 +680,7 @@ namespace GARRETRA.MiniGame.MatchThree.Hijaiyah1
             }
 
 
-            _isFillEmptyComplete = true;
+            _fillEmptyRunningCount--;
         }
 
         /// <summary>

@@ -34,8 +34,8 @@ namespace Tests
             return Host.Add<T>(go, "_foodIngredientItem", food);
         }
 
-        private GameObject pot;
-        private HorizontalLayoutGroup goals, options;
+        private GameObject _pot;
+        private HorizontalLayoutGroup _goals, _options;
 
         /// <summary>Builds the scene with a level of these foods and counts (at most two of each goal) and plays it past the countdown.</summary>
         private MasakGameManager Play(string[] foods, int sets, int goalCount, int optionCount, out MasakScoringSystem scoring)
@@ -49,13 +49,13 @@ namespace Tests
             Host.Set(level, "_countFoodGoal", goalCount);
             Host.Set(level, "_countFoodOption", optionCount);
             Host.Set(level, "_maximumGoalQuantity", 2);
-            pot = Host.Child(field.transform, "Panci");
-            goals = Host.Add<HorizontalLayoutGroup>(Host.Child(field.transform, "Goals"));
-            options = Host.Add<HorizontalLayoutGroup>(Host.Child(field.transform, "Options"));
+            _pot = Host.Child(field.transform, "Panci");
+            _goals = Host.Add<HorizontalLayoutGroup>(Host.Child(field.transform, "Goals"));
+            _options = Host.Add<HorizontalLayoutGroup>(Host.Child(field.transform, "Options"));
             var root = Host.Root("Game Manager");
             var game = Host.Add<MasakGameManager>(root, scene.BaseFields.Concat(new object[] { "_defaultConfiguration", level, "_duration", 60,
-                "_backgroundImage", Host.Add<Image>(Host.Child(field.transform, "Background")), "_panci", pot,
-                "_optionIngredientsPanel", new[] { options }, "_goalIngredientsPanel", goals, "_timerText", Host.Text(field.transform, "Timer"),
+                "_backgroundImage", Host.Add<Image>(Host.Child(field.transform, "Background")), "_panci", _pot,
+                "_optionIngredientsPanel", new[] { _options }, "_goalIngredientsPanel", _goals, "_timerText", Host.Text(field.transform, "Timer"),
                 "_masakScoreStarTracker", scene.StarTracker(), "_emptyFoodIngredientPrefab", Ingredient().GetComponent<FoodIngredient>(),
                 "_foodIngredientOptionPrefab", Holder<FoodIngredientOption>("Option"),
                 "_foodIngredientGoalPrefab", Holder<FoodIngredientGoal>("Goal"),
@@ -68,25 +68,25 @@ namespace Tests
             return game;
         }
 
-        private FoodIngredient Option(Sprite art) { return options.GetComponentsInChildren<FoodIngredient>().First(f => f.GetComponent<Image>().sprite == art); }
+        private FoodIngredient Option(Sprite art) { return _options.GetComponentsInChildren<FoodIngredient>().First(f => f.GetComponent<Image>().sprite == art); }
 
         [Fact]
         public void AskedIngredientsInTheirQuantitiesFillThePotRoundByRoundToTheResult()
         {
             var game = Play(new[] { "nasi", "telur", "wortel" }, 2, 2, 3, out var scoring);
-            var goalFoods = goals.GetComponentsInChildren<FoodIngredientGoal>().Select(g => g.Food.GetComponent<Image>().sprite).ToArray();
-            var other = options.GetComponentsInChildren<FoodIngredient>().First(f => !goalFoods.Contains(f.GetComponent<Image>().sprite));
-            Host.Drag(other, pot.transform);
+            var goalFoods = _goals.GetComponentsInChildren<FoodIngredientGoal>().Select(g => g.Food.GetComponent<Image>().sprite).ToArray();
+            var other = _options.GetComponentsInChildren<FoodIngredient>().First(f => !goalFoods.Contains(f.GetComponent<Image>().sprite));
+            Host.Drag(other, _pot.transform);
             Assert.Equal(0, scoring.Score);
             Assert.True(other.IsInteractable);
 
             for (int round = 0; round < 2; round++)
             {
                 Assert.True(Engine.RunUntil(() => game.CurrentSet == round, 5f));
-                foreach (var goal in goals.GetComponentsInChildren<FoodIngredientGoal>())
+                foreach (var goal in _goals.GetComponentsInChildren<FoodIngredientGoal>())
                 {
                     var food = Option(goal.Food.GetComponent<Image>().sprite);
-                    for (int n = int.Parse(Host.Get<Text>(goal, "_quantity").text.Substring(1)); n > 0; n--) Host.Drag(food, pot.transform);
+                    for (int n = int.Parse(Host.Get<Text>(goal, "_quantity").text.Substring(1)); n > 0; n--) Host.Drag(food, _pot.transform);
                     Assert.False(food.IsInteractable);
                     Assert.True(Host.Get<Image>(goal.Food, "TickImage").gameObject.activeSelf);
                 }
@@ -105,12 +105,12 @@ namespace Tests
             for (int round = 0; round < 4; round++)
             {
                 Assert.True(Engine.RunUntil(() => game.CurrentSet == round, 5f));
-                var offered = options.GetComponentsInChildren<FoodIngredient>().Select(f => f.GetComponent<Image>().sprite).ToArray();
-                foreach (var goal in goals.GetComponentsInChildren<FoodIngredientGoal>())
+                var offered = _options.GetComponentsInChildren<FoodIngredient>().Select(f => f.GetComponent<Image>().sprite).ToArray();
+                foreach (var goal in _goals.GetComponentsInChildren<FoodIngredientGoal>())
                 {
                     var art = goal.Food.GetComponent<Image>().sprite;
                     Assert.Contains(art, offered);
-                    for (int n = int.Parse(Host.Get<Text>(goal, "_quantity").text.Substring(1)); n > 0; n--) Host.Drag(Option(art), pot.transform);
+                    for (int n = int.Parse(Host.Get<Text>(goal, "_quantity").text.Substring(1)); n > 0; n--) Host.Drag(Option(art), _pot.transform);
                 }
                 Engine.Frame();
             }

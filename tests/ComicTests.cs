@@ -13,7 +13,8 @@ namespace Tests
 {
     /// <summary>
     /// A comic scene as it would hold it: a 10 s animation skippable at its half, looping music
-    /// (audio 0), a voice at 4 s (audio 1) and an ambience that fades in at 1 s (audio 2, fade 0).
+    /// (audio 0), a voice at 4 s (audio 1), an ambience that fades in at 1 s (audio 2, fade 0) and
+    /// rain that fades in from 2 s to 8 s (audio 3, fade 1).
     /// </summary>
     public class ComicTests : GameTest
     {
@@ -34,6 +35,7 @@ namespace Tests
             {
                 new AnimationEvent { functionName = "PlayAudio", intParameter = 0, time = 0f },
                 new AnimationEvent { functionName = "Fade", intParameter = 0, time = 1f },
+                new AnimationEvent { functionName = "Fade", intParameter = 1, time = 2f },
                 new AnimationEvent { functionName = "PlayAudio", intParameter = 1, time = 4f },
                 new AnimationEvent { functionName = "StopAudio", intParameter = 1, time = 6f },
             };
@@ -44,12 +46,17 @@ namespace Tests
                 new AudioDetail { Clip = AudioClip.Create("music", 20f), Loop = true },
                 new AudioDetail { Clip = AudioClip.Create("voice", 3f) },
                 new AudioDetail { Clip = AudioClip.Create("ambience", 8f) },
+                new AudioDetail { Clip = AudioClip.Create("rain", 20f) },
             };
-            var fade = new FadeData { AudioIndex = 2, Duration = 1, From = 0f, To = 1f };
+            var fades = new[]
+            {
+                new FadeData { AudioIndex = 2, Duration = 1, From = 0f, To = 1f },
+                new FadeData { AudioIndex = 3, Duration = 6, From = 0f, To = 1f },
+            };
             _skip = Host.Button(root.transform, "Skip");
             _pause = Host.Button(root.transform, "Pause");
             _comic = Host.Add<ComicManager>(root, "_animator", _animator, "_isLandscape", true, "_jumpTimeList", new[] { 0.5f },
-                "_audios", _audios, "_fadeData", new[] { fade }, "_skipButton", _skip, "_pauseButton", _pause, "_stateName", "Comic");
+                "_audios", _audios, "_fadeData", fades, "_skipButton", _skip, "_pauseButton", _pause, "_stateName", "Comic");
             root.SetActive(true);
             Engine.Frame();
         }
@@ -86,6 +93,18 @@ namespace Tests
             Assert.True(Engine.RunUntil(() => Singleton<UIGeneral>.Instance.Loading.IsLoading, 5.1f));
             Assert.Same(quiz, Singleton<GameData>.Instance.CurrentMiniGame);
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Quiz", 5f));
+        }
+
+        [Fact]
+        public void ASkipIntoAFadeNotYetHeardStartsItsSoundThatFarInAndFadesOnFromThere()
+        {
+            // At 0.5 the rain has sounded 3 s of its 6 s fade.
+            Host.Tap(_skip);
+            Engine.Frame();
+            Assert.InRange(Source(3).time, 3f, 3.1f);
+            Assert.InRange(Source(3).volume, 0.5f, 0.55f);
+            Engine.Run(1.5f);
+            Assert.InRange(Source(3).volume, 0.7f, 0.8f);
         }
 
         [Fact]

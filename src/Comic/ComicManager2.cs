@@ -563,7 +563,9 @@ namespace GARRETRA.Comic
                     }
                     else
                     {
-                        PlayAudioAtSpecificTime(fadeData.AudioIndex, Math.Min(from, to));
+                        // The sound starts as far in as the fade has run, then fades from there.
+                        PlayAudioAtSpecificTime(fadeData.AudioIndex, fadeData.Duration - duration);
+                        FadeAtSpesificTime(index, from, to, duration);
                     }
                 }
             }

@@ -1217,10 +1217,12 @@ namespace GARRETRA
 				}
 			};
 			
+			// Each handler is removed before it is added, so a retry after a failed load leaves one
+			// of each.
 			ContentDataManager contentDataManager = Singleton<ContentDataManager>.Instance;
-			contentDataManager.OnLoadArcsCompleted = (UnityEngine.Events.UnityAction)Delegate.Combine(contentDataManager.OnLoadArcsCompleted, new UnityEngine.Events.UnityAction(OnLoadArcsStartCompleted));
+			contentDataManager.OnLoadArcsCompleted = (UnityEngine.Events.UnityAction)Delegate.Combine(Delegate.Remove(contentDataManager.OnLoadArcsCompleted, new UnityEngine.Events.UnityAction(OnLoadArcsStartCompleted)), new UnityEngine.Events.UnityAction(OnLoadArcsStartCompleted));
 			contentDataManager = Singleton<ContentDataManager>.Instance;
-			contentDataManager.OnLoadArcsFailed = (UnityEngine.Events.UnityAction)Delegate.Combine(contentDataManager.OnLoadArcsFailed, new UnityEngine.Events.UnityAction(OnLoadAssetBundleFail));
+			contentDataManager.OnLoadArcsFailed = (UnityEngine.Events.UnityAction)Delegate.Combine(Delegate.Remove(contentDataManager.OnLoadArcsFailed, new UnityEngine.Events.UnityAction(OnLoadAssetBundleFail)), new UnityEngine.Events.UnityAction(OnLoadAssetBundleFail));
 			Singleton<ContentDataManager>.Instance.LoadArcs();
 		}
 

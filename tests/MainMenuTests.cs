@@ -85,6 +85,24 @@ namespace Tests
         }
 
         [Fact]
+        public void WhenTheArcsFailToLoadRetryOpensTheMenuWithEachButtonWiredOnce()
+        {
+            GameServer.Online = false;
+            SceneManager.LoadScene(MainMenuScene.Name);
+            Assert.True(Engine.RunUntil(() => _menu != null, 5f));
+            var connection = Singleton<UIGeneral>.Instance.Connection;
+            Assert.True(Engine.RunUntil(() => Host.Get<GameObject>(connection, "_panel").activeSelf, 5f));
+
+            GameServer.Online = true;
+            Host.Tap(Host.Get<Button>(connection, "_retryBtn"));
+            Assert.True(Engine.RunUntil(() => _menu.Transition.CurrentState == "Title", 10f));
+            _menu.TransitionEvents.RaiseEvent("EnableAction");
+            Host.Tap(Host.Get<Button>(_menu.Manager, "_settingButton"));
+            Host.Tap(Host.Get<BurgerMenuController>(_menu.Manager, "_burgerMenuController").KodeVoucherButton);
+            Assert.Single(Object.FindObjectsOfType<UIParentalGate>(), g => g.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void AfterTheMainScreensBackButtonEscapeStillOpensTheExitQuestion()
         {
             OpenMenu();
